@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class CritterAudio : MonoBehaviour
+{
+    public int idleAudioID;
+    public int walkAudioID;
+    public int runAudioID;
+
+    private int currentAudioID;
+
+    public void OnAnimation( CritterAnimationController.AnimationState anim )
+    {
+        switch( anim )
+        {
+            case CritterAnimationController.AnimationState.Idle:
+                PlayAudio( idleAudioID );
+                break;
+            case CritterAnimationController.AnimationState.Running:
+                PlayAudio( runAudioID );
+                break;
+            case CritterAnimationController.AnimationState.Walking:
+                PlayAudio( walkAudioID );
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Does nothing if the sound is already playing. An empty id stops the current sound but leaves
+    /// currentAudioID unchanged, so the stopped id is still recorded.
+    /// </summary>
+    private void PlayAudio(int audioID)
+    {
+        if(currentAudioID != audioID)
+        {
+            if(!FoMGUID.IsEmpty(currentAudioID))
+            {
+                GameManager.AudioManager.StopAudio( currentAudioID, gameObject );
+            }
+
+            if( !FoMGUID.IsEmpty( audioID ) )
+            {
+                currentAudioID = audioID;
+                GameManager.AudioManager.PlayAudio( currentAudioID, gameObject );
+            }
+        }
+    }
+}

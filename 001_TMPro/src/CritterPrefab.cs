@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Resources-loaded prefab reference for BaseCritter.
+/// </summary>
+[System.Serializable]
+public class CritterPrefab : ResourcePrefab<BaseCritter>
+{
+
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public static class Extensions
+{
+    public static Transform Search(this Transform target, string name)
+    {
+        if (target.name == name)
+        {
+            return target;
+        }
+
+        for (int i = 0; i < target.childCount; ++i)
+        {
+            Transform found = Search(target.GetChild(i), name);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+
+        return null;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using XmlSerializerExample;
+using JournalFilters;
+
+/// <summary>
+/// A database asset that carries only a description text.
+/// </summary>
+public class FoMState : BaseAsset 
+{
+	public string description;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty class with no members.
+/// </summary>
+public class IDObjectList{
+}

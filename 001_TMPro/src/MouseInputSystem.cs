@@ -1,0 +1,9 @@
+/// <summary>
+/// Adds nothing to BaseInputSystem.
+/// </summary>
+public class MouseInputSystem : BaseInputSystem
+{
+  public MouseInputSystem()
+  {    
+  }
+}

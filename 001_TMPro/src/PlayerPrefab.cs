@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Resources-loaded prefab reference for FoMPlayerController.
+/// </summary>
+[System.Serializable]
+public class PlayerPrefab : ResourcePrefab<FoMPlayerController>
+{
+
+}

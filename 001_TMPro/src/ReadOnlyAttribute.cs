@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker for fields shown but not edited.
+/// </summary>
+public class ReadOnlyAttribute : PropertyAttribute
+{
+    public ReadOnlyAttribute()
+    { }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using RSG;
+
+/// <summary>
+/// Base class for world spots that keep a state and give out resources.
+/// </summary>
+public abstract class ResourceNode : SaveStateObject
+{
+	protected ResourceNode()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A marker for objects that RollingEnvironmentManager wraps.
+/// </summary>
+public class RollingObject : MonoBehaviour 
+{
+}

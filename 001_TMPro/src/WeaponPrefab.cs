@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Resources-loaded prefab reference for WeaponView.
+/// </summary>
+[System.Serializable]
+public class WeaponPrefab : ResourcePrefab<WeaponView>
+{
+
+}
