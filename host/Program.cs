@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+// The start. `panel N ... [--unset N]` opens the demo panel of 002_part and clicks its buttons.
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        if (args.Length > 0 && args[0] == "panel") return Panel(args);
+        Console.WriteLine("usage: dotnet run --project host -- panel N... [--unset N]...");
+        return 2;
+    }
+
+    static int Panel(string[] args)
+    {
+        var clicks = new List<int>();
+        var unset = new List<int>();
+        for (int i = 1; i < args.Length; i++)
+        {
+            if (args[i] == "--unset") unset.Add(int.Parse(args[++i]));
+            else clicks.Add(int.Parse(args[i]));
+        }
+        ME04_SampleSceneGUI panel = PanelScene.Build(unset);
+        foreach (int n in clicks)
+        {
+            try
+            {
+                List<GameObject> spawned = PanelScene.Click(panel, n);
+                if (spawned.Count == 0) Console.WriteLine("button " + n + ": nothing spawned");
+                foreach (GameObject go in spawned)
+                    Console.WriteLine("button " + n + ": spawned " + go.name + " at " + go.transform.position);
+                Console.WriteLine("button " + n + ": tooltip label \"" + GUI.tooltip + "\"");
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("button " + n + ": " + e.GetType().Name + ": " + e.Message);
+            }
+        }
+        return 0;
+    }
+}

@@ -1,0 +1,103 @@
+// Plain stand-in for the Unity engine: immediate-mode GUI (GUI, GUIContent, GUISkin, GUIStyle,
+// Event). Nothing is drawn; GUI.Button answers true on the mouse-down event that falls inside
+// its rect, and GUI.tooltip is the tooltip of the control under the mouse.
+using System;
+
+namespace UnityEngine
+{
+    public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Used = 12, Ignore = 11 }
+
+    public class Event
+    {
+        static Event s_current = new Event { type = EventType.Repaint };
+        public static Event current { get { return s_current; } set { s_current = value ?? new Event { type = EventType.Repaint }; } }
+
+        public EventType type;
+        public Vector2 mousePosition;
+        public int button;
+        public char character;
+        public Vector2 delta;
+        public bool shift, control, alt;
+        public EventType rawType { get { return type; } }
+        public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag; } }
+        public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
+        public void Use() { type = EventType.Used; }
+    }
+
+    public class GUIContent
+    {
+        public static GUIContent none { get { return new GUIContent(""); } }
+        public string text;
+        public Texture image;
+        public string tooltip;
+        public GUIContent() : this("") { }
+        public GUIContent(string text) : this(text, null, "") { }
+        public GUIContent(string text, string tooltip) : this(text, null, tooltip) { }
+        public GUIContent(Texture image) : this("", image, "") { }
+        public GUIContent(string text, Texture image) : this(text, image, "") { }
+        public GUIContent(Texture image, string tooltip) : this("", image, tooltip) { }
+        public GUIContent(string text, Texture image, string tooltip) { this.text = text; this.image = image; this.tooltip = tooltip; }
+        public GUIContent(GUIContent src) : this(src.text, src.image, src.tooltip) { }
+    }
+
+    public class GUIStyle
+    {
+        public static GUIStyle none { get { return new GUIStyle(); } }
+        public string name = "";
+        public GUIStyle() { }
+        public GUIStyle(GUIStyle other) { name = other.name; }
+    }
+
+    public sealed class GUISkin : ScriptableObject
+    {
+        public GUIStyle label = new GUIStyle(), button = new GUIStyle(), box = new GUIStyle(), textField = new GUIStyle(), toggle = new GUIStyle(), window = new GUIStyle();
+    }
+
+    public static class GUI
+    {
+        static string s_tooltip = "";
+        public static GUISkin skin { get; set; }
+        public static Color color = Color.white;
+        public static Color backgroundColor = Color.white;
+        public static Color contentColor = Color.white;
+        public static bool enabled = true;
+        public static int depth;
+
+        public static string tooltip { get { return s_tooltip; } set { s_tooltip = value ?? ""; } }
+
+        // The stand-in's own: EngineLoop calls it before each OnGUI pass.
+        internal static void BeginPass() { s_tooltip = ""; }
+
+        static bool Hover(Rect position, GUIContent content)
+        {
+            bool inside = position.Contains(Event.current.mousePosition);
+            if (inside && content != null && !string.IsNullOrEmpty(content.tooltip)) s_tooltip = content.tooltip;
+            return inside;
+        }
+
+        public static void Label(Rect position, string text) { Label(position, new GUIContent(text)); }
+        public static void Label(Rect position, Texture image) { Label(position, new GUIContent(image)); }
+        public static void Label(Rect position, GUIContent content) { Hover(position, content); }
+        public static void Label(Rect position, string text, GUIStyle style) { Label(position, new GUIContent(text)); }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Label(position, content); }
+        public static void Box(Rect position, string text) { Label(position, text); }
+        public static void Box(Rect position, GUIContent content) { Label(position, content); }
+        public static void Box(Rect position, string text, GUIStyle style) { Label(position, text); }
+        public static void DrawTexture(Rect position, Texture image) { }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
+
+        public static bool Button(Rect position, string text) { return Button(position, new GUIContent(text)); }
+        public static bool Button(Rect position, Texture image) { return Button(position, new GUIContent(image)); }
+        public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, new GUIContent(text)); }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Button(position, content); }
+        public static bool Button(Rect position, GUIContent content)
+        {
+            Event e = Event.current;
+            if (!Hover(position, content) || !enabled || e.type != EventType.MouseDown) return false;
+            e.Use();
+            return true;
+        }
+    }
+
+    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+}

@@ -1,0 +1,33 @@
+// Plain stand-in for the Unity engine: ScriptableObject, an asset made of script data, and the
+// asset base types that only hold what is set on them.
+using System;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var instance = (ScriptableObject)Activator.CreateInstance(type, true);
+            EngineLoop.Send(instance, "Awake");
+            EngineLoop.Send(instance, "OnEnable");
+            return instance;
+        }
+        public static ScriptableObject CreateInstance(string className)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type type = assembly.GetType(className);
+                if (type != null) return CreateInstance(type);
+            }
+            return null;
+        }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+}
