@@ -30,6 +30,7 @@ namespace UnityEngine
         public static void Mouse(Vector2 guiPosition, bool click)
         {
             Event.current = new Event { type = click ? EventType.MouseDown : EventType.Repaint, mousePosition = guiPosition };
+            Input.mousePosition = new Vector3(guiPosition.x, Screen.height - guiPosition.y, 0f);
             GUI.BeginPass();
         }
 
@@ -38,7 +39,16 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Frame();
         }
 
+        // True while a frame runs (the stand-in's own; Input uses it).
+        internal static bool InFrame { get; private set; }
+
         static void Frame()
+        {
+            InFrame = true;
+            try { FrameWork(); } finally { InFrame = false; }
+        }
+
+        static void FrameWork()
         {
             Time.frameCount++;
             Time.unscaledTime += Time.frameStep;

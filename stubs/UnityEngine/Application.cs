@@ -1,0 +1,158 @@
+// Plain stand-in for the Unity engine: Application, PlayerPrefs (kept in memory), Cursor,
+// QualitySettings, RenderSettings, LightmapSettings, SystemInfo and the enums they use.
+// The host or a test may set Application.persistentDataPath (default: a folder under the
+// system temp folder), dataPath, streamingAssetsPath (default: dataPath/StreamingAssets),
+// platform and systemLanguage; Application.Quit only records that it was asked (isQuitting).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, PS4 = 25, XboxOne = 27, WiiU = 30, tvOS = 31, Switch = 32,
+    }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
+        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
+        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
+        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18,
+    }
+
+    public static class Application
+    {
+        static string s_persistentDataPath;
+        static string s_dataPath;
+        static string s_streamingAssetsPath;
+
+        public static string productName = "Game";
+        public static string companyName = "";
+        public static string version = "1.0";
+        public static string unityVersion { get { return "2018.4.0f1"; } }
+        public static int targetFrameRate = -1;
+        public static bool runInBackground;
+        public static SystemLanguage systemLanguage = SystemLanguage.English;
+        public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
+        public static bool isPlaying { get { return true; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isFocused { get { return true; } }
+        public static bool isMobilePlatform { get { return false; } }
+        public static bool isConsolePlatform { get { return platform == RuntimePlatform.PS4 || platform == RuntimePlatform.XboxOne || platform == RuntimePlatform.WiiU || platform == RuntimePlatform.Switch; } }
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (s_persistentDataPath == null) s_persistentDataPath = Path.Combine(Path.GetTempPath(), "UnityStandIn", productName);
+                Directory.CreateDirectory(s_persistentDataPath);
+                return s_persistentDataPath;
+            }
+            set { s_persistentDataPath = value; }
+        }
+        public static string dataPath
+        {
+            get { return s_dataPath ?? Path.Combine(AppContext.BaseDirectory, "Data").Replace('\\', '/'); }
+            set { s_dataPath = value; }
+        }
+        public static string streamingAssetsPath
+        {
+            get { return s_streamingAssetsPath ?? dataPath + "/StreamingAssets"; }
+            set { s_streamingAssetsPath = value; }
+        }
+        public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "UnityStandIn", productName, "Cache"); } }
+
+        // The stand-in's own: Quit was asked for.
+        public static bool isQuitting { get; private set; }
+        public static void Quit() { isQuitting = true; }
+
+        public static void OpenURL(string url) { }
+    }
+
+    // Kept in memory for the process.
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
+
+        public static void SetInt(string key, int value) { s_values[key] = value; }
+        public static void SetFloat(string key, float value) { s_values[key] = value; }
+        public static void SetString(string key, string value) { s_values[key] = value; }
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static int GetInt(string key, int defaultValue) { object v; return s_values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
+        public static float GetFloat(string key) { return GetFloat(key, 0f); }
+        public static float GetFloat(string key, float defaultValue) { object v; return s_values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
+        public static string GetString(string key) { return GetString(key, ""); }
+        public static string GetString(string key, string defaultValue) { object v; return s_values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
+        public static bool HasKey(string key) { return s_values.ContainsKey(key); }
+        public static void DeleteKey(string key) { s_values.Remove(key); }
+        public static void DeleteAll() { s_values.Clear(); }
+        public static void Save() { }
+    }
+
+    public enum CursorLockMode { None, Locked, Confined }
+
+    public static class Cursor
+    {
+        public static bool visible = true;
+        public static CursorLockMode lockState;
+    }
+
+    public static class QualitySettings
+    {
+        public static int vSyncCount = 1;
+        public static int antiAliasing;
+        public static string[] names = { "Low", "Medium", "High" };
+        static int s_level = 2;
+        public static int GetQualityLevel() { return s_level; }
+        public static void SetQualityLevel(int index) { s_level = index; }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_level = index; }
+    }
+
+    public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+
+    public static class RenderSettings
+    {
+        public static bool fog;
+        public static FogMode fogMode = FogMode.ExponentialSquared;
+        public static Color fogColor = Color.gray;
+        public static float fogDensity = 0.01f;
+        public static float fogStartDistance;
+        public static float fogEndDistance = 300f;
+        public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
+        public static float haloStrength = 0.5f;
+        public static float flareStrength = 1f;
+        public static float flareFadeSpeed = 3f;
+        public static Material skybox;
+    }
+
+    public enum LightmapsMode { NonDirectional = 0, CombinedDirectional = 1 }
+
+    public sealed class LightmapData
+    {
+        public Texture2D lightmapColor;
+        public Texture2D lightmapDir;
+        public Texture2D shadowMask;
+    }
+
+    public static class LightmapSettings
+    {
+        public static LightmapData[] lightmaps = new LightmapData[0];
+        public static LightmapsMode lightmapsMode;
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
+        public static string deviceName { get { return Environment.MachineName; } }
+        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
+        public static int processorCount { get { return Environment.ProcessorCount; } }
+        public static string graphicsDeviceName { get { return "None"; } }
+        public static int graphicsMemorySize { get { return 0; } }
+        public static bool supportsImageEffects { get { return true; } }
+    }
+}

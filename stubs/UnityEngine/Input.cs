@@ -1,0 +1,102 @@
+// Plain stand-in for the Unity engine: Input and KeyCode. There are no devices: the host or a
+// test sets the state through the stand-in's own methods Input.SetKey(key, down),
+// Input.SetButton(name, down), Input.SetAxis(name, value) and the settable Input.mousePosition
+// (EngineLoop.Mouse also moves it). A key or button set down between frames reads as pressed
+// "this frame" (GetKeyDown/GetButtonDown) during the next frame only, as in Unity.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        class State { public bool down; public int changedFrame = -1; }
+        static readonly Dictionary<KeyCode, State> s_keys = new Dictionary<KeyCode, State>();
+        static readonly Dictionary<string, State> s_buttons = new Dictionary<string, State>();
+        static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
+
+        public static Vector3 mousePosition { get; set; }
+        public static Vector2 mouseScrollDelta { get; set; }
+        public static string inputString { get; set; }
+
+        // ---- the stand-in's own setters ----
+        public static void SetKey(KeyCode key, bool down) { Set(Get(s_keys, key), down); }
+        public static void SetButton(string buttonName, bool down) { Set(Get(s_buttons, buttonName), down); }
+        public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
+
+        static State Get<TKey>(Dictionary<TKey, State> table, TKey key)
+        {
+            State state;
+            if (!table.TryGetValue(key, out state)) table[key] = state = new State();
+            return state;
+        }
+        // The change shows in the frame that runs next (or in this one, when set during a frame's work).
+        static void Set(State state, bool down)
+        {
+            if (state.down == down) return;
+            state.down = down;
+            state.changedFrame = Time.frameCount + (EngineLoop.InFrame ? 0 : 1);
+        }
+        static bool Now(State state) { return state.changedFrame == Time.frameCount; }
+
+        // ---- keys ----
+        public static bool GetKey(KeyCode key) { State s; return s_keys.TryGetValue(key, out s) && s.down; }
+        public static bool GetKeyDown(KeyCode key) { State s; return s_keys.TryGetValue(key, out s) && s.down && Now(s); }
+        public static bool GetKeyUp(KeyCode key) { State s; return s_keys.TryGetValue(key, out s) && !s.down && Now(s); }
+        public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
+        public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
+        public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
+
+        // Unity's key names: "a", "1", "space", "left shift", "[1]" (keypad), "f1", ...
+        static KeyCode KeyFromName(string name)
+        {
+            if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
+            if (name.Length == 3 && name[0] == '[' && char.IsDigit(name[1])) return KeyCode.Keypad0 + (name[1] - '0');
+            KeyCode key;
+            if (Enum.TryParse(name.Replace(" ", ""), true, out key)) return key;
+            throw new ArgumentException("Input Key named: " + name + " is unknown");
+        }
+
+        public static bool anyKey { get { return s_keys.Values.Any(s => s.down) || s_buttons.Values.Any(s => s.down); } }
+        public static bool anyKeyDown { get { return s_keys.Values.Any(s => s.down && Now(s)) || s_buttons.Values.Any(s => s.down && Now(s)); } }
+
+        // ---- mouse ----
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+
+        // ---- virtual buttons and axes ----
+        public static bool GetButton(string buttonName) { State s; return s_buttons.TryGetValue(buttonName, out s) && s.down; }
+        public static bool GetButtonDown(string buttonName) { State s; return s_buttons.TryGetValue(buttonName, out s) && s.down && Now(s); }
+        public static bool GetButtonUp(string buttonName) { State s; return s_buttons.TryGetValue(buttonName, out s) && !s.down && Now(s); }
+        public static float GetAxis(string axisName) { float v; return s_axes.TryGetValue(axisName, out v) ? v : 0f; }
+        public static float GetAxisRaw(string axisName) { float v = GetAxis(axisName); return v > 0f ? 1f : v < 0f ? -1f : 0f; }
+        public static void ResetInputAxes() { s_axes.Clear(); }
+        public static string[] GetJoystickNames() { return new string[0]; }
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
+        Exclaim = 33, DoubleQuote = 34, Hash = 35, Dollar = 36, Ampersand = 38, Quote = 39, LeftParen = 40, RightParen = 41,
+        Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47,
+        Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
+        Colon = 58, Semicolon = 59, Less = 60, Equals = 61, Greater = 62, Question = 63, At = 64,
+        LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94, Underscore = 95, BackQuote = 96,
+        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
+        N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
+        Delete = 127,
+        Keypad0 = 256, Keypad1 = 257, Keypad2 = 258, Keypad3 = 259, Keypad4 = 260, Keypad5 = 261, Keypad6 = 262, Keypad7 = 263, Keypad8 = 264, Keypad9 = 265,
+        KeypadPeriod = 266, KeypadDivide = 267, KeypadMultiply = 268, KeypadMinus = 269, KeypadPlus = 270, KeypadEnter = 271, KeypadEquals = 272,
+        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Insert = 277, Home = 278, End = 279, PageUp = 280, PageDown = 281,
+        F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293, F13 = 294, F14 = 295, F15 = 296,
+        Numlock = 300, CapsLock = 301, ScrollLock = 302, RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+        RightCommand = 309, RightApple = 309, LeftCommand = 310, LeftApple = 310, LeftWindows = 311, RightWindows = 312, AltGr = 313,
+        Help = 315, Print = 316, SysReq = 317, Break = 318, Menu = 319,
+        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325, Mouse3 = 326, Mouse4 = 327, Mouse5 = 328, Mouse6 = 329,
+        JoystickButton0 = 330, JoystickButton1 = 331, JoystickButton2 = 332, JoystickButton3 = 333, JoystickButton4 = 334,
+        JoystickButton5 = 335, JoystickButton6 = 336, JoystickButton7 = 337, JoystickButton8 = 338, JoystickButton9 = 339,
+    }
+}
