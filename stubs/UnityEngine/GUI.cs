@@ -1,6 +1,8 @@
-// Plain stand-in for the Unity engine: immediate-mode GUI (GUI, GUIContent, GUISkin, GUIStyle,
-// Event). Nothing is drawn; GUI.Button answers true on the mouse-down event that falls inside
-// its rect, and GUI.tooltip is the tooltip of the control under the mouse.
+// Plain stand-in for the Unity engine: immediate-mode GUI (GUI, GUILayout, GUIContent, GUISkin,
+// GUIStyle, Event). Nothing is drawn; GUI.Button answers true on the mouse-down event that falls
+// inside its rect, and GUI.tooltip is the tooltip of the control under the mouse. GUI.Window
+// calls its window function, as Unity does. GUILayout places nothing: its buttons answer false
+// and its toggles, sliders and scroll views give back the value they were given.
 using System;
 
 namespace UnityEngine
@@ -44,8 +46,20 @@ namespace UnityEngine
     {
         public static GUIStyle none { get { return new GUIStyle(); } }
         public string name = "";
+        public int fontSize;
+        public FontStyle fontStyle;
+        public bool wordWrap;
+        public bool richText = true;
+        public TextAnchor alignment;
+        public GUIStyleState normal = new GUIStyleState();
         public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { name = other.name; }
+        public GUIStyle(GUIStyle other) { name = other.name; fontSize = other.fontSize; fontStyle = other.fontStyle; wordWrap = other.wordWrap; richText = other.richText; alignment = other.alignment; normal = new GUIStyleState { textColor = other.normal.textColor, background = other.normal.background }; }
+    }
+
+    public class GUIStyleState
+    {
+        public Color textColor = Color.black;
+        public Texture2D background;
     }
 
     public sealed class GUISkin : ScriptableObject
@@ -56,7 +70,8 @@ namespace UnityEngine
     public static class GUI
     {
         static string s_tooltip = "";
-        public static GUISkin skin { get; set; }
+        static GUISkin s_skin;
+        public static GUISkin skin { get { return s_skin ?? (s_skin = ScriptableObject.CreateInstance<GUISkin>()); } set { s_skin = value; } }
         public static Color color = Color.white;
         public static Color backgroundColor = Color.white;
         public static Color contentColor = Color.white;
@@ -90,6 +105,19 @@ namespace UnityEngine
         public static bool Button(Rect position, Texture image) { return Button(position, new GUIContent(image)); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, new GUIContent(text)); }
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Button(position, content); }
+        public delegate void WindowFunction(int id);
+
+        // Calls the window function with the window's id, as Unity does on each GUI event.
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
+        {
+            if (func != null) func(id);
+            return clientRect;
+        }
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) { return Window(id, clientRect, func, text); }
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) { return Window(id, clientRect, func, content.text); }
+        public static void DragWindow() { }
+        public static void DragWindow(Rect position) { }
+
         public static bool Button(Rect position, GUIContent content)
         {
             Event e = Event.current;
@@ -100,4 +128,58 @@ namespace UnityEngine
     }
 
     public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+    public sealed class GUILayoutOption
+    {
+        internal readonly string m_kind;
+        internal readonly object m_value;
+        internal GUILayoutOption(string kind, object value) { m_kind = kind; m_value = value; }
+    }
+
+    public static class GUILayout
+    {
+        public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
+        public static GUILayoutOption Height(float height) { return new GUILayoutOption("Height", height); }
+        public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption("MinWidth", minWidth); }
+        public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption("MaxWidth", maxWidth); }
+        public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption("ExpandWidth", expand); }
+        public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption("ExpandHeight", expand); }
+
+        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+        public static void Label(GUIContent content, params GUILayoutOption[] options) { }
+        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { }
+        public static void Label(Texture image, params GUILayoutOption[] options) { }
+        public static void Box(string text, params GUILayoutOption[] options) { }
+        public static void Space(float pixels) { }
+        public static void FlexibleSpace() { }
+
+        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
+        public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
+        public static bool Button(Texture image, params GUILayoutOption[] options) { return false; }
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
+        public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return value; }
+        public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return value; }
+        public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
+        public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) { return selected; }
+        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
+
+        public static void BeginHorizontal(params GUILayoutOption[] options) { }
+        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
+        public static void EndHorizontal() { }
+        public static void BeginVertical(params GUILayoutOption[] options) { }
+        public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
+        public static void EndVertical() { }
+        public static void BeginArea(Rect screenRect) { }
+        public static void BeginArea(Rect screenRect, GUIStyle style) { }
+        public static void BeginArea(Rect screenRect, string text) { }
+        public static void EndArea() { }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { return scrollPosition; }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style) { return scrollPosition; }
+        public static void EndScrollView() { }
+    }
 }

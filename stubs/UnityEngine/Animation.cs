@@ -1,0 +1,365 @@
+// Plain stand-in for the Unity engine: animation. Nothing is posed; each object keeps what is
+// set on it. Animator stores its parameters and which state each layer plays (Play and
+// CrossFade switch at once); a state's normalizedTime runs with Time over the state's length
+// (the clip of that name in the controller, else one second). Animation (legacy) plays its
+// clips by name over their lengths the same way. AnimationCurve.Evaluate is computed for real
+// (Hermite segments with the keys' tangents; constant where a tangent is infinite).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+
+    public class AnimationClip : Object
+    {
+        // Unity reads it from the clip's keys; here the host or a test sets it (stand-in's own setter).
+        public float length { get; set; } = 1f;
+        public float frameRate = 60f;
+        public WrapMode wrapMode;
+        public bool legacy;
+        public bool isLooping { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
+        public void SampleAnimation(GameObject go, float time) { }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        // The clips the controller's states play; a state is found by its clip's name.
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
+
+    public class AnimatorOverrideController : RuntimeAnimatorController
+    {
+        readonly Dictionary<string, AnimationClip> m_overrides = new Dictionary<string, AnimationClip>();
+        public RuntimeAnimatorController runtimeAnimatorController;
+        public AnimatorOverrideController() { }
+        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
+        public AnimationClip this[string name]
+        {
+            get { AnimationClip clip; return m_overrides.TryGetValue(name, out clip) ? clip : null; }
+            set { m_overrides[name] = value; }
+        }
+        public AnimationClip this[AnimationClip clip] { get { return this[clip.name]; } set { this[clip.name] = value; } }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal int m_fullPath, m_name, m_tag;
+        internal float m_normalizedTime, m_length, m_speed;
+        internal bool m_loop;
+
+        public int fullPathHash { get { return m_fullPath; } }
+        public int shortNameHash { get { return m_name; } }
+        [Obsolete("Use fullPathHash or shortNameHash.")]
+        public int nameHash { get { return m_fullPath; } }
+        public int tagHash { get { return m_tag; } }
+        public float normalizedTime { get { return m_normalizedTime; } }
+        public float length { get { return m_length; } }
+        public float speed { get { return m_speed; } }
+        public bool loop { get { return m_loop; } }
+        public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_fullPath || h == m_name; }
+        public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_tag; }
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+
+    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
+    public class Animator : Behaviour
+    {
+        class LayerState { public int hash, name; public float start, offset, length = 1f; public bool loop; public float weight; }
+
+        readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
+        readonly Dictionary<int, int> m_ints = new Dictionary<int, int>();
+        readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
+        readonly HashSet<int> m_triggers = new HashSet<int>();
+        Dictionary<int, LayerState> m_layers = new Dictionary<int, LayerState>();
+
+        public RuntimeAnimatorController runtimeAnimatorController;
+        public float speed = 1f;
+        public bool applyRootMotion;
+        public AnimatorCullingMode cullingMode;
+        public AnimatorUpdateMode updateMode;
+        public bool isInitialized { get { return runtimeAnimatorController != null; } }
+        public int layerCount { get { return Math.Max(1, m_layers.Count); } }
+
+        // Unity's hash of a state or parameter name: the CRC-32 of its text.
+        public static int StringToHash(string name)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name))
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+            }
+            return (int)~crc;
+        }
+
+        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
+        public void SetFloat(int id, float value) { m_floats[id] = value; }
+        public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
+        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+        public float GetFloat(int id) { float v; return m_floats.TryGetValue(id, out v) ? v : 0f; }
+        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
+        public void SetInteger(int id, int value) { m_ints[id] = value; }
+        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+        public int GetInteger(int id) { int v; return m_ints.TryGetValue(id, out v) ? v : 0; }
+        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
+        public void SetBool(int id, bool value) { m_bools[id] = value; }
+        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+        public bool GetBool(int id) { bool v; return m_bools.TryGetValue(id, out v) && v; }
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+        public void SetTrigger(int id) { m_triggers.Add(id); }
+        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
+        public void ResetTrigger(int id) { m_triggers.Remove(id); }
+        // The stand-in's own: whether a trigger is set and not yet reset.
+        public bool IsTriggerSet(int id) { return m_triggers.Contains(id); }
+
+        LayerState Layer(int layer)
+        {
+            LayerState state;
+            if (!m_layers.TryGetValue(layer, out state)) m_layers[layer] = state = new LayerState { weight = layer == 0 ? 1f : 0f };
+            return state;
+        }
+
+        public void Play(string stateName) { Play(StringToHash(stateName), -1, float.NegativeInfinity, stateName); }
+        public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, float.NegativeInfinity, stateName); }
+        public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime, stateName); }
+        public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity, null); }
+        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity, null); }
+        public void Play(int stateNameHash, int layer, float normalizedTime) { Play(stateNameHash, layer, normalizedTime, null); }
+        public void CrossFade(string stateName, float normalizedTransitionDuration) { Play(stateName); }
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { Play(stateName, layer); }
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
+        public void CrossFade(int stateNameHash, float normalizedTransitionDuration) { Play(stateNameHash); }
+        public void CrossFade(int stateNameHash, float normalizedTransitionDuration, int layer) { Play(stateNameHash, layer); }
+        public void CrossFade(int stateNameHash, float normalizedTransitionDuration, int layer, float normalizedTime) { Play(stateNameHash, layer, normalizedTime); }
+
+        void Play(int hash, int layer, float normalizedTime, string stateName)
+        {
+            LayerState state = Layer(layer < 0 ? 0 : layer);
+            if (normalizedTime == float.NegativeInfinity) normalizedTime = state.hash == hash ? Normalized(state) : 0f;
+            AnimationClip clip = Clip(hash, stateName);
+            state.hash = hash;
+            state.name = stateName == null ? hash : StringToHash(stateName.Substring(stateName.LastIndexOf('.') + 1));
+            state.length = clip != null && clip.length > 0f ? clip.length : 1f;
+            state.loop = clip != null && clip.isLooping;
+            state.start = Time.time;
+            state.offset = normalizedTime * state.length;
+        }
+
+        AnimationClip Clip(int hash, string stateName)
+        {
+            if (runtimeAnimatorController == null) return null;
+            return runtimeAnimatorController.animationClips.FirstOrDefault(c => c != null && (StringToHash(c.name) == hash || c.name == stateName));
+        }
+
+        float Normalized(LayerState state) { return (state.offset + (Time.time - state.start) * speed) / state.length; }
+
+        // Moves the states on by deltaTime seconds.
+        public void Update(float deltaTime) { foreach (LayerState state in m_layers.Values) state.offset += deltaTime * speed; }
+        public void Rebind() { m_layers.Clear(); }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            LayerState state = Layer(layerIndex);
+            return new AnimatorStateInfo { m_fullPath = state.hash, m_name = state.name, m_normalizedTime = Normalized(state), m_length = state.length, m_speed = speed, m_loop = state.loop };
+        }
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+        public bool IsInTransition(int layerIndex) { return false; }
+
+        public void SetLayerWeight(int layerIndex, float weight) { Layer(layerIndex).weight = weight; }
+        public float GetLayerWeight(int layerIndex) { return Layer(layerIndex).weight; }
+
+        public void SetLookAtPosition(Vector3 lookAtPosition) { }
+        public void SetLookAtWeight(float weight) { }
+        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight) { }
+
+        public T GetBehaviour<T>() where T : StateMachineBehaviour { return null; }
+        public T[] GetBehaviours<T>() where T : StateMachineBehaviour { return new T[0]; }
+
+        internal override Component CloneFor(GameObject owner)
+        {
+            var copy = (Animator)base.CloneFor(owner);
+            copy.m_layers = new Dictionary<int, LayerState>();
+            return copy;
+        }
+    }
+
+    public sealed class AnimationState
+    {
+        float m_baseTime, m_since;
+        bool m_enabled;
+        public string name;
+        public AnimationClip clip;
+        public float speed = 1f;
+        public float weight = 1f;
+        public int layer;
+        public WrapMode wrapMode;
+
+        internal AnimationState(AnimationClip clip, string name) { this.clip = clip; this.name = name; wrapMode = clip == null ? WrapMode.Default : clip.wrapMode; }
+
+        public float length { get { return clip == null ? 0f : clip.length; } }
+        public bool enabled
+        {
+            get { return m_enabled; }
+            set { if (value == m_enabled) return; float t = time; m_enabled = value; time = t; }
+        }
+        public float time
+        {
+            get { return m_baseTime + (m_enabled ? (Time.time - m_since) * speed : 0f); }
+            set { m_baseTime = value; m_since = Time.time; }
+        }
+        public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
+        // A state that plays once has finished when its time has run past its length.
+        internal bool playing { get { return m_enabled && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever || time < length); } }
+    }
+
+    public sealed class Animation : Behaviour, IEnumerable
+    {
+        List<AnimationState> m_states = new List<AnimationState>();
+        AnimationClip m_clip;
+
+        public bool playAutomatically = true;
+        public WrapMode wrapMode;
+        public AnimationClip clip { get { return m_clip; } set { m_clip = value; if (value != null && GetState(value.name) == null) AddClip(value, value.name); } }
+
+        public AnimationState this[string name] { get { return GetState(name); } }
+        AnimationState GetState(string name) { return m_states.FirstOrDefault(s => s.name == name); }
+        public IEnumerator GetEnumerator() { return m_states.ToArray().GetEnumerator(); }
+        public int GetClipCount() { return m_states.Count; }
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            RemoveClip(newName);
+            m_states.Add(new AnimationState(clip, newName));
+        }
+        public void RemoveClip(string clipName) { m_states.RemoveAll(s => s.name == clipName); }
+        public AnimationClip GetClip(string name) { AnimationState s = GetState(name); return s == null ? null : s.clip; }
+
+        public bool isPlaying { get { return m_states.Any(s => s.playing); } }
+        public bool IsPlaying(string name) { AnimationState s = GetState(name); return s != null && s.playing; }
+
+        public bool Play() { return m_clip != null && Play(m_clip.name); }
+        public bool Play(PlayMode mode) { return Play(); }
+        public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
+        public bool Play(string animation, PlayMode mode)
+        {
+            AnimationState state = GetState(animation);
+            if (state == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
+            foreach (AnimationState other in m_states)
+                if (other != state && (mode == PlayMode.StopAll || other.layer == state.layer)) { other.enabled = false; other.time = 0f; }
+            if (!state.playing) state.time = 0f;
+            state.enabled = true;
+            return true;
+        }
+        public void CrossFade(string animation) { Play(animation); }
+        public void CrossFade(string animation, float fadeLength) { Play(animation); }
+        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
+        public AnimationState CrossFadeQueued(string animation) { return PlayQueued(animation); }
+        public AnimationState CrossFadeQueued(string animation, float fadeLength) { return PlayQueued(animation); }
+        // Starts once the others have finished; here it starts when nothing plays, else as they end.
+        public AnimationState PlayQueued(string animation)
+        {
+            AnimationState state = GetState(animation);
+            if (state == null) return null;
+            float wait = m_states.Where(s => s != state && s.playing && s.length > 0f).Select(s => (s.length - s.time) / Math.Max(s.speed, 1e-6f)).DefaultIfEmpty(0f).Max();
+            if (wait <= 0f) Play(animation);
+            else EngineLoop.After(wait / Math.Max(Time.timeScale, 1e-6f), () => { if (this) Play(animation); });
+            return state;
+        }
+        public void Stop() { foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0f; } }
+        public void Stop(string name) { AnimationState s = GetState(name); if (s != null) { s.enabled = false; s.time = 0f; } }
+        public void Sample() { }
+        public void Rewind() { foreach (AnimationState s in m_states) s.time = 0f; }
+        public void Rewind(string name) { AnimationState s = GetState(name); if (s != null) s.time = 0f; }
+
+        internal override Component CloneFor(GameObject owner)
+        {
+            var copy = (Animation)base.CloneFor(owner);
+            copy.m_states = m_states.Select(s => new AnimationState(s.clip, s.name) { speed = s.speed, weight = s.weight, layer = s.layer, wrapMode = s.wrapMode }).ToList();
+            return copy;
+        }
+    }
+
+    [Serializable]
+    public struct Keyframe
+    {
+        public float time, value, inTangent, outTangent;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
+        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
+    }
+
+    [Serializable]
+    public class AnimationCurve
+    {
+        List<Keyframe> m_keys;
+        public WrapMode preWrapMode = WrapMode.ClampForever;
+        public WrapMode postWrapMode = WrapMode.ClampForever;
+
+        public AnimationCurve(params Keyframe[] keys) { m_keys = keys.OrderBy(k => k.time).ToList(); }
+        public AnimationCurve() : this(new Keyframe[0]) { }
+
+        public Keyframe[] keys { get { return m_keys.ToArray(); } set { m_keys = value.OrderBy(k => k.time).ToList(); } }
+        public int length { get { return m_keys.Count; } }
+        public Keyframe this[int index] { get { return m_keys[index]; } }
+
+        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
+        public int AddKey(Keyframe key)
+        {
+            if (m_keys.Any(k => k.time == key.time)) return -1;
+            int index = m_keys.FindIndex(k => k.time > key.time);
+            if (index < 0) index = m_keys.Count;
+            m_keys.Insert(index, key);
+            return index;
+        }
+        public void RemoveKey(int index) { m_keys.RemoveAt(index); }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            float tangent = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
+        }
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+        }
+        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) { return Linear(timeStart, value, timeEnd, value); }
+
+        public float Evaluate(float time)
+        {
+            if (m_keys.Count == 0) return 0f;
+            if (m_keys.Count == 1) return m_keys[0].value;
+            float start = m_keys[0].time, end = m_keys[m_keys.Count - 1].time, span = end - start;
+            if (span > 0f && (time < start || time > end))
+            {
+                WrapMode mode = time < start ? preWrapMode : postWrapMode;
+                if (mode == WrapMode.Loop) time = start + Mathf.Repeat(time - start, span);
+                else if (mode == WrapMode.PingPong) time = start + Mathf.PingPong(time - start, span);
+            }
+            if (time <= start) return m_keys[0].value;
+            if (time >= end) return m_keys[m_keys.Count - 1].value;
+            int i = 1;
+            while (m_keys[i].time < time) i++;
+            Keyframe a = m_keys[i - 1], b = m_keys[i];
+            float dt = b.time - a.time;
+            if (dt <= 0f) return b.value;
+            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
+            float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
+            return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * dt * a.outTangent
+                 + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * dt * b.inTangent;
+        }
+    }
+}
