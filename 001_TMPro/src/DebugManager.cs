@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Rewired;
 using UnityEngine;
+using UnityStandardAssets.ImageEffects;
 
 public class DebugManager : BaseGameManager
 {

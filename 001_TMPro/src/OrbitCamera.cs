@@ -1,5 +1,6 @@
 using Rewired;
 using UnityEngine;
+using UnityStandardAssets.ImageEffects;
 
 /// <summary>
 /// Orbits the camera mover around the target from right-stick or mouse-drag input, pulling in when
