@@ -212,6 +212,8 @@ namespace UnityEngine
         internal AnimationState(AnimationClip clip, string name) { this.clip = clip; this.name = name; wrapMode = clip == null ? WrapMode.Default : clip.wrapMode; }
 
         public float length { get { return clip == null ? 0f : clip.length; } }
+        // Unity's TrackedReference: true while the state exists.
+        public static implicit operator bool(AnimationState state) { return state != null; }
         public bool enabled
         {
             get { return m_enabled; }

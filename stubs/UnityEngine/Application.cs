@@ -142,6 +142,14 @@ namespace UnityEngine
     {
         public static LightmapData[] lightmaps = new LightmapData[0];
         public static LightmapsMode lightmapsMode;
+        // The scene's baked light probes; a scene here has none.
+        public static LightProbes lightProbes;
+    }
+
+    public sealed class LightProbes : Object
+    {
+        public Vector3[] positions = new Vector3[0];
+        public int count { get { return positions.Length; } }
     }
 
     public static class SystemInfo

@@ -9,6 +9,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static bool isDebugBuild { get { return true; } }
+        // The player's on-screen error console; there is no screen, so it only keeps what is set.
+        public static bool developerConsoleVisible { get; set; }
 
         // The host and tests may listen to what the game logs; Unity's own hook is Application.logMessageReceived.
         public static event Action<string, string, LogType> logged;

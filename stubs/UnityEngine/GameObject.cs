@@ -7,6 +7,7 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public sealed class GameObject : Object
     {
@@ -150,6 +151,23 @@ namespace UnityEngine
             if (!activeInHierarchy) return;
             SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
             foreach (Transform child in m_transform.m_children.ToArray()) child.gameObject.BroadcastMessage(methodName, parameter, options);
+        }
+
+        // A primitive shape with a mesh (holding no vertices here), a renderer and the collider
+        // Unity gives it.
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            var go = new GameObject(type.ToString());
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+            go.AddComponent<MeshRenderer>();
+            switch (type)
+            {
+                case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
+                case PrimitiveType.Capsule: case PrimitiveType.Cylinder: go.AddComponent<CapsuleCollider>(); break;
+                case PrimitiveType.Cube: go.AddComponent<BoxCollider>(); break;
+                default: go.AddComponent<MeshCollider>(); break;
+            }
+            return go;
         }
 
         // ---- finding ----

@@ -51,7 +51,7 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
             if (source == null)
             {
-                Object copy = (Object)original.MemberwiseClone();
+                Object copy = original.CloneObject();
                 copy.m_destroyed = false;
                 copy.name = original.name + "(Clone)";
                 return copy;
@@ -67,6 +67,10 @@ namespace UnityEngine
             if (parent == null || !parent.gameObject.m_isAsset) clone.EnterScene();
             return original is GameObject ? clone : map[original];
         }
+
+        // A copy of an object that is not part of a GameObject; a kind that holds collections
+        // overrides it to copy them too.
+        internal virtual Object CloneObject() { return (Object)MemberwiseClone(); }
 
         // Unity copies serialized fields; references into the cloned hierarchy point at the clones.
         static void RemapFields(object target, Dictionary<Object, Object> map)

@@ -124,6 +124,7 @@ namespace UnityEngine
 
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
         public bool isVisible { get { return m_enabled && gameObject.activeInHierarchy; } }
+        public bool isPartOfStaticBatch { get { return false; } }
         public bool receiveShadows = true;
         public int lightmapIndex = -1;
         public Vector4 lightmapScaleOffset = new Vector4(1f, 1f, 0f, 0f);
@@ -201,7 +202,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!m_instanced && m_mesh != null) { m_mesh = (Mesh)Instantiate(m_mesh); m_instanced = true; }
+                if (!m_instanced && m_mesh != null) { m_mesh = Instantiate(m_mesh); m_instanced = true; }
                 return m_mesh;
             }
             set { m_mesh = value; m_instanced = true; }
@@ -221,8 +222,9 @@ namespace UnityEngine
         public Vector4[] tangents = new Vector4[0];
         public Vector2[] uv = new Vector2[0];
         public Vector2[] uv2 = new Vector2[0];
+        public Vector2[] uv3 = new Vector2[0];
         public Color[] colors = new Color[0];
-        public int[] triangles = new int[0];
+        List<int[]> m_subMeshes = new List<int[]> { new int[0] };
         public Matrix4x4[] bindposes = new Matrix4x4[0];
         public BoneWeight[] boneWeights = new BoneWeight[0];
         public Bounds bounds;
@@ -230,10 +232,35 @@ namespace UnityEngine
         public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); } }
         public int vertexCount { get { return m_vertices.Length; } }
 
+        // triangles are those of all sub-meshes; setting them makes one sub-mesh.
+        public int[] triangles
+        {
+            get { return m_subMeshes.SelectMany(t => t).ToArray(); }
+            set { m_subMeshes = new List<int[]> { value == null ? new int[0] : (int[])value.Clone() }; }
+        }
+        public int subMeshCount
+        {
+            get { return m_subMeshes.Count; }
+            set { while (m_subMeshes.Count < value) m_subMeshes.Add(new int[0]); if (value >= 1) m_subMeshes.RemoveRange(value, m_subMeshes.Count - value); }
+        }
+        public int[] GetTriangles(int submesh) { return (int[])m_subMeshes[submesh].Clone(); }
+        public void SetTriangles(int[] triangles, int submesh) { m_subMeshes[submesh] = (int[])triangles.Clone(); }
+
+        internal override Object CloneObject()
+        {
+            var copy = (Mesh)base.CloneObject();
+            copy.m_vertices = (Vector3[])m_vertices.Clone();
+            copy.m_subMeshes = m_subMeshes.Select(t => (int[])t.Clone()).ToList();
+            copy.normals = (Vector3[])normals.Clone(); copy.tangents = (Vector4[])tangents.Clone();
+            copy.uv = (Vector2[])uv.Clone(); copy.uv2 = (Vector2[])uv2.Clone(); copy.uv3 = (Vector2[])uv3.Clone();
+            copy.colors = (Color[])colors.Clone(); copy.bindposes = (Matrix4x4[])bindposes.Clone(); copy.boneWeights = (BoneWeight[])boneWeights.Clone();
+            return copy;
+        }
+
         public void Clear()
         {
             m_vertices = new Vector3[0]; normals = new Vector3[0]; tangents = new Vector4[0]; uv = new Vector2[0]; uv2 = new Vector2[0];
-            colors = new Color[0]; triangles = new int[0]; boneWeights = new BoneWeight[0];
+            colors = new Color[0]; triangles = new int[0]; boneWeights = new BoneWeight[0]; uv3 = new Vector2[0];
         }
         public void RecalculateBounds()
         {
@@ -245,6 +272,7 @@ namespace UnityEngine
         public void RecalculateNormals()
         {
             var n = new Vector3[m_vertices.Length];
+            int[] triangles = this.triangles;
             for (int i = 0; i + 2 < triangles.Length; i += 3)
             {
                 Vector3 face = Vector3.Cross(m_vertices[triangles[i + 1]] - m_vertices[triangles[i]], m_vertices[triangles[i + 2]] - m_vertices[triangles[i]]);
@@ -291,6 +319,8 @@ namespace UnityEngine
 
         public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
         public Material(Material source) { name = source.name; CopyPropertiesFromMaterial(source); }
+
+        internal override Object CloneObject() { return new Material(this); }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
