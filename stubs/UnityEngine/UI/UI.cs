@@ -105,6 +105,14 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData) { Press(); }
         public virtual void OnSubmit(BaseEventData eventData) { Press(); }
+
+        // As in Unity, a copy does not keep the listeners added at run time.
+        internal override Component CloneFor(GameObject owner)
+        {
+            var copy = (Button)base.CloneFor(owner);
+            copy.m_OnClick = new ButtonClickedEvent();
+            return copy;
+        }
     }
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
@@ -132,14 +140,14 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
+        public bool isOn { get { return m_IsOn; } set { Set(value); } }
 
-        internal void Set(bool value, bool sendCallback)
+        void Set(bool value)
         {
             if (m_IsOn == value) return;
             m_IsOn = value;
             // In a group that may not be all off, the last toggle on stays on.
-            if (m_Group != null && IsActive())
+            if (m_Group != null && m_Group.isActiveAndEnabled && IsActive())
             {
                 if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
                 {
@@ -147,7 +155,7 @@ namespace UnityEngine.UI
                     m_Group.NotifyToggleOn(this);
                 }
             }
-            if (sendCallback) onValueChanged.Invoke(m_IsOn);
+            onValueChanged.Invoke(m_IsOn);
         }
 
         protected override void OnEnable()
@@ -174,12 +182,20 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData) { InternalToggle(); }
         public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
+
+        // As in Unity, a copy does not keep the listeners added at run time.
+        internal override Component CloneFor(GameObject owner)
+        {
+            var copy = (Toggle)base.CloneFor(owner);
+            copy.onValueChanged = new ToggleEvent();
+            return copy;
+        }
     }
 
     public class ToggleGroup : UIBehaviour
     {
         [SerializeField] bool m_AllowSwitchOff;
-        readonly List<Toggle> m_Toggles = new List<Toggle>();
+        List<Toggle> m_Toggles = new List<Toggle>();
 
         public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
 
@@ -194,6 +210,14 @@ namespace UnityEngine.UI
         }
 
         internal bool AnyTogglesOn() { return m_Toggles.Exists(t => t.isOn); }
+
+        // A copy starts with no toggles; its own toggles register when they are enabled.
+        internal override Component CloneFor(GameObject owner)
+        {
+            var copy = (ToggleGroup)base.CloneFor(owner);
+            copy.m_Toggles = new List<Toggle>();
+            return copy;
+        }
     }
 
     public class Slider : Selectable
@@ -221,6 +245,14 @@ namespace UnityEngine.UI
             if (m_Value == newValue) return;
             m_Value = newValue;
             m_OnValueChanged.Invoke(newValue);
+        }
+
+        // As in Unity, a copy does not keep the listeners added at run time.
+        internal override Component CloneFor(GameObject owner)
+        {
+            var copy = (Slider)base.CloneFor(owner);
+            copy.m_OnValueChanged = new SliderEvent();
+            return copy;
         }
     }
 
