@@ -175,6 +175,7 @@ public class SpudPlantGrower : MonoBehaviour
 	{
 		m_plantInfo = DatabaseLoader.SpudPlants.GetAsset(save.PlantID);
 		m_tile = tile;
+		m_transform = transform;
 		
 		m_currentPlantGrowTime = save.CurrentPlantGrowTime;
 		m_targetGrowTime = save.TargetPlantTime;
