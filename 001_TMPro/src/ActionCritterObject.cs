@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using uSequencer;
 
 /**
  * Action object that catches critters.

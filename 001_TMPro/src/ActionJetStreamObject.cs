@@ -1,6 +1,4 @@
 using UnityEngine;
-using uSequencer;
-using RSG;
 
 /**
  * Activates jetstreams.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using uSequencer;
 using Hashtable = System.Collections.Hashtable;
 
 [RequireComponent (typeof (Light))]

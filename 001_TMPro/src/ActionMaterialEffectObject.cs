@@ -1,5 +1,4 @@
 using UnityEngine;
-using uSequencer;
 
 /**
  * Action object that sets a material effect on itself.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.AI;
-using uSequencer;
 
 /**
  * Action object that activates and deactivates a nav mesh obstacle.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using uSequencer;
 
 /**
  * Action object that activates or deactivates a particle system.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Random = UnityEngine.Random;
-using UnityEngine.StaticHelpers;
 
 /// <summary>
 /// Rotates the eyes socket on x to blink at random intervals.

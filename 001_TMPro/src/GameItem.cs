@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Fabric;
-using RSG;
-using FullSerializer;
 
 /// <summary>
 /// Identity is type plus id; quantity is clamped to -1 up to the global item quantity limit on

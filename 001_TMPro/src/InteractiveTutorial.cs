@@ -1,5 +1,3 @@
-using CommonMark;
-using FullSerializer;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using RSG;
 
 public class PartyManager : BaseGameManager {
     private enum PartyControl { Info, PartySetup, AbilitySetup }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SYVETOR;
 using UnityEngine;
 
 public class PauseManager : BaseGameManager

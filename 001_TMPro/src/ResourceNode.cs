@@ -1,5 +1,4 @@
 using UnityEngine;
-using RSG;
 
 /// <summary>
 /// Base class for world spots that keep a state and give out resources.

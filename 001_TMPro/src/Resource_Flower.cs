@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using RSG;
 
 public class Resource_Flower : ResourceNode
 {

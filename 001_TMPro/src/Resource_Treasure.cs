@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using RSG;
 
 public class Resource_Treasure : ActionBaseObject
 {
