@@ -110,7 +110,7 @@ public class AIProgramInstance
 
     List<AbilitySchedule> GetCurrentSchedules()
     {
-        if(m_character.Stance == GameStance.STANCE_RANGED )
+        if(m_character.Stance == BattleCharacter.BattleStance.Ranged )
         {
             return m_program.m_rangedAbilitySchedules;
         }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using StatModSystem;
+using static StatModSystem;
 using UnityEngine;
 
 [Serializable]

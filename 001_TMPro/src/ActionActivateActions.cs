@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Timers;
-using Common.Values;
 
 [System.Serializable]
 [ActionAttribute("Actions/Activate Actions")]

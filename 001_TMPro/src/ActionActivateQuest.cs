@@ -1,4 +1,3 @@
-using Common.Values;
 using UnityEngine;
 
 [ActionAttribute("Quests/Activate Quest", ActionAttribute.ActionType.Normal | ActionAttribute.ActionType.Local | ActionAttribute.ActionType.Sequence)]

@@ -1,4 +1,3 @@
-using Common.Values;
 using UnityEngine;
 
 [ActionAttribute("Map/Activate Warp")]

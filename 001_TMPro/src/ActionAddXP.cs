@@ -1,4 +1,3 @@
-using Common.Values;
 using UnityEngine;
 
 [ActionAttribute("Party/Add XP", ActionAttribute.ActionType.Normal | ActionAttribute.ActionType.Local | ActionAttribute.ActionType.Sequence)]

@@ -1,4 +1,3 @@
-using Common.Values;
 using UnityEngine;
 
 [ActionAttribute("Actor/Attachment", ActionAttribute.ActionType.Normal | ActionAttribute.ActionType.Local | ActionAttribute.ActionType.Sequence)]

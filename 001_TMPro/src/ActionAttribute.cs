@@ -14,15 +14,24 @@ public class ActionAttribute : Attribute
         Normal = 1,
         Local = 2,
         Sequence = 4,
+        Script = 8,
+        Content = 16,
+        Object = 32,
+        Other = 64,
+        Function = 128,
     }
 
     public string namePath { get; private set; }
     public ActionType actionType { get; private set; }
 
+    // The named form: [ActionAttribute(Action = "...", Type = ...)].
+    public string Action { get { return namePath; } set { namePath = value; } }
+    public ActionType Type { get { return actionType; } set { actionType = value; } }
+
     /// <summary>
     /// By default an action is allowed in normal and sequence contexts but not local ones.
     /// </summary>
-    public ActionAttribute(string namePath, ActionType actionType = ActionType.Normal | ActionType.Sequence)
+    public ActionAttribute(string namePath = null, ActionType actionType = ActionType.Normal | ActionType.Sequence)
     {
         this.namePath = namePath;
         this.actionType = actionType;

@@ -1,4 +1,3 @@
-using Common.Values;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -23,9 +23,9 @@ public abstract class BaseSaveObject
 
     public BaseSaveObject() { }
 
-    public BaseSaveObject(bool contentInitialized)
+    public BaseSaveObject(bool saveAttempted)
     {
-        m_hasContent = contentInitialized;
+        m_hasContent = saveAttempted;
     }
 
     #endregion

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using InputManager;
+using static InputManager;
 
 public class BattleControls : MonoBehaviour, IBattlePlayer
 {

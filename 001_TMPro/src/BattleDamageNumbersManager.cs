@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using DarkTonic.PoolBoss;
-using RPGEngine;
 
 /// <summary>
 /// Queues floating combat prompts and shows them one per frame, spacing prompts on the same target

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using DarkTonic.PoolBoss;
-using RPGEngine;
 
 /// <summary>
 /// One pooled floating prompt: moves and fades over about 2 seconds, then despawns itself once both

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using RPGEngine;
 
 /// <summary>
 /// Colour per output type, kept in step with the enum by ValidateLists.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using RPGEngine;
 
 public class BattleSetup : ScriptableObject
 {

@@ -1,4 +1,3 @@
-using FoMEvents;
 using UnityEngine;
 
 /// <summary>

@@ -33,17 +33,17 @@ public class BespokeAI_ValvurIchabo : AIProgramInstance
         
         m_stanceInfo[0].m_PercentInStance = 15;
         m_stanceInfo[0].m_IsValid = true;
-        m_stanceInfo[0].m_Stance = GameStance.STANCE_MELEE;
+        m_stanceInfo[0].m_Stance = BattleCharacter.BattleStance.Melee;
         m_stanceInfo[0].m_StartHealth = 100;
 
         m_stanceInfo[1].m_PercentInStance = 15;
         m_stanceInfo[1].m_IsValid = false;
-        m_stanceInfo[1].m_Stance = GameStance.STANCE_MELEE;
+        m_stanceInfo[1].m_Stance = BattleCharacter.BattleStance.Melee;
         m_stanceInfo[1].m_StartHealth = 0;
 
         m_stanceInfo[2].m_PercentInStance = 100;
         m_stanceInfo[2].m_IsValid = false;
-        m_stanceInfo[2].m_Stance = GameStance.STANCE_MELEE;
+        m_stanceInfo[2].m_Stance = BattleCharacter.BattleStance.Melee;
         m_stanceInfo[2].m_StartHealth = 0;
     }
 
@@ -118,14 +118,14 @@ public class BespokeAI_ValvurIchabo : AIProgramInstance
         // A stance change takes this whole turn, using the ability that matches the target stance.
         if(stance != desiredStance && desiredStance != -1)
         {
-            if(desiredStance == GameStance.STANCE_MELEE)
+            if(desiredStance == BattleCharacter.BattleStance.Melee)
             {
                 AIHeuristics.FitnessAbility fit = new AIHeuristics.FitnessAbility() { character = m_character };
             
                 fit.ability = m_program.GetBespokeAbility("ChangeToNormal");
                 return fit;
             }
-            else if(desiredStance == GameStance.STANCE_RANGED)
+            else if(desiredStance == BattleCharacter.BattleStance.Ranged)
             {
                 AIHeuristics.FitnessAbility fit = new AIHeuristics.FitnessAbility() { character = m_character };
             

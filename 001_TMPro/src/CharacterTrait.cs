@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Stats;
+using static Stats;
 [Serializable]
 public class CharacterRequirements
 {

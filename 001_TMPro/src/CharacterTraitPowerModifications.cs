@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Stats;
+using static Stats;
 
 /// <summary>
 /// Collection of trait power modifiers applied one after another.

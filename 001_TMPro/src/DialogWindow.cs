@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
-using Conversation;
+using static Conversation;
 
 /// <summary>
 /// Drives one dialog box at a time: the state goes Non, then Typing, then Idle, and back to Non

@@ -1,6 +1,4 @@
 using UnityEngine;
-using XmlSerializerExample;
-using JournalFilters;
 
 /// <summary>
 /// A database asset that carries only a description text.

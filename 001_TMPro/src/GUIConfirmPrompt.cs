@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using GUIMode = GUIManager.Mode;
 
 /// <summary>
 /// General use class for confirming intent. Spawn a GUITemplate that will prompt the player to agree to something and wait for their response.

@@ -17,6 +17,8 @@ public class GameStance
 	public List <AbilityInfoStat> equippedAbilityInfos;
 	public List <AbilityInfoStat> learnedAbilities;
 	public const int m_maxEquipped = 8;
+	// The stance after Ranged (0) and Melee (1), see BattleCharacter.BattleStance.
+	public const int STANCE_SUPER = 2;
 
 	/// <summary>
 	/// Keeps positions: an empty equipped slot becomes a null entry in the array.

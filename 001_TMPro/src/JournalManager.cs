@@ -126,7 +126,7 @@ public class JournalManager : BaseGameManager {
 	public void SetState(int stateChainID, int stateID)
 	{
 		StateChain stateChain = DatabaseLoader.GameStates.GetAsset(stateChainID);
-		if (stateChain.m_stateChainType != StateChainType.None)
+		if (stateChain.m_stateChainType != StateChain.StateChainType.Normal)
 		{
 			StateList.State currentState = stateChain.GetState(stateID);
 			if (currentState.m_isJournalState)

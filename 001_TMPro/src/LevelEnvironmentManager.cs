@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AssetUtility;
+using static AssetUtility;
 
 /// <summary>
 /// Collects environment roots and puts walls under a lazily created "Walls" child.

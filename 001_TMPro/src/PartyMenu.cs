@@ -1114,7 +1114,7 @@ public class PartyMenu : MonoBehaviour
             {
                 stanceIndex++;
                 // The stance index runs from 0 to Melee inclusive and wraps at both ends.
-                if (stanceIndex > (int)GameStances.StanceIndex.Melee)
+                if (stanceIndex > BattleCharacter.BattleStance.Melee)
                 {
                     stanceIndex = 0;
                 }
@@ -1124,7 +1124,7 @@ public class PartyMenu : MonoBehaviour
                 stanceIndex--;
                 if (stanceIndex < 0)
                 {
-                    stanceIndex = (int)GameStances.StanceIndex.Melee;
+                    stanceIndex = BattleCharacter.BattleStance.Melee;
                 }
             }
         }
@@ -1722,7 +1722,7 @@ public class PartyMenu : MonoBehaviour
 	public void UpdateAbilityListTemplate(GUITemplate abilityTemplate)
     {
         int stanceCount = currentCharacter.stances.stances.Count;
-        int maxStanceCount = (int)GameStances.StanceIndex.Melee + 1;
+        int maxStanceCount = BattleCharacter.BattleStance.Melee + 1;
 
         Hashtable tableStances = new Hashtable();
 		Hashtable statusTable = new Hashtable();

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using XmlSerializerExample;
-using JournalFilters;
 
 public class StateChain : BaseAsset
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Extensions;
+using static Extensions;
 
 /// <summary>
 /// Sets up a character model's visual parts, animators, audio, emotes and sockets, plus an optional

@@ -1,5 +1,5 @@
 using UnityEngine;
-using UtilityLocalizationData;
+using static UtilityLocalizationData;
 
 /// <summary>
 /// Fast-travel target. It belongs to a map point by ID and leads through a level connection to a

@@ -1,0 +1,11 @@
+/// <summary>
+/// An object that carries a FoMGUID.
+/// </summary>
+public interface IFoMObject
+{
+    bool IsValidID();
+
+    void SetID(FoMGUID fomGUID);
+
+    FoMGUID GetID();
+}

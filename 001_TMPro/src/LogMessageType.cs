@@ -1,0 +1,6 @@
+public enum LogMessageType
+{
+	Message,
+	Warning,
+	Error
+}
