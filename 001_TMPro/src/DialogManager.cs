@@ -225,7 +225,7 @@ public class DialogManager : BaseGameManager
 						{
 							m_actorSpeakers.Add(player);
 						}
-						if(lookAts.m_playerSettings[j].m_action == LookAtSettings.LookAtAction.LookAt)
+						if(lookAts.m_playerSettings[j].m_action == BaseLookSettings.Action.LookAtPlayer)
 						{
 							BaseActor target = GameManager.ActorManager.FindActor(lookAts.m_playerSettings[j].m_targetPlayerID);
 							if(target && !m_actorSpeakers.Contains(target))
@@ -426,7 +426,7 @@ public class DialogManager : BaseGameManager
 			if(player)
 			{
 				BaseActor target = null; 
-				if(lookSettings.m_action == LookAtSettings.LookAtAction.LookAt)
+				if(lookSettings.m_action == BaseLookSettings.Action.LookAtPlayer)
 				{
 					// With no LookAt action, target stays null.
 					target = target = GetSpeaker(lookSettings.m_targetPlayerID);
