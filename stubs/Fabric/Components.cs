@@ -29,6 +29,7 @@ namespace Fabric
 
         public class AudioVoice
         {
+            public AudioSource _audioSource;
             public Component _component;
         }
 

@@ -77,5 +77,6 @@ namespace Rewired
         public int elementIdentifierId { get; set; }
         public ControllerElementType elementType { get; set; }
         public AxisRange axisRange { get; set; }
+        public KeyCode keyCode { get; set; }
     }
 }
