@@ -3,7 +3,8 @@
 // by Time.deltaTime, and every USEventBase below the sequencer (active ones, in FireTime order)
 // gets FireEvent once its FireTime has passed and ProcessEvent(time since firing) while it lasts.
 // At Duration the timeline stops (IsPlaying false) and PlaybackFinished is called once.
-// SkipTimelineTo jumps to a time at once, firing the events it passes.
+// SkipTimelineTo jumps to a time at once: the events it passes over are skipped, not fired, and
+// a jump to Duration finishes the timeline there and then.
 using System.Linq;
 using UnityEngine;
 
@@ -47,26 +48,29 @@ namespace WellFired
 
         public void SkipTimelineTo(float time)
         {
-            MoveTo(time);
+            MoveTo(time, false);
         }
 
         void Update()
         {
-            if (m_playing) MoveTo(m_runningTime + Time.deltaTime);
+            if (m_playing) MoveTo(m_runningTime + Time.deltaTime, true);
         }
 
-        void MoveTo(float time)
+        void MoveTo(float time, bool fire)
         {
             if (m_finished) return;
             m_runningTime = Mathf.Clamp(time, 0f, duration);
             foreach (USEventBase e in GetComponentsInChildren<USEventBase>().OrderBy(e => e.FireTime))
             {
-                if (!e.m_fired && e.FireTime <= m_runningTime)
+                if (e.m_fired || e.FireTime > m_runningTime)
                 {
-                    e.m_fired = true;
-                    e.FireEvent();
+                    if (fire && e.m_fired && m_runningTime <= e.FireTime + e.Duration) e.ProcessEvent(m_runningTime - e.FireTime);
+                    continue;
                 }
-                if (e.m_fired && m_runningTime <= e.FireTime + e.Duration) e.ProcessEvent(m_runningTime - e.FireTime);
+                e.m_fired = true;
+                if (!fire) continue;
+                e.FireEvent();
+                if (m_runningTime <= e.FireTime + e.Duration) e.ProcessEvent(m_runningTime - e.FireTime);
             }
             if (m_runningTime >= duration)
             {
