@@ -1,5 +1,5 @@
 // Plain stand-in for Rewired (input devices): ControlMapper, Rewired's screen for remapping
-// controls. Open shows it (isOpen, isFocused); Close hides it and raises ScreenClosedEvent. It
+// controls. Open shows it (isFocused); Close hides it and raises ScreenClosedEvent. It
 // draws nothing.
 using System;
 using UnityEngine;
@@ -10,7 +10,8 @@ namespace Rewired.UI.ControlMapper
     {
         public event Action ScreenClosedEvent;
 
-        public bool isOpen { get; private set; }
+        private bool isOpen;
+
         public bool isFocused { get { return isOpen; } }
 
         public void Open()
