@@ -195,7 +195,8 @@ public class AbilityComponent
 			Piercing = 1,
 			Slashing = 2,
 			Exploding = 4,
-			Crushing = 8
+			Crushing = 8,
+			All = Piercing | Slashing | Exploding | Crushing
 		}
 
 		public BaseAbility.ModifyStatFormula m_modifyStatFormula;
@@ -276,6 +277,7 @@ public class AbilityComponent
 		[Serializable]
 		public enum StealType
 		{
+			None = 0,
 			Item = 1,
 			Money = 2
 		}

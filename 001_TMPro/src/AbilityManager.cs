@@ -62,7 +62,7 @@ public class AbilityManager : MonoBehaviour
         }
 
         // Ally side comes from the source, so enemy casters look at their own side here.
-        if(ability.side == BaseAbility.TargetSide.Friendly || ability.side == BaseAbility.TargetSide.All || ability.side == BaseAbility.TargetSide.Party)
+        if(ability.side == BaseAbility.TargetSide.Ally || ability.side == BaseAbility.TargetSide.All || ability.side == BaseAbility.TargetSide.Party)
         {
 			List<BattleCharacter> targetCharacters = GameManager.BattleManager.characterManager.GetTargetCharacters(source.AllySide);
 			for(int i = 0; i < targetCharacters.Count; i++){
@@ -120,7 +120,7 @@ public class AbilityManager : MonoBehaviour
 			return targets;
         }
 
-        if (ability.side == BaseAbility.TargetSide.Friendly || ability.side == BaseAbility.TargetSide.All || (ability.side == BaseAbility.TargetSide.Party && ability.TargetPriority == BattleSide.Player)){
+        if (ability.side == BaseAbility.TargetSide.Ally || ability.side == BaseAbility.TargetSide.All || (ability.side == BaseAbility.TargetSide.Party && ability.TargetPriority == BattleSide.Player)){
 			List<BattleCharacter> targetCharacters = GameManager.BattleManager.characterManager.GetTargetCharacters(source.AllySide);
 			for(int i = 0; i < targetCharacters.Count; i++){
 				targets.AddRange(targetCharacters[i].GetCanBeHitTargets(source, ability));
@@ -192,7 +192,7 @@ public class AbilityManager : MonoBehaviour
             all.Add(GetAllValidTargets(source, ability, BattleSide.Enemy));
             all.Add(GetAllValidTargets(source, ability, BattleSide.Player));
         }
-        else if (ability.side == BaseAbility.TargetSide.Friendly)
+        else if (ability.side == BaseAbility.TargetSide.Ally)
         {
             AddGroupToTargets(targets, BattleSide.Player, ability, source);
         }

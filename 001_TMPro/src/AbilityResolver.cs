@@ -365,7 +365,7 @@ public static class AbilityResolver {
                 int random = UnityEngine.Random.Range(0, 2);
                 // Picks one of the two enum values right after Hit. This relies on the enum order
                 // staying fixed.
-                return AnimationManager.GetHitAnimation.Hit + 1 + random;
+                return AnimationManager.GetHitAnimation.None + 1 + random;
             }
             return action.abilityComponent.m_visuals.m_targetHitAnimation;
         }
@@ -488,7 +488,7 @@ public static class AbilityResolver {
     static AbilityResult UpdateTargetOverride(AbilityResult result, AbilityAction action) {
         TargetOverride targetOverride = result.hitCharacter.statuses.GetTargetOverride(result);
         if (targetOverride.m_doOverride) {
-            if (targetOverride.m_type == TargetOverrideSystem.OverrideFormulaTarget.Target) {
+            if (targetOverride.m_type == TargetOverrideSystem.OverrideFormulaTarget.Original) {
                 result.hitCharacter = targetOverride.m_target;
             } else if (targetOverride.m_type == TargetOverrideSystem.OverrideFormulaTarget.Override) {
                 // The new action keeps the original targetsHit, so power splitting stays the same.

@@ -23,7 +23,7 @@ public class ActionAddItem : ActionBase
     {
         if (type == Type.Add)
         {
-            if (itemInfo.type != GameItem.ItemType.None)
+            if (itemInfo.type != InventoryManager.ItemType.Non)
             {
                 GameManager.InventoryManager.AddItem(itemInfo.type, itemInfo.id, itemInfo.Quantity, true);
 

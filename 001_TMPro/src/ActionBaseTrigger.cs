@@ -202,7 +202,7 @@ public abstract class ActionBaseTrigger : SaveStateObject
     /// </summary>
     private void InitTriggerActivate()
     {
-        if( m_pauseLevel != PauseManager.PauseLevel.None )
+        if( m_pauseLevel != PauseManager.PauseLevel.Non )
         {
             GameManager.PauseManager.RegisterPause( m_pauseLevel, this );
         }

@@ -15,7 +15,7 @@ public class ActionNPCConversationTrigger : ActivateBaseTrigger
 
             // Uses the dialog's own prompt text when it has a localized one. Otherwise it falls
             // back to the base text.
-            if(conv != null && conv.m_promptText.m_utilityType != LocalizationManager.UtilityType.NoLocalization)
+            if(conv != null && conv.m_promptText.m_utilityType != LocalizationManager.UtilityType.Non)
             {
                 return new LocalizationInfo(conv.m_promptText);
             }

@@ -31,7 +31,7 @@ public class ActionParticleObject : ActionBaseObject {
         if (particleSystem) {
             // A one-shot Start saves as inactive, so a reload does not replay it; only looping
             // playback is restored.
-            if (particleType == ActionParticle.ParticleType.Start) {
+            if (particleType == ActionParticle.ParticleType.Once) {
                 // Activate and only play once.
                 gameObject.SetActive(true);
 

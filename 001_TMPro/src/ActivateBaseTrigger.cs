@@ -10,7 +10,7 @@ public abstract class ActivateBaseTrigger : ActionBaseTrigger, IActivateTrigger
     public PlayerType m_playerType = PlayerType.Any;
     public List<int> m_playersID = new List<int>();
     public bool m_showPlayerPrompt = false;
-    public PlayerManager.InteractionAnimation interactionType = PlayerManager.InteractionAnimation.None;
+    public PlayerManager.InteractionAnimation interactionType = PlayerManager.InteractionAnimation.Non;
     public bool hidePrompt = false;
     public bool forceInteraction = false;
     public bool m_stopPlayerDuringInteraction = true;
@@ -236,7 +236,7 @@ public abstract class ActivateBaseTrigger : ActionBaseTrigger, IActivateTrigger
         if (!IsActivated)
         {
             // A forced interaction with an animation bypasses all activation checks.
-            if (interactionType != PlayerManager.InteractionAnimation.None && forceInteraction)
+            if (interactionType != PlayerManager.InteractionAnimation.Non && forceInteraction)
             {
                 return true;
             }
@@ -272,7 +272,7 @@ public abstract class ActivateBaseTrigger : ActionBaseTrigger, IActivateTrigger
     {
         // Returns true only when an animation is played. The usePosition flag overrides the
         // position type and always looks at the target.
-        if (interactionType != PlayerManager.InteractionAnimation.None)
+        if (interactionType != PlayerManager.InteractionAnimation.Non)
         {
             if (usePosition)
             {

@@ -180,9 +180,9 @@ public class AnimationManager
 		m_actorGesturesValues = (CutsceneActor.Gestures[])Enum.GetValues(typeof(CutsceneActor.Gestures));
 		for (int i = 0; i < m_actorGesturesValues.Length; ++i)
 		{
-			// None has no entry, and GetAnimation(CutsceneActor.Gestures.None) throws
+			// None has no entry, and GetAnimation(CutsceneActor.Gestures.Non) throws
 			// KeyNotFoundException.
-			if (m_actorGesturesValues[i] == CutsceneActor.Gestures.None)
+			if (m_actorGesturesValues[i] == CutsceneActor.Gestures.Non)
 				continue;
 
 			int triggerHash = GetGestureTriggerhash(m_actorGesturesValues[i]);
@@ -196,7 +196,7 @@ public class AnimationManager
 		m_actorIdlesValues = (CutsceneActor.Idles[])Enum.GetValues(typeof(CutsceneActor.Idles));
 		for (int i = 0; i < m_actorIdlesValues.Length; ++i)
 		{
-			if (m_actorIdlesValues[i] == CutsceneActor.Idles.None)
+			if (m_actorIdlesValues[i] == CutsceneActor.Idles.Non)
 				continue;
 
 			// Actor idles only use the trigger; a state hash of 0 means there is no state to

@@ -3,7 +3,9 @@ public class BaseAbility : BaseIconAsset
     public enum AbilityType
     {
         Ranged = 1,
-        Melee = 2
+        Melee = 2,
+        Physical = 4,
+        Any = Ranged | Melee | Physical
     }
 
     public enum EffectHitType
@@ -26,7 +28,8 @@ public class BaseAbility : BaseIconAsset
         Percentage = 0x20,
         MaxPercentage = 0x40,
         NoSource_Physical = 0x80,
-        NoSource_Magical = 0x100
+        NoSource_Magical = 0x100,
+        All = 0x1FF
     }
 
     public enum ModifyStatFormula

@@ -90,7 +90,7 @@ public class BaseActor : MonoBehaviour {
 	}
 
 	public void PlayActorAction(CutsceneActor.Gestures action) {
-		if (HasValidAnimations && action != CutsceneActor.Gestures.none) {
+		if (HasValidAnimations && action != CutsceneActor.Gestures.Non) {
 			this.VisualCharacter.CharacterAnimators.PlayAnimation(action);
 		}
 	}
@@ -99,7 +99,7 @@ public class BaseActor : MonoBehaviour {
 	/// The handler runs immediately when no animation can play, so callers are always called back.
 	/// </summary>
 	public void PlayActorAction(CutsceneActor.Gestures action, CharacterAnimation.AnimationEvent completeHandler) {
-		if (HasValidAnimations && action != CutsceneActor.Gestures.none) {
+		if (HasValidAnimations && action != CutsceneActor.Gestures.Non) {
 			this.VisualCharacter.CharacterAnimators.PlayAnimation(action);
 			this.VisualCharacter.CharacterAnimators.SubscribeToAnimationCompleteEvent(completeHandler);
 		} else if (completeHandler != null) {
@@ -188,19 +188,19 @@ public class BaseActor : MonoBehaviour {
 	}
 
 	public void ExitBlendNode(CutsceneActor.Gestures action) {
-		if (this.VisualCharacter.CharacterAnimators && action != CutsceneActor.Gestures.none) {
+		if (this.VisualCharacter.CharacterAnimators && action != CutsceneActor.Gestures.Non) {
 			this.VisualCharacter.CharacterAnimators.TriggerExit(action);
 		}
 	}
 
 	public void SetActorIdle(CutsceneActor.Idles idle) {
-		if (idle != CutsceneActor.Idles.none && this.VisualCharacter.CharacterAnimators) {
+		if (idle != CutsceneActor.Idles.Non && this.VisualCharacter.CharacterAnimators) {
 			this.VisualCharacter.CharacterAnimators.SetActorIdle(idle);
 		}
 	}
 
 	public void GoToActorIdle(CutsceneActor.Idles idle) {
-		if (idle != CutsceneActor.Idles.none && this.VisualCharacter.CharacterAnimators) {
+		if (idle != CutsceneActor.Idles.Non && this.VisualCharacter.CharacterAnimators) {
 			this.VisualCharacter.CharacterAnimators.PlayAnimation(idle);
 		}
 	}

@@ -41,6 +41,7 @@ public class BattleEvent
         Stance = 1 << 1,
         Ability = 1 << 2,
         Swap = 1 << 3,
-        Special = 1 << 4
+        Special = 1 << 4,
+        All = Wait | Stance | Ability | Swap | Special
     }
 }

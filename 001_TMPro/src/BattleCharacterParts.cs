@@ -103,7 +103,7 @@ public class BattleCharacterParts : List<BattlePartInfo> {
             if(!this[i].PartInfo.m_individualAnimations) {
                 // Dead parts still receive a normal fall death, so they collapse along with the
                 // body.
-                if(!this[i].Character.IsDead || (hitReaction == AnimationManager.GetHitAnimation.Death_Fall && hitReactionType == AnimationManager.GetHitType.Normal)) {
+                if(!this[i].Character.IsDead || (hitReaction == AnimationManager.GetHitAnimation.Death_Fall && hitReactionType == AnimationManager.GetHitType.Negative)) {
                     this[i].Character.PlayHitReactionAnimation(hitReaction, hitReactionType);
                 }
             }

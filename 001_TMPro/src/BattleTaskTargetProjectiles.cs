@@ -31,7 +31,7 @@ public class BattleTaskTargetProjectiles : BaseBattleTask
                 NewSubTask(projectile);
             }
         }
-        else if (ability.effectHitType == BaseAbility.EffectHitType.Group)
+        else if (ability.effectHitType == BaseAbility.EffectHitType.Global)
         {
             Vector3 rockTarget = GetGlobalTargetPosition();
 

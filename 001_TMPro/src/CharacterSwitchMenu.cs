@@ -21,7 +21,7 @@ public class CharacterSwitchMenu : Menu
 
     private void Awake()
     {
-        if(GameManager.InputManager.ActiveInputSystem == InputManager.InputSystem.Mouse)
+        if(GameManager.InputManager.ActiveInputSystem == InputManager.InputSystem.KeyboardMouse)
         {
             m_mode = InputManager.Mode.Menu;
         }

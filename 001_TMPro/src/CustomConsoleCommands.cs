@@ -185,7 +185,7 @@ public class CustomConsoleCommands : UnityEngine.MonoBehaviour
             BaseItem possibleItem = null;
             // Searches every item type from Non to Lore in enum order, adds one of the first exact
             // name match (ignoring case), then stops.
-            for(InventoryManager.ItemType i = InventoryManager.ItemType.Non; i <= InventoryManager.ItemType.Lore; i++){
+            for(InventoryManager.ItemType i = InventoryManager.ItemType.Non; i <= InventoryManager.ItemType.Rune; i++){
                 possibleItem = DatabaseItems.ItemList(i).assets.Find(x => x.Name.ToLower() == itemName) as BaseItem;
                 if(possibleItem != null){
                     GameManager.InventoryManager.AddItem(i, possibleItem.ID, 1, true, InventoryManager.InventoryType.Current);

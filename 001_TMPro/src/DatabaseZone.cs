@@ -11,6 +11,7 @@ public class DatabaseZone : BaseAsset
     /// </summary>
     public enum ZoneTrait
     {
+        None        = 0,
         Temperate   = 1 << 0,
         Cold        = 1 << 1,
         Warm        = 1 << 2,

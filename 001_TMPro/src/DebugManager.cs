@@ -1077,6 +1077,7 @@ public class DebugManager : BaseGameManager
 		/// </summary>
 		public enum BattleModes
 		{
+			None = 0,
 			Stats = 1,
 			Immune,
 			Statuses = 4,

@@ -18,7 +18,8 @@ public class EmoteSystem : MonoBehaviour {
 		Disgusted,
 		Afraid,
 		Sad,
-		Suprised
+		Suprised,
+		NUM_EMOTE_TYPES
 	}
 
 	private DatabaseCharacter m_character;
@@ -30,6 +31,7 @@ public class EmoteSystem : MonoBehaviour {
 
 	public enum Emoting
 	{
+		None = 0,
 		Animation = 1,
 		Texture = 2
 	}

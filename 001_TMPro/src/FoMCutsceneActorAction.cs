@@ -189,7 +189,7 @@ public class FoMCutsceneActorAction : FoMCutsceneActorEvent
             BaseActor target = null;
             // For TargetingActor, m_targetActorNode must be assigned; every other look action
             // passes a null target.
-            if (m_lookSettings.m_action == BaseLookSettings.Action.TargetingActor)
+            if (m_lookSettings.m_action == BaseLookSettings.Action.LookAtPlayer)
             {
                 target = m_lookSettings.m_targetActorNode.Actor;
             }

@@ -167,6 +167,7 @@ public class FoMPlatformSettings : ScriptableObject
     /// </summary>
     public enum Platforms
     {
+        None = -1,
         Common = 0,
         XboxOne = 4,
         PS4 = 5,

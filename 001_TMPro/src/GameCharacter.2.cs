@@ -11,7 +11,8 @@ public class GameCharacter
         Ally = 1,
         Enemy = 2,
         Friend = 4,
-        Self = 8
+        Self = 8,
+        Any = Ally | Enemy | Friend | Self
     }
 
     public class GameInventory
@@ -2164,7 +2165,7 @@ public class GameCharacter
     private int GetBattleBond( BaseAbility ability, int success )
     {
         int generation = 0;
-        if ( ability.m_battleBondGeneration.m_generationType != BattleBondGeneration.GenerationType.NotGenerated )
+        if ( ability.m_battleBondGeneration.m_generationType != BattleBondGeneration.GenerationType.None )
         {
             generation = ability.m_battleBondGeneration.m_generationValue;
             if ( ability.m_battleBondGeneration.m_generationType == BattleBondGeneration.GenerationType.BasedOnSuccess )

@@ -66,7 +66,7 @@ public class GameItem
     {
         get
         {
-            if (type != InventoryManager.ItemType.None)
+            if (type != InventoryManager.ItemType.Non)
             {
                 databaseItem = DatabaseItems.GetItem(type, id);
             }
@@ -107,7 +107,7 @@ public class GameItem
 
     public bool HasItem()
     {
-        return (type != InventoryManager.ItemType.None && !FoMGUID.IsEmpty (id) && Quantity > 0);
+        return (type != InventoryManager.ItemType.Non && !FoMGUID.IsEmpty (id) && Quantity > 0);
     }
 
     /// <summary>

@@ -87,7 +87,7 @@ public class GameItemRequirement : BaseRequirement
     /// </summary>
     public override string ToString()
     {
-        if (itemInfo.type != ItemInfo.Type.None)
+        if (itemInfo.type != InventoryManager.ItemType.Non)
         {
             BaseItem baseItem = DatabaseItems.GetItem(itemInfo.type, itemInfo.id);
 

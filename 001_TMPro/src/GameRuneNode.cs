@@ -7,6 +7,7 @@ public class GameRuneNode
     /// </summary>
     public enum RuneType
     {
+        Broken = 0,
         Ability = 1,
         Perk = 2,
         Stat = 4,

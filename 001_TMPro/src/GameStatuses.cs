@@ -882,7 +882,7 @@ public class GameStatuses
 		/// </summary>
 		public void Apply(ActiveStatus status)
 		{
-			if (animationSpeed == AnimationManager.AnimationSpeed.Non && status.animationSpeed != AnimationManager.AnimationSpeed.Non)
+			if (animationSpeed == AnimationManager.AnimationSpeed.None && status.animationSpeed != AnimationManager.AnimationSpeed.None)
 				animationSpeed = status.animationSpeed;
 
 			if (idleAnimation == AnimationManager.AnimationIdleType.None && status.animationIdleType != AnimationManager.AnimationIdleType.None)

@@ -198,7 +198,7 @@ public class InventoryManager : BaseGameManager
                     {
                         ConsumableItem cItem = baseItem as ConsumableItem;
                         BaseAbility ability = DatabaseLoader.Abilities.GetAsset(cItem.abilityID);
-                        if (ability.side == BaseAbility.TargetSide.Friendly)
+                        if (ability.side == BaseAbility.TargetSide.Ally)
                         {
                             if (GUILayout.Button(baseItem.Name))
                             {

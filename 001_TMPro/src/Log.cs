@@ -27,7 +27,8 @@ public enum LogSource
 	Quests,
 	SaveLoad,
 	Scaler,
-	Scenario
+	Scenario,
+	Menu
 }
 
 public class Log

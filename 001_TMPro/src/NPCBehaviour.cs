@@ -942,7 +942,7 @@ public class NPCBehaviour : MonoBehaviour
             actors.Add(m_parentBehaviour.NPC.m_entity);
             GameManager.ActorManager.SetSpecifiedActors(actors);
 
-            if(m_type == DatabaseNPC.NPCDialog.Type.NPC_Dialog)
+            if(m_type == DatabaseNPC.NPCDialog.Type.Conversation)
             {
                 // The conversation's completion calls Exit, which finishes the talk behaviour and
                 // fires the registered action handler.

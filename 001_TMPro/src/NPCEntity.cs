@@ -74,7 +74,7 @@ public class NPCEntity : ActorController, ActionManager.IActivateAction
 			{
 				// Dialog types other than Sequence and Activator do nothing here, and the handler
 				// is then never called.
-				if (npcDialog.m_type == DatabaseNPC.NPCDialog.Type.Sequence)
+				if (npcDialog.m_type == DatabaseNPC.NPCDialog.Type.Conversation)
 				{
 					GameManager.DialogManager.ActivateSequenceConversation(npcDialog.conversationID, actionCompletedHandler);
 				}

@@ -2254,7 +2254,7 @@ public class PartyMenu : MonoBehaviour
             if (swapCharacterTo == null)
             {
                 SlotManager.Slots newSlot = GameManager.PartyManager.GetSlotAtIndex(index);
-                if (newSlot != SlotManager.Slots.SlotA)
+                if (newSlot != SlotManager.Slots.Front_Far_Left)
                 {
                     GameManager.PartyManager.SetCharacterAtSlot(swapCharacter, newSlot);
                     GameManager.GUIManager.guiAudio.PlayAudio(GUIAudio.AudioType.Selection_Confirm);
@@ -2272,7 +2272,7 @@ public class PartyMenu : MonoBehaviour
                 GameManager.GUIManager.guiAudio.PlayAudio(GUIAudio.AudioType.Selection_Confirm);
 				// If the leading character was swapped out and that character is the one shown on
 				// screen, the visible player switches to the character who took its place.
-				if (swapCharacter.slot == SlotManager.Slots.SlotA &&
+				if (swapCharacter.slot == SlotManager.Slots.Front_Far_Left &&
 					FoMGUID.IsID(GameManager.PlayerManager.m_currentVisualCharacter.ID, swapCharacter.character.visualActor))
 				{
 					charactersInMenu = GameManager.PartyManager.GetOrderedMainParty();
@@ -2470,7 +2470,7 @@ public class PartyMenu : MonoBehaviour
     {
         if (GameManager.CanQuit())
         {
-			int exitSystemMessage = (int)UtilityTextManager.UtilityType.SystemMessage_ExitGame;
+			int exitSystemMessage = (int)UtilityTextManager.UtilityType.SystemMessage_QuitGame;
 			int yes = (int)UtilityTextManager.UtilityType.Prompt_Yes;
 
 			BasicConfirmPrompt.OpenDialog(

@@ -13,7 +13,9 @@ public class PauseManager : BaseGameManager
 		Soft,
 		Normal,
 		Solid,
-		Time
+		Time,
+		Cutscene,
+		Never
 	}
 
 	private class PauseGroup

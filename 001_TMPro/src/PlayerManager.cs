@@ -691,7 +691,7 @@ public class PlayerManager : BaseGameManager
 			var crystalItem = DatabaseLoader.GlobalSettings.playerSettings.m_crystalItem;
 			// When no crystal item is configured (null or NONE type), any character flagged
 			// m_hasCrystal carries the crystal without needing the item in the inventory.
-			if (crystalItem != null && crystalItem.type != InventoryManager.ItemType.NONE)
+			if (crystalItem != null && crystalItem.type != InventoryManager.ItemType.Non)
 			{
 				if (GameManager.InventoryManager.GetItemQuantity(crystalItem.type, crystalItem.id) > 0)
 				{

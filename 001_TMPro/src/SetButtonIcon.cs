@@ -110,7 +110,7 @@ public class SetButtonIcon : MonoBehaviour
     public void SetButton(InputManager.ButtonType type)
     {
         // NoButton is ignored, and the current button and icon stay as they are.
-        if (type != InputManager.ButtonType.NoButton)
+        if (type != (InputManager.ButtonType)(-1))
         {
             buttonType = type;
 

@@ -15,7 +15,7 @@ public class SocialState_Gameplay : SocialSystemState
     protected override void OnStateEnter()
     {
         // The input handler is pushed at priority 75.
-        GameManager.InputManager.PushInputHandler(HandleInput, 75, InputManager.Mode.Any);
+        GameManager.InputManager.PushInputHandler(HandleInput, 75, GameManager.InputManager.AnyMode);
         RegisterToSuspendEvent(OnSuspend);
         RegisterToLostFocusEvent(OnSuspend);
         RegisterToUserSignedOutEvent(UserSignedOut);

@@ -26,7 +26,8 @@ public class Stats {
 
     public enum Range {
         Current,
-        Normal
+        Normal,
+        Max
     }
 
     [Serializable]
