@@ -7,20 +7,14 @@ using UnityEngine;
 public abstract class BaseItem : BaseIconAsset
 {
     /// <summary>
-    /// Kinds of item; Null is the empty kind, the rest follow the inventory's item types.
+    /// Item type values as items name them; the kinds themselves are InventoryManager.ItemType.
     /// </summary>
-    public enum Types
+    public static class Types
     {
-        Null,
-        Ammo,
-        SpudSeed,
-        Weapon,
-        Gear,
-        Quest,
-        Consumable,
-        Material,
-        Recipe,
-        Rune
+        /// <summary>
+        /// The empty item type (no item).
+        /// </summary>
+        public const InventoryManager.ItemType Null = default(InventoryManager.ItemType);
     }
 
     /// <summary>
