@@ -52,6 +52,16 @@ public class AchievementsManager : BaseGameManager
     /// </summary>
     public Dictionary<ProgressAchievement, float> ProgressAchievements { get { return m_progressAchievements; } }
 
+    /// <summary>
+    /// Every achievement is listed (locked, at 0) from the start, before a game is loaded.
+    /// </summary>
+    public override void Build()
+    {
+        base.Build();
+
+        Clear();
+    }
+
     public override void InitLoad()
     {
         base.InitLoad();

@@ -89,13 +89,11 @@ public class CharacterAnimation : MonoBehaviour
 	#region Playing
 
 	/// <summary>
-	/// Starts a one-shot clip; any clip still running is completed first so its waiters are not
-	/// left hanging.
+	/// Starts a one-shot clip. A clip still running is cut off: its waiters are carried over and
+	/// called when the new clip reaches the same points.
 	/// </summary>
 	public void PlayAnimation(int state, int trigger)
 	{
-		FinishPlaying();
-
 		SetTrigger(trigger);
 		BeginPlay(PlayState.Clip);
 	}
@@ -125,8 +123,6 @@ public class CharacterAnimation : MonoBehaviour
 	/// </summary>
 	public void TransitionTo(CharacterWeaponSets.WeaponSet currentWeaponSet, CharacterWeaponSets.WeaponSet newWeaponSet, AnimationManager.AnimationIdleType currentIdle, RuntimeAnimatorController runtimeAnimatorController)
 	{
-		FinishPlaying();
-
 		SetController(runtimeAnimatorController);
 		SetTrigger(AnimationManager.GetWeaponTransitionFrom(currentWeaponSet.WeaponType).triggerHash);
 
@@ -337,8 +333,8 @@ public class CharacterAnimation : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ends what is playing: a hit point not yet reached is reached first, then the completion
-	/// events fire in order and the one-shot handlers are cleared.
+	/// Ends what is playing: a hit point not yet reached is reached first (it always is by the
+	/// end), then the completion events fire in order and the one-shot handlers are cleared.
 	/// </summary>
 	void FinishPlaying()
 	{

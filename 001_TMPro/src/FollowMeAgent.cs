@@ -5,7 +5,6 @@ using UnityEngine;
 /// Makes a critter lead the player along a route (the children of a waypoint root): it walks on
 /// to the next waypoint once it has arrived and the player has come within m_waitDistance.
 /// </summary>
-[RequireComponent(typeof(BaseCritter))]
 public class FollowMeAgent : MonoBehaviour
 {
     [SerializeField]
