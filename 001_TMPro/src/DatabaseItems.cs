@@ -46,7 +46,8 @@ public static class DatabaseItems
 
     /// <summary>
     /// The list of one inventory type, always built with the type's own item class so it is the
-    /// same cached list ItemList&lt;T&gt; returns. Null for the empty type.
+    /// same cached list ItemList&lt;T&gt; returns. A type without an item class (the empty type)
+    /// gets the untyped list of its folder, which holds no items.
     /// </summary>
     public static IDList ItemList(InventoryManager.ItemType type)
     {
@@ -62,7 +63,7 @@ public static class DatabaseItems
             case InventoryManager.ItemType.Recipe: return ItemList<CraftingRecipe>();
             case InventoryManager.ItemType.Rune: return ItemList<RuneItem>();
         }
-        return null;
+        return DatabaseLoader.GetList(DatabasePaths.itemsPath + type + "/");
     }
 
     /// <summary>
@@ -78,11 +79,6 @@ public static class DatabaseItems
     /// </summary>
     public static BaseItem GetItem(InventoryManager.ItemType type, int id)
     {
-        IDList list = ItemList(type);
-        if (list == null)
-        {
-            return null;
-        }
-        return list.GetAsset(id) as BaseItem;
+        return ItemList(type).GetAsset(id) as BaseItem;
     }
 }
