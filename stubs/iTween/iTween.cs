@@ -44,7 +44,7 @@ public class iTween : MonoBehaviour
     float m_time, m_delay, m_runningTime, m_percentage;
     EaseType m_easeType;
     LoopType m_loopType;
-    bool m_isLocal, m_started, m_running, m_reverse, m_stopped, m_by;
+    bool m_isLocal, m_begun, m_running, m_reverse, m_stopped, m_by;
 
     // Start and end of the tweened quantity: a position, Euler angles, a scale, a colour (as
     // r,g,b,a) or a value (a float is kept in x).
@@ -170,7 +170,7 @@ public class iTween : MonoBehaviour
     void Update()
     {
         if (m_stopped) return;
-        if (!m_started)
+        if (!m_begun)
         {
             if (m_delay > 0f) { m_delay -= Time.deltaTime; return; }
             Begin();
@@ -189,7 +189,7 @@ public class iTween : MonoBehaviour
 
     void Begin()
     {
-        m_started = true;
+        m_begun = true;
         m_running = true;
         if (m_kind != Kind.Value)
             foreach (iTween other in GetComponents<iTween>())
