@@ -7,7 +7,7 @@ public class ActionCameraEffect : ActionBase
   {
     // Only the second callback is supplied, and that one ends the action. The effect's first
     // callback is left null.
-    GameManager.CameraEffectsManager.Activate(this.effect, (CameraEffectsManager.EffectFinished) null, new CameraEffectsManager.EffectFinished(this.EffectComplete));
+    GameManager.CameraEffectsManager.Activate(this.effect, (CameraEffectsManager.EffectClimax) null, new CameraEffectsManager.EffectFinished(this.EffectComplete));
   }
 
   private void EffectComplete()

@@ -245,7 +245,7 @@ public class ActionManager : BaseGameManager
         }
     }
 
-    public bool ActivateActivator(int activatorID, ActionCompleted actionCompletedHandler)
+    public bool ActivateActivator(int activatorID, ActionCompleted actionCompletedHandler = null)
     {
         List<int> ids = new List<int>();
         ids.Add(activatorID);
@@ -253,7 +253,7 @@ public class ActionManager : BaseGameManager
         return ActivateActivators(ids, actionCompletedHandler);
     }
 
-    public bool ActivateActivators(List<int> activatorIDs, ActionCompleted actionCompletedHandler)
+    public bool ActivateActivators(List<int> activatorIDs, ActionCompleted actionCompletedHandler = null)
     {
         List<BaseAction> activators = GameManager.LevelManager.GetCurrentLevel().ActionManager.GetActivators(activatorIDs);
 

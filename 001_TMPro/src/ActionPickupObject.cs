@@ -21,7 +21,7 @@ public class ActionPickupObject : ActionActivateTrigger
 
         if (includeNotification)
         {
-            GameManager.TextWindowManager.ShowItemPickedUpText(pickupItem);
+            GameManager.TextWindowManager.ShowItemPickedUpText(pickupItem, null);
         }
 
         // Saves before the object is deactivated.

@@ -40,7 +40,7 @@ public class ActionSavepointObject : ActionBaseObject {
         // The active indicators only turn on when the connector exists and reports a valid
         // destination.
         if (CanWarp())
-            m_activeIndicators.TurnOn();
+            m_activeIndicators.TurnOn(true);
     }
 
     protected override void ActivateChild() {

@@ -25,7 +25,7 @@ public class ActionTreasureMap : ActionBase
             
             for (int i = 0; i < points.Count; i++)
             {
-                if (points[i].m_type == WarpManager.MapWarpType.Serpix &&
+                if (points[i].m_type == WarpManager.MapWarpEntry.Type.Map &&
                     points[i].MapPoint.MapPoint.ID == map.MapPointID)
                 {
                     index = i;

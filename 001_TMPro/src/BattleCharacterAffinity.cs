@@ -22,7 +22,7 @@ public class BattleCharacterAffinity
     {
         if (m_affinities.TryGetValue(character, out Stats.CharacterStatSystem.CharacterAffinity affinity))
         {
-            return affinity.GetStat(Stats.GetStatRef(type));
+            return affinity.GetStat(Stats.GetStatRef(type), Stats.Range.Current);
         }
 
         return defaultAffinity;
@@ -38,7 +38,7 @@ public class BattleCharacterAffinity
             m_affinities[character] = affinity;
         }
 
-        affinity.ModStat(Stats.GetStatRef(type), value);
+        affinity.ModStat(Stats.GetStatRef(type), value, Stats.Range.Current);
     }
 
     public List<CharacterAffinityPair> CompileAffinityList(Stats.CharacterAffinity.Types type)
@@ -46,7 +46,7 @@ public class BattleCharacterAffinity
         List<CharacterAffinityPair> characters = new List<CharacterAffinityPair>();
         foreach (var keyPair in m_affinities)
         {
-            characters.Add(new CharacterAffinityPair(keyPair.Key, keyPair.Value.GetStat(Stats.GetStatRef(type))));
+            characters.Add(new CharacterAffinityPair(keyPair.Key, keyPair.Value.GetStat(Stats.GetStatRef(type), Stats.Range.Current)));
         }
 
         // Ascending order, so the lowest affinity comes first and the highest last.

@@ -187,7 +187,7 @@ public class BattleDamageNumbersManager : MonoBehaviour
             for (int i = 0; i < result.m_abilityImmunities.Count; i++)
             {
                 // The immunity value is cast to int before the affinity lookup.
-                var trait = Stats.AbilityAffinity.GetAttackAbility((int)result.m_abilityImmunities[i]);
+                var trait = Stats.AbilityAffinity.GetAttackAbility(result.m_abilityImmunities[i]);
                 this.SpawnText(target, BattleOutput.OutputType.Trait_Immune, BattleDamagePrompt.MovementType.Pop, UtilityTextManager.UtilityType.Trait_Immune, trait);
             }
 

@@ -132,7 +132,7 @@ public class BattleEditor : MonoBehaviour
 
         for(int i = 0; i < slots.Count; i++)
         {
-            if(slots[i].side == focusSide)
+            if(slots[i].side == (BattleSide)focusSide)
             {
                 matching.Add(slots[i]);
             }
@@ -145,7 +145,7 @@ public class BattleEditor : MonoBehaviour
     {
         for(int i = 0; i < slots.Count; i++)
         {
-            if(slots[i].side == focusSide && slots[i].slot == focusSlot)
+            if(slots[i].side == (BattleSide)focusSide && slots[i].slot == focusSlot)
             {
                 return slots[i];
             }

@@ -133,7 +133,7 @@ public class BattleTaskResult : BaseBattleTask
         if( result.abilityComponent != null )
         {
             // Dialog actions are queued on the turn manager rather than run inside this task.
-            if( result.abilityComponent.m_dialogSelection.m_action != DialogSelection.DialogAction.None )
+            if( result.abilityComponent.m_dialogSelection.m_action != DialogSelection.Action.Non )
             {
                 GameManager.BattleManager.turnManager.AddAction( new BattleActionDialog( result.abilityComponent.m_dialogSelection ) );
             }

@@ -97,7 +97,7 @@ public class BestiaryVisualManager : BaseGameManager
 		this.m_currentYIndex = 0;
 		this.m_currentSection = BestiaryVisualManager.Section.Enemies;
 		this.Select();
-		BaseGameManager.GameManager.CameraManager.PauseCamera();
+		GameManager.CameraManager.PauseCamera();
 		this.m_gridCamera.enabled = true;
 		this.m_active = true;
 		this.UpdatePosition(false);
@@ -144,7 +144,7 @@ public class BestiaryVisualManager : BaseGameManager
 						this.m_bossGrid[k][i].SetVisualRune(this.CreateRune());
 						// Bosses are built from a single ID, so the new check goes straight to
 						// NewEntryManager with that ID.
-						if (BaseGameManager.GameManager.NewEntryManager.IsEnemyNew(this.m_bossGrid[k][i].Character.ID))
+						if (GameManager.NewEntryManager.IsEnemyNew(this.m_bossGrid[k][i].Character.ID))
 						{
 							this.m_bossGrid[k][i].SetNew(this.m_newIndicatorPrefab, this.m_newEntriesRoot, this.m_gridCamera);
 						}
@@ -401,21 +401,21 @@ public class BestiaryVisualManager : BaseGameManager
 	{
 		this.UnSelect();
 		this.m_active = false;
-		BaseGameManager.GameManager.CameraManager.UnPauseCamera();
+		GameManager.CameraManager.UnPauseCamera();
 		this.m_gridCamera.enabled = false;
-		BaseGameManager.GameManager.GUIManager.guiAudio.PlayAudio(GUIAudio.AudioType.Menu_Back);
+		GameManager.GUIManager.guiAudio.PlayAudio(GUIAudio.AudioType.Menu_Back);
 	}
 
 	private void Cancel()
 	{
 		this.EndBestiary();
-		BaseGameManager.GameManager.GUIManager.GetPartyMenu().SetMode(MenuMode.Party);
+		GameManager.GUIManager.GetPartyMenu().SetMode(MenuMode.Party);
 	}
 
 	private void Exit()
 	{
 		this.EndBestiary();
-		BaseGameManager.GameManager.GUIManager.GetPartyMenu().Close();
+		GameManager.GUIManager.GetPartyMenu().Close();
 	}
 
 	private void UnSelect()
@@ -424,7 +424,7 @@ public class BestiaryVisualManager : BaseGameManager
 		// both in NewEntryManager and on screen.
 		if (this.m_currentSelected.HasRune)
 		{
-			BaseGameManager.GameManager.NewEntryManager.UnSetEnemy(this.m_currentSelected.Character.ID);
+			GameManager.NewEntryManager.UnSetEnemy(this.m_currentSelected.Character.ID);
 			this.m_currentSelected.UnSetNew();
 		}
 		this.m_currentSelected.Node.UnSelect();
@@ -552,11 +552,11 @@ public class BestiaryVisualManager : BaseGameManager
 		{
 			// Records a death for the main ID of each enemy entry and for each boss, which makes
 			// Exists true for all of them on the next refresh.
-			BaseGameManager.GameManager.StatisticsManager.EnemyDeath(DatabaseLoader.PlayerCharacters.GetAsset(achievementSettings.m_enemies[i].GetMainID()));
+			GameManager.StatisticsManager.EnemyDeath(DatabaseLoader.PlayerCharacters.GetAsset(achievementSettings.m_enemies[i].GetMainID()));
 		}
 		for (int j = 0; j < achievementSettings.m_bosses.Count; j++)
 		{
-			BaseGameManager.GameManager.StatisticsManager.EnemyDeath(DatabaseLoader.PlayerCharacters.GetAsset(achievementSettings.m_bosses[j]));
+			GameManager.StatisticsManager.EnemyDeath(DatabaseLoader.PlayerCharacters.GetAsset(achievementSettings.m_bosses[j]));
 		}
 	}
 
@@ -631,7 +631,7 @@ public class BestiaryVisualManager : BaseGameManager
 				// The entry counts as discovered once any of its character IDs has been defeated.
 				for (int i = 0; i < this.m_entry.Count; i++)
 				{
-					if (BaseGameManager.GameManager.StatisticsManager.GameProgress.EnemiesDefeated.Contains(this.m_entry[i]))
+					if (GameManager.StatisticsManager.GameProgress.EnemiesDefeated.Contains(this.m_entry[i]))
 					{
 						return true;
 					}
@@ -702,7 +702,7 @@ public class BestiaryVisualManager : BaseGameManager
 		{
 			for (int i = 0; i < this.m_entry.Count; i++)
 			{
-				if (BaseGameManager.GameManager.NewEntryManager.IsEnemyNew(this.m_entry[i]))
+				if (GameManager.NewEntryManager.IsEnemyNew(this.m_entry[i]))
 				{
 					return true;
 				}

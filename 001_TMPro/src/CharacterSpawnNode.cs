@@ -38,7 +38,7 @@ public class CharacterSpawnNode : NPCSpawner
 		}
 		// Only characters currently in the party appear, and never the one whose visuals the
 		// player is using, so the player's own character is not duplicated.
-		if (!base.GameManager.PartyManager.HasCharacter(this.m_characterID))
+		if (!GameManager.PartyManager.HasCharacter(this.m_characterID))
 		{
 			return;
 		}
@@ -46,7 +46,7 @@ public class CharacterSpawnNode : NPCSpawner
 		{
 			return;
 		}
-		if (base.GameManager.PlayerManager.IsPlayer(this.VisualID))
+		if (GameManager.PlayerManager.IsPlayer(this.VisualID))
 		{
 			return;
 		}
@@ -66,7 +66,7 @@ public class CharacterSpawnNode : NPCSpawner
 		{
 			return;
 		}
-		if (!base.GameManager.PartyManager.HasCharacter(this.m_characterID))
+		if (!GameManager.PartyManager.HasCharacter(this.m_characterID))
 		{
 			return;
 		}
@@ -74,7 +74,7 @@ public class CharacterSpawnNode : NPCSpawner
 		{
 			return;
 		}
-		if (base.GameManager.PlayerManager.IsPlayer(this.VisualID))
+		if (GameManager.PlayerManager.IsPlayer(this.VisualID))
 		{
 			return;
 		}

@@ -20,4 +20,32 @@ public static class Extensions
 
         return null;
     }
+
+    /// <summary>
+    /// Flag tests on int-backed enums, as in BitmaskHelper.
+    /// </summary>
+    public static bool IsSet<T>(this T flags, T flag) where T : struct, System.Enum
+    {
+        return BitmaskHelper.IsSet(flags, flag);
+    }
+
+    public static bool IsAnySet<T>(this T flags, T checkFlags) where T : struct, System.Enum
+    {
+        return BitmaskHelper.IsAnySet(flags, checkFlags);
+    }
+
+    public static bool IsAllSet<T>(this T flags, T checkFlags) where T : struct, System.Enum
+    {
+        return BitmaskHelper.IsAllSet(flags, checkFlags);
+    }
+
+    public static T Set<T>(this T flags, T flag) where T : struct, System.Enum
+    {
+        return BitmaskHelper.Set(flags, flag);
+    }
+
+    public static bool IsID(this int sourceID, int targetID)
+    {
+        return FoMGUID.IsID(sourceID, targetID);
+    }
 }

@@ -773,7 +773,7 @@ public class GameManager : MonoBehaviour
         {
             if (!PartyManager.HasCharacter(DatabaseLoader.AchievementSettings.m_partyCharacters[i]))
             {
-                PartyManager.AddPartyMember(DatabaseLoader.AchievementSettings.m_partyCharacters[i]);
+                PartyManager.AddPartyMember(DatabaseLoader.AchievementSettings.m_partyCharacters[i], BattleCharacter.BattleStance.Melee);
             }
         }
 
@@ -977,7 +977,7 @@ public class GameManager : MonoBehaviour
         PauseManager.RegisterUnPause(this);
         // The player is activated and faded in here only when the level ran no auto-triggers or no
         // sequence is running. Otherwise the running sequence is left to bring the player in.
-        if (!LevelManager.GetCurrentLevel().ActionManager.DoAutoTriggers() || ActionManager.CurrentSequenceType == ActionManager.SequenceType.None)
+        if (!LevelManager.GetCurrentLevel().ActionManager.DoAutoTriggers() || ActionManager.CurrentSequenceType == ActionActivateMultipleActions.ActivationSequence.Instant)
         {
             CameraEffectsManager.Fade.FadeInScreen(0.5f);
             ActivatePlayerAfterLoad();

@@ -370,7 +370,7 @@ public class GameStatuses
 		return mods;
 	}
 
-	public bool IsRestricted(BaseStatus.Restrictions restriction, bool permanently)
+	public bool IsRestricted(BaseStatus.Restrictions restriction, bool permanently = false)
 	{
 		for (int i = 0; i < m_activeStatuses.Count; ++i)
 		{
@@ -387,7 +387,7 @@ public class GameStatuses
 		return false;
 	}
 
-	public bool TotalRestriction(bool permanently)
+	public bool TotalRestriction(bool permanently = false)
 	{
 		// Every value of the Restrictions enum must be restricted. If the enum has a zero value,
 		// IsRestricted always matches it for any status, and so that value cannot fail when any

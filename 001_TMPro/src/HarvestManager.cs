@@ -167,7 +167,7 @@ public class HarvestManager : BaseGameManager
         {
             // The seed is planted only if one was taken from the inventory, but the state and GUI
             // refresh either way so a failed plant still closes planting mode.
-            if (GameManager.InventoryManager.RemoveItem(InventoryManager.ItemType.SpudSeed, seedID))
+            if (GameManager.InventoryManager.RemoveItem(InventoryManager.ItemType.SpudSeed, seedID, 1))
             {
                 m_currentTile.PlantSeed(seedID);
 

@@ -14,6 +14,7 @@ public class InputManager : BaseGameManager
 	public enum Mode		{ Menu, Overworld, Battle }
 	public enum InputState	{ Normal, Remapping }
 	public enum ControlType { Button, Axis }
+	public enum InputPriority { Debug = 100 }
 
 	public enum AxisType	{ Horizontal, Vertical, Right_Horizontal, Right_Vertical }
 	public enum ButtonType	{ Left, Right, Up, Down, Action, Menu, Cancel, AltAction, 

@@ -126,7 +126,7 @@ public class LevelActionSequenceManager : BaseLevelManager
         ActionSequence sequence = ScriptableObject.CreateInstance<ActionSequence>();
         sequence.name = "NewActionSequence";
 
-        FoMUtility.RegisterIDObject( sequence, actionSequences );
+        FoMUtility.RegisterIDObject( sequence, actionSequences, true, true );
         UpdateNames();
 
         return actionSequences.Count-1;

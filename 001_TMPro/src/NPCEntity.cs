@@ -68,7 +68,7 @@ public class NPCEntity : ActorController, ActionManager.IActivateAction
 				m_behaviour.InterruptToTalk(npcDialog.conversationID, GameManager.PlayerManager.GetTarget(), npcDialog.m_type,actionCompletedHandler);
 
 				// Align to see the player
-				GameManager.PlayerManager.fomPlayer.AlignCharacter(transform.position);
+				GameManager.PlayerManager.fomPlayer.AlignCharacter(transform.position, null);
 			}
 			else
 			{

@@ -1407,7 +1407,7 @@ public class PlayerManager : BaseGameManager
 		}
 	}
 
-	public void SpawnTextOnPlayer(LocalizationInfo text, Color color, BattleDamagePrompt.MovementType movementType, Sprite sprite = null)
+	public void SpawnTextOnPlayer(LocalizationInfo text, Color color, BattleDamagePrompt.MovementType movementType = BattleDamagePrompt.MovementType.Linear, Sprite sprite = null)
 	{
 		GameManager.TextManager.PopUpText.SpawnText(GetTarget(), GetHeadPosition(), color, movementType, text, sprite, 1);
 	}

@@ -283,12 +283,12 @@ public class TextWindowManager : BaseGameManager
     /// </summary>
     public LocalizationInfo GetInfoLineText(UtilityLocalizationData.CharacterInfoKey info)
     {
-        return base.GameManager.PlayerManager.m_currentVisualCharacter.m_infoLines.GetInfoLine(info);
+        return GameManager.PlayerManager.m_currentVisualCharacter.m_infoLines.GetInfoLine(info);
     }
 
     public LocalizationInfo GetInfoLineName()
     {
-        return base.GameManager.PlayerManager.m_currentVisualCharacter.GetLocalizationSelectionName();
+        return GameManager.PlayerManager.m_currentVisualCharacter.GetLocalizationSelectionName();
     }
 
     public LocalizationInfo GetUtilityText(int id)

@@ -111,7 +111,7 @@ public class VictoryRewards
     void GenerateCharacterRewards(List<BattleCharacter> players, List<GameCharacter> enemies, int totalActions, bool canGetFullXpAwarded, int numberOfPlayers)
     {
         int totalActionsForPlayers = 0;
-        GameStatistics.CombatStatisticsContainer combatStatistics = GameManager.StatisticsManager.CombatStats;
+        StatisticsManager.MainStatistics combatStatistics = GameManager.StatisticsManager.CombatStats;
         // Any enemy that dealt damage clears the no-damage bonus.
         for (int i = 0; i < enemies.Count; ++i)
         {
