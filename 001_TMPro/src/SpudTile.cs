@@ -131,20 +131,15 @@ public class SpudTile : SaveStateObject
 	}
 
 	/// <summary>
-	/// An empty tile can be watered ahead of planting; a planted one only while its plant needs
-	/// water and is growing.
+	/// Only a plant that needs water and is still growing can be watered.
 	/// </summary>
 	public bool CanWater()
 	{
-		if (HasPlant())
-		{
-			return m_grower.CanWater();
-		}
-		return true;
+		return HasPlant() && m_grower.CanWater();
 	}
 
 	/// <summary>
-	/// The actions that fit the tile now; an empty tile offers planting and watering.
+	/// The actions that fit the tile now; an empty tile offers planting only.
 	/// </summary>
 	public SpudTileActions GetAvailableActions()
 	{
