@@ -18,6 +18,4 @@ public class GameEquipment
         : this(character)
     {
     }
-
-    public GameCharacter Character { get { return m_character; } }
 }
