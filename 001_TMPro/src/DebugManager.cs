@@ -1078,6 +1078,7 @@ public class DebugManager : BaseGameManager
 		/// </summary>
 		public enum BattleModes
 		{
+			None = 0,
 			Stats = 1,
 			Immune,
 			Statuses = 4,

@@ -68,13 +68,13 @@ public class NPCEntity : ActorController, ActionManager.IActivateAction
 				m_behaviour.InterruptToTalk(npcDialog.conversationID, GameManager.PlayerManager.GetTarget(), npcDialog.m_type,actionCompletedHandler);
 
 				// Align to see the player
-				GameManager.PlayerManager.fomPlayer.AlignCharacter(transform.position);
+				GameManager.PlayerManager.fomPlayer.AlignCharacter(transform.position, null);
 			}
 			else
 			{
 				// Dialog types other than Sequence and Activator do nothing here, and the handler
 				// is then never called.
-				if (npcDialog.m_type == DatabaseNPC.NPCDialog.Type.Sequence)
+				if (npcDialog.m_type == DatabaseNPC.NPCDialog.Type.Conversation)
 				{
 					GameManager.DialogManager.ActivateSequenceConversation(npcDialog.conversationID, actionCompletedHandler);
 				}
