@@ -1,5 +1,4 @@
 using UnityEngine;
-using uSequencer;
 
 /**
  * Action object that activates or deactivates a particle system.
@@ -31,7 +30,7 @@ public class ActionParticleObject : ActionBaseObject {
         if (particleSystem) {
             // A one-shot Start saves as inactive, so a reload does not replay it; only looping
             // playback is restored.
-            if (particleType == ActionParticle.ParticleType.Start) {
+            if (particleType == ActionParticle.ParticleType.Once) {
                 // Activate and only play once.
                 gameObject.SetActive(true);
 
