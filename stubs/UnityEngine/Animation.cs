@@ -13,17 +13,14 @@ namespace UnityEngine
 {
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
     public class AnimationClip : Object
     {
         // Unity reads it from the clip's keys; here the host or a test sets it (stand-in's own setter).
         public float length { get; set; } = 1f;
-        public float frameRate = 60f;
         public WrapMode wrapMode;
         public bool legacy;
         public bool isLooping { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
-        public void SampleAnimation(GameObject go, float time) { }
     }
 
     public class RuntimeAnimatorController : Object
@@ -48,21 +45,14 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal int m_fullPath, m_name, m_tag;
-        internal float m_normalizedTime, m_length, m_speed;
+        internal int m_name;
+        internal float m_normalizedTime, m_length;
         internal bool m_loop;
 
-        public int fullPathHash { get { return m_fullPath; } }
         public int shortNameHash { get { return m_name; } }
-        [Obsolete("Use fullPathHash or shortNameHash.")]
-        public int nameHash { get { return m_fullPath; } }
-        public int tagHash { get { return m_tag; } }
         public float normalizedTime { get { return m_normalizedTime; } }
         public float length { get { return m_length; } }
-        public float speed { get { return m_speed; } }
         public bool loop { get { return m_loop; } }
-        public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_fullPath || h == m_name; }
-        public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_tag; }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -70,12 +60,8 @@ namespace UnityEngine
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 
     public class Animator : Behaviour
     {
@@ -89,11 +75,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        public bool applyRootMotion;
-        public AnimatorCullingMode cullingMode;
-        public AnimatorUpdateMode updateMode;
-        public bool isInitialized { get { return runtimeAnimatorController != null; } }
-        public int layerCount { get { return Math.Max(1, m_layers.Count); } }
 
         // Unity's hash of a state or parameter name: the CRC-32 of its text.
         public static int StringToHash(string name)
@@ -122,10 +103,6 @@ namespace UnityEngine
         public bool GetBool(int id) { bool v; return m_bools.TryGetValue(id, out v) && v; }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { m_triggers.Add(id); }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id) { m_triggers.Remove(id); }
-        // The stand-in's own: whether a trigger is set and not yet reset.
-        public bool IsTriggerSet(int id) { return m_triggers.Contains(id); }
 
         LayerState Layer(int layer)
         {
@@ -170,15 +147,12 @@ namespace UnityEngine
 
         // Moves the states on by deltaTime seconds.
         public void Update(float deltaTime) { foreach (LayerState state in m_layers.Values) state.offset += deltaTime * speed; }
-        public void Rebind() { m_layers.Clear(); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             LayerState state = Layer(layerIndex);
-            return new AnimatorStateInfo { m_fullPath = state.hash, m_name = state.name, m_normalizedTime = Normalized(state), m_length = state.length, m_speed = speed, m_loop = state.loop };
+            return new AnimatorStateInfo { m_name = state.name, m_normalizedTime = Normalized(state), m_length = state.length, m_loop = state.loop };
         }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-        public bool IsInTransition(int layerIndex) { return false; }
 
         public void SetLayerWeight(int layerIndex, float weight) { Layer(layerIndex).weight = weight; }
         public float GetLayerWeight(int layerIndex) { return Layer(layerIndex).weight; }
@@ -234,14 +208,12 @@ namespace UnityEngine
         List<AnimationState> m_states = new List<AnimationState>();
         AnimationClip m_clip;
 
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
         public AnimationClip clip { get { return m_clip; } set { m_clip = value; if (value != null && GetState(value.name) == null) AddClip(value, value.name); } }
 
         public AnimationState this[string name] { get { return GetState(name); } }
         AnimationState GetState(string name) { return m_states.FirstOrDefault(s => s.name == name); }
         public IEnumerator GetEnumerator() { return m_states.ToArray().GetEnumerator(); }
-        public int GetClipCount() { return m_states.Count; }
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -285,8 +257,6 @@ namespace UnityEngine
         public void Stop() { foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0f; } }
         public void Stop(string name) { AnimationState s = GetState(name); if (s != null) { s.enabled = false; s.time = 0f; } }
         public void Sample() { }
-        public void Rewind() { foreach (AnimationState s in m_states) s.time = 0f; }
-        public void Rewind(string name) { AnimationState s = GetState(name); if (s != null) s.time = 0f; }
 
         internal override Component CloneFor(GameObject owner)
         {
@@ -318,27 +288,11 @@ namespace UnityEngine
         public int length { get { return m_keys.Count; } }
         public Keyframe this[int index] { get { return m_keys[index]; } }
 
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-        public int AddKey(Keyframe key)
-        {
-            if (m_keys.Any(k => k.time == key.time)) return -1;
-            int index = m_keys.FindIndex(k => k.time > key.time);
-            if (index < 0) index = m_keys.Count;
-            m_keys.Insert(index, key);
-            return index;
-        }
-        public void RemoveKey(int index) { m_keys.RemoveAt(index); }
-
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             float tangent = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
         }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) { return Linear(timeStart, value, timeEnd, value); }
 
         public float Evaluate(float time)
         {

@@ -1,12 +1,11 @@
 // Plain stand-in for the Unity engine: Application, PlayerPrefs (kept in memory), Cursor,
-// QualitySettings, RenderSettings, LightmapSettings, SystemInfo and the enums they use.
+// QualitySettings, RenderSettings, LightmapSettings and the enums they use.
 // The host or a test may set Application.persistentDataPath (default: a folder under the
 // system temp folder), dataPath, streamingAssetsPath (default: dataPath/StreamingAssets),
 // platform and systemLanguage; Application.Quit only records that it was asked (isQuitting).
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -31,18 +30,12 @@ namespace UnityEngine
         static string s_streamingAssetsPath;
 
         public static string productName = "Game";
-        public static string companyName = "";
         public static string version = "1.0";
-        public static string unityVersion { get { return "2018.4.0f1"; } }
         public static int targetFrameRate = -1;
-        public static bool runInBackground;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
-        public static bool isFocused { get { return true; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static bool isConsolePlatform { get { return platform == RuntimePlatform.PS4 || platform == RuntimePlatform.XboxOne || platform == RuntimePlatform.WiiU || platform == RuntimePlatform.Switch; } }
 
         public static string persistentDataPath
         {
@@ -64,13 +57,11 @@ namespace UnityEngine
             get { return s_streamingAssetsPath ?? dataPath + "/StreamingAssets"; }
             set { s_streamingAssetsPath = value; }
         }
-        public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "UnityStandIn", productName, "Cache"); } }
 
         // The stand-in's own: Quit was asked for.
         public static bool isQuitting { get; private set; }
         public static void Quit() { isQuitting = true; }
 
-        public static void OpenURL(string url) { }
     }
 
     // Kept in memory for the process.
@@ -88,8 +79,6 @@ namespace UnityEngine
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { object v; return s_values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_values.Remove(key); }
-        public static void DeleteAll() { s_values.Clear(); }
         public static void Save() { }
     }
 
@@ -104,12 +93,6 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static int vSyncCount = 1;
-        public static int antiAliasing;
-        public static string[] names = { "Low", "Medium", "High" };
-        static int s_level = 2;
-        public static int GetQualityLevel() { return s_level; }
-        public static void SetQualityLevel(int index) { s_level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_level = index; }
     }
 
     public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
@@ -146,21 +129,5 @@ namespace UnityEngine
         public static LightProbes lightProbes;
     }
 
-    public sealed class LightProbes : Object
-    {
-        public Vector3[] positions = new Vector3[0];
-        public int count { get { return positions.Length; } }
-    }
-
-    public static class SystemInfo
-    {
-        public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
-        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string graphicsDeviceName { get { return "None"; } }
-        public static int graphicsMemorySize { get { return 0; } }
-        public static bool supportsImageEffects { get { return true; } }
-    }
+    public sealed class LightProbes : Object { }
 }

@@ -47,19 +47,8 @@ namespace UnityEngine
         public static GUIStyle none { get { return new GUIStyle(); } }
         public string name = "";
         public int fontSize;
-        public FontStyle fontStyle;
-        public bool wordWrap;
-        public bool richText = true;
-        public TextAnchor alignment;
-        public GUIStyleState normal = new GUIStyleState();
         public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { name = other.name; fontSize = other.fontSize; fontStyle = other.fontStyle; wordWrap = other.wordWrap; richText = other.richText; alignment = other.alignment; normal = new GUIStyleState { textColor = other.normal.textColor, background = other.normal.background }; }
-    }
-
-    public class GUIStyleState
-    {
-        public Color textColor = Color.black;
-        public Texture2D background;
+        public GUIStyle(GUIStyle other) { name = other.name; fontSize = other.fontSize; }
     }
 
     public sealed class GUISkin : ScriptableObject
@@ -128,8 +117,6 @@ namespace UnityEngine
     }
 
     public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public sealed class GUILayoutOption
     {
@@ -142,19 +129,12 @@ namespace UnityEngine
     {
         public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption("Height", height); }
-        public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption("MinWidth", minWidth); }
-        public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption("MaxWidth", maxWidth); }
-        public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption("ExpandWidth", expand); }
-        public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption("ExpandHeight", expand); }
 
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static void Label(GUIContent content, params GUILayoutOption[] options) { }
         public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Label(Texture image, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) { }
         public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
 
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
@@ -165,7 +145,6 @@ namespace UnityEngine
         public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return value; }
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
         public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) { return selected; }
-        public static string TextField(string text, params GUILayoutOption[] options) { return text; }
 
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
         public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }

@@ -17,8 +17,6 @@ namespace UnityEngine
         static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; set; }
-        public static Vector2 mouseScrollDelta { get; set; }
-        public static string inputString { get; set; }
 
         // ---- the stand-in's own setters ----
         public static void SetKey(KeyCode key, bool down) { Set(Get(s_keys, key), down); }
@@ -43,10 +41,8 @@ namespace UnityEngine
         // ---- keys ----
         public static bool GetKey(KeyCode key) { State s; return s_keys.TryGetValue(key, out s) && s.down; }
         public static bool GetKeyDown(KeyCode key) { State s; return s_keys.TryGetValue(key, out s) && s.down && Now(s); }
-        public static bool GetKeyUp(KeyCode key) { State s; return s_keys.TryGetValue(key, out s) && !s.down && Now(s); }
         public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
 
         // Unity's key names: "a", "1", "space", "left shift", "[1]" (keypad), "f1", ...
         static KeyCode KeyFromName(string name)
@@ -58,22 +54,16 @@ namespace UnityEngine
             throw new ArgumentException("Input Key named: " + name + " is unknown");
         }
 
-        public static bool anyKey { get { return s_keys.Values.Any(s => s.down) || s_buttons.Values.Any(s => s.down); } }
         public static bool anyKeyDown { get { return s_keys.Values.Any(s => s.down && Now(s)) || s_buttons.Values.Any(s => s.down && Now(s)); } }
 
         // ---- mouse ----
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         // ---- virtual buttons and axes ----
         public static bool GetButton(string buttonName) { State s; return s_buttons.TryGetValue(buttonName, out s) && s.down; }
         public static bool GetButtonDown(string buttonName) { State s; return s_buttons.TryGetValue(buttonName, out s) && s.down && Now(s); }
         public static bool GetButtonUp(string buttonName) { State s; return s_buttons.TryGetValue(buttonName, out s) && !s.down && Now(s); }
         public static float GetAxis(string axisName) { float v; return s_axes.TryGetValue(axisName, out v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { float v = GetAxis(axisName); return v > 0f ? 1f : v < 0f ? -1f : 0f; }
-        public static void ResetInputAxes() { s_axes.Clear(); }
-        public static string[] GetJoystickNames() { return new string[0]; }
     }
 
     public enum KeyCode

@@ -1,6 +1,6 @@
 // Plain stand-in for the Unity engine: rendering objects (Camera, Light, Renderer and its kinds,
 // MeshFilter, Mesh, Material, Shader, Texture2D, RenderTexture, Sprite, Canvas, CanvasGroup,
-// Graphics). Nothing is drawn; each keeps what is set on it. Material keeps its properties in
+// Graphics, LightProbeGroup). Nothing is drawn; each keeps what is set on it. Material keeps its properties in
 // dictionaries; Texture2D keeps its pixels; Camera projects with real perspective maths.
 using System;
 using System.Collections.Generic;
@@ -12,13 +12,8 @@ namespace UnityEngine
 {
     public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
     [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
     public enum LightType { Spot, Directional, Point, Area }
-    public enum LightShadows { None, Hard, Soft }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public sealed class Camera : Behaviour
     {
@@ -29,11 +24,8 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public int cullingMask = -1;
         public float depth;
         public RenderTexture targetTexture;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         public bool allowHDR;
         public bool allowMSAA = true;
@@ -44,7 +36,6 @@ namespace UnityEngine
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); } }
         // The camera rendering now; outside rendering, as in Unity, none unless the host set one.
         public static Camera current { get { return s_current; } set { s_current = value; } }
-        public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
 
         public int pixelWidth { get { return (int)(rect.width * ScreenWidth); } }
         public int pixelHeight { get { return (int)(rect.height * ScreenHeight); } }
@@ -52,12 +43,6 @@ namespace UnityEngine
         public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
         float ScreenWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         float ScreenHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-
-        public Matrix4x4 worldToCameraMatrix
-        {
-            // Camera space looks down -z, as in Unity.
-            get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
-        }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
@@ -109,11 +94,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public float intensity = 1f;
         public float range = 10f;
-        public float spotAngle = 30f;
-        public LightShadows shadows;
-        public float shadowStrength = 1f;
-        public int cullingMask = -1;
-        public float bounceIntensity = 1f;
     }
 
     public class Renderer : Component
@@ -123,13 +103,9 @@ namespace UnityEngine
         bool m_instanced;
 
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-        public bool isVisible { get { return m_enabled && gameObject.activeInHierarchy; } }
         public bool isPartOfStaticBatch { get { return false; } }
-        public bool receiveShadows = true;
         public int lightmapIndex = -1;
         public Vector4 lightmapScaleOffset = new Vector4(1f, 1f, 0f, 0f);
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
 
         // Reading material or materials gives this renderer its own copies, as in Unity.
         public Material sharedMaterial
@@ -171,9 +147,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetPropertyBlock(MaterialPropertyBlock properties) { m_block = properties; }
-        public void GetPropertyBlock(MaterialPropertyBlock dest) { if (m_block != null) dest.CopyFrom(m_block); }
-        MaterialPropertyBlock m_block;
 
         internal override Component CloneFor(GameObject owner)
         {
@@ -189,7 +162,6 @@ namespace UnityEngine
     {
         public Mesh sharedMesh;
         public Transform[] bones = new Transform[0];
-        public Transform rootBone;
     }
 
     public sealed class MeshFilter : Component
@@ -325,8 +297,6 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-        public string[] shaderKeywords { get { return m_keywords.ToArray(); } set { m_keywords.Clear(); foreach (string k in value) m_keywords.Add(k); } }
 
         public bool HasProperty(string name) { return m_floats.ContainsKey(name) || m_colors.ContainsKey(name) || m_vectors.ContainsKey(name) || m_textures.ContainsKey(name); }
         public bool HasProperty(int nameID) { return HasProperty(Shader.NameOf(nameID)); }
@@ -345,7 +315,6 @@ namespace UnityEngine
         public Color GetColor(int nameID) { return GetColor(Shader.NameOf(nameID)); }
         public void SetVector(string name, Vector4 value) { m_vectors[name] = value; }
         public void SetVector(int nameID, Vector4 value) { SetVector(Shader.NameOf(nameID), value); }
-        public Vector4 GetVector(string name) { Vector4 v; return m_vectors.TryGetValue(name, out v) ? v : Vector4.zero; }
         public void SetTexture(string name, Texture value) { m_textures[name] = value; }
         public void SetTexture(int nameID, Texture value) { SetTexture(Shader.NameOf(nameID), value); }
         public Texture GetTexture(string name) { Texture v; return m_textures.TryGetValue(name, out v) ? v : null; }
@@ -353,11 +322,9 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value) { m_offsets[name] = value; }
         public Vector2 GetTextureOffset(string name) { Vector2 v; return m_offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
         public void SetTextureScale(string name, Vector2 value) { m_scales[name] = value; }
-        public Vector2 GetTextureScale(string name) { Vector2 v; return m_scales.TryGetValue(name, out v) ? v : Vector2.one; }
 
         public void EnableKeyword(string keyword) { m_keywords.Add(keyword); }
         public void DisableKeyword(string keyword) { m_keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_keywords.Contains(keyword); }
 
         public void CopyPropertiesFromMaterial(Material source)
         {
@@ -372,24 +339,10 @@ namespace UnityEngine
         }
     }
 
-    public sealed class MaterialPropertyBlock
-    {
-        readonly Material m_values = new Material((Shader)null);
-        public void SetFloat(string name, float value) { m_values.SetFloat(name, value); }
-        public void SetColor(string name, Color value) { m_values.SetColor(name, value); }
-        public void SetTexture(string name, Texture value) { m_values.SetTexture(name, value); }
-        public void SetVector(string name, Vector4 value) { m_values.SetVector(name, value); }
-        public float GetFloat(string name) { return m_values.GetFloat(name); }
-        public void Clear() { m_values.shaderKeywords = new string[0]; }
-        internal void CopyFrom(MaterialPropertyBlock other) { m_values.CopyPropertiesFromMaterial(other.m_values); }
-    }
-
     public sealed class Texture2D : Texture
     {
         Color[] m_pixels;
         public TextureFormat format;
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
@@ -404,14 +357,20 @@ namespace UnityEngine
             x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1);
             return m_pixels[y * width + x];
         }
-        public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * width), (int)(v * height)); }
+        // Bilinear filtering between the four nearest pixels (pixel centres at half steps), clamped at the edges.
+        public Color GetPixelBilinear(float u, float v)
+        {
+            float x = u * width - 0.5f, y = v * height - 0.5f;
+            int x0 = Mathf.FloorToInt(x), y0 = Mathf.FloorToInt(y);
+            float fx = x - x0, fy = y - y0;
+            Color bottom = Color.LerpUnclamped(GetPixel(x0, y0), GetPixel(x0 + 1, y0), fx);
+            Color top = Color.LerpUnclamped(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), fx);
+            return Color.LerpUnclamped(bottom, top, fy);
+        }
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_pixels[y * width + x] = color; }
-        public Color[] GetPixels() { return (Color[])m_pixels.Clone(); }
-        public void SetPixels(Color[] colors) { Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length)); }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public bool Resize(int width, int height) { base.width = width; base.height = height; m_pixels = new Color[width * height]; return true; }
         // Nothing is rendered, so the pixels read from the screen are black.
         public void ReadPixels(Rect source, int destX, int destY)
         {
@@ -467,10 +426,6 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { base.width = width; base.height = height; this.depth = depth; }
         public bool Create() { return true; }
         public void Release() { }
-        public bool IsCreated() { return true; }
-        public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     public static class Graphics
@@ -484,7 +439,6 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
         public Bounds bounds { get { return new Bounds(new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0f), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
@@ -499,16 +453,8 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode;
         public Camera worldCamera;
-        public float planeDistance = 100f;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public bool overrideSorting;
         public bool pixelPerfect;
-        public float scaleFactor = 1f;
-        public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
-        public Canvas rootCanvas { get { Canvas[] all = GetComponentsInParent<Canvas>(true); return all.Length == 0 ? this : all[all.Length - 1]; } }
         public static void ForceUpdateCanvases() { }
     }
 
@@ -516,8 +462,6 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
 
     public sealed class LightProbeGroup : Behaviour

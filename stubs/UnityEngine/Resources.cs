@@ -129,7 +129,6 @@ namespace UnityEngine
         public Object LoadAsset(string name) { Object asset; return m_assets.TryGetValue(name, out asset) ? asset : null; }
         public T[] LoadAllAssets<T>() where T : Object { return m_assets.Values.OfType<T>().ToArray(); }
         public Object[] LoadAllAssets() { return m_assets.Values.ToArray(); }
-        public string[] GetAllAssetNames() { return m_assets.Keys.ToArray(); }
         public void Unload(bool unloadAllLoadedObjects) { m_destroyed = true; }
     }
 

@@ -25,8 +25,6 @@ namespace UnityEngine.SceneManagement
         public string name { get { var s = SceneManager.Find(m_handle); return s == null ? null : s.name; } }
         public int buildIndex { get { var s = SceneManager.Find(m_handle); return s == null ? -1 : s.buildIndex; } }
         public bool isLoaded { get { var s = SceneManager.Find(m_handle); return s != null && s.loaded; } }
-        public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public bool IsValid() { return SceneManager.Find(m_handle) != null; }
         public GameObject[] GetRootGameObjects() { return SceneManager.RootsOf(m_handle); }
 
@@ -48,7 +46,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         // The stand-in's own: what loading the scene of this build index (or name) creates.
         public static void Register(int buildIndex, string name, Action build)
@@ -84,21 +81,7 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount { get { First(); return s_loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return s_registered.Count == 0 ? 0 : s_registered.Max(r => r.buildIndex) + 1; } }
         public static Scene GetActiveScene() { return new Scene(First().handle); }
-        public static bool SetActiveScene(Scene scene)
-        {
-            LoadedScene s = Find(scene.handle);
-            if (s == null) return false;
-            Scene old = GetActiveScene();
-            s_active = s;
-            if (activeSceneChanged != null) activeSceneChanged(old, scene);
-            return true;
-        }
-        public static Scene GetSceneAt(int index) { First(); return new Scene(s_loaded[index].handle); }
-        public static Scene GetSceneByName(string name) { First(); var s = s_loaded.FirstOrDefault(x => x.name == name); return new Scene(s == null ? 0 : s.handle); }
-        public static Scene GetSceneByBuildIndex(int buildIndex) { First(); var s = s_loaded.FirstOrDefault(x => x.buildIndex == buildIndex); return new Scene(s == null ? 0 : s.handle); }
-
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { EngineLoop.AtFrameEnd(() => Load(ByIndex(sceneBuildIndex), sceneBuildIndex, null, mode)); }
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
