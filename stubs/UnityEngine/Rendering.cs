@@ -1,7 +1,8 @@
 // Plain stand-in for the Unity engine: rendering objects (Camera, Light, Renderer and its kinds,
 // MeshFilter, Mesh, Material, Shader, Texture2D, RenderTexture, Sprite, Canvas, CanvasGroup,
-// Graphics, LightProbeGroup). Nothing is drawn; each keeps what is set on it. Material keeps its properties in
-// dictionaries; Texture2D keeps its pixels; Camera projects with real perspective maths.
+// Graphics, LightProbeGroup). Nothing is drawn; each keeps what is set on it. Material keeps
+// its properties in dictionaries; Texture2D keeps its pixels (EncodeToPNG writes a real PNG);
+// Camera projects with real perspective and orthographic maths.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,7 +35,8 @@ namespace UnityEngine
 
         // The first enabled camera tagged MainCamera.
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); } }
-        // The camera rendering now; outside rendering, as in Unity, none unless the host set one.
+        // The camera rendering now: outside rendering, as in Unity, none. The setter is the
+        // stand-in's own, for a host or test that renders by hand.
         public static Camera current { get { return s_current; } set { s_current = value; } }
 
         public int pixelWidth { get { return (int)(rect.width * ScreenWidth); } }
@@ -147,11 +149,11 @@ namespace UnityEngine
             }
         }
 
-
         internal override Component CloneFor(GameObject owner)
         {
             var copy = (Renderer)base.CloneFor(owner);
             copy.m_sharedMaterials = (Material[])m_sharedMaterials.Clone();
+            copy.m_instanced = false;
             return copy;
         }
     }
