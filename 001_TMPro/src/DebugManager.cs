@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Rewired;
 using UnityEngine;
+using UnityStandardAssets.ImageEffects;
 
 public class DebugManager : BaseGameManager
 {
@@ -1077,6 +1078,7 @@ public class DebugManager : BaseGameManager
 		/// </summary>
 		public enum BattleModes
 		{
+			None = 0,
 			Stats = 1,
 			Immune,
 			Statuses = 4,

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Fabric;
-using RSG;
-using FullSerializer;
 
 /// <summary>
 /// Identity is type plus id; quantity is clamped to -1 up to the global item quantity limit on
@@ -66,7 +64,7 @@ public class GameItem
     {
         get
         {
-            if (type != InventoryManager.ItemType.None)
+            if (type != InventoryManager.ItemType.Non)
             {
                 databaseItem = DatabaseItems.GetItem(type, id);
             }
@@ -107,7 +105,7 @@ public class GameItem
 
     public bool HasItem()
     {
-        return (type != InventoryManager.ItemType.None && !FoMGUID.IsEmpty (id) && Quantity > 0);
+        return (type != InventoryManager.ItemType.Non && !FoMGUID.IsEmpty (id) && Quantity > 0);
     }
 
     /// <summary>

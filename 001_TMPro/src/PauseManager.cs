@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SYVETOR;
 using UnityEngine;
 
 public class PauseManager : BaseGameManager
@@ -13,7 +12,9 @@ public class PauseManager : BaseGameManager
 		Soft,
 		Normal,
 		Solid,
-		Time
+		Time,
+		Cutscene,
+		Never
 	}
 
 	private class PauseGroup
