@@ -129,5 +129,8 @@ namespace UnityEngine
         public static LightProbes lightProbes;
     }
 
-    public sealed class LightProbes : Object { }
+    public sealed class LightProbes : Object
+    {
+        public UnityEngine.Rendering.SphericalHarmonicsL2[] bakedProbes = new UnityEngine.Rendering.SphericalHarmonicsL2[0];
+    }
 }
