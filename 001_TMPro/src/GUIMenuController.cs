@@ -17,7 +17,7 @@ public class GUIMenuController : MonoBehaviour
 {
     public bool handleInput;
     public MenuAction nextAction = MenuAction.Next;
-    public MenuAction previousAction = MenuAction.Prev;
+    public MenuAction previousAction = MenuAction.Previous;
     public bool ignoreButtonPresses;
     public float basicTweenTime;
 
@@ -558,7 +558,7 @@ public class GUIMenuController : MonoBehaviour
         //Grid menus also move between rows
         if (gridMenu)
         {
-            if (menuAction == MenuAction.Prev)
+            if (menuAction == MenuAction.Previous)
             {
                 Up();
             }

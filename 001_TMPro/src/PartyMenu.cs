@@ -876,7 +876,7 @@ public class PartyMenu : MonoBehaviour
                     // The main party list has four fixed slots, 0 to 3. Stepping past either end
                     // wraps into the reserve list, and stepping past the reserve ends wraps back
                     // into the main list. This only happens when a reserve exists.
-                    if (currentCharacterIndex == 0 && action == MenuAction.Prev)
+                    if (currentCharacterIndex == 0 && action == MenuAction.Previous)
                     {
                         ActivateSubMenu(mainCharacterMenu);
                         currentMenu.CurrentIndex = 3;
@@ -896,7 +896,7 @@ public class PartyMenu : MonoBehaviour
                         currentMenu.CurrentIndex = 0;
                     }
 
-                    if (currentCharacterIndex == 0 && action == MenuAction.Prev)
+                    if (currentCharacterIndex == 0 && action == MenuAction.Previous)
                     {
                         ActivateSubMenu(reserveCharacterMenu);
                         currentMenu.CurrentIndex = reserveCharacterMenu.CurrentButtonList.Count-1;
