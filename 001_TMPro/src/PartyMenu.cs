@@ -1114,7 +1114,7 @@ public class PartyMenu : MonoBehaviour
             {
                 stanceIndex++;
                 // The stance index runs from 0 to Melee inclusive and wraps at both ends.
-                if (stanceIndex > (int)GameStances.StanceIndex.Melee)
+                if (stanceIndex > BattleCharacter.BattleStance.Melee)
                 {
                     stanceIndex = 0;
                 }
@@ -1124,7 +1124,7 @@ public class PartyMenu : MonoBehaviour
                 stanceIndex--;
                 if (stanceIndex < 0)
                 {
-                    stanceIndex = (int)GameStances.StanceIndex.Melee;
+                    stanceIndex = BattleCharacter.BattleStance.Melee;
                 }
             }
         }
@@ -1722,7 +1722,7 @@ public class PartyMenu : MonoBehaviour
 	public void UpdateAbilityListTemplate(GUITemplate abilityTemplate)
     {
         int stanceCount = currentCharacter.stances.stances.Count;
-        int maxStanceCount = (int)GameStances.StanceIndex.Melee + 1;
+        int maxStanceCount = BattleCharacter.BattleStance.Melee + 1;
 
         Hashtable tableStances = new Hashtable();
 		Hashtable statusTable = new Hashtable();
@@ -2254,7 +2254,7 @@ public class PartyMenu : MonoBehaviour
             if (swapCharacterTo == null)
             {
                 SlotManager.Slots newSlot = GameManager.PartyManager.GetSlotAtIndex(index);
-                if (newSlot != SlotManager.Slots.SlotA)
+                if (newSlot != SlotManager.Slots.Front_Far_Left)
                 {
                     GameManager.PartyManager.SetCharacterAtSlot(swapCharacter, newSlot);
                     GameManager.GUIManager.guiAudio.PlayAudio(GUIAudio.AudioType.Selection_Confirm);
@@ -2272,7 +2272,7 @@ public class PartyMenu : MonoBehaviour
                 GameManager.GUIManager.guiAudio.PlayAudio(GUIAudio.AudioType.Selection_Confirm);
 				// If the leading character was swapped out and that character is the one shown on
 				// screen, the visible player switches to the character who took its place.
-				if (swapCharacter.slot == SlotManager.Slots.SlotA &&
+				if (swapCharacter.slot == SlotManager.Slots.Front_Far_Left &&
 					FoMGUID.IsID(GameManager.PlayerManager.m_currentVisualCharacter.ID, swapCharacter.character.visualActor))
 				{
 					charactersInMenu = GameManager.PartyManager.GetOrderedMainParty();
@@ -2470,7 +2470,7 @@ public class PartyMenu : MonoBehaviour
     {
         if (GameManager.CanQuit())
         {
-			int exitSystemMessage = (int)UtilityTextManager.UtilityType.SystemMessage_ExitGame;
+			int exitSystemMessage = (int)UtilityTextManager.UtilityType.SystemMessage_QuitGame;
 			int yes = (int)UtilityTextManager.UtilityType.Prompt_Yes;
 
 			BasicConfirmPrompt.OpenDialog(
