@@ -12,8 +12,8 @@ using UnityEngine;
 /// settings allow quitting. Leaving the title for a game, or Close, calls the handler given to Init,
 /// with which GUIManager destroys this menu.
 ///
-/// Its GUIMenuControllers send their button messages here: Init makes this object their event
-/// receiver.
+/// The main menu and its two pages are GUIMenuControllers that take their own input (handleInput);
+/// Init makes this object their event receiver, so their button messages come here.
 /// </summary>
 public class TitleMenu : MonoBehaviour
 {
@@ -76,7 +76,9 @@ public class TitleMenu : MonoBehaviour
     {
         m_finishedHandler = finishedHandler;
 
-        m_template.SetEventReceiver(gameObject);
+        m_mainMenu.eventReceiver = transform;
+        m_loadMenu.eventReceiver = transform;
+        m_settingsMenu.eventReceiver = transform;
 
         if (GameManager.SocialManager.ShouldShowVersion())
         {
@@ -125,11 +127,16 @@ public class TitleMenu : MonoBehaviour
         InitMainMenu();
     }
 
+    /// <summary>
+    /// The main menu comes only once a user is signed in, so a sign-in still shown ends here.
+    /// </summary>
     private void InitMainMenu()
     {
         m_state = State.MainMenu;
+        m_signingIn = false;
 
         m_template.OnUpdateGUI(GUIStrings.PressStart, new ViewData(ViewData.Action.SetActive, false));
+        m_template.OnUpdateGUI(GUIStrings.SignIn, new ViewData(ViewData.Action.SetActive, false));
         m_template.OnUpdateGUI(GUIStrings.User, new ViewData(ViewData.Action.SetActive, GameManager.SocialManager.ShouldShowUser()));
         m_template.OnUpdateGUI(GUIStrings.UserButton, new ViewData(ViewData.Action.SetActive, GameManager.SocialManager.CanChangeUser()));
 
@@ -143,10 +150,7 @@ public class TitleMenu : MonoBehaviour
         }
 
         m_mainMenu.UpdateMenu();
-        if (!m_signingIn)
-        {
-            m_mainMenu.OnFocus();
-        }
+        m_mainMenu.OnFocus();
     }
 
     public void UpdateUserName(string userName)
