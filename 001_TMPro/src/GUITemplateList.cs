@@ -7,7 +7,8 @@ using UnityEngine;
 /// the GUITemplates directly under this object; when a list is longer, more are cloned from
 /// m_itemTemplate, or from the first item when that is unset, and added at the end. Items past the
 /// end of the current list are hidden, never destroyed, so a GUIMenuController over this list
-/// counts only the shown ones as buttons.
+/// counts only the shown ones as buttons. An item with a GUIItemPrefab (a GUIItemPanel) is given
+/// that menu and its index, so pointing at it or clicking it selects or submits it.
 /// </summary>
 public class GUITemplateList : MonoBehaviour
 {
@@ -89,6 +90,7 @@ public class GUITemplateList : MonoBehaviour
             GUITemplate item = Instantiate(template);
             item.transform.SetParent(transform, false);
             item.name = template.name;
+            InitItem(item, m_itemTemplates.Count);
             m_itemTemplates.Add(item);
         }
     }
@@ -141,8 +143,19 @@ public class GUITemplateList : MonoBehaviour
             GUITemplate item = transform.GetChild(i).GetComponent<GUITemplate>();
             if (item != null && item != m_itemTemplate)
             {
+                InitItem(item, m_itemTemplates.Count);
                 m_itemTemplates.Add(item);
             }
+        }
+    }
+
+    private void InitItem(GUITemplate item, int index)
+    {
+        GUIItemPrefab itemPrefab = item.GetComponent<GUIItemPrefab>();
+        if (itemPrefab != null)
+        {
+            GUIMenuController[] menus = GetComponentsInParent<GUIMenuController>(true);
+            itemPrefab.Init((menus.Length > 0) ? menus[0] : null, index);
         }
     }
 }
