@@ -3,13 +3,16 @@
 // would show them (rich-text tags take no place, a <sprite> tag is one character).
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace TMPro
 {
-    public abstract class TMP_Text : MonoBehaviour
+    public abstract class TMP_Text : MaskableGraphic
     {
         string m_text = "";
         TMP_TextInfo m_textInfo;
+
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
 
         public virtual string text
         {
