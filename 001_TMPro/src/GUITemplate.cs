@@ -26,7 +26,7 @@ using UnityEngine.UI;
 /// - InputManager.ButtonType: the button shown by its SetButtonIcon;
 /// - GameObject: the prefab its GUITemplateSpawner spawns;
 /// - ViewData: its actions, in order (see ApplyViewData);
-/// - null: clears its sprite, or its text when it has no Image.
+/// - null: empties its GUITemplateList, else clears the sprite of its Image, else its text.
 /// A key with no bound object is ignored, so one view can serve templates that show only part of
 /// it.
 /// </summary>
@@ -158,14 +158,7 @@ public class GUITemplate : MonoBehaviour
     {
         if (value == null)
         {
-            if (target.GetComponent<Image>() != null)
-            {
-                SetSprite(target, null);
-            }
-            else
-            {
-                SetText(target, string.Empty);
-            }
+            ClearValue(target);
         }
         else if (value is ViewData)
         {
@@ -399,6 +392,40 @@ public class GUITemplate : MonoBehaviour
             component = target.GetComponentInChildren<T>(true);
         }
         return component;
+    }
+
+    /// <summary>
+    /// Empties a GUITemplateList, else clears the sprite of an Image, else the text of a TMP_Text or
+    /// Text, whichever the object itself has.
+    /// </summary>
+    private static void ClearValue(Transform target)
+    {
+        GUITemplateList templateList = target.GetComponent<GUITemplateList>();
+        if (templateList != null)
+        {
+            templateList.OnUpdateGUI((List<Hashtable>)null);
+            return;
+        }
+
+        Image image = target.GetComponent<Image>();
+        if (image != null)
+        {
+            image.sprite = null;
+            return;
+        }
+
+        TMP_Text textPro = target.GetComponent<TMP_Text>();
+        if (textPro != null)
+        {
+            textPro.text = string.Empty;
+            return;
+        }
+
+        Text uiText = target.GetComponent<Text>();
+        if (uiText != null)
+        {
+            uiText.text = string.Empty;
+        }
     }
 
     private static void SetSprite(Transform target, Sprite sprite)
