@@ -183,7 +183,7 @@ public class CustomConsoleCommands : UnityEngine.MonoBehaviour
         if(GameManager.PartyManager){
             itemName = itemName.ToLower();
             BaseItem possibleItem = null;
-            // Searches every item type from Non to Lore in enum order, adds one of the first exact
+            // Searches every item type from Non to Rune in enum order, adds one of the first exact
             // name match (ignoring case), then stops.
             for(InventoryManager.ItemType i = InventoryManager.ItemType.Non; i <= InventoryManager.ItemType.Rune; i++){
                 possibleItem = DatabaseItems.ItemList(i).assets.Find(x => x.Name.ToLower() == itemName) as BaseItem;

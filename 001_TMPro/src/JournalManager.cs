@@ -121,7 +121,7 @@ public class JournalManager : BaseGameManager {
 	}
 
 	/// <summary>
-	/// Records only journal states of chains whose type is not None.
+	/// Records only journal states of chains whose type is not Normal.
 	/// </summary>
 	public void SetState(int stateChainID, int stateID)
 	{

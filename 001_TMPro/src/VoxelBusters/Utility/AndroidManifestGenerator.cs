@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 
-using UnityEditor;
 using UnityEngine;
 
 namespace VoxelBusters.Utility

@@ -1,6 +1,5 @@
 using System;
 
-using UnityEditor;
 
 namespace VoxelBusters.Utility
 {
