@@ -72,33 +72,66 @@ namespace UnityEngine
         // overrides it to copy them too.
         internal virtual Object CloneObject() { return (Object)MemberwiseClone(); }
 
-        // Unity copies serialized fields; references into the cloned hierarchy point at the clones.
+        // Unity copies a script's serialized fields (public or [SerializeField], of a kind it can
+        // serialize) and leaves the others as a new instance has them; the engine's own
+        // components (declared here) keep all their state. References into the cloned hierarchy
+        // point at the clones.
         static void RemapFields(object target, Dictionary<Object, Object> map)
         {
+            object fresh = null;
             for (Type type = target.GetType(); type != null && type != typeof(Component); type = type.BaseType)
             {
+                bool engine = type.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    object value = field.GetValue(target);
-                    Object reference = value as Object;
-                    Object mapped;
-                    if (reference != null && map.TryGetValue(reference, out mapped)) field.SetValue(target, mapped);
-                    else if (value is Array && !field.FieldType.GetElementType().IsValueType)
+                    if (engine || Serialized(field)) field.SetValue(target, CopyValue(field.GetValue(target), map, engine ? 1 : 10));
+                    else
                     {
-                        var array = (Array)((Array)value).Clone();
-                        for (int i = 0; i < array.Length; i++)
-                            if (array.GetValue(i) is Object && map.TryGetValue((Object)array.GetValue(i), out mapped)) array.SetValue(mapped, i);
-                        field.SetValue(target, array);
-                    }
-                    else if (value is IList && value.GetType().IsGenericType && !field.IsInitOnly)
-                    {
-                        var list = (IList)Activator.CreateInstance(value.GetType(), value);
-                        for (int i = 0; i < list.Count; i++)
-                            if (list[i] is Object && map.TryGetValue((Object)list[i], out mapped)) list[i] = mapped;
-                        field.SetValue(target, list);
+                        if (fresh == null) fresh = Activator.CreateInstance(target.GetType(), true);
+                        field.SetValue(target, field.GetValue(fresh));
                     }
                 }
             }
+        }
+
+        static bool Serialized(FieldInfo field)
+        {
+            if (field.IsInitOnly || field.IsNotSerialized) return false;
+            if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true)) return false;
+            Type type = field.FieldType;
+            if (type.IsArray) type = type.GetElementType();
+            else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) type = type.GetGenericArguments()[0];
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)
+                || (type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type) && !typeof(IDictionary).IsAssignableFrom(type) && !type.IsGenericTypeDefinition);
+        }
+
+        // A copy of a serialized value: references into the clone are remapped, arrays, lists
+        // and serializable classes are copied to the given depth (Unity's serializer stops at 10).
+        static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
+        {
+            Object mapped;
+            if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum) return value;
+            if (value is Object) return map.TryGetValue((Object)value, out mapped) ? mapped : value;
+            if (depth <= 0) return value;
+            Type type = value.GetType();
+            if (value is Array)
+            {
+                var array = (Array)((Array)value).Clone();
+                for (int i = 0; i < array.Length; i++) array.SetValue(CopyValue(array.GetValue(i), map, depth - 1), i);
+                return array;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var list = (IList)Activator.CreateInstance(type);
+                foreach (object item in (IList)value) list.Add(CopyValue(item, map, depth - 1));
+                return list;
+            }
+            if (!type.IsSerializable || typeof(Delegate).IsAssignableFrom(type) || typeof(IEnumerable).IsAssignableFrom(type)) return value;
+            object copy = type.IsValueType ? value : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    field.SetValue(copy, CopyValue(field.GetValue(value), map, depth - 1));
+            return copy;
         }
 
         // ---- Destroy ----
