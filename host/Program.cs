@@ -8,8 +8,11 @@ public static class Program
     public static int Main(string[] args)
     {
         if (args.Length > 0 && args[0] == "panel") return Panel(args);
-        Console.WriteLine("usage: dotnet run --project host -- panel N... [--unset N]...");
-        return 2;
+        if (args.Length > 0) { Console.WriteLine("usage: dotnet run --project host [-- panel N... [--unset N]...]"); return 2; }
+        if (Environment.GetEnvironmentVariable("B6_TRACE") != null) { var seen = new HashSet<string>(); Debug.logged += (m, st, t) => { if (t == LogType.Exception && seen.Add(st)) Console.WriteLine(st); }; }
+        bool open = GameScene.Boot(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "b6boot"), Console.WriteLine);
+        Console.WriteLine(open ? "title menu open" : "the title menu did not open");
+        return open ? 0 : 1;
     }
 
     static int Panel(string[] args)

@@ -1,0 +1,196 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+// What the game's first scene would hold, and the assets its boot reads: the GameManager object
+// with one child per BaseGameManager type, the platform settings, and blank settings assets in
+// Resources. Boot runs frames until the title menu is open.
+public static class GameScene
+{
+    const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    // Sets a serialized field as the inspector would.
+    static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+
+    // Fills what Unity's serializer never leaves null in a saved object: the serialized arrays,
+    // lists and strings, and the serializable classes (to Unity's depth limit).
+    static T Blank<T>(T target, int depth = 0)
+    {
+        if (depth > 7) return target;
+        for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(target) != null) continue;
+                Type type = f.FieldType;
+                if (type == typeof(string)) f.SetValue(target, "");
+                else if (type.IsArray) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) f.SetValue(target, Activator.CreateInstance(type));
+                else if (type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+                    f.SetValue(target, Blank(Activator.CreateInstance(type), depth + 1));
+            }
+        return target;
+    }
+
+    // A blank asset in Resources, as the database folder would hold it.
+    static T Asset<T>(string path, int id = 0) where T : ScriptableObject
+    {
+        T asset = Blank(ScriptableObject.CreateInstance<T>());
+        asset.name = path.Substring(path.LastIndexOf('/') + 1);
+        if (asset is BaseAsset) Set(asset, "id", id);
+        Resources.Add(path, asset);
+        return asset;
+    }
+
+    static void BuildAssets()
+    {
+        var settings = Asset<GlobalSettings>("Database/Utility/Settings/GlobalSettings");
+        settings.m_buildConfigID = Asset<BuildConfig>("Database/Utility/Configs/BuildConfig", 1).ID;
+        Asset<GlobalConversationSettings>("Database/Utility/Settings/GlobalConversationSettings");
+        Asset<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputGlyphSets = new[] { Blank(new InputGlyphSet()) };
+        Asset<GlobalAudioSettings>("Database/Utility/Settings/GlobalAudioSettings");
+        Asset<AudioEvents>("Database/Audio/AudioEvents");
+
+        var english = Asset<LanguageDetails>("GameContent/Languages/Details/English");
+        Set(english, "m_language", FoMLanguage.English);
+        Set(english, "m_name", "English");
+        Asset<LanguagePackage>("GameContent/Languages/Packages/English");
+    }
+
+    public static GameManager Build(string persistentDataPath)
+    {
+        Application.persistentDataPath = persistentDataPath;
+        BuildAssets();
+
+        var root = new GameObject("GameManager");
+        root.SetActive(false);
+        Type[] managers = typeof(GameManager).Assembly.GetTypes()
+            .Where(t => t.IsSubclassOf(typeof(BaseGameManager)) && !t.IsAbstract).OrderBy(t => t.Name).ToArray();
+        foreach (Type type in managers)
+            new GameObject(type.Name, type).transform.SetParent(root.transform);
+
+        Wire(root);
+        // Rewired's input manager object, with the game's user data store.
+        new GameObject("Rewired Input Manager").AddComponent<Rewired.Data.FoMUserDataStore>();
+
+        var platforms = ScriptableObject.CreateInstance<FoMPlatformSettings>();
+        platforms.m_platforms[FoMPlatformSettings.GetPlatform()] = new FoMPlatformSettings.PlatformSettings();
+
+        GameManager gameManager = root.AddComponent<GameManager>();
+        Set(gameManager, "m_platformSettings", platforms);
+        Set(gameManager, "m_levelPoolItems", root.GetComponentInChildren<LevelPoolItems>(true));
+        root.SetActive(true);
+        return gameManager;
+    }
+
+    static T Manager<T>(GameObject root) where T : Component { return root.GetComponentInChildren<T>(true); }
+
+    // A child object holding a component, as the scene's hierarchy would.
+    static T Child<T>(Component parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return Blank(go.AddComponent<T>());
+    }
+
+    // A prefab (an asset, not in the scene) whose root holds a component.
+    static T Prefab<T>(string name) where T : Component { return Blank(EngineLoop.NewAsset(name).AddComponent<T>()); }
+
+    // The managers' inspector references.
+    static void Wire(GameObject root)
+    {
+        var audio = Manager<AudioManager>(root);
+        var music = Manager<MusicManager>(root);
+        audio.musicManager = music;
+        music.audioManager = audio;
+        audio.listener = new GameObject("Listener").transform;
+        audio.sfx = Child<Fabric.GroupComponent>(audio, "SFX");
+        audio.m_ambiences = Child<Fabric.GroupComponent>(audio, "Ambience");
+        music.musicRoot = Child<Fabric.GroupComponent>(music, "Music");
+        Child<Fabric.EventManager>(audio, "Fabric");
+
+        var effects = Manager<CameraEffectsManager>(root);
+        Camera effectsCamera = Child<Camera>(effects, "EffectsCamera");
+        Set(effects, "m_effectsCamera", effectsCamera);
+        var fade = Child<FadeCamera>(effectsCamera, "Fade");
+        fade.m_fadeImage = Child<UnityEngine.UI.RawImage>(fade, "FadeImage");
+        Set(effects, "fade", fade);
+
+        var gui = Manager<GUIManager>(root);
+        gui.masterCanvas = Child<Canvas>(gui, "MasterCanvas");
+        gui.m_masterCanvasRoot = Child<RectTransform>(gui.masterCanvas, "Root");
+        gui.m_utilityCanvas = Child<Canvas>(gui, "UtilityCanvas");
+        gui.m_triggerPromptWindow = Child<TriggerPromptWindow>(gui.m_utilityCanvas, "TriggerPrompt");
+        gui.menus.Add(new MenuSettings { ID = MenuID.EngagePrompt, prefab = Prefab<GUIWindow>("EngagePrompt") });
+        gui.m_dynamicLoadScreenPrefab = LoadScreen();
+        gui.startMenuPrefab = TitleMenu().gameObject;
+        var saveIndicator = Prefab<GUISaveIndicator>("SaveIndicator");
+        Set(saveIndicator, "m_canvas", saveIndicator.gameObject.AddComponent<CanvasGroup>());
+        Set(gui, "m_saveIndicatorPrefab", saveIndicator);
+    }
+
+    static LoadScreen LoadScreen()
+    {
+        LoadScreen screen = Prefab<LoadScreen>("LoadScreen");
+        screen.canvas = Child<CanvasGroup>(screen, "Canvas");
+        screen.m_template = screen.canvas.gameObject.AddComponent<GUITemplate>();
+        screen.m_insertImage = Child<UnityEngine.UI.RawImage>(screen.canvas, "Insert");
+        screen.m_blackImage = Child<UnityEngine.UI.RawImage>(screen.canvas, "Black");
+        screen.m_inserts.Add("Blank");
+        Resources.Add(screen.m_insertsPath + "Blank", new Texture2D(1, 1) { name = "Blank" });
+        return screen;
+    }
+
+    // The title menu: its template, the main menu with its five buttons, and the load and
+    // settings pages.
+    static TitleMenu TitleMenu()
+    {
+        TitleMenu menu = Prefab<TitleMenu>("TitleMenu");
+        Set(menu, "m_template", menu.gameObject.AddComponent<GUITemplate>());
+        var main = Child<GUIMenuController>(menu, "MainMenu");
+        Set(menu, "m_mainMenu", main);
+        foreach (string button in new[] { "Continue", "NewGame", "Load", "Settings", "Quit" })
+        {
+            RectTransform rect = Child<RectTransform>(main, button);
+            main.buttons.Add(rect);
+            Set(menu, "m_" + char.ToLower(button[0]) + button.Substring(1) + "Button", rect);
+        }
+        var load = Child<GUIMenuController>(menu, "LoadMenu");
+        load.gameObject.AddComponent<GUITemplate>();
+        Set(menu, "m_loadMenu", load);
+        Set(menu, "m_settingsMenu", Child<GUIMenuController>(menu, "SettingsMenu"));
+        return menu;
+    }
+
+    // Runs frames until the title menu is open; prints each game state passed through.
+    public static bool Boot(string persistentDataPath, Action<string> print, int frameLimit = 600)
+    {
+        GameManager gameManager = Build(persistentDataPath);
+        GameManager.GameState? state = null;
+        for (int frame = 0; frame < frameLimit; frame++)
+        {
+            EngineLoop.Step();
+            if (state != GameManager.CurrentGameState)
+            {
+                state = GameManager.CurrentGameState;
+                print("game state: " + state);
+            }
+            if (TitleMenuOpen()) return true;
+        }
+        return false;
+    }
+
+    public static bool TitleMenuOpen()
+    {
+        TitleMenu menu = UnityEngine.Object.FindObjectOfType<TitleMenu>();
+        return GameManager.CurrentGameState == GameManager.GameState.TitleMenu && menu != null && menu.gameObject.activeInHierarchy;
+    }
+}
