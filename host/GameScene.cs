@@ -1,43 +1,64 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
 // What the game's first scene would hold, and the assets its boot reads: the GameManager object
-// with one child per BaseGameManager type, the platform settings, and blank settings assets in
-// Resources. Boot runs frames until the title menu is open.
+// with one child per BaseGameManager type and the references their inspectors would hold, the
+// platform settings, Rewired's object with the game's user data store, and blank settings,
+// language and GUI assets. Boot starts the game on a clean engine and runs frames until the title
+// menu is open.
 public static class GameScene
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+    const string GlobalSettingsPath = "Database/Utility/Settings/GlobalSettings";
 
-    // Sets a serialized field as the inspector would.
-    static void Set(object target, string field, object value)
+    // Boots the game with its files in persistentDataPath (null: the stand-in's default folder);
+    // prints each game state passed through. True once the title menu is open.
+    public static bool Boot(string persistentDataPath, Action<string> print, int frameLimit = 600)
     {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        EngineLoop.Reset();
+        if (persistentDataPath != null) Application.persistentDataPath = persistentDataPath;
+        if (Resources.Load<GlobalSettings>(GlobalSettingsPath) == null) BuildAssets();
+        Build();
+
+        GameManager.GameState? state = null;
+        for (int frame = 0; frame < frameLimit; frame++)
         {
-            FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
+            EngineLoop.Step();
+            if (state != GameManager.CurrentGameState)
+            {
+                state = GameManager.CurrentGameState;
+                print("game state: " + state);
+            }
+            if (TitleMenuOpen()) return true;
         }
-        throw new MissingFieldException(target.GetType().Name, field);
+        return false;
     }
 
-    // Fills what Unity's serializer never leaves null in a saved object: the serialized arrays,
-    // lists and strings, and the serializable classes (to Unity's depth limit).
-    static T Blank<T>(T target, int depth = 0)
+    public static bool TitleMenuOpen()
     {
-        if (depth > 7) return target;
-        for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
-            foreach (FieldInfo f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
-            {
-                if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(target) != null) continue;
-                Type type = f.FieldType;
-                if (type == typeof(string)) f.SetValue(target, "");
-                else if (type.IsArray) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
-                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>)) f.SetValue(target, Activator.CreateInstance(type));
-                else if (type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
-                    f.SetValue(target, Blank(Activator.CreateInstance(type), depth + 1));
-            }
-        return target;
+        TitleMenu menu = UnityEngine.Object.FindObjectOfType<TitleMenu>();
+        return GameManager.CurrentGameState == GameManager.GameState.TitleMenu && menu != null && menu.gameObject.activeInHierarchy;
+    }
+
+    // ---- the assets in Resources ----
+    static void BuildAssets()
+    {
+        Asset<GlobalSettings>(GlobalSettingsPath).m_buildConfigID = Asset<BuildConfig>("Database/Utility/Configs/BuildConfig", 1).ID;
+        Asset<GlobalConversationSettings>("Database/Utility/Settings/GlobalConversationSettings");
+        Asset<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputGlyphSets = new[] { Blank(new InputGlyphSet()) };
+        Asset<GlobalAudioSettings>("Database/Utility/Settings/GlobalAudioSettings");
+        Asset<AudioEvents>("Database/Audio/AudioEvents");
+
+        var english = Asset<LanguageDetails>("GameContent/Languages/Details/English");
+        Set(english, "m_language", FoMLanguage.English);
+        Set(english, "m_name", "English");
+        Asset<LanguagePackage>("GameContent/Languages/Packages/English").m_utility[LocalizationManager.UtilityType.GUI] =
+            new TextAsset("#ID;Key;Text\n1;PressStart;Press any button\n");
+
+        Resources.Add("GameContent/GUI/LoadingScreens/Blank", new Texture2D(1, 1) { name = "Blank" });
     }
 
     // A blank asset in Resources, as the database folder would hold it.
@@ -50,81 +71,48 @@ public static class GameScene
         return asset;
     }
 
-    static void BuildAssets()
+    // ---- the scene ----
+    static void Build()
     {
-        var settings = Asset<GlobalSettings>("Database/Utility/Settings/GlobalSettings");
-        settings.m_buildConfigID = Asset<BuildConfig>("Database/Utility/Configs/BuildConfig", 1).ID;
-        Asset<GlobalConversationSettings>("Database/Utility/Settings/GlobalConversationSettings");
-        Asset<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputGlyphSets = new[] { Blank(new InputGlyphSet()) };
-        Asset<GlobalAudioSettings>("Database/Utility/Settings/GlobalAudioSettings");
-        Asset<AudioEvents>("Database/Audio/AudioEvents");
-
-        var english = Asset<LanguageDetails>("GameContent/Languages/Details/English");
-        Set(english, "m_language", FoMLanguage.English);
-        Set(english, "m_name", "English");
-        Asset<LanguagePackage>("GameContent/Languages/Packages/English");
-    }
-
-    public static GameManager Build(string persistentDataPath)
-    {
-        Application.persistentDataPath = persistentDataPath;
-        BuildAssets();
-
-        var root = new GameObject("GameManager");
-        root.SetActive(false);
-        Type[] managers = typeof(GameManager).Assembly.GetTypes()
-            .Where(t => t.IsSubclassOf(typeof(BaseGameManager)) && !t.IsAbstract).OrderBy(t => t.Name).ToArray();
-        foreach (Type type in managers)
-            new GameObject(type.Name, type).transform.SetParent(root.transform);
-
-        Wire(root);
         // Rewired's input manager object, with the game's user data store.
         new GameObject("Rewired Input Manager").AddComponent<Rewired.Data.FoMUserDataStore>();
 
-        var platforms = ScriptableObject.CreateInstance<FoMPlatformSettings>();
-        platforms.m_platforms[FoMPlatformSettings.GetPlatform()] = new FoMPlatformSettings.PlatformSettings();
+        // Built inactive, so that every object is in place before the first Awake.
+        var root = new GameObject("GameManager");
+        root.SetActive(false);
+        foreach (Type type in typeof(GameManager).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(BaseGameManager)) && !t.IsAbstract).OrderBy(t => t.Name))
+            Child(root.transform, type.Name, type);
+        Wire(root);
 
+        var platforms = ScriptableObject.CreateInstance<FoMPlatformSettings>();
+        platforms.m_platforms[FoMPlatformSettings.GetPlatform()] = Blank(new FoMPlatformSettings.PlatformSettings());
         GameManager gameManager = root.AddComponent<GameManager>();
         Set(gameManager, "m_platformSettings", platforms);
         Set(gameManager, "m_levelPoolItems", root.GetComponentInChildren<LevelPoolItems>(true));
         root.SetActive(true);
-        return gameManager;
     }
-
-    static T Manager<T>(GameObject root) where T : Component { return root.GetComponentInChildren<T>(true); }
-
-    // A child object holding a component, as the scene's hierarchy would.
-    static T Child<T>(Component parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return Blank(go.AddComponent<T>());
-    }
-
-    // A prefab (an asset, not in the scene) whose root holds a component.
-    static T Prefab<T>(string name) where T : Component { return Blank(EngineLoop.NewAsset(name).AddComponent<T>()); }
 
     // The managers' inspector references.
     static void Wire(GameObject root)
     {
-        var audio = Manager<AudioManager>(root);
-        var music = Manager<MusicManager>(root);
+        var audio = root.GetComponentInChildren<AudioManager>(true);
+        var music = root.GetComponentInChildren<MusicManager>(true);
         audio.musicManager = music;
         music.audioManager = audio;
-        audio.listener = new GameObject("Listener").transform;
+        audio.listener = Child<Transform>(audio, "Listener");
         audio.sfx = Child<Fabric.GroupComponent>(audio, "SFX");
         audio.m_ambiences = Child<Fabric.GroupComponent>(audio, "Ambience");
         music.musicRoot = Child<Fabric.GroupComponent>(music, "Music");
         Child<Fabric.EventManager>(audio, "Fabric");
 
-        var effects = Manager<CameraEffectsManager>(root);
+        var effects = root.GetComponentInChildren<CameraEffectsManager>(true);
         Camera effectsCamera = Child<Camera>(effects, "EffectsCamera");
         Set(effects, "m_effectsCamera", effectsCamera);
         var fade = Child<FadeCamera>(effectsCamera, "Fade");
         fade.m_fadeImage = Child<UnityEngine.UI.RawImage>(fade, "FadeImage");
         Set(effects, "fade", fade);
 
-        var gui = Manager<GUIManager>(root);
+        var gui = root.GetComponentInChildren<GUIManager>(true);
         gui.masterCanvas = Child<Canvas>(gui, "MasterCanvas");
         gui.m_masterCanvasRoot = Child<RectTransform>(gui.masterCanvas, "Root");
         gui.m_utilityCanvas = Child<Canvas>(gui, "UtilityCanvas");
@@ -137,6 +125,7 @@ public static class GameScene
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
     }
 
+    // ---- the GUI prefabs ----
     static LoadScreen LoadScreen()
     {
         LoadScreen screen = Prefab<LoadScreen>("LoadScreen");
@@ -145,7 +134,6 @@ public static class GameScene
         screen.m_insertImage = Child<UnityEngine.UI.RawImage>(screen.canvas, "Insert");
         screen.m_blackImage = Child<UnityEngine.UI.RawImage>(screen.canvas, "Black");
         screen.m_inserts.Add("Blank");
-        Resources.Add(screen.m_insertsPath + "Blank", new Texture2D(1, 1) { name = "Blank" });
         return screen;
     }
 
@@ -170,27 +158,47 @@ public static class GameScene
         return menu;
     }
 
-    // Runs frames until the title menu is open; prints each game state passed through.
-    public static bool Boot(string persistentDataPath, Action<string> print, int frameLimit = 600)
+    // ---- as the editor makes objects ----
+    // A child object holding a component, placed before the component is added (an asset's child
+    // is an asset too).
+    static Component Child(Transform parent, string name, Type type)
     {
-        GameManager gameManager = Build(persistentDataPath);
-        GameManager.GameState? state = null;
-        for (int frame = 0; frame < frameLimit; frame++)
+        var go = new GameObject(name);
+        go.transform.SetParent(parent);
+        return Blank(go.AddComponent(type));
+    }
+    static T Child<T>(Component parent, string name) where T : Component { return (T)Child(parent.transform, name, typeof(T)); }
+
+    // A prefab (an asset, not in the scene) whose root holds a component.
+    static T Prefab<T>(string name) where T : Component { return Blank(EngineLoop.NewAsset(name).AddComponent<T>()); }
+
+    // Sets a serialized field as the inspector would.
+    static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
         {
-            EngineLoop.Step();
-            if (state != GameManager.CurrentGameState)
-            {
-                state = GameManager.CurrentGameState;
-                print("game state: " + state);
-            }
-            if (TitleMenuOpen()) return true;
+            FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
         }
-        return false;
+        throw new MissingFieldException(target.GetType().Name, field);
     }
 
-    public static bool TitleMenuOpen()
+    // Fills what Unity's serializer never leaves null in a saved object: the serialized arrays,
+    // lists and strings, and the serializable classes (to Unity's depth limit).
+    static T Blank<T>(T target, int depth = 0)
     {
-        TitleMenu menu = UnityEngine.Object.FindObjectOfType<TitleMenu>();
-        return GameManager.CurrentGameState == GameManager.GameState.TitleMenu && menu != null && menu.gameObject.activeInHierarchy;
+        if (depth > 7) return target;
+        for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(target) != null) continue;
+                Type type = f.FieldType;
+                if (type == typeof(string)) f.SetValue(target, "");
+                else if (type.IsArray) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(type));
+                else if (type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+                    f.SetValue(target, Blank(Activator.CreateInstance(type), depth + 1));
+            }
+        return target;
     }
 }

@@ -2,17 +2,33 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The start. `panel N ... [--unset N]` opens the demo panel of 002_part and clicks its buttons.
+// The start. With no arguments it boots the game to its title menu; `panel N ... [--unset N]`
+// opens the demo panel of 002_part and clicks its buttons.
 public static class Program
 {
     public static int Main(string[] args)
     {
         if (args.Length > 0 && args[0] == "panel") return Panel(args);
-        if (args.Length > 0) { Console.WriteLine("usage: dotnet run --project host [-- panel N... [--unset N]...]"); return 2; }
-        if (Environment.GetEnvironmentVariable("B6_TRACE") != null) { var seen = new HashSet<string>(); Debug.logged += (m, st, t) => { if (t == LogType.Exception && seen.Add(st)) Console.WriteLine(st); }; }
-        bool open = GameScene.Boot(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "b6boot"), Console.WriteLine);
-        Console.WriteLine(open ? "title menu open" : "the title menu did not open");
-        return open ? 0 : 1;
+        if (args.Length > 0)
+        {
+            Console.WriteLine("usage: dotnet run --project host [-- panel N... [--unset N]...]");
+            return 2;
+        }
+        return Boot();
+    }
+
+    static int Boot()
+    {
+        bool open = GameScene.Boot(null, Console.WriteLine);
+        if (!open)
+        {
+            Console.WriteLine("the title menu did not open");
+            return 1;
+        }
+        Console.WriteLine("title menu open; profile loaded: " + GameManager.SaveGame.IsProfileLoaded);
+        foreach (string file in System.IO.Directory.GetFiles(Application.persistentDataPath, "*.efomsettings"))
+            Console.WriteLine("settings file: " + file);
+        return 0;
     }
 
     static int Panel(string[] args)

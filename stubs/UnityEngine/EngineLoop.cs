@@ -4,6 +4,10 @@
 // Update; Update; coroutines resume; LateUpdate; OnGUI (a Layout and a Repaint event); then
 // coroutines waiting for the end of the frame, and the Destroy calls of the frame take effect.
 // Exceptions thrown by a message are logged, as Unity does, and the frame goes on.
+// EngineLoop.Reset() ends the running game as quitting the player would, so that one process can
+// start it again: every scene object is destroyed (OnDisable, OnDestroy), the loop's timers,
+// coroutines and end-of-frame work are dropped, no scene is loaded and time starts again at 0.
+// Assets (prefabs, Resources) stay, as the files of a player do.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,6 +36,17 @@ namespace UnityEngine
             Event.current = new Event { type = click ? EventType.MouseDown : EventType.Repaint, mousePosition = guiPosition };
             Input.mousePosition = new Vector3(guiPosition.x, Screen.height - guiPosition.y, 0f);
             GUI.BeginPass();
+        }
+
+        public static void Reset()
+        {
+            foreach (GameObject go in GameObject.s_scene.Where(g => g.transform.parent == null).ToArray()) Object.DestroyImmediate(go);
+            s_coroutines.Clear();
+            s_timers.Clear();
+            s_frameEnd.Clear();
+            SceneManagement.SceneManager.Unload();
+            Time.frameCount = 0;
+            Time.time = Time.unscaledTime = Time.levelLoadTime = 0f;
         }
 
         public static void Step(int frames = 1)

@@ -64,6 +64,8 @@ namespace UnityEngine.SceneManagement
             }
             return s_active;
         }
+        // For EngineLoop.Reset: no scene is loaded (the next lookup makes the first scene again).
+        internal static void Unload() { s_loaded.Clear(); s_active = null; }
         internal static LoadedScene Find(int handle) { First(); return s_loaded.FirstOrDefault(s => s.handle == handle); }
 
         // Roots not claimed by a loaded scene (the first scene's, and those created at run time)
