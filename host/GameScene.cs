@@ -183,12 +183,12 @@ public static class GameScene
         throw new MissingFieldException(target.GetType().Name, field);
     }
 
-    // Fills what Unity's serializer never leaves null in a saved object: the serialized arrays,
-    // lists and strings, and the serializable classes (to Unity's depth limit).
+    // Fills what Unity's serializer never leaves null in a saved object: the script's serialized
+    // arrays, lists and strings, and its serializable classes (to Unity's depth limit).
     static T Blank<T>(T target, int depth = 0)
     {
         if (depth > 7) return target;
-        for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject); t = t.BaseType)
+        for (Type t = target.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
             foreach (FieldInfo f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
             {
                 if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(target) != null) continue;

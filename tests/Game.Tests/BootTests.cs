@@ -25,6 +25,7 @@ public class BootTests
         Assert.True(GameScene.TitleMenuOpen());
         Assert.True(GameManager.SaveGame.IsProfileLoaded);
         Assert.Single(Directory.GetFiles(folder, "*.efomsettings"));
+        Directory.Delete(folder, true);
     }
 
     [Fact]
@@ -41,5 +42,6 @@ public class BootTests
         Assert.True(GameManager.SaveGame.HasSettingsData);
         Assert.Equal(0.75f, GameManager.DialogManager.TextSpeed);
         Assert.Single(Directory.GetFiles(folder, "*.efomsettings"));
+        Directory.Delete(folder, true);
     }
 }
