@@ -186,7 +186,7 @@ public class BattleDamageNumbersManager : MonoBehaviour
             // Spawn trait immunities.
             for (int i = 0; i < result.m_abilityImmunities.Count; i++)
             {
-                // The immunity value is cast to int before the affinity lookup.
+                // Each immunity is looked up as an attack affinity.
                 var trait = Stats.AbilityAffinity.GetAttackAbility(result.m_abilityImmunities[i]);
                 this.SpawnText(target, BattleOutput.OutputType.Trait_Immune, BattleDamagePrompt.MovementType.Pop, UtilityTextManager.UtilityType.Trait_Immune, trait);
             }
