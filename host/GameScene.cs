@@ -59,6 +59,7 @@ public static class GameScene
             new TextAsset("#ID;Key;Text\n1;PressStart;Press any button\n");
 
         Resources.Add("GameContent/GUI/LoadingScreens/Blank", new Texture2D(1, 1) { name = "Blank" });
+        NewGameAssets();
     }
 
     // A blank asset in Resources, as the database folder would hold it.
@@ -80,7 +81,7 @@ public static class GameScene
         // Built inactive, so that every object is in place before the first Awake.
         var root = new GameObject("GameManager");
         root.SetActive(false);
-        foreach (Type type in typeof(GameManager).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(BaseGameManager)) && !t.IsAbstract).OrderBy(t => t.Name))
+        foreach (Type type in typeof(GameManager).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(BaseGameManager)) && !t.IsAbstract).OrderBy(ManagerOrder).ThenBy(t => t.Name))
             Child(root.transform, type.Name, type);
         Wire(root);
 
@@ -90,6 +91,14 @@ public static class GameScene
         Set(gameManager, "m_platformSettings", platforms);
         Set(gameManager, "m_levelPoolItems", root.GetComponentInChildren<LevelPoolItems>(true));
         root.SetActive(true);
+    }
+
+    // The managers' children in the order GameManager lists its managers (the order of every
+    // broadcast, from Build to LateInit); the ones it does not list follow.
+    static int ManagerOrder(Type type)
+    {
+        int index = Array.FindIndex(typeof(GameManager).GetFields(Fields), f => f.FieldType == type);
+        return index < 0 ? int.MaxValue : index;
     }
 
     // The managers' inspector references.
@@ -123,6 +132,7 @@ public static class GameScene
         var saveIndicator = Prefab<GUISaveIndicator>("SaveIndicator");
         Set(saveIndicator, "m_canvas", saveIndicator.gameObject.AddComponent<CanvasGroup>());
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
+        WireLevels(root);
     }
 
     // ---- the GUI prefabs ----
@@ -191,8 +201,14 @@ public static class GameScene
         for (Type t = target.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
             foreach (FieldInfo f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
             {
-                if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(target) != null) continue;
+                if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
                 Type type = f.FieldType;
+                object value = f.GetValue(target);
+                if (value != null)
+                {
+                    if (value.GetType().IsSerializable && value.GetType().Assembly == typeof(GameManager).Assembly && !(value is UnityEngine.Object)) Blank(value, depth + 1);
+                    continue;
+                }
                 if (type == typeof(string)) f.SetValue(target, "");
                 else if (type.IsArray) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
                 else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(type));
@@ -200,5 +216,113 @@ public static class GameScene
                     f.SetValue(target, Blank(Activator.CreateInstance(type), depth + 1));
             }
         return target;
+    }
+
+    // ---- a new game's data and its start level (J2) ----
+    public const int StartLevelID = 1, StartLevelBuildIndex = 3, StartCharacterID = 1;
+
+    // What a new game reads: the player's party configuration (one era, its party of one
+    // character), that character with its stats data, the start era, party and level in the build
+    // config, and the start level's database entry, build index and scene.
+    static void NewGameAssets()
+    {
+        var config = Resources.Load<BuildConfig>("Database/Utility/Configs/BuildConfig");
+        Blank(Asset<DatabaseCharacterStatProgression>("Database/Player/Stats/Characters/Hero_1", 1).m_statProgression);
+        var hero = Asset<BaseCharacter>("Database/Player/Characters/Hero_1", StartCharacterID);
+        hero.m_statProgressionID = 1;
+        var visual = Asset<DatabaseCharacter>("Database/VisualCharacters/Hero_1", 1);
+        visual.controller.resourcePath = "GameContent/Player/Hero";
+        Resources.Add(visual.controller.resourcePath, Prefab<FoMPlayerController>("Hero").gameObject);
+        hero.visualActor = visual.ID;
+        hero.startStances.stances[0].stanceID = Asset<DatabaseCharacterStance>("Database/Player/Stances/Melee_1", 1).ID;
+        var party = Blank(new PlayerParty.PartyConfiguration("Party", 1));
+        party.main.Add(new PlayerParty.CharacterConfiguration { id = hero.ID });
+        var era = Blank(new PlayerParty.PartyEraConfiguration("Era", 1));
+        era.parties.Add(party);
+        era.inventory = Asset<DefaultInventory>("Database/Player/Inventory/DefaultInventories/Start_1", 1).ID;
+        Asset<PlayerParty>("Database/Player/Party/PartyConfiguration").eras.Add(era);
+        config.m_startEraID = era.ID;
+        config.m_startPartyID = party.ID;
+        Asset<QuestSettings>("Database/Utility/Settings/QuestSettings");
+
+        var level = Asset<LevelInfo>("Database/Scenes/Levels/Start_1", StartLevelID);
+        level.m_zoneID = Asset<DatabaseZone>("Database/Scenes/Zones/Start_1", 1).ID;
+        config.m_startLevel = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Level, level.ID);
+        var settings = Resources.Load<GlobalSettings>(GlobalSettingsPath);
+        settings.LevelSettings.SetLevelIndex(level.ID, StartLevelBuildIndex);
+        settings.playerSettings.crystal.resourcePath = "GameContent/Player/Crystal";
+        Resources.Add(settings.playerSettings.crystal.resourcePath, Prefab<CrystalActivator>("Crystal").gameObject);
+        settings.playerSettings.defaultPlayerPartySlots.AddRange(new[] { SlotManager.Slots.Front_Left, SlotManager.Slots.Back_Left, SlotManager.Slots.Front_Right, SlotManager.Slots.Back_Right });
+        UnityEngine.SceneManagement.SceneManager.Register(StartLevelBuildIndex, "Start", BuildStartLevel);
+    }
+
+    // The inspector references a level's loading reaches: the level manager's loader, the NPC
+    // manager's interaction nodes and the GUI's zone name bar.
+    static void WireLevels(GameObject root)
+    {
+        var zoneName = Prefab<RectTransform>("ZoneName");
+        zoneName.gameObject.AddComponent<GUITemplate>();
+        root.GetComponentInChildren<GUIManager>(true).zoneNamePrefab = zoneName.gameObject;
+        var levels = root.GetComponentInChildren<LevelManager>(true);
+        levels.levelLoader = levels.gameObject.AddComponent<FoMLevelLoader>();
+        var npcs = root.GetComponentInChildren<NPCManager>(true);
+        Set(npcs, "m_interactionManager", Child<NPCIneractionNodesManager>(npcs, "InteractionNodes"));
+    }
+
+    // The start level's scene: its root with the GameLevel and the level managers the loading
+    // reaches, and the player's start position.
+    static void BuildStartLevel()
+    {
+        var root = new GameObject("Start");
+        root.SetActive(false);
+        root.AddComponent<GameLevel>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Level, StartLevelID);
+        Child(root.transform, "Actions", typeof(LevelActionSequenceManager));
+        Child(root.transform, "StartPosition", typeof(StartPosition));
+        Child(root.transform, "Connectors", typeof(LevelConnectorManager));
+        Child(root.transform, "Cameras", typeof(LevelCameraManager));
+        root.SetActive(true);
+    }
+
+    // ---- the title menu, as the player works it ----
+    // Presses a key at the press-start prompt until the main menu has the focus, then points at
+    // the named main menu button and clicks it, as the mouse would. False if the main menu never
+    // came or the button is not shown.
+    public static bool ClickTitleButton(string button, int frameLimit = 300)
+    {
+        GUIMenuController main = UnityEngine.Object.FindObjectOfType<TitleMenu>().transform.Find("MainMenu").GetComponent<GUIMenuController>();
+        for (int frame = 0; frame < frameLimit && !(main.gameObject.activeInHierarchy && main.IsFocused); frame++)
+        {
+            Input.SetKey(KeyCode.Return, frame % 2 == 0);
+            EngineLoop.Step();
+        }
+        Input.SetKey(KeyCode.Return, false);
+        int index = main.buttons.FindIndex(b => b.name == button);
+        if (!main.IsFocused || index < 0 || !main.buttons[index].gameObject.activeSelf) return false;
+        main.OnPointerEnter(index);
+        main.OnMouseClick(index);
+        return true;
+    }
+
+    // Runs frames until the game plays in a loaded level; prints each game state passed through.
+    public static bool PlayUntilInLevel(Action<string> print, int frameLimit = 1200)
+    {
+        GameManager.GameState state = GameManager.CurrentGameState;
+        for (int frame = 0; frame < frameLimit; frame++)
+        {
+            EngineLoop.Step();
+            if (state != GameManager.CurrentGameState)
+            {
+                state = GameManager.CurrentGameState;
+                print("game state: " + state);
+            }
+            if (InLevel()) return true;
+        }
+        return false;
+    }
+
+    public static bool InLevel()
+    {
+        return GameManager.CurrentGameState == GameManager.GameState.Playing && GameManager.LevelManager.currentLevel != null
+            && GameManager.LevelManager.currentLevel.Initialized;
     }
 }

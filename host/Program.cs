@@ -9,6 +9,7 @@ public static class Program
     public static int Main(string[] args)
     {
         if (args.Length > 0 && args[0] == "panel") return Panel(args);
+        if (args.Length == 1 && args[0] == "newgame") return NewGame();
         if (args.Length > 0)
         {
             Console.WriteLine("usage: dotnet run --project host [-- panel N... [--unset N]...]");
@@ -28,6 +29,28 @@ public static class Program
         Console.WriteLine("title menu open; profile loaded: " + GameManager.SaveGame.IsProfileLoaded);
         foreach (string file in System.IO.Directory.GetFiles(Application.persistentDataPath, "*.efomsettings"))
             Console.WriteLine("settings file: " + file);
+        return 0;
+    }
+
+    static int NewGame()
+    {
+        Debug.logged += (m, st, t) => { if (t == LogType.Exception && Environment.GetEnvironmentVariable("TRACE") != null) Console.WriteLine(st); }; // DEBUG
+        if (!GameScene.Boot(null, Console.WriteLine)) return 1;
+        if (!GameScene.ClickTitleButton("NewGame"))
+        {
+            Console.WriteLine("the title menu's New Game button could not be clicked");
+            return 1;
+        }
+        if (!GameScene.PlayUntilInLevel(Console.WriteLine))
+        {
+            Console.WriteLine("the start level did not load");
+            return 1;
+        }
+        EngineLoop.Step(60);
+        Console.WriteLine("level: " + GameManager.LevelManager.CurrentLevelID + ", zone: " + GameManager.LevelManager.CurrentZone.name);
+        foreach (GameCharacter character in GameManager.PartyManager.GetMainParty())
+            Console.WriteLine("party: " + character.character.name + " level " + character.gameStats.level);
+        Console.WriteLine("save: " + GameManager.SaveGame.CurrentSave.VersionType + ", checkpoint: " + (GameManager.SaveGame.CurrentCheckPoint != null));
         return 0;
     }
 
