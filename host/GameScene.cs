@@ -132,7 +132,7 @@ public static class GameScene
         var saveIndicator = Prefab<GUISaveIndicator>("SaveIndicator");
         Set(saveIndicator, "m_canvas", saveIndicator.gameObject.AddComponent<CanvasGroup>());
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
-        WireLevels(root);
+        WireGame(root);
     }
 
     // ---- the GUI prefabs ----
@@ -256,10 +256,17 @@ public static class GameScene
         UnityEngine.SceneManagement.SceneManager.Register(StartLevelBuildIndex, "Start", BuildStartLevel);
     }
 
-    // The inspector references a level's loading reaches: the level manager's loader, the NPC
-    // manager's interaction nodes and the GUI's zone name bar.
-    static void WireLevels(GameObject root)
+    // The inspector references a game's start, loading and levels reach: the level manager's
+    // loader, the NPC manager's interaction nodes, the desert heat mechanic with the bloom effect
+    // it turns off, and the GUI's zone name bar.
+    static void WireGame(GameObject root)
     {
+        var mechanics = root.GetComponentInChildren<ActiveMechanicsManager>(true);
+        mechanics.desertHeat = Child<DesertHeatMechanic>(mechanics, "DesertHeat");
+        var effects = root.GetComponentInChildren<CameraEffectsManager>(true);
+        var bloom = Child<CameraEffectBloom>(effects.EffectCamera, "Bloom");
+        bloom.bloom = bloom.gameObject.AddComponent<UnityStandardAssets.ImageEffects.Bloom>();
+        Set(effects, "bloom", bloom);
         var zoneName = Prefab<RectTransform>("ZoneName");
         zoneName.gameObject.AddComponent<GUITemplate>();
         root.GetComponentInChildren<GUIManager>(true).zoneNamePrefab = zoneName.gameObject;
@@ -301,6 +308,12 @@ public static class GameScene
         main.OnPointerEnter(index);
         main.OnMouseClick(index);
         return true;
+    }
+
+    // Boots the game, clicks New Game on its title menu and plays until the start level is in.
+    public static bool NewGame(string persistentDataPath, Action<string> print)
+    {
+        return Boot(persistentDataPath, print) && ClickTitleButton("NewGame") && PlayUntilInLevel(print);
     }
 
     // Runs frames until the game plays in a loaded level; prints each game state passed through.

@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// The start. With no arguments it boots the game to its title menu; `panel N ... [--unset N]`
-// opens the demo panel of 002_part and clicks its buttons.
+// The start. With no arguments it boots the game to its title menu; `newgame` boots it, clicks
+// New Game on the title menu and prints the started game; `panel N ... [--unset N]` opens the
+// demo panel of 002_part and clicks its buttons.
 public static class Program
 {
     public static int Main(string[] args)
@@ -12,7 +13,7 @@ public static class Program
         if (args.Length == 1 && args[0] == "newgame") return NewGame();
         if (args.Length > 0)
         {
-            Console.WriteLine("usage: dotnet run --project host [-- panel N... [--unset N]...]");
+            Console.WriteLine("usage: dotnet run --project host [-- newgame | panel N... [--unset N]...]");
             return 2;
         }
         return Boot();
@@ -34,23 +35,15 @@ public static class Program
 
     static int NewGame()
     {
-        Debug.logged += (m, st, t) => { if (t == LogType.Exception && Environment.GetEnvironmentVariable("TRACE") != null) Console.WriteLine(st); }; // DEBUG
-        if (!GameScene.Boot(null, Console.WriteLine)) return 1;
-        if (!GameScene.ClickTitleButton("NewGame"))
+        if (!GameScene.NewGame(null, Console.WriteLine))
         {
-            Console.WriteLine("the title menu's New Game button could not be clicked");
+            Console.WriteLine("the new game did not reach its start level");
             return 1;
         }
-        if (!GameScene.PlayUntilInLevel(Console.WriteLine))
-        {
-            Console.WriteLine("the start level did not load");
-            return 1;
-        }
-        EngineLoop.Step(60);
-        Console.WriteLine("level: " + GameManager.LevelManager.CurrentLevelID + ", zone: " + GameManager.LevelManager.CurrentZone.name);
+        Console.WriteLine("level: " + GameManager.LevelManager.CurrentLevelID + " (zone " + GameManager.LevelManager.CurrentZone.name + ")");
         foreach (GameCharacter character in GameManager.PartyManager.GetMainParty())
-            Console.WriteLine("party: " + character.character.name + " level " + character.gameStats.level);
-        Console.WriteLine("save: " + GameManager.SaveGame.CurrentSave.VersionType + ", checkpoint: " + (GameManager.SaveGame.CurrentCheckPoint != null));
+            Console.WriteLine("party: " + character.character.name + ", level " + character.gameStats.level);
+        Console.WriteLine("save: new (" + GameManager.SaveGame.CurrentSave.VersionType + "), checkpoint saved: " + (GameManager.SaveGame.CurrentCheckPoint != null));
         return 0;
     }
 
