@@ -15,13 +15,14 @@ public static class GameScene
     const string GlobalSettingsPath = "Database/Utility/Settings/GlobalSettings";
 
     // Boots the game with its files in persistentDataPath (null: the stand-in's default folder);
-    // prints each game state passed through. True once the title menu is open.
-    public static bool Boot(string persistentDataPath, Action<string> print, int frameLimit = 600)
+    // prints each game state passed through. True once the title menu is open. platform, if
+    // given, sets the options of the build's platform settings (blank otherwise) before the boot.
+    public static bool Boot(string persistentDataPath, Action<string> print, int frameLimit = 600, Action<FoMPlatformSettings.PlatformSettings> platform = null)
     {
         EngineLoop.Reset();
         if (persistentDataPath != null) Application.persistentDataPath = persistentDataPath;
         if (Resources.Load<GlobalSettings>(GlobalSettingsPath) == null) BuildAssets();
-        Build();
+        Build(platform);
 
         GameManager.GameState? state = null;
         for (int frame = 0; frame < frameLimit; frame++)
@@ -72,7 +73,7 @@ public static class GameScene
     }
 
     // ---- the scene ----
-    static void Build()
+    static void Build(Action<FoMPlatformSettings.PlatformSettings> platform)
     {
         // Rewired's input manager object, with the game's user data store.
         new GameObject("Rewired Input Manager").AddComponent<Rewired.Data.FoMUserDataStore>();
@@ -86,6 +87,7 @@ public static class GameScene
 
         var platforms = ScriptableObject.CreateInstance<FoMPlatformSettings>();
         platforms.m_platforms[FoMPlatformSettings.GetPlatform()] = Blank(new FoMPlatformSettings.PlatformSettings());
+        if (platform != null) platform(platforms.m_platforms[FoMPlatformSettings.GetPlatform()]);
         GameManager gameManager = root.AddComponent<GameManager>();
         Set(gameManager, "m_platformSettings", platforms);
         Set(gameManager, "m_levelPoolItems", root.GetComponentInChildren<LevelPoolItems>(true));
