@@ -1,0 +1,34 @@
+using System.IO;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+// J32: a DLC's content is enabled only when the platform (Steam) has it installed.
+public class DlcTests
+{
+    [Fact]
+    public void TheComicBookDLCIsEnabledOnlyOnceSteamHasItInstalled()
+    {
+        TestGame.HostAssets();
+        var dlc = ScriptableObject.CreateInstance<DatabaseDLC>();
+        dlc.name = "ComicBook_1";
+        dlc.ID = 1;
+        dlc.PlatformIDDictionary[FoMPlatformSettings.GetPlatform()] = new DLCPlatformID { m_id = 3204, m_enabled = true };
+        dlc.m_dlcAssets.Add(new DLCAsset { m_type = FoMDLCManager.DLCType.Comic_Book });
+        Resources.Add("Database/Utility/DLCs/ComicBook_1", dlc);
+
+        string folder = TestGame.NewFolder();
+        Assert.True(GameScene.Boot(folder, s => { }, platform: p =>
+        {
+            p.m_dlcsEnabled = true;
+            p.m_periodicallyCheckDLCInstallation = true;
+            p.m_dlcCheckTimePeriod = 0.5f;
+        }));
+        EngineLoop.Step(60);
+        Assert.False(GameManager.GUIManager.ComicEnabled);
+
+        SteamApps.MarkDlcInstalled(new AppId_t(3204));
+        Assert.True(GameManager.GUIManager.ComicEnabled);
+        Directory.Delete(folder, true);
+    }
+}
