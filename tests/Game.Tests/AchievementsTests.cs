@@ -1,0 +1,34 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// J23: a game state that carries achievements unlocks them in the achievements manager, which
+// reports them on to the platform's messenger (Steam, not initialised here: nothing is sent).
+public class AchievementsTests
+{
+    [Fact]
+    public void SettingAStateUnlocksItsStoryAchievementAndItsProgress()
+    {
+        TestGame.HostAssets();
+        var chain = ScriptableObject.CreateInstance<StateChain>();
+        chain.name = "Achievements_7001";
+        chain.ID = 7001;
+        chain.stateList.states.Add(new StateList.State("Reached", 7002)
+        {
+            m_unlockStoryAchievement = AchievementsManager.StoryAchievement.DEBUG,
+            m_achievementProgress = AchievementsManager.ProgressAchievement.Achievement_20,
+            m_achievementProgressValue = 1f,
+        });
+        Resources.Add("Database/States/Side/Achievements_7001", chain);
+
+        string folder = TestGame.NewFolder();
+        Assert.True(GameScene.Boot(folder, s => { }));
+        AchievementsManager achievements = GameManager.AchievementsManager;
+        Assert.False(achievements.StoryAchievements[AchievementsManager.StoryAchievement.DEBUG]);
+
+        GameManager.StateManager.SetState(7001, 7002);
+        Assert.True(achievements.StoryAchievements[AchievementsManager.StoryAchievement.DEBUG]);
+        Assert.Equal(1f, achievements.ProgressAchievements[AchievementsManager.ProgressAchievement.Achievement_20]);
+        Directory.Delete(folder, true);
+    }
+}
