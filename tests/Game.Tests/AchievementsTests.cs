@@ -1,5 +1,4 @@
 using System.IO;
-using UnityEngine;
 using Xunit;
 
 // J23: a game state that carries achievements unlocks them in the achievements manager, which
@@ -10,16 +9,12 @@ public class AchievementsTests
     public void SettingAStateUnlocksItsStoryAchievementAndItsProgress()
     {
         TestGame.HostAssets();
-        var chain = ScriptableObject.CreateInstance<StateChain>();
-        chain.name = "Achievements_7001";
-        chain.ID = 7001;
-        chain.stateList.states.Add(new StateList.State("Reached", 7002)
+        TestGame.Asset<StateChain>("Database/States/Side/Achievements_7001", 7001).stateList.states.Add(new StateList.State("Reached", 7002)
         {
             m_unlockStoryAchievement = AchievementsManager.StoryAchievement.DEBUG,
             m_achievementProgress = AchievementsManager.ProgressAchievement.Achievement_20,
             m_achievementProgressValue = 1f,
         });
-        Resources.Add("Database/States/Side/Achievements_7001", chain);
 
         string folder = TestGame.NewFolder();
         Assert.True(GameScene.Boot(folder, s => { }));

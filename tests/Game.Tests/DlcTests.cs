@@ -10,12 +10,9 @@ public class DlcTests
     public void TheComicBookDLCIsEnabledOnlyOnceSteamHasItInstalled()
     {
         TestGame.HostAssets();
-        var dlc = ScriptableObject.CreateInstance<DatabaseDLC>();
-        dlc.name = "ComicBook_1";
-        dlc.ID = 1;
+        var dlc = TestGame.Asset<DatabaseDLC>("Database/Utility/DLCs/ComicBook_1", 1);
         dlc.PlatformIDDictionary[FoMPlatformSettings.GetPlatform()] = new DLCPlatformID { m_id = 3204, m_enabled = true };
         dlc.m_dlcAssets.Add(new DLCAsset { m_type = FoMDLCManager.DLCType.Comic_Book });
-        Resources.Add("Database/Utility/DLCs/ComicBook_1", dlc);
 
         string folder = TestGame.NewFolder();
         Assert.True(GameScene.Boot(folder, s => { }, platform: p =>

@@ -28,17 +28,25 @@ static class TestGame
     public static void AddFrench()
     {
         HostAssets();
-        if (LocalizationManager.LanguageExists(FoMLanguage.French) || Resources.Load<LanguageDetails>("GameContent/Languages/Details/French") != null) return;
-        var details = ScriptableObject.CreateInstance<LanguageDetails>();
-        details.name = "French";
+        if (Resources.Load<LanguageDetails>("GameContent/Languages/Details/French") != null) return;
+        var details = Asset<LanguageDetails>("GameContent/Languages/Details/French");
         Set(details, "m_language", FoMLanguage.French);
         Set(details, "m_name", "Français");
-        Resources.Add("GameContent/Languages/Details/French", details);
-        var package = ScriptableObject.CreateInstance<LanguagePackage>();
-        package.name = "French";
-        package.m_utility[LocalizationManager.UtilityType.GUI] = new TextAsset("#ID;Key;Text\n1;PressStart;Appuyez sur un bouton\n");
-        Resources.Add("GameContent/Languages/Packages/French", package);
+        Asset<LanguagePackage>("GameContent/Languages/Packages/French").m_utility[LocalizationManager.UtilityType.GUI] =
+            new TextAsset("#ID;Key;Text\n1;PressStart;Appuyez sur un bouton\n");
         Resources.Load<BuildConfig>("Database/Utility/Configs/BuildConfig").m_includedLanguages.Add(FoMLanguage.French);
+    }
+
+    // A test's own asset in Resources, named after the last part of its path; a database asset
+    // gets its ID.
+    public static T Asset<T>(string path, int id = 0) where T : ScriptableObject
+    {
+        T asset = ScriptableObject.CreateInstance<T>();
+        asset.name = path.Substring(path.LastIndexOf('/') + 1);
+        BaseAsset databaseAsset = asset as BaseAsset;
+        if (databaseAsset != null) databaseAsset.ID = id;
+        Resources.Add(path, asset);
+        return asset;
     }
 
     public static void Set(object target, string field, object value)
