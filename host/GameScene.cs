@@ -7,8 +7,9 @@ using UnityEngine;
 // What the game's first scene would hold, and the assets its boot reads: the GameManager object
 // with one child per BaseGameManager type and the references their inspectors would hold, the
 // platform settings, Rewired's object with the game's user data store, and blank settings,
-// language and GUI assets. Boot starts the game on a clean engine and runs frames until the title
-// menu is open.
+// language and GUI assets; and the blank data a new game reads, with its start level's scene. Boot
+// starts the game on a clean engine and runs frames until the title menu is open; ClickTitleButton
+// works the title menu as the player would, and NewGame plays from it into the start level.
 public static class GameScene
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -23,8 +24,13 @@ public static class GameScene
         if (persistentDataPath != null) Application.persistentDataPath = persistentDataPath;
         if (Resources.Load<GlobalSettings>(GlobalSettingsPath) == null) BuildAssets();
         Build(platform);
+        return RunUntil(TitleMenuOpen, print, frameLimit, null);
+    }
 
-        GameManager.GameState? state = null;
+    // Runs frames until done holds (true) or frameLimit frames have run (false); prints each game
+    // state passed through after the state given.
+    static bool RunUntil(Func<bool> done, Action<string> print, int frameLimit, GameManager.GameState? state)
+    {
         for (int frame = 0; frame < frameLimit; frame++)
         {
             EngineLoop.Step();
@@ -33,7 +39,7 @@ public static class GameScene
                 state = GameManager.CurrentGameState;
                 print("game state: " + state);
             }
-            if (TitleMenuOpen()) return true;
+            if (done()) return true;
         }
         return false;
     }
@@ -196,7 +202,8 @@ public static class GameScene
     }
 
     // Fills what Unity's serializer never leaves null in a saved object: the script's serialized
-    // arrays, lists and strings, and its serializable classes (to Unity's depth limit).
+    // arrays, lists and strings, and its serializable classes (to Unity's depth limit), also those
+    // inside the ones its initialisers made.
     static T Blank<T>(T target, int depth = 0)
     {
         if (depth > 7) return target;
@@ -223,9 +230,11 @@ public static class GameScene
     // ---- a new game's data and its start level (J2) ----
     public const int StartLevelID = 1, StartLevelBuildIndex = 3, StartCharacterID = 1;
 
-    // What a new game reads: the player's party configuration (one era, its party of one
-    // character), that character with its stats data, the start era, party and level in the build
-    // config, and the start level's database entry, build index and scene.
+    // What a new game reads: the player's party configuration (one era with its default inventory,
+    // its party of one character), that character with its stats, stance and visual character (and
+    // its controller prefab), the player's crystal and party slots, the quest settings, the start
+    // era, party and level in the build config, and the start level's database entry, zone, build
+    // index and scene.
     static void NewGameAssets()
     {
         var config = Resources.Load<BuildConfig>("Database/Utility/Configs/BuildConfig");
@@ -321,18 +330,7 @@ public static class GameScene
     // Runs frames until the game plays in a loaded level; prints each game state passed through.
     public static bool PlayUntilInLevel(Action<string> print, int frameLimit = 1200)
     {
-        GameManager.GameState state = GameManager.CurrentGameState;
-        for (int frame = 0; frame < frameLimit; frame++)
-        {
-            EngineLoop.Step();
-            if (state != GameManager.CurrentGameState)
-            {
-                state = GameManager.CurrentGameState;
-                print("game state: " + state);
-            }
-            if (InLevel()) return true;
-        }
-        return false;
+        return RunUntil(InLevel, print, frameLimit, GameManager.CurrentGameState);
     }
 
     public static bool InLevel()

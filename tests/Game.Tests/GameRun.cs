@@ -7,12 +7,11 @@ using UnityEngine;
 // logs meanwhile.
 sealed class GameRun : IDisposable
 {
-    public readonly string Folder = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
+    public readonly string Folder = TestGame.NewFolder();
     public readonly List<string> Exceptions = new List<string>();
 
     public GameRun()
     {
-        Directory.CreateDirectory(Folder);
         Debug.logged += Logged;
     }
 
