@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 // J23: a game state that carries achievements unlocks them in the achievements manager, which
@@ -16,14 +15,16 @@ public class AchievementsTests
             m_achievementProgressValue = 1f,
         });
 
-        string folder = TestGame.NewFolder();
-        Assert.True(GameScene.Boot(folder, s => { }));
-        AchievementsManager achievements = GameManager.AchievementsManager;
-        Assert.False(achievements.StoryAchievements[AchievementsManager.StoryAchievement.DEBUG]);
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            AchievementsManager achievements = GameManager.AchievementsManager;
+            Assert.False(achievements.StoryAchievements[AchievementsManager.StoryAchievement.DEBUG]);
 
-        GameManager.StateManager.SetState(7001, 7002);
-        Assert.True(achievements.StoryAchievements[AchievementsManager.StoryAchievement.DEBUG]);
-        Assert.Equal(1f, achievements.ProgressAchievements[AchievementsManager.ProgressAchievement.Achievement_20]);
-        Directory.Delete(folder, true);
+            GameManager.StateManager.SetState(7001, 7002);
+            Assert.True(achievements.StoryAchievements[AchievementsManager.StoryAchievement.DEBUG]);
+            Assert.Equal(1f, achievements.ProgressAchievements[AchievementsManager.ProgressAchievement.Achievement_20]);
+            Assert.Empty(run.Exceptions);
+        }
     }
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -14,18 +13,20 @@ public class DlcTests
         dlc.PlatformIDDictionary[FoMPlatformSettings.GetPlatform()] = new DLCPlatformID { m_id = 3204, m_enabled = true };
         dlc.m_dlcAssets.Add(new DLCAsset { m_type = FoMDLCManager.DLCType.Comic_Book });
 
-        string folder = TestGame.NewFolder();
-        Assert.True(GameScene.Boot(folder, s => { }, platform: p =>
+        using (var run = new GameRun())
         {
-            p.m_dlcsEnabled = true;
-            p.m_periodicallyCheckDLCInstallation = true;
-            p.m_dlcCheckTimePeriod = 0.5f;
-        }));
-        EngineLoop.Step(60);
-        Assert.False(GameManager.GUIManager.ComicEnabled);
+            Assert.True(GameScene.Boot(run.Folder, s => { }, platform: p =>
+            {
+                p.m_dlcsEnabled = true;
+                p.m_periodicallyCheckDLCInstallation = true;
+                p.m_dlcCheckTimePeriod = 0.5f;
+            }));
+            EngineLoop.Step(60);
+            Assert.False(GameManager.GUIManager.ComicEnabled);
 
-        SteamApps.MarkDlcInstalled(new AppId_t(3204));
-        Assert.True(GameManager.GUIManager.ComicEnabled);
-        Directory.Delete(folder, true);
+            SteamApps.MarkDlcInstalled(new AppId_t(3204));
+            Assert.True(GameManager.GUIManager.ComicEnabled);
+            Assert.Empty(run.Exceptions);
+        }
     }
 }

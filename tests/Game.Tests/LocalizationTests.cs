@@ -1,4 +1,3 @@
-using System.IO;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -10,24 +9,26 @@ public class LocalizationTests
     public void SetLanguageSwitchesTheLookupsAndTheShownTextsToTheOtherLanguage()
     {
         TestGame.AddFrench();
-        string folder = TestGame.NewFolder();
-        Assert.True(GameScene.Boot(folder, s => { }));
-        LocalizationManager localization = GameManager.Localization;
-        Assert.Equal(FoMLanguage.English, localization.CurrentLanguage);
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            LocalizationManager localization = GameManager.Localization;
+            Assert.Equal(FoMLanguage.English, localization.CurrentLanguage);
 
-        var label = new GameObject("Label");
-        TMP_Text text = label.AddComponent<TextMeshProUGUI>();
-        TextLocalizer localizer = label.AddComponent<TextLocalizer>();
-        localizer.type = LocalizationManager.UtilityType.GUI;
-        localizer.id = 1;
-        localizer.info = UtilityLocalizationData.BaseLocalization.Info.Text;
-        EngineLoop.Step();
-        Assert.Equal("Press any button", text.text);
+            var label = new GameObject("Label");
+            TMP_Text text = label.AddComponent<TextMeshProUGUI>();
+            TextLocalizer localizer = label.AddComponent<TextLocalizer>();
+            localizer.type = LocalizationManager.UtilityType.GUI;
+            localizer.id = 1;
+            localizer.info = UtilityLocalizationData.BaseLocalization.Info.Text;
+            EngineLoop.Step();
+            Assert.Equal("Press any button", text.text);
 
-        Assert.True(localization.SetLanguage(FoMLanguage.French));
-        Assert.Equal(FoMLanguage.French, localization.CurrentLanguage);
-        Assert.Equal("Appuyez sur un bouton", LocalizationManager.GetLocalization(1, LocalizationManager.UtilityType.GUI, UtilityLocalizationData.BaseLocalization.Info.Text));
-        Assert.Equal("Appuyez sur un bouton", text.text);
-        Directory.Delete(folder, true);
+            Assert.True(localization.SetLanguage(FoMLanguage.French));
+            Assert.Equal(FoMLanguage.French, localization.CurrentLanguage);
+            Assert.Equal("Appuyez sur un bouton", LocalizationManager.GetLocalization(1, LocalizationManager.UtilityType.GUI, UtilityLocalizationData.BaseLocalization.Info.Text));
+            Assert.Equal("Appuyez sur un bouton", text.text);
+            Assert.Empty(run.Exceptions);
+        }
     }
 }

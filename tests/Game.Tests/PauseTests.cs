@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -9,23 +8,25 @@ public class PauseTests
     [Fact]
     public void ATimePauseStopsGameTimeUntilItsSourceUnpauses()
     {
-        string folder = TestGame.NewFolder();
-        Assert.True(GameScene.Boot(folder, s => { }));
-        PauseManager pause = GameManager.PauseManager;
-        var popup = new object();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            PauseManager pause = GameManager.PauseManager;
+            var popup = new object();
 
-        pause.RegisterPause(PauseManager.PauseLevel.Time, popup);
-        Assert.True(pause.IsPaused());
-        Assert.Equal(0f, Time.timeScale);
-        float time = Time.time;
-        EngineLoop.Step(5);
-        Assert.Equal(time, Time.time);
+            pause.RegisterPause(PauseManager.PauseLevel.Time, popup);
+            Assert.True(pause.IsPaused());
+            Assert.Equal(0f, Time.timeScale);
+            float time = Time.time;
+            EngineLoop.Step(5);
+            Assert.Equal(time, Time.time);
 
-        pause.RegisterUnPause(popup);
-        Assert.False(pause.IsPaused());
-        Assert.Equal(1f, Time.timeScale);
-        EngineLoop.Step();
-        Assert.True(Time.time > time);
-        Directory.Delete(folder, true);
+            pause.RegisterUnPause(popup);
+            Assert.False(pause.IsPaused());
+            Assert.Equal(1f, Time.timeScale);
+            EngineLoop.Step();
+            Assert.True(Time.time > time);
+            Assert.Empty(run.Exceptions);
+        }
     }
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -16,19 +15,21 @@ public class SettingsTests
     public void TheVSyncAndLanguageChosenAreRestoredOnTheNextBoot()
     {
         TestGame.AddFrench();
-        string folder = TestGame.NewFolder();
-        Assert.True(GameScene.Boot(folder, s => { }, platform: Options));
-        Assert.False(GameManager.SettingsManager.VSyncOn);
-        // As the graphics and language menus apply a choice.
-        GameManager.SettingsManager.SetVSync(true);
-        Assert.True(GameManager.Localization.SetLanguage(FoMLanguage.French));
-        GameManager.SettingsManager.SettingsEdited();
-        GameManager.SettingsManager.SaveSettings();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.Boot(run.Folder, s => { }, platform: Options));
+            Assert.False(GameManager.SettingsManager.VSyncOn);
+            // As the graphics and language menus apply a choice.
+            GameManager.SettingsManager.SetVSync(true);
+            Assert.True(GameManager.Localization.SetLanguage(FoMLanguage.French));
+            GameManager.SettingsManager.SettingsEdited();
+            GameManager.SettingsManager.SaveSettings();
 
-        Assert.True(GameScene.Boot(folder, s => { }, platform: Options));
-        Assert.True(GameManager.SettingsManager.VSyncOn);
-        Assert.Equal(1, QualitySettings.vSyncCount);
-        Assert.Equal(FoMLanguage.French, GameManager.Localization.CurrentLanguage);
-        Directory.Delete(folder, true);
+            Assert.True(GameScene.Boot(run.Folder, s => { }, platform: Options));
+            Assert.True(GameManager.SettingsManager.VSyncOn);
+            Assert.Equal(1, QualitySettings.vSyncCount);
+            Assert.Equal(FoMLanguage.French, GameManager.Localization.CurrentLanguage);
+            Assert.Empty(run.Exceptions);
+        }
     }
 }

@@ -1,0 +1,29 @@
+using UnityEngine;
+using Xunit;
+
+// J24: what the player does in a game is counted in the statistics, and the counts reach the
+// achievements they make progress on.
+public class StatisticsTests
+{
+    [Fact]
+    public void AChestOpenedInTheLevelIsCountedAndAdvancesTheChestAchievement()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            StatisticsManager statistics = GameManager.StatisticsManager;
+            Assert.Equal(0, statistics.GlobalStats.TotalChestsOpened);
+
+            var chest = new GameObject("Chest").AddComponent<ActionChestObject>();
+            bool opened = false;
+            GameManager.ActionManager.ActivateAction(chest, () => opened = true);
+            EngineLoop.Step(5);
+
+            Assert.True(opened);
+            Assert.Equal(1, statistics.GlobalStats.TotalChestsOpened);
+            Assert.Equal(1, statistics.AreaStats.TotalChestsOpened);
+            Assert.Equal(1f / 50f, GameManager.AchievementsManager.ProgressAchievements[AchievementsManager.ProgressAchievement.Achievement_13]);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
