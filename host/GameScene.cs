@@ -285,6 +285,22 @@ public static class GameScene
         levels.levelLoader = levels.gameObject.AddComponent<FoMLevelLoader>();
         var npcs = root.GetComponentInChildren<NPCManager>(true);
         Set(npcs, "m_interactionManager", Child<NPCIneractionNodesManager>(npcs, "InteractionNodes"));
+        WireBattle(root.GetComponentInChildren<BattleManager>(true));
+    }
+
+    // The battle manager's parts, each on a child of its own (J7).
+    static void WireBattle(BattleManager battle)
+    {
+        battle.turnManager = Child<TurnManager>(battle, "Turns");
+        battle.characterManager = Child<CharacterManager>(battle, "Characters");
+        battle.cameraManager = Child<BattleCameraManager>(battle, "Cameras");
+        battle.effectsManager = Child<BattleEffectsManager>(battle, "Effects");
+        battle.abilityManager = Child<AbilityManager>(battle, "Abilities");
+        battle.promptManager = Child<BattlePromptManager>(battle, "Prompts");
+        battle.visualManager = Child<VisualBattleManager>(battle, "Visuals");
+        battle.controls = Child<BattleControls>(battle, "Controls");
+        var menu = Prefab<BattleMenu>("BattleMenu");
+        battle.transform.parent.GetComponentInChildren<GUIManager>(true).battleCanvasPrefab = menu.gameObject;
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading

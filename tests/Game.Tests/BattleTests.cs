@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// J7-J9: a combat action in the level starts a battle in the arena the enemy party names; the
+// battle's turns run and end.
+public class BattleTests
+{
+    const int PartyID = 1, ArenaID = 1, ArenaBuildIndex = 4;
+
+    // The start character's stance fighting unarmed; the enemy party (the start character as its
+    // one enemy) with its arena, that arena's build
+    // index and its scene: the arena with its slots and cameras.
+    static void BattleData()
+    {
+        if (Resources.Load<PartySetup>("Database/Enemy/Parties/Party_1") != null) return;
+        var arena = TestGame.Asset<ArenaInfo>("Database/Scenes/Arenas/Arena_1", ArenaID);
+        var party = TestGame.Asset<PartySetup>("Database/Enemy/Parties/Party_1", PartyID);
+        party.arenaOverride = new ArenaConnection { arenaID = arena.ID };
+        party.teams[0].setup = GameScene.StartCharacterID;
+        party.teams[0].slot = SlotManager.Slots.Front_Right;
+        Resources.Load<DatabaseCharacterStance>("Database/Player/Stances/Melee_1").weaponTypes |= BaseWeapon.WeaponType.Unarmed;
+        Resources.Load<GlobalSettings>("Database/Utility/Settings/GlobalSettings").LevelSettings.SetArenaIndex(arena.ID, ArenaBuildIndex);
+        UnityEngine.SceneManagement.SceneManager.Register(ArenaBuildIndex, "Arena", () =>
+        {
+            var root = new GameObject("Arena");
+            root.SetActive(false);
+            root.AddComponent<Arena>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Arena, ArenaID);
+            var slots = Child<SlotManager>(root.transform, "Slots");
+            slots.enemySlotsRoot = Slots(slots, BattleSide.Enemy);
+            slots.playerSlotsRoot = Slots(slots, BattleSide.Player);
+            Child<LevelCameraManager>(root.transform, "Cameras");
+            root.SetActive(true);
+        });
+    }
+
+    // An object under the parent holding a component, placed before the component wakes.
+    static T Child<T>(Transform parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent);
+        return go.AddComponent<T>();
+    }
+
+    // A side's slot root with a slot at each position.
+    static Transform Slots(SlotManager manager, BattleSide side)
+    {
+        var root = new GameObject(side + "Slots").transform;
+        root.SetParent(manager.transform);
+        foreach (SlotManager.Slots position in System.Enum.GetValues(typeof(SlotManager.Slots)))
+        {
+            if (position == SlotManager.Slots.Non) continue;
+            var slot = Child<ArenaSlot>(root, position.ToString());
+            slot.side = side;
+            slot.slot = position;
+        }
+        return root;
+    }
+
+    [Fact]
+    public void ACombatActionStartsTheBattleInTheEnemyPartysArena()
+    {
+        TestGame.HostAssets();
+        BattleData();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            EngineLoop.Step(10);
+            var combat = ScriptableObject.CreateInstance<ActionCombat>();
+            combat.combatID = PartyID;
+            combat.doTransition = false;
+            GameManager.ActionManager.ActivateActions(new List<ActionBase> { combat }, ActionActivateMultipleActions.ActivationSequence.Sequence, null);
+            EngineLoop.Step(300);
+
+            Assert.Equal(GameManager.GameState.Battle, GameManager.CurrentGameState);
+            Assert.True(GameManager.BattleManager.IsBattleActive());
+            Assert.Equal(ArenaID, GameManager.BattleManager.arenaManager.info.level);
+            System.IO.File.WriteAllLines("/tmp/w3/exc.txt", run.Exceptions);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
