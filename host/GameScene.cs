@@ -176,6 +176,22 @@ public static class GameScene
         return menu;
     }
 
+    // The battle GUI: a child for each of its templates (named after its field), the ability frames of
+    // its shortcut bar, the enemy
+    // party's place in its main template, the fader of its turn sequence.
+    static BattleMenu BattleMenu()
+    {
+        BattleMenu menu = Prefab<BattleMenu>("BattleMenu");
+        foreach (FieldInfo f in typeof(BattleMenu).GetFields(Fields | BindingFlags.DeclaredOnly))
+            if (f.FieldType == typeof(GUITemplate) || f.FieldType == typeof(GUITemplateList)) f.SetValue(menu, Child(menu.transform, f.Name, f.FieldType));
+        Child<GUITemplate>(menu.shortcutBar, "AbilityFrames");
+        Child<RectTransform>(menu.mainTemplate, "EnemyPartyTemplate");
+        var turns = Child<TurnSequenceFader>(menu, "TurnSequenceFader");
+        Set(turns, "m_template", menu.turnSequence);
+        Set(menu, "m_turnSequenceController", turns);
+        return menu;
+    }
+
     // ---- as the editor makes objects ----
     // A child object holding a component, placed before the component is added (an asset's child
     // is an asset too).
@@ -288,19 +304,26 @@ public static class GameScene
         WireBattle(root.GetComponentInChildren<BattleManager>(true));
     }
 
-    // The battle manager's parts, each on a child of its own (J7).
+    // The battle manager's parts, each on a child of its own, and the camera manager's sockets (J7).
     static void WireBattle(BattleManager battle)
     {
+        var cameras = battle.transform.parent.GetComponentInChildren<CameraManager>(true);
+        foreach (string socket in new[] { "moveSocket", "effectSocket", "cameraSocket" })
+            Set(cameras, socket, Child<Transform>(cameras, socket));
         battle.turnManager = Child<TurnManager>(battle, "Turns");
         battle.characterManager = Child<CharacterManager>(battle, "Characters");
         battle.cameraManager = Child<BattleCameraManager>(battle, "Cameras");
+        battle.cameraManager.animationFocus = Child<Transform>(battle.cameraManager, "Focus");
+        battle.cameraManager.animationTarget = Child<Animation>(battle.cameraManager.animationFocus, "Animation");
         battle.effectsManager = Child<BattleEffectsManager>(battle, "Effects");
         battle.abilityManager = Child<AbilityManager>(battle, "Abilities");
         battle.promptManager = Child<BattlePromptManager>(battle, "Prompts");
         battle.visualManager = Child<VisualBattleManager>(battle, "Visuals");
         battle.controls = Child<BattleControls>(battle, "Controls");
-        var menu = Prefab<BattleMenu>("BattleMenu");
-        battle.transform.parent.GetComponentInChildren<GUIManager>(true).battleCanvasPrefab = menu.gameObject;
+        var gui = battle.transform.parent.GetComponentInChildren<GUIManager>(true);
+        gui.battleCanvasPrefab = BattleMenu().gameObject;
+        gui.m_guiHealthBarPrefab = Prefab<GUITemplate>("HealthBar");
+        gui.m_guiCallManager = Child<GUICallManager>(gui, "GUICalls");
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading

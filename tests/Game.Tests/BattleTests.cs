@@ -6,11 +6,12 @@ using Xunit;
 // battle's turns run and end.
 public class BattleTests
 {
-    const int PartyID = 1, ArenaID = 1, ArenaBuildIndex = 4;
+    const int PartyID = 1, ArenaID = 1, ArenaBuildIndex = 4, CameraID = 1;
 
     // The start character's stance fighting unarmed; the enemy party (the start character as its
     // one enemy) with its arena, that arena's build
-    // index and its scene: the arena with its slots and cameras.
+    // index and its scene: the arena with its slots and battle camera; its intro and default
+    // camera clip.
     static void BattleData()
     {
         if (Resources.Load<PartySetup>("Database/Enemy/Parties/Party_1") != null) return;
@@ -20,6 +21,9 @@ public class BattleTests
         party.teams[0].setup = GameScene.StartCharacterID;
         party.teams[0].slot = SlotManager.Slots.Front_Right;
         Resources.Load<DatabaseCharacterStance>("Database/Player/Stances/Melee_1").weaponTypes |= BaseWeapon.WeaponType.Unarmed;
+        TestGame.Asset<DatabaseBattleCamera>("Database/Utility/Cameras/Camera_1", CameraID).clip = new AnimationClip { name = "Intro" };
+        party.introCameras.Add(CameraID);
+        party.defaultCameras.Add(CameraID);
         Resources.Load<GlobalSettings>("Database/Utility/Settings/GlobalSettings").LevelSettings.SetArenaIndex(arena.ID, ArenaBuildIndex);
         UnityEngine.SceneManagement.SceneManager.Register(ArenaBuildIndex, "Arena", () =>
         {
@@ -29,7 +33,9 @@ public class BattleTests
             var slots = Child<SlotManager>(root.transform, "Slots");
             slots.enemySlotsRoot = Slots(slots, BattleSide.Enemy);
             slots.playerSlotsRoot = Slots(slots, BattleSide.Player);
-            Child<LevelCameraManager>(root.transform, "Cameras");
+            var cameras = Child<LevelCameraManager>(root.transform, "Cameras");
+            Child<Camera>(cameras.transform, "Camera");
+            cameras.startCamera = cameras.transform.Find("Camera").gameObject.AddComponent<BattleCamera>();
             root.SetActive(true);
         });
     }
