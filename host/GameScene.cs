@@ -311,6 +311,7 @@ public static class GameScene
         foreach (string socket in new[] { "moveSocket", "effectSocket", "cameraSocket" })
             Set(cameras, socket, Child<Transform>(cameras, socket));
         battle.turnManager = Child<TurnManager>(battle, "Turns");
+        battle.turnManager.battleManager = battle;
         battle.characterManager = Child<CharacterManager>(battle, "Characters");
         battle.cameraManager = Child<BattleCameraManager>(battle, "Cameras");
         battle.cameraManager.animationFocus = Child<Transform>(battle.cameraManager, "Focus");
@@ -319,11 +320,14 @@ public static class GameScene
         battle.abilityManager = Child<AbilityManager>(battle, "Abilities");
         battle.promptManager = Child<BattlePromptManager>(battle, "Prompts");
         battle.visualManager = Child<VisualBattleManager>(battle, "Visuals");
+        battle.visualManager.characterIndicatorPrefab = EngineLoop.NewAsset("Indicator");
+        battle.visualManager.m_characterIndicatorPrefab_Special = EngineLoop.NewAsset("SpecialIndicator");
         battle.controls = Child<BattleControls>(battle, "Controls");
         var gui = battle.transform.parent.GetComponentInChildren<GUIManager>(true);
         gui.battleCanvasPrefab = BattleMenu().gameObject;
         gui.m_guiHealthBarPrefab = Prefab<GUITemplate>("HealthBar");
         gui.m_guiCallManager = Child<GUICallManager>(gui, "GUICalls");
+        gui.guiAudio = Child<GUIAudio>(gui, "GUIAudio");
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading

@@ -81,7 +81,6 @@ public class BattleTests
             Assert.Equal(GameManager.GameState.Battle, GameManager.CurrentGameState);
             Assert.True(GameManager.BattleManager.IsBattleActive());
             Assert.Equal(ArenaID, GameManager.BattleManager.arenaManager.info.level);
-            System.IO.File.WriteAllLines("/tmp/w3/exc.txt", run.Exceptions);
             Assert.Empty(run.Exceptions);
         }
     }
