@@ -6,30 +6,23 @@ using Xunit;
 // battle's turns run and end.
 public class BattleTests
 {
-    const int PartyID = 1, ArenaID = 1, ArenaBuildIndex = 4, CameraID = 1;
+    const int ArenaBuildIndex = 4;
+    static bool s_arenaBuilt;
 
-    // The start character's stance fighting unarmed; the enemy party (the start character as its
-    // one enemy) with its arena, that arena's build
-    // index and its scene: the arena with its slots and battle camera; its intro and default
-    // camera clip.
-    static void BattleData()
+    // Beside TestGame's battle assets: the start character's stance fighting unarmed, the arena's
+    // build index and its scene, the arena with its slots and battle camera.
+    internal static void BattleData()
     {
-        if (Resources.Load<PartySetup>("Database/Enemy/Parties/Party_1") != null) return;
-        var arena = TestGame.Asset<ArenaInfo>("Database/Scenes/Arenas/Arena_1", ArenaID);
-        var party = TestGame.Asset<PartySetup>("Database/Enemy/Parties/Party_1", PartyID);
-        party.arenaOverride = new ArenaConnection { arenaID = arena.ID };
-        party.teams[0].setup = GameScene.StartCharacterID;
-        party.teams[0].slot = SlotManager.Slots.Front_Right;
+        TestGame.HostAssets();
+        if (s_arenaBuilt) return;
+        s_arenaBuilt = true;
         Resources.Load<DatabaseCharacterStance>("Database/Player/Stances/Melee_1").weaponTypes |= BaseWeapon.WeaponType.Unarmed;
-        TestGame.Asset<DatabaseBattleCamera>("Database/Utility/Cameras/Camera_1", CameraID).clip = new AnimationClip { name = "Intro" };
-        party.introCameras.Add(CameraID);
-        party.defaultCameras.Add(CameraID);
-        Resources.Load<GlobalSettings>("Database/Utility/Settings/GlobalSettings").LevelSettings.SetArenaIndex(arena.ID, ArenaBuildIndex);
+        Resources.Load<GlobalSettings>("Database/Utility/Settings/GlobalSettings").LevelSettings.SetArenaIndex(TestGame.ArenaID, ArenaBuildIndex);
         UnityEngine.SceneManagement.SceneManager.Register(ArenaBuildIndex, "Arena", () =>
         {
             var root = new GameObject("Arena");
             root.SetActive(false);
-            root.AddComponent<Arena>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Arena, ArenaID);
+            root.AddComponent<Arena>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Arena, TestGame.ArenaID);
             var slots = Child<SlotManager>(root.transform, "Slots");
             slots.enemySlotsRoot = Slots(slots, BattleSide.Enemy);
             slots.playerSlotsRoot = Slots(slots, BattleSide.Player);
@@ -66,21 +59,20 @@ public class BattleTests
     [Fact]
     public void ACombatActionStartsTheBattleInTheEnemyPartysArena()
     {
-        TestGame.HostAssets();
         BattleData();
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             EngineLoop.Step(10);
             var combat = ScriptableObject.CreateInstance<ActionCombat>();
-            combat.combatID = PartyID;
+            combat.combatID = TestGame.BattlePartyID;
             combat.doTransition = false;
             GameManager.ActionManager.ActivateActions(new List<ActionBase> { combat }, ActionActivateMultipleActions.ActivationSequence.Sequence, null);
             EngineLoop.Step(300);
 
             Assert.Equal(GameManager.GameState.Battle, GameManager.CurrentGameState);
             Assert.True(GameManager.BattleManager.IsBattleActive());
-            Assert.Equal(ArenaID, GameManager.BattleManager.arenaManager.info.level);
+            Assert.Equal(TestGame.ArenaID, GameManager.BattleManager.arenaManager.info.level);
             Assert.Empty(run.Exceptions);
         }
     }

@@ -7,6 +7,13 @@ using UnityEngine;
 // test adds its own, and a second language for them to switch to.
 static class TestGame
 {
+    // Database assets go in before the first boot: the game caches each database folder's list
+    // the first time it reads it.
+    static TestGame()
+    {
+        BattleAssets();
+    }
+
     public static string NewFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "test-" + Guid.NewGuid().ToString("N"));
@@ -52,5 +59,20 @@ static class TestGame
     public static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    // The battle tests' enemy party (the start character as its one enemy, on the right front
+    // slot) with its arena and its intro and default camera clip.
+    public const int BattlePartyID = 1, ArenaID = 1, BattleCameraID = 1;
+    static void BattleAssets()
+    {
+        var arena = Asset<ArenaInfo>("Database/Scenes/Arenas/Arena_1", ArenaID);
+        var party = Asset<PartySetup>("Database/Enemy/Parties/Party_1", BattlePartyID);
+        party.arenaOverride = new ArenaConnection { arenaID = arena.ID };
+        party.teams[0].setup = GameScene.StartCharacterID;
+        party.teams[0].slot = SlotManager.Slots.Front_Right;
+        Asset<DatabaseBattleCamera>("Database/Utility/Cameras/Camera_1", BattleCameraID).clip = new AnimationClip { name = "Intro" };
+        party.introCameras.Add(BattleCameraID);
+        party.defaultCameras.Add(BattleCameraID);
     }
 }
