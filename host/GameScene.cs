@@ -178,7 +178,8 @@ public static class GameScene
 
     // The battle GUI: a child for each of its templates (named after its field), the ability frames of
     // its shortcut bar, the enemy
-    // party's place in its main template, the fader of its turn sequence.
+    // party's place in its main template, the fader of its turn sequence,
+    // its fast forward icon and button.
     static BattleMenu BattleMenu()
     {
         BattleMenu menu = Prefab<BattleMenu>("BattleMenu");
@@ -189,6 +190,8 @@ public static class GameScene
         var turns = Child<TurnSequenceFader>(menu, "TurnSequenceFader");
         Set(turns, "m_template", menu.turnSequence);
         Set(menu, "m_turnSequenceController", turns);
+        Set(menu, "m_fastForwardIcon", Child<RectTransform>(menu, "FastForwardIcon").gameObject);
+        Set(menu, "m_fastForwardButton", Child<RectTransform>(menu, "FastForwardButton").gameObject);
         return menu;
     }
 
@@ -331,7 +334,7 @@ public static class GameScene
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading
-    // reaches, and the player's start position.
+    // and a battle's end reach, and the player's start position.
     static void BuildStartLevel()
     {
         var root = new GameObject("Start");
@@ -341,6 +344,7 @@ public static class GameScene
         Child(root.transform, "StartPosition", typeof(StartPosition));
         Child(root.transform, "Connectors", typeof(LevelConnectorManager));
         Child(root.transform, "Cameras", typeof(LevelCameraManager));
+        Child(root.transform, "Critters", typeof(CritterManager));
         root.SetActive(true);
     }
 

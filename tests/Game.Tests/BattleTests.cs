@@ -9,15 +9,17 @@ public class BattleTests
     const int ArenaBuildIndex = 4;
     static bool s_arenaBuilt;
 
-    // Beside TestGame's battle assets: the start character's stance fighting unarmed, the arena's
-    // build index and its scene, the arena with its slots and battle camera.
+    // Beside TestGame's battle assets: the start character's stance fighting unarmed, the victory
+    // camera clip, the arena's build index and its scene: the arena with its slots and battle camera.
     internal static void BattleData()
     {
         TestGame.HostAssets();
         if (s_arenaBuilt) return;
         s_arenaBuilt = true;
         Resources.Load<DatabaseCharacterStance>("Database/Player/Stances/Melee_1").weaponTypes |= BaseWeapon.WeaponType.Unarmed;
-        Resources.Load<GlobalSettings>("Database/Utility/Settings/GlobalSettings").LevelSettings.SetArenaIndex(TestGame.ArenaID, ArenaBuildIndex);
+        var settings = Resources.Load<GlobalSettings>("Database/Utility/Settings/GlobalSettings");
+        settings.LevelSettings.SetArenaIndex(TestGame.ArenaID, ArenaBuildIndex);
+        settings.defaultVictoryCameras.Add(TestGame.BattleCameraID);
         UnityEngine.SceneManagement.SceneManager.Register(ArenaBuildIndex, "Arena", () =>
         {
             var root = new GameObject("Arena");
@@ -56,6 +58,18 @@ public class BattleTests
         return root;
     }
 
+    // Starts the party's battle as a level's combat action does (no transition) and runs frames
+    // until the first character's turn has come.
+    static void StartBattle()
+    {
+        var combat = ScriptableObject.CreateInstance<ActionCombat>();
+        combat.combatID = TestGame.BattlePartyID;
+        combat.doTransition = false;
+        GameManager.ActionManager.ActivateActions(new List<ActionBase> { combat }, ActionActivateMultipleActions.ActivationSequence.Sequence, null);
+        for (int frame = 0; frame < 600 && !GameManager.BattleManager.IsInBattle(); frame++) EngineLoop.Step();
+        EngineLoop.Step(200);
+    }
+
     [Fact]
     public void ACombatActionStartsTheBattleInTheEnemyPartysArena()
     {
@@ -64,15 +78,39 @@ public class BattleTests
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             EngineLoop.Step(10);
-            var combat = ScriptableObject.CreateInstance<ActionCombat>();
-            combat.combatID = TestGame.BattlePartyID;
-            combat.doTransition = false;
-            GameManager.ActionManager.ActivateActions(new List<ActionBase> { combat }, ActionActivateMultipleActions.ActivationSequence.Sequence, null);
-            EngineLoop.Step(300);
+            StartBattle();
 
             Assert.Equal(GameManager.GameState.Battle, GameManager.CurrentGameState);
             Assert.True(GameManager.BattleManager.IsBattleActive());
             Assert.Equal(TestGame.ArenaID, GameManager.BattleManager.arenaManager.info.level);
+            BattleManager.BattleState state = GameManager.BattleManager.GetCurrentState();
+            Assert.Equal(GameScene.StartCharacterID, Assert.Single(state.monsters).gameCharacter.character.ID);
+            Assert.Equal(BattleSide.Player, state.currentCharacter.Side);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // J9: a won battle awards its rewards, is counted, and the game plays on in the level.
+    [Fact]
+    public void AWonBattleAwardsItsMoneyAndIsCountedAndTheGamePlaysOn()
+    {
+        BattleData();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            EngineLoop.Step(10);
+            StartBattle();
+            int money = GameManager.InventoryManager.MainInventory.Currency;
+            VictoryRewards rewards = GameManager.BattleManager.GetVictoryRewards();
+
+            GameManager.BattleManager.EndBattle(BattleResult.Victory);
+            EngineLoop.Step(300);
+
+            Assert.True(rewards.money > 0);
+            Assert.Equal(money + rewards.money, GameManager.InventoryManager.MainInventory.Currency);
+            Assert.Equal(1, GameManager.StatisticsManager.GlobalStats.TotalVictories);
+            Assert.False(GameManager.BattleManager.IsBattleActive());
+            Assert.True(GameScene.InLevel());
             Assert.Empty(run.Exceptions);
         }
     }

@@ -62,7 +62,8 @@ static class TestGame
     }
 
     // The battle tests' enemy party (the start character as its one enemy, on the right front
-    // slot) with its arena and its intro and default camera clip.
+    // slot), ending without the victory screen, with its arena and its intro and
+    // default camera clip.
     public const int BattlePartyID = 1, ArenaID = 1, BattleCameraID = 1;
     static void BattleAssets()
     {
@@ -71,6 +72,7 @@ static class TestGame
         party.arenaOverride = new ArenaConnection { arenaID = arena.ID };
         party.teams[0].setup = GameScene.StartCharacterID;
         party.teams[0].slot = SlotManager.Slots.Front_Right;
+        party.m_endWithoutVictory = true;
         Asset<DatabaseBattleCamera>("Database/Utility/Cameras/Camera_1", BattleCameraID).clip = new AnimationClip { name = "Intro" };
         party.introCameras.Add(BattleCameraID);
         party.defaultCameras.Add(BattleCameraID);
