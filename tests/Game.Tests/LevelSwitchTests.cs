@@ -1,0 +1,71 @@
+using UnityEngine;
+using Xunit;
+
+// J6: level switching: the player walks into a level connector and the game loads the level it
+// leads to, placing the player at the connector of the port it names.
+public class LevelSwitchTests
+{
+    const int SecondLevelID = 2, SecondLevelBuildIndex = 4, SecondLevelPort = 0;
+    static readonly Vector3 SecondLevelSpawn = new Vector3(10f, 0f, 5f);
+
+    // A second level beside the host's start level: its database entry (in the start level's
+    // zone), its build index, and its scene with a connector at the port the test arrives at.
+    static void AddSecondLevel()
+    {
+        TestGame.HostAssets();
+        if (DatabaseLoader.Levels.GetAsset(SecondLevelID) == null)
+        {
+            LevelInfo level = TestGame.Asset<LevelInfo>("Database/Scenes/Levels/Second_2", SecondLevelID);
+            level.m_ghostSpawners = new int[0];
+            level.m_zoneID = DatabaseLoader.Levels.GetAsset(GameScene.StartLevelID).m_zoneID;
+            DatabaseLoader.Levels.LoadList();
+            DatabaseLoader.GlobalSettings.LevelSettings.SetLevelIndex(SecondLevelID, SecondLevelBuildIndex);
+        }
+        UnityEngine.SceneManagement.SceneManager.Register(SecondLevelBuildIndex, "Second", BuildSecondLevel);
+    }
+
+    static void BuildSecondLevel()
+    {
+        var root = new GameObject("Second");
+        root.SetActive(false);
+        root.AddComponent<GameLevel>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Level, SecondLevelID);
+        Child<LevelActionSequenceManager>(root.transform, "Actions");
+        Child<StartPosition>(root.transform, "StartPosition");
+        Child<LevelCameraManager>(root.transform, "Cameras");
+        var port = Child<VolumeLevelConnector>(Child<LevelConnectorManager>(root.transform, "Connectors").transform, "Port");
+        port.connectionPort = SecondLevelPort;
+        Child<LevelConnectorSpawnNode>(port.transform, "Spawn").transform.position = SecondLevelSpawn;
+        root.SetActive(true);
+    }
+
+    static T Child<T>(Transform parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent);
+        return go.AddComponent<T>();
+    }
+
+    [Fact]
+    public void WalkingIntoAConnectorLoadsTheLevelItLeadsToAtItsPort()
+    {
+        AddSecondLevel();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var connector = new GameObject("Exit").AddComponent<VolumeLevelConnector>();
+            connector.connection = new LevelConnection(SecondLevelID, SecondLevelPort);
+
+            // The player's body enters the connector's volume, as the physics engine reports it.
+            Transform player = GameManager.PlayerManager.GetTarget();
+            connector.SendMessage("OnTriggerEnter", player.gameObject.AddComponent<CapsuleCollider>());
+            for (int frame = 0; frame < 600 && !(GameScene.InLevel() && GameManager.LevelManager.CurrentLevelID == SecondLevelID); frame++)
+                EngineLoop.Step();
+
+            Assert.Equal(SecondLevelID, GameManager.LevelManager.CurrentLevelID);
+            Assert.True(GameScene.InLevel());
+            Assert.Equal(SecondLevelPort, GameManager.LevelManager.GetSavedPort());
+            Assert.Equal(SecondLevelSpawn, GameManager.PlayerManager.GetTarget().position);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
