@@ -9,16 +9,18 @@ public class LevelSwitchTests
     const int SecondLevelID = 2, SecondLevelBuildIndex = 4, SecondLevelPort = 0;
     static readonly Vector3 SecondLevelSpawn = new Vector3(10f, 0f, 5f);
 
-    // A second level beside the host's start level: its database entry (in the start level's
-    // zone), its build index, and its scene with a connector at the port the test arrives at.
+    // A second level beside the host's start level: its database entry (a copy of the start
+    // level's, in the same zone), its build index, and its scene with a connector at the port the
+    // tests arrive at.
     static void AddSecondLevel()
     {
         TestGame.HostAssets();
         if (DatabaseLoader.Levels.GetAsset(SecondLevelID) == null)
         {
-            LevelInfo level = TestGame.Asset<LevelInfo>("Database/Scenes/Levels/Second_2", SecondLevelID);
-            level.m_ghostSpawners = new int[0];
-            level.m_zoneID = DatabaseLoader.Levels.GetAsset(GameScene.StartLevelID).m_zoneID;
+            LevelInfo level = Object.Instantiate(DatabaseLoader.Levels.GetAsset(GameScene.StartLevelID));
+            level.name = "Second_2";
+            level.ID = SecondLevelID;
+            Resources.Add("Database/Scenes/Levels/Second_2", level);
             DatabaseLoader.Levels.LoadList();
             DatabaseLoader.GlobalSettings.LevelSettings.SetLevelIndex(SecondLevelID, SecondLevelBuildIndex);
         }
