@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // J5: exploring a level: the player walks up to an interaction trigger and presses the Action
-// button; the trigger runs its action.
+// button; the trigger runs its action, or its deactive action while its requirement is unmet.
 public class ExploreTests
 {
     // The Rewired action the overworld's Action button reads, as the game's input settings map it.
@@ -11,33 +11,75 @@ public class ExploreTests
     [Fact]
     public void TheActionButtonAtATriggerRunsItsAction()
     {
+        using (var run = new GameRun())
+        {
+            Assert.True(StartWithActionButton(run));
+            int money = GameManager.InventoryManager.GetMoney();
+            ActionActivateTrigger trigger = TriggerAhead(25);
+
+            PressAction();
+
+            Assert.Equal(money + 25, GameManager.InventoryManager.GetMoney());
+            Assert.False(trigger.IsActivated);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void ATriggerWhoseRequirementIsUnmetRunsItsDeactiveAction()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(StartWithActionButton(run));
+            int money = GameManager.InventoryManager.GetMoney();
+            ActionActivateTrigger trigger = TriggerAhead(25);
+            // Only another character may use it; for the player it pays 5 instead.
+            trigger.triggerRequirement.playerRequirements.m_containers.Add(new PlayerRequirement { m_playerID = 2 });
+            trigger.deactiveAction = AddMoney(5);
+
+            PressAction();
+
+            Assert.Equal(money + 5, GameManager.InventoryManager.GetMoney());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // Maps the overworld's Action button in the input settings, then starts a new game.
+    static bool StartWithActionButton(GameRun run)
+    {
         TestGame.HostAssets();
         InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputModes[InputManager.Mode.Overworld].m_buttonActions[InputManager.ButtonType.Action];
         action.m_active = true;
         action.m_id = ActionButton;
-        using (var run = new GameRun())
-        {
-            Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            int money = GameManager.InventoryManager.GetMoney();
+        return GameScene.NewGame(run.Folder, s => { });
+    }
 
-            // A trigger a step ahead of the player, with an action that pays 25.
-            var addMoney = ScriptableObject.CreateInstance<ActionAddMoney>();
-            addMoney.m_Money = 25;
-            var trigger = new GameObject("Trigger").AddComponent<ActionActivateTrigger>();
-            trigger.singleAction = addMoney;
-            Transform player = GameManager.PlayerManager.GetTarget();
-            trigger.transform.position = GameManager.PlayerManager.GetHeadInteractPosition() + player.forward * 0.25f;
-            // The player's body enters the trigger's sphere, as the physics engine reports it.
-            trigger.OnTriggerEnter(player.gameObject.AddComponent<CapsuleCollider>());
-            EngineLoop.Step(2);
-            Assert.Same(trigger, GameManager.ActionObjectManager.ActiveTrigger);
+    // A trigger a step ahead of the player with an action that pays the money given; the player's
+    // body enters its sphere, as the physics engine reports it, and it becomes the one in view.
+    static ActionActivateTrigger TriggerAhead(int money)
+    {
+        var trigger = new GameObject("Trigger").AddComponent<ActionActivateTrigger>();
+        trigger.singleAction = AddMoney(money);
+        Transform player = GameManager.PlayerManager.GetTarget();
+        trigger.transform.position = GameManager.PlayerManager.GetHeadInteractPosition() + player.forward * 0.25f;
+        trigger.OnTriggerEnter(player.gameObject.AddComponent<CapsuleCollider>());
+        EngineLoop.Step(2);
+        Assert.Same(trigger, GameManager.ActionObjectManager.ActiveTrigger);
+        return trigger;
+    }
 
-            Rewired.ReInput.SetButton(ActionButton, true);
-            EngineLoop.Step(5);
-            Rewired.ReInput.SetButton(ActionButton, false);
+    static ActionAddMoney AddMoney(int money)
+    {
+        var action = ScriptableObject.CreateInstance<ActionAddMoney>();
+        action.m_Money = money;
+        return action;
+    }
 
-            Assert.Equal(money + 25, GameManager.InventoryManager.GetMoney());
-            Assert.Empty(run.Exceptions);
-        }
+    static void PressAction()
+    {
+        Rewired.ReInput.SetButton(ActionButton, true);
+        EngineLoop.Step(5);
+        Rewired.ReInput.SetButton(ActionButton, false);
+        EngineLoop.Step();
     }
 }
