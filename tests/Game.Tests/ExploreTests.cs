@@ -31,9 +31,9 @@ public class ExploreTests
         using (var run = new GameRun())
         {
             Assert.True(StartWithActionButton(run));
-            int money = GameManager.InventoryManager.GetMoney();
+            // Only another character may use the trigger; for the player it pays 5 instead.
             ActionActivateTrigger trigger = TriggerAhead(25);
-            // Only another character may use it; for the player it pays 5 instead.
+            int money = GameManager.InventoryManager.GetMoney();
             trigger.triggerRequirement.playerRequirements.m_containers.Add(new PlayerRequirement { m_playerID = 2 });
             trigger.deactiveAction = AddMoney(5);
 
