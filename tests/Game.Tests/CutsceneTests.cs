@@ -41,4 +41,56 @@ public class CutsceneTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    // A skippable cutscene skipped with the Action button fades out and jumps to its end: the
+    // events it passes over do not fire, and the game plays again.
+    [Fact]
+    public void ASkippedCutsceneEndsWithoutFiringTheEventsItSkips()
+    {
+        int actionButton = MenuActionButton();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var cutscene = new GameObject("Cutscene").AddComponent<FoMCutscene>();
+            cutscene.m_skippable = true;
+            cutscene.sequence = new GameObject("Sequence").AddComponent<USSequencer>();
+            cutscene.sequence.transform.SetParent(cutscene.transform);
+            cutscene.sequence.Duration = 10f;
+            var pay = new GameObject("Pay").AddComponent<FoMCutsceneActionEvent>();
+            pay.transform.SetParent(cutscene.sequence.transform);
+            pay.FireTime = 5f;
+            pay.action = ScriptableObject.CreateInstance<ActionAddMoney>();
+            ((ActionAddMoney)pay.action).m_Money = 100;
+            int money = GameManager.InventoryManager.GetMoney();
+
+            bool completed = false;
+            GameManager.ActionManager.ActivateAction(cutscene, () => completed = true);
+            EngineLoop.Step(3);
+            Rewired.ReInput.SetButton(actionButton, true);
+            EngineLoop.Step();
+            Rewired.ReInput.SetButton(actionButton, false);
+            // Two seconds of frames, well short of the timeline's ten.
+            for (int frame = 0; frame < 120 && !completed; frame++) EngineLoop.Step();
+
+            Assert.True(completed);
+            Assert.Equal(money, GameManager.InventoryManager.GetMoney());
+            Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // The Action button of the menu input mode, which a skippable cutscene listens to: made
+    // active in the game's input settings before the boot reads them, if it is not already.
+    static int MenuActionButton()
+    {
+        TestGame.HostAssets();
+        InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings")
+            .m_inputModes[InputManager.Mode.Menu].m_buttonActions[InputManager.ButtonType.Action];
+        if (!action.m_active)
+        {
+            action.m_active = true;
+            action.m_id = 2901;
+        }
+        return action.m_id;
+    }
 }
