@@ -13,15 +13,7 @@ public class CutsceneTests
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            var cutscene = new GameObject("Cutscene").AddComponent<FoMCutscene>();
-            cutscene.sequence = new GameObject("Sequence").AddComponent<USSequencer>();
-            cutscene.sequence.transform.SetParent(cutscene.transform);
-            cutscene.sequence.Duration = 2f;
-            var pay = new GameObject("Pay").AddComponent<FoMCutsceneActionEvent>();
-            pay.transform.SetParent(cutscene.sequence.transform);
-            pay.FireTime = 1f;
-            pay.action = ScriptableObject.CreateInstance<ActionAddMoney>();
-            ((ActionAddMoney)pay.action).m_Money = 100;
+            FoMCutscene cutscene = PayingCutscene(2f, 1f);
             int money = GameManager.InventoryManager.GetMoney();
 
             bool completed = false;
@@ -51,16 +43,8 @@ public class CutsceneTests
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            var cutscene = new GameObject("Cutscene").AddComponent<FoMCutscene>();
+            FoMCutscene cutscene = PayingCutscene(10f, 5f);
             cutscene.m_skippable = true;
-            cutscene.sequence = new GameObject("Sequence").AddComponent<USSequencer>();
-            cutscene.sequence.transform.SetParent(cutscene.transform);
-            cutscene.sequence.Duration = 10f;
-            var pay = new GameObject("Pay").AddComponent<FoMCutsceneActionEvent>();
-            pay.transform.SetParent(cutscene.sequence.transform);
-            pay.FireTime = 5f;
-            pay.action = ScriptableObject.CreateInstance<ActionAddMoney>();
-            ((ActionAddMoney)pay.action).m_Money = 100;
             int money = GameManager.InventoryManager.GetMoney();
 
             bool completed = false;
@@ -77,6 +61,23 @@ public class CutsceneTests
             Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
             Assert.Empty(run.Exceptions);
         }
+    }
+
+    // A cutscene in the level whose timeline, of the given length, has one event: an Add Money
+    // action (100) at payTime.
+    static FoMCutscene PayingCutscene(float duration, float payTime)
+    {
+        var cutscene = new GameObject("Cutscene").AddComponent<FoMCutscene>();
+        cutscene.sequence = new GameObject("Sequence").AddComponent<USSequencer>();
+        cutscene.sequence.transform.SetParent(cutscene.transform);
+        cutscene.sequence.Duration = duration;
+        var pay = new GameObject("Pay").AddComponent<FoMCutsceneActionEvent>();
+        pay.transform.SetParent(cutscene.sequence.transform);
+        pay.FireTime = payTime;
+        var addMoney = ScriptableObject.CreateInstance<ActionAddMoney>();
+        addMoney.m_Money = 100;
+        pay.action = addMoney;
+        return cutscene;
     }
 
     // The Action button of the menu input mode, which a skippable cutscene listens to: made
