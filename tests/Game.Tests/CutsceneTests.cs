@@ -1,0 +1,97 @@
+using UnityEngine;
+using WellFired;
+using Xunit;
+
+// J29: a cutscene in the level. Activated, it puts the game into the Cutscene state and plays its
+// timeline; the timeline's events fire as it passes them, and when it ends the game plays again
+// and the cutscene reports completion.
+public class CutsceneTests
+{
+    [Fact]
+    public void ACutscenePlaysItsTimelineInTheCutsceneStateThenTheGamePlaysAgain()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            FoMCutscene cutscene = PayingCutscene(2f, 1f);
+            int money = GameManager.InventoryManager.GetMoney();
+
+            bool completed = false;
+            GameManager.ActionManager.ActivateAction(cutscene, () => completed = true);
+            EngineLoop.Step(3);
+            Assert.Equal(GameManager.GameState.Cutscene, GameManager.CurrentGameState);
+            Assert.Same(cutscene, GameManager.ActorManager.CurrentCutscene);
+            Assert.Equal(FoMCutscene.State.Playing, cutscene.CurrentState);
+            Assert.Equal(money, GameManager.InventoryManager.GetMoney());
+
+            for (int frame = 0; frame < 600 && !completed; frame++) EngineLoop.Step();
+
+            Assert.True(completed);
+            Assert.Equal(money + 100, GameManager.InventoryManager.GetMoney());
+            Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
+            Assert.Null(GameManager.ActorManager.CurrentCutscene);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // A skippable cutscene skipped with the Action button fades out and jumps to its end: the
+    // events it passes over do not fire, and the game plays again.
+    [Fact]
+    public void ASkippedCutsceneEndsWithoutFiringTheEventsItSkips()
+    {
+        int actionButton = MenuActionButton();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            FoMCutscene cutscene = PayingCutscene(10f, 5f);
+            cutscene.m_skippable = true;
+            int money = GameManager.InventoryManager.GetMoney();
+
+            bool completed = false;
+            GameManager.ActionManager.ActivateAction(cutscene, () => completed = true);
+            EngineLoop.Step(3);
+            Rewired.ReInput.SetButton(actionButton, true);
+            EngineLoop.Step();
+            Rewired.ReInput.SetButton(actionButton, false);
+            // Two seconds of frames, well short of the timeline's ten.
+            for (int frame = 0; frame < 120 && !completed; frame++) EngineLoop.Step();
+
+            Assert.True(completed);
+            Assert.Equal(money, GameManager.InventoryManager.GetMoney());
+            Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // A cutscene in the level whose timeline, of the given length, has one event: an Add Money
+    // action (100) at payTime.
+    static FoMCutscene PayingCutscene(float duration, float payTime)
+    {
+        var cutscene = new GameObject("Cutscene").AddComponent<FoMCutscene>();
+        cutscene.sequence = new GameObject("Sequence").AddComponent<USSequencer>();
+        cutscene.sequence.transform.SetParent(cutscene.transform);
+        cutscene.sequence.Duration = duration;
+        var pay = new GameObject("Pay").AddComponent<FoMCutsceneActionEvent>();
+        pay.transform.SetParent(cutscene.sequence.transform);
+        pay.FireTime = payTime;
+        var addMoney = ScriptableObject.CreateInstance<ActionAddMoney>();
+        addMoney.m_Money = 100;
+        pay.action = addMoney;
+        return cutscene;
+    }
+
+    // The Action button of the menu input mode, which a skippable cutscene listens to: made
+    // active in the game's input settings before the boot reads them, if it is not already.
+    static int MenuActionButton()
+    {
+        TestGame.HostAssets();
+        InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings")
+            .m_inputModes[InputManager.Mode.Menu].m_buttonActions[InputManager.ButtonType.Action];
+        if (!action.m_active)
+        {
+            action.m_active = true;
+            action.m_id = 2901;
+        }
+        return action.m_id;
+    }
+}
