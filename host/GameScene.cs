@@ -179,7 +179,7 @@ public static class GameScene
     // The battle GUI: a child for each of its templates (named after its field), the ability frames of
     // its shortcut bar, the enemy
     // party's place in its main template, the fader of its turn sequence,
-    // its fast forward icon and button.
+    // its fast forward icon and button, its prompt window.
     static BattleMenu BattleMenu()
     {
         BattleMenu menu = Prefab<BattleMenu>("BattleMenu");
@@ -192,6 +192,9 @@ public static class GameScene
         Set(menu, "m_turnSequenceController", turns);
         Set(menu, "m_fastForwardIcon", Child<RectTransform>(menu, "FastForwardIcon").gameObject);
         Set(menu, "m_fastForwardButton", Child<RectTransform>(menu, "FastForwardButton").gameObject);
+        var prompt = Child<GUITemplate>(menu, "BattlePrompt");
+        Child<RectTransform>(prompt, "Window");
+        menu.battlePrompt = prompt.gameObject.AddComponent<TextWindow>();
         return menu;
     }
 
