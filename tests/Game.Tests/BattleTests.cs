@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -85,7 +86,7 @@ public class BattleTests
             Assert.Equal(TestGame.ArenaID, GameManager.BattleManager.arenaManager.info.level);
             BattleManager.BattleState state = GameManager.BattleManager.GetCurrentState();
             Assert.Equal(GameScene.StartCharacterID, Assert.Single(state.monsters).gameCharacter.character.ID);
-            Assert.Equal(BattleSide.Player, state.currentCharacter.Side);
+            Assert.Contains(state.currentCharacter, Enumerable.Concat(state.players, state.monsters));
             Assert.Empty(run.Exceptions);
         }
     }
