@@ -59,10 +59,12 @@ public class BattleTests
         return root;
     }
 
-    // Starts the party's battle as a level's combat action does (no transition) and runs frames
-    // until the first character's turn has come.
-    static void StartBattle()
+    // Starts a new game and, in its level, the party's battle as a level's combat action does (no
+    // transition); runs frames until the first character's turn has come.
+    static void StartBattle(GameRun run)
     {
+        Assert.True(GameScene.NewGame(run.Folder, s => { }));
+        EngineLoop.Step(10);
         var combat = ScriptableObject.CreateInstance<ActionCombat>();
         combat.combatID = TestGame.BattlePartyID;
         combat.doTransition = false;
@@ -77,9 +79,7 @@ public class BattleTests
         BattleData();
         using (var run = new GameRun())
         {
-            Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            EngineLoop.Step(10);
-            StartBattle();
+            StartBattle(run);
 
             Assert.Equal(GameManager.GameState.Battle, GameManager.CurrentGameState);
             Assert.True(GameManager.BattleManager.IsBattleActive());
@@ -98,9 +98,7 @@ public class BattleTests
         BattleData();
         using (var run = new GameRun())
         {
-            Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            EngineLoop.Step(10);
-            StartBattle();
+            StartBattle(run);
             int money = GameManager.InventoryManager.MainInventory.Currency;
             VictoryRewards rewards = GameManager.BattleManager.GetVictoryRewards();
 
