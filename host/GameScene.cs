@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using TMPro;
 using UnityEngine;
 
 // What the game's first scene would hold, and the assets its boot reads: the GameManager object
@@ -285,10 +286,34 @@ public static class GameScene
         levels.levelLoader = levels.gameObject.AddComponent<FoMLevelLoader>();
         var npcs = root.GetComponentInChildren<NPCManager>(true);
         Set(npcs, "m_interactionManager", Child<NPCIneractionNodesManager>(npcs, "InteractionNodes"));
+        WireDialogs(root);
+    }
+
+    // The GUI's sounds, and the conversations' dialog window on the master canvas (J10): its box
+    // with the speaker's name, the text and the options list, and the menu (with its cursor) that
+    // takes the player's input and sends its clicks to the window.
+    static void WireDialogs(GameObject root)
+    {
+        var gui = root.GetComponentInChildren<GUIManager>(true);
+        gui.guiAudio = gui.gameObject.AddComponent<GUIAudio>();
+        var window = Child<DialogWindow>(gui.m_masterCanvasRoot, "DialogWindow");
+        window.gameObject.AddComponent<GUITemplate>();
+        window.gameObject.AddComponent<GUIWindow>();
+        var box = Child<RectTransform>(window, "Dialog");
+        Child<TextMeshProUGUI>(box, "CharacterName");
+        Set(window, "m_uiText", Child<TextMeshProUGUI>(box, "DialogText"));
+        Child<GUITemplateList>(box, "Branches");
+        var menu = Child<GUIMenuController>(window, "Menu");
+        menu.eventReceiver = window.transform;
+        menu.menuCursor = Child<RectTransform>(menu, "Cursor");
+        Set(window, "m_controller", menu);
+        Set(window, "m_target", box.gameObject);
+        box.gameObject.SetActive(false);
+        root.GetComponentInChildren<DialogManager>(true).dialogWindow = window;
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading
-    // reaches, and the player's start position.
+    // and a conversation's search for its speakers reach, and the player's start position.
     static void BuildStartLevel()
     {
         var root = new GameObject("Start");
@@ -298,6 +323,7 @@ public static class GameScene
         Child(root.transform, "StartPosition", typeof(StartPosition));
         Child(root.transform, "Connectors", typeof(LevelConnectorManager));
         Child(root.transform, "Cameras", typeof(LevelCameraManager));
+        Child(root.transform, "Critters", typeof(CritterManager));
         root.SetActive(true);
     }
 
