@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// J20: a quest activated by an action leads the player through its objectives one after the
+// other; completing the last one completes the quest and pays its reward.
+public class QuestTests
+{
+    const int QuestID = 1;
+
+    // A side quest of two objectives, each one after the other, with a money reward. Once per
+    // process.
+    static void TwoObjectiveQuest()
+    {
+        TestGame.HostAssets();
+        if (Resources.Load<DatabaseQuest>("Database/States/Quests/Errand") != null) return;
+        var quest = TestGame.Asset<DatabaseQuest>("Database/States/Quests/Errand", QuestID);
+        quest.m_objectives.Add(new DatabaseQuest.QuestObjective("Fetch", 1));
+        quest.m_objectives.Add(new DatabaseQuest.QuestObjective("Return", 2));
+        quest.m_rewards.m_daler = 25;
+    }
+
+    static void Run(ActionBase action)
+    {
+        GameManager.ActionManager.ActivateActions(new List<ActionBase> { action }, ActionActivateMultipleActions.ActivationSequence.Sequence, null);
+        EngineLoop.Step(2);
+    }
+
+    static ActionCompleteObjective Objective(int id)
+    {
+        var complete = ScriptableObject.CreateInstance<ActionCompleteObjective>();
+        complete.m_questID = QuestID;
+        complete.m_objectiveID = id;
+        return complete;
+    }
+
+    [Fact]
+    public void AnActivatedQuestGoesThroughItsObjectivesAndPaysOnCompletion()
+    {
+        TwoObjectiveQuest();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            QuestManager quests = GameManager.QuestManager;
+            int money = GameManager.InventoryManager.GetMoney();
+            var activate = ScriptableObject.CreateInstance<ActionActivateQuest>();
+            activate.m_questID = QuestID;
+            Run(activate);
+            Assert.True(quests.IsQuestAtState(QuestID, QuestManager.QuestState.Active));
+            Assert.True(quests.IsObjectiveAtState(QuestID, 1, QuestManager.QuestState.Active));
+            Assert.False(quests.IsObjectiveAtState(QuestID, 2, QuestManager.QuestState.Active));
+
+            Run(Objective(1));
+            Assert.True(quests.IsObjectiveAtState(QuestID, 1, QuestManager.QuestState.Completed));
+            Assert.True(quests.IsObjectiveAtState(QuestID, 2, QuestManager.QuestState.Active));
+            Assert.True(quests.IsQuestAtState(QuestID, QuestManager.QuestState.Active));
+
+            Run(Objective(2));
+            Assert.True(quests.IsQuestAtState(QuestID, QuestManager.QuestState.Completed));
+            Assert.Equal(money + 25, GameManager.InventoryManager.GetMoney());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
