@@ -7,13 +7,7 @@ public class AchievementsTests
     [Fact]
     public void SettingAStateUnlocksItsStoryAchievementAndItsProgress()
     {
-        TestGame.HostAssets();
-        TestGame.Asset<StateChain>("Database/States/Side/Achievements_7001", 7001).stateList.states.Add(new StateList.State("Reached", 7002)
-        {
-            m_unlockStoryAchievement = AchievementsManager.StoryAchievement.DEBUG,
-            m_achievementProgress = AchievementsManager.ProgressAchievement.Achievement_20,
-            m_achievementProgressValue = 1f,
-        });
+        TestGame.StateChains();
 
         using (var run = new GameRun())
         {

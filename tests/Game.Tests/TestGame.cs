@@ -37,6 +37,30 @@ static class TestGame
         Resources.Load<BuildConfig>("Database/Utility/Configs/BuildConfig").m_includedLanguages.Add(FoMLanguage.French);
     }
 
+    // The state chains of the tests that set game states, in before the database first loads
+    // their folder (once per process): one whose state carries achievements (J23), and a journal
+    // chain whose first and third states are journal entries, with their English journal texts
+    // (J21). Once per process.
+    public static void StateChains()
+    {
+        HostAssets();
+        if (Resources.Load<StateChain>("Database/States/Side/Achievements_7001") != null) return;
+        Asset<StateChain>("Database/States/Side/Achievements_7001", 7001).stateList.states.Add(new StateList.State("Reached", 7002)
+        {
+            m_unlockStoryAchievement = AchievementsManager.StoryAchievement.DEBUG,
+            m_achievementProgress = AchievementsManager.ProgressAchievement.Achievement_20,
+            m_achievementProgressValue = 1f,
+        });
+
+        var journal = Asset<StateChain>("Database/States/Side/Journal_7100", 7100);
+        journal.m_stateChainType = StateChain.StateChainType.Journal_Main;
+        journal.stateList.states.Add(new StateList.State("Arrived", 7101) { m_isJournalState = true, m_localizationID = 1 });
+        journal.stateList.states.Add(new StateList.State("Waited", 7102));
+        journal.stateList.states.Add(new StateList.State("MetTrader", 7103) { m_isJournalState = true, m_localizationID = 2 });
+        Resources.Load<LanguagePackage>("GameContent/Languages/Packages/English").m_utility[LocalizationManager.UtilityType.Journal] =
+            new TextAsset("#ID;Key;Name;Text\n1;Arrived;Arrival;We reached the town.\n2;MetTrader;The trader;A trader sells rope.\n");
+    }
+
     // A test's own asset in Resources, named after the last part of its path; a database asset
     // gets its ID.
     public static T Asset<T>(string path, int id = 0) where T : ScriptableObject

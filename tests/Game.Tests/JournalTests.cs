@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// J21: the states a game reaches in a journal chain become journal entries, newest first, with
+// their journal texts; states that are not journal states leave the journal as it is.
+public class JournalTests
+{
+    static void SetState(int stateID)
+    {
+        var action = ScriptableObject.CreateInstance<ActionActivateState>();
+        action.stateSideChainID = 7100;
+        action.stateID = stateID;
+        GameManager.ActionManager.ActivateActions(new List<ActionBase> { action }, ActionActivateMultipleActions.ActivationSequence.Sequence, null);
+        EngineLoop.Step(2);
+    }
+
+    [Fact]
+    public void StatesReachedInAJournalChainAreListedNewestFirst()
+    {
+        TestGame.StateChains();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            SetState(7101);
+            SetState(7102);
+            SetState(7103);
+
+            List<JournalManager.JournalList> journal = GameManager.JournalManager.GetJournalEntries();
+            Assert.Equal(7100, Assert.Single(journal).m_stateChainID);
+            Assert.Equal(new[] { 7103, 7101 }, journal[0].m_entries.Select(e => e.ID));
+            Assert.Equal("The trader", journal[0].m_entries[0].Name.GetText());
+            Assert.Equal("We reached the town.", journal[0].m_entries[1].Description.GetText());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
