@@ -289,9 +289,10 @@ public static class GameScene
         WireDialogs(root);
     }
 
-    // The GUI's sounds, and the conversations' dialog window on the master canvas (J10): its box
-    // with the speaker's name, the text and the options list, and the menu (with its cursor) that
-    // takes the player's input and sends its clicks to the window.
+    // The GUI's sounds, the conversations' dialog window on the master canvas (J10): its box with
+    // the speaker's name, the text and the options list, and the menu (with its cursor) that takes
+    // the player's input and sends its clicks to the window; and the narration window's prefab,
+    // its fading canvas with the localized text.
     static void WireDialogs(GameObject root)
     {
         var gui = root.GetComponentInChildren<GUIManager>(true);
@@ -309,7 +310,18 @@ public static class GameScene
         Set(window, "m_controller", menu);
         Set(window, "m_target", box.gameObject);
         box.gameObject.SetActive(false);
-        root.GetComponentInChildren<DialogManager>(true).dialogWindow = window;
+        var dialogs = root.GetComponentInChildren<DialogManager>(true);
+        dialogs.dialogWindow = window;
+
+        var narration = Prefab<NarrationWindow>("NarrationWindow");
+        var canvas = Child<RectTransform>(narration, "Canvas");
+        var text = Child<RectTransform>(canvas, "Text");
+        Set(narration, "m_canvasTransform", canvas);
+        Set(narration, "m_canvas", canvas.gameObject.AddComponent<CanvasGroup>());
+        Set(narration, "m_textTransform", text);
+        Set(narration, "m_text", text.gameObject.AddComponent<TextMeshProUGUI>());
+        Set(narration, "m_localizer", text.gameObject.AddComponent<TextLocalizer>());
+        dialogs.m_narrationWindowPrefab = narration;
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading

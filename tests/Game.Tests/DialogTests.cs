@@ -60,4 +60,28 @@ public class DialogTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    [Fact]
+    public void ANarrationShowsItsTextForItsTimeThenLetsTheSequenceGoOn()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var narrate = ScriptableObject.CreateInstance<ActionActivateNarration>();
+            narrate.m_waitForCompletion = true;
+            narrate.m_textSelection = new LocalizationSelection { m_utilityType = LocalizationManager.UtilityType.GUI, m_id = 1, m_info = UtilityLocalizationData.BaseLocalization.Info.Text };
+            bool ended = false;
+            GameManager.ActionManager.ActivateActions(new List<ActionBase> { narrate }, ActionActivateMultipleActions.ActivationSequence.Sequence, () => ended = true);
+            EngineLoop.Step(5);
+
+            NarrationWindow window = Object.FindObjectOfType<NarrationWindow>();
+            Assert.Equal("Press any button", window.GetComponentInChildren<TMP_Text>().text);
+            Assert.False(ended);
+
+            EngineLoop.Step(Mathf.CeilToInt((narrate.m_fadeTime + narrate.m_time + narrate.m_fadeOutTime) / Time.deltaTime) + 5);
+            Assert.True(ended);
+            Assert.Null(Object.FindObjectOfType<NarrationWindow>());
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }
