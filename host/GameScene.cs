@@ -290,9 +290,9 @@ public static class GameScene
     }
 
     // The GUI's sounds, the conversations' dialog window on the master canvas (J10): its box with
-    // the speaker's name, the text and the options list, and the menu (with its cursor) that takes
-    // the player's input and sends its clicks to the window; and the narration window's prefab,
-    // its fading canvas with the localized text.
+    // the speaker's name, the text and the options list (an item with its text), and the menu
+    // (with its cursor) over the options that takes the player's input and sends its clicks to the
+    // window; and the narration window's prefab, its fading canvas with the localized text.
     static void WireDialogs(GameObject root)
     {
         var gui = root.GetComponentInChildren<GUIManager>(true);
@@ -303,8 +303,13 @@ public static class GameScene
         var box = Child<RectTransform>(window, "Dialog");
         Child<TextMeshProUGUI>(box, "CharacterName");
         Set(window, "m_uiText", Child<TextMeshProUGUI>(box, "DialogText"));
-        Child<GUITemplateList>(box, "Branches");
+        var branches = Child<RectTransform>(box, "Branches");
+        branches.gameObject.AddComponent<GUITemplateList>();
+        var option = Child<RectTransform>(branches, "Option");
+        option.gameObject.AddComponent<GUITemplate>();
+        Child<TextMeshProUGUI>(option, "Text");
         var menu = Child<GUIMenuController>(window, "Menu");
+        menu.buttons.Add(branches);
         menu.eventReceiver = window.transform;
         menu.menuCursor = Child<RectTransform>(menu, "Cursor");
         Set(window, "m_controller", menu);

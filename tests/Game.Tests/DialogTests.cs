@@ -5,43 +5,67 @@ using UnityEngine;
 using Xunit;
 
 // J10: a conversation started by an action shows its lines, in the player's language, in the
-// dialog window; the player's clicks advance it, and the last one ends it and lets the action
-// sequence go on.
+// dialog window; the player's clicks advance it, an option chosen decides where it goes on, and
+// the last click ends it and lets the action sequence go on. A narration shows for its time.
 public class DialogTests
 {
-    const int ConversationID = 1;
 
-    // A conversation of two lines and their English text in the language package (its master ID,
-    // location, sub-location and conversation key, then one row per line). Once per process.
-    static void TwoLineConversation()
+    const int ConversationID = 1, ChoiceConversationID = 2;
+
+    // Two conversations and their English text in the language package (its master ID, location,
+    // sub-location and conversation key, then one row per line): one of two lines, and one whose
+    // first line offers a choice: to leave (the conversation ends) or to ask on (it goes on at its
+    // third line). Once per process.
+    static void Conversations()
     {
         TestGame.HostAssets();
         if (Resources.Load<Conversation>("Database/Conversations/Greeting") != null) return;
-        var conversation = TestGame.Asset<Conversation>("Database/Conversations/Greeting", ConversationID);
+        NewConversation("Greeting", ConversationID, 2);
+        Conversation choice = NewConversation("Rope", ChoiceConversationID, 3);
+        choice.dialogs[0].branches.Add(new Conversation.Dialog.Branch("Leave", 1) { text = "Leave.", endType = Conversation.Dialog.EndType.End });
+        choice.dialogs[0].branches.Add(new Conversation.Dialog.Branch("Ask", 2) { text = "Any rope?", goToDialogId = 3 });
+        Resources.Load<LanguagePackage>("GameContent/Languages/Packages/English").m_conversations.m_texts.Add(new TextAsset("x;7\n" +
+            "Town;Square;Greeting;1;;;Hello there.\nTown;Square;Greeting;2;;;Fine weather.\n" +
+            "Town;Square;Rope;1;;;Can I help?\nTown;Square;Rope;2;;;Goodbye.\nTown;Square;Rope;3;;;Rope is sold out.\n"));
+    }
+
+    static Conversation NewConversation(string key, int id, int lines)
+    {
+        var conversation = TestGame.Asset<Conversation>("Database/Conversations/" + key, id);
         conversation.masterID = 7;
         conversation.locationID = "Town";
         conversation.subLocationID = "Square";
-        conversation.conversationID = "Greeting";
-        conversation.dialogs.Add(new Conversation.Dialog("Line", 1));
-        conversation.dialogs.Add(new Conversation.Dialog("Line", 2));
-        Resources.Load<LanguagePackage>("GameContent/Languages/Packages/English").m_conversations.m_texts.Add(
-            new TextAsset("x;7\nTown;Square;Greeting;1;;;Hello there.\nTown;Square;Greeting;2;;;Fine weather.\n"));
+        conversation.conversationID = key;
+        for (int line = 1; line <= lines; line++)
+            conversation.dialogs.Add(new Conversation.Dialog("Line", line));
+        return conversation;
+    }
+
+    // Starts the conversation by its action; true once the sequence it runs in has ended.
+    static System.Func<bool> Talk(int conversationID)
+    {
+        var talk = ScriptableObject.CreateInstance<ActionActivateConversation>();
+        talk.conversationID = conversationID;
+        bool ended = false;
+        GameManager.ActionManager.ActivateActions(new List<ActionBase> { talk }, ActionActivateMultipleActions.ActivationSequence.Sequence, () => ended = true);
+        return () => ended;
+    }
+
+    static TMP_Text Shown(string name)
+    {
+        return GameManager.DialogManager.dialogWindow.GetComponentsInChildren<TMP_Text>(true).First(t => t.name == name);
     }
 
     [Fact]
     public void AConversationActionShowsEachLineAndEndsOnTheLastClick()
     {
-        TwoLineConversation();
+        Conversations();
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            var talk = ScriptableObject.CreateInstance<ActionActivateConversation>();
-            talk.conversationID = ConversationID;
-            bool ended = false;
-            GameManager.ActionManager.ActivateActions(new List<ActionBase> { talk }, ActionActivateMultipleActions.ActivationSequence.Sequence, () => ended = true);
-
+            System.Func<bool> ended = Talk(ConversationID);
             DialogWindow window = GameManager.DialogManager.dialogWindow;
-            TMP_Text text = window.GetComponentsInChildren<TMP_Text>(true).First(t => t.name == "DialogText");
+            TMP_Text text = Shown("DialogText");
             GUIMenuController menu = window.GetComponentInChildren<GUIMenuController>(true);
             EngineLoop.Step(120);
             Assert.Equal("Hello there.", text.text);
@@ -50,13 +74,38 @@ public class DialogTests
             menu.OnMouseClick(0);
             EngineLoop.Step(120);
             Assert.Equal("Fine weather.", text.text);
-            Assert.False(ended);
+            Assert.False(ended());
 
             menu.OnMouseClick(0);
             EngineLoop.Step(5);
-            Assert.True(ended);
+            Assert.True(ended());
             Assert.False(GameManager.DialogManager.IsDialogActive);
             Assert.False(window.transform.Find("Dialog").gameObject.activeSelf);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void TheOptionChosenDecidesWhereTheConversationGoesOn()
+    {
+        Conversations();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            System.Func<bool> ended = Talk(ChoiceConversationID);
+            GUIMenuController menu = GameManager.DialogManager.dialogWindow.GetComponentInChildren<GUIMenuController>(true);
+            EngineLoop.Step(120);
+            Assert.Equal("Can I help?", Shown("DialogText").text);
+            Assert.Equal(new[] { "Leave.", "Any rope?" }, GameManager.DialogManager.dialogWindow.GetComponentsInChildren<TMP_Text>().Where(t => t.name == "Text").Select(t => t.text));
+
+            menu.OnPointerEnterElement(1);
+            menu.OnMouseClick(1);
+            EngineLoop.Step(120);
+            Assert.Equal("Rope is sold out.", Shown("DialogText").text);
+
+            menu.OnMouseClick(0);
+            EngineLoop.Step(5);
+            Assert.True(ended());
             Assert.Empty(run.Exceptions);
         }
     }
