@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // J21: the states a game reaches in a journal chain become journal entries, newest first, with
-// their journal texts; states that are not journal states leave the journal as it is.
+// their journal texts; states that are not journal states leave the journal as it is. A save keeps
+// the journal.
 public class JournalTests
 {
     static void SetState(int stateID)
@@ -32,6 +33,27 @@ public class JournalTests
             Assert.Equal(new[] { 7103, 7101 }, journal[0].m_entries.Select(e => e.ID));
             Assert.Equal("The trader", journal[0].m_entries[0].Name.GetText());
             Assert.Equal("We reached the town.", journal[0].m_entries[1].Description.GetText());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void TheJournalIsSavedAndContinued()
+    {
+        TestGame.StateChains();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            SetState(7101);
+            SetState(7103);
+            GameManager.SaveGame.NewSave();
+
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            Assert.True(GameScene.ClickTitleButton("Continue"));
+            Assert.True(GameScene.PlayUntilInLevel(s => { }));
+            List<JournalManager.JournalList> journal = GameManager.JournalManager.GetJournalEntries();
+            Assert.Equal(7100, Assert.Single(journal).m_stateChainID);
+            Assert.Equal(new[] { 7103, 7101 }, journal[0].m_entries.Select(e => e.ID));
             Assert.Empty(run.Exceptions);
         }
     }

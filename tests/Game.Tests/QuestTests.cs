@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // J20: a quest activated by an action leads the player through its objectives one after the
-// other; completing the last one completes the quest and pays its reward.
+// other; completing the last one completes the quest and pays its reward. A save keeps a quest in
+// progress at its objective.
 public class QuestTests
 {
     const int QuestID = 1;
@@ -58,6 +59,32 @@ public class QuestTests
             Run(Objective(2));
             Assert.True(quests.IsQuestAtState(QuestID, QuestManager.QuestState.Completed));
             Assert.Equal(money + 25, GameManager.InventoryManager.GetMoney());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void AQuestInProgressIsSavedAndContinuedAtItsObjective()
+    {
+        TwoObjectiveQuest();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var activate = ScriptableObject.CreateInstance<ActionActivateQuest>();
+            activate.m_questID = QuestID;
+            Run(activate);
+            Run(Objective(1));
+            GameManager.SaveGame.NewSave();
+
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            Assert.True(GameScene.ClickTitleButton("Continue"));
+            Assert.True(GameScene.PlayUntilInLevel(s => { }));
+            QuestManager quests = GameManager.QuestManager;
+            Assert.True(quests.IsObjectiveAtState(QuestID, 1, QuestManager.QuestState.Completed));
+            Assert.True(quests.IsObjectiveAtState(QuestID, 2, QuestManager.QuestState.Active));
+
+            Run(Objective(2));
+            Assert.True(quests.IsQuestAtState(QuestID, QuestManager.QuestState.Completed));
             Assert.Empty(run.Exceptions);
         }
     }
