@@ -3,22 +3,35 @@ using UnityEngine;
 using Xunit;
 
 // J20: a quest activated by an action leads the player through its objectives one after the
-// other; completing the last one completes the quest and pays its reward. A save keeps a quest in
-// progress at its objective.
+// other; completing the last one completes the quest and pays its reward. An objective may complete
+// by itself when the game reaches its requirement. A save keeps a quest in progress at its
+// objective.
 public class QuestTests
 {
-    const int QuestID = 1;
+    const int QuestID = 1, AutoQuestID = 2;
 
-    // A side quest of two objectives, each one after the other, with a money reward. Once per
-    // process.
-    static void TwoObjectiveQuest()
+    // A side quest of two objectives, each one after the other, with a money reward; and one whose
+    // objective completes by itself once the journal chain of the tests' state chains reaches its
+    // third state. Once per process.
+    static void Quests()
     {
-        TestGame.HostAssets();
+        TestGame.StateChains();
         if (Resources.Load<DatabaseQuest>("Database/States/Quests/Errand") != null) return;
         var quest = TestGame.Asset<DatabaseQuest>("Database/States/Quests/Errand", QuestID);
         quest.m_objectives.Add(new DatabaseQuest.QuestObjective("Fetch", 1));
         quest.m_objectives.Add(new DatabaseQuest.QuestObjective("Return", 2));
         quest.m_rewards.m_daler = 25;
+
+        var meet = new DatabaseQuest.QuestObjective("MeetTrader", 1) { m_autoCompletes = true };
+        meet.m_requirements.stateRequirements.m_containers.Add(new GameStateRequirement { m_statesID = 7100, m_atID = 7103 });
+        TestGame.Asset<DatabaseQuest>("Database/States/Quests/Trader", AutoQuestID).m_objectives.Add(meet);
+    }
+
+    static ActionActivateQuest Activate(int questID)
+    {
+        var activate = ScriptableObject.CreateInstance<ActionActivateQuest>();
+        activate.m_questID = questID;
+        return activate;
     }
 
     static void Run(ActionBase action)
@@ -38,15 +51,13 @@ public class QuestTests
     [Fact]
     public void AnActivatedQuestGoesThroughItsObjectivesAndPaysOnCompletion()
     {
-        TwoObjectiveQuest();
+        Quests();
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             QuestManager quests = GameManager.QuestManager;
             int money = GameManager.InventoryManager.GetMoney();
-            var activate = ScriptableObject.CreateInstance<ActionActivateQuest>();
-            activate.m_questID = QuestID;
-            Run(activate);
+            Run(Activate(QuestID));
             Assert.True(quests.IsQuestAtState(QuestID, QuestManager.QuestState.Active));
             Assert.True(quests.IsObjectiveAtState(QuestID, 1, QuestManager.QuestState.Active));
             Assert.False(quests.IsObjectiveAtState(QuestID, 2, QuestManager.QuestState.Active));
@@ -66,13 +77,11 @@ public class QuestTests
     [Fact]
     public void AQuestInProgressIsSavedAndContinuedAtItsObjective()
     {
-        TwoObjectiveQuest();
+        Quests();
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            var activate = ScriptableObject.CreateInstance<ActionActivateQuest>();
-            activate.m_questID = QuestID;
-            Run(activate);
+            Run(Activate(QuestID));
             Run(Objective(1));
             GameManager.SaveGame.NewSave();
 
@@ -85,6 +94,26 @@ public class QuestTests
 
             Run(Objective(2));
             Assert.True(quests.IsQuestAtState(QuestID, QuestManager.QuestState.Completed));
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void AnObjectiveCompletesByItselfWhenTheGameReachesItsRequirement()
+    {
+        Quests();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            QuestManager quests = GameManager.QuestManager;
+            Run(Activate(AutoQuestID));
+            Assert.True(quests.IsObjectiveAtState(AutoQuestID, 1, QuestManager.QuestState.Active));
+
+            var reach = ScriptableObject.CreateInstance<ActionActivateState>();
+            reach.stateSideChainID = 7100;
+            reach.stateID = 7103;
+            Run(reach);
+            Assert.True(quests.IsQuestAtState(AutoQuestID, QuestManager.QuestState.Completed));
             Assert.Empty(run.Exceptions);
         }
     }
