@@ -292,7 +292,8 @@ public static class GameScene
     // The GUI's sounds, the conversations' dialog window on the master canvas (J10): its box with
     // the speaker's name, the text and the options list (an item with its text), and the menu
     // (with its cursor) over the options that takes the player's input and sends its clicks to the
-    // window; and the narration window's prefab, its fading canvas with the localized text.
+    // window; the narration window's prefab, its fading canvas with the localized text; and the
+    // text window's prefab, its frame with the speaker's name and the text.
     static void WireDialogs(GameObject root)
     {
         var gui = root.GetComponentInChildren<GUIManager>(true);
@@ -327,6 +328,13 @@ public static class GameScene
         Set(narration, "m_text", text.gameObject.AddComponent<TextMeshProUGUI>());
         Set(narration, "m_localizer", text.gameObject.AddComponent<TextLocalizer>());
         dialogs.m_narrationWindowPrefab = narration;
+
+        var textWindow = Prefab<TextWindow>("TextWindow");
+        textWindow.gameObject.AddComponent<GUITemplate>();
+        var frame = Child<RectTransform>(textWindow, "Window");
+        Child<TextMeshProUGUI>(frame, "CharacterName");
+        Child<TextMeshProUGUI>(frame, "DialogText");
+        root.GetComponentInChildren<TextWindowManager>(true).textWindowPrefab = textWindow;
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading

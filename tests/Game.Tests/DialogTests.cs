@@ -6,7 +6,8 @@ using Xunit;
 
 // J10: a conversation started by an action shows its lines, in the player's language, in the
 // dialog window; the player's clicks advance it, an option chosen decides where it goes on, and
-// the last click ends it and lets the action sequence go on. A narration shows for its time.
+// the last click ends it and lets the action sequence go on. A narration shows for its time; a
+// monologue's text window holds the game until the player presses Action.
 public class DialogTests
 {
 
@@ -130,6 +131,41 @@ public class DialogTests
             EngineLoop.Step(Mathf.CeilToInt((narrate.m_fadeTime + narrate.m_time + narrate.m_fadeOutTime) / Time.deltaTime) + 5);
             Assert.True(ended);
             Assert.Null(Object.FindObjectOfType<NarrationWindow>());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void AMonologueWindowHoldsTheGameUntilThePlayerPressesAction()
+    {
+        const int actionButton = 5;
+        TestGame.HostAssets();
+        InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputModes[InputManager.Mode.Menu].m_buttonActions[InputManager.ButtonType.Action];
+        action.m_active = true;
+        action.m_id = actionButton;
+        Resources.Load<LanguagePackage>("GameContent/Languages/Packages/English").m_utility[LocalizationManager.UtilityType.Monolouges] =
+            new TextAsset("#ID;Key;Text\n1;Lost;Where did I put that map?\n");
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var monologue = ScriptableObject.CreateInstance<ActionDisplayUtilityText>();
+            monologue.type = ActionDisplayUtilityText.Type.Monolouge;
+            monologue.monolougeID = 1;
+            bool ended = false;
+            GameManager.ActionManager.ActivateActions(new List<ActionBase> { monologue }, ActionActivateMultipleActions.ActivationSequence.Sequence, () => ended = true);
+            EngineLoop.Step(60);
+            Assert.True(GameManager.TextWindowManager.IsVisible);
+            Assert.Equal("Where did I put that map?", Object.FindObjectOfType<TextWindow>().GetComponentsInChildren<TMP_Text>().First(t => t.name == "DialogText").text);
+            Assert.True(GameManager.Instance.IsPaused);
+            Assert.False(ended);
+
+            Rewired.ReInput.SetButton(actionButton, true);
+            EngineLoop.Step(5);
+            Rewired.ReInput.SetButton(actionButton, false);
+            EngineLoop.Step(2);
+            Assert.True(ended);
+            Assert.False(GameManager.TextWindowManager.IsVisible);
+            Assert.False(GameManager.Instance.IsPaused);
             Assert.Empty(run.Exceptions);
         }
     }
