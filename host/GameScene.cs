@@ -292,8 +292,9 @@ public static class GameScene
     // The GUI's sounds, the conversations' dialog window on the master canvas (J10): its box with
     // the speaker's name, the text and the options list (an item with its text), and the menu
     // (with its cursor) over the options that takes the player's input and sends its clicks to the
-    // window; the narration window's prefab, its fading canvas with the localized text; and the
-    // text window's prefab, its frame with the speaker's name and the text.
+    // window; the narration window's prefab, its fading canvas with the localized text; the text
+    // window's prefab, its frame with the speaker's name and the text; and the confirm prompt's
+    // prefab with its three layouts.
     static void WireDialogs(GameObject root)
     {
         var gui = root.GetComponentInChildren<GUIManager>(true);
@@ -335,6 +336,23 @@ public static class GameScene
         Child<TextMeshProUGUI>(frame, "CharacterName");
         Child<TextMeshProUGUI>(frame, "DialogText");
         root.GetComponentInChildren<TextWindowManager>(true).textWindowPrefab = textWindow;
+
+        var confirm = Prefab<BasicConfirmPrompt>("ConfirmPrompt");
+        Set(confirm, "m_confirmPromptPrefab", Prompt("OkPrompt", "OK"));
+        Set(confirm, "m_yesCancelPromptPrefab", Prompt("YesCancelPrompt", "OK", "Cancel"));
+        Set(confirm, "m_yesNoCancelPromptPrefab", Prompt("YesNoCancelPrompt", "OK", "No", "Cancel"));
+        gui.m_confirmPromptPrefab = confirm;
+    }
+
+    // A confirm prompt's prefab: its template with the body text and a label per button.
+    static GUIPrompt Prompt(string name, params string[] buttons)
+    {
+        var prompt = Prefab<GUIPrompt>(name);
+        Set(prompt, "m_template", prompt.gameObject.AddComponent<GUITemplate>());
+        Child<TextMeshProUGUI>(prompt, "Body");
+        foreach (string button in buttons)
+            Child<TextMeshProUGUI>(prompt, button);
+        return prompt;
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading

@@ -7,7 +7,7 @@ using Xunit;
 // J10: a conversation started by an action shows its lines, in the player's language, in the
 // dialog window; the player's clicks advance it, an option chosen decides where it goes on, and
 // the last click ends it and lets the action sequence go on. A narration shows for its time; a
-// monologue's text window holds the game until the player presses Action.
+// monologue's text window and a confirm prompt hold the game until the player presses Action.
 public class DialogTests
 {
 
@@ -50,6 +50,25 @@ public class DialogTests
         bool ended = false;
         GameManager.ActionManager.ActivateActions(new List<ActionBase> { talk }, ActionActivateMultipleActions.ActivationSequence.Sequence, () => ended = true);
         return () => ended;
+    }
+
+    // The Rewired action the menus' Action button reads, as the game's input settings map it.
+    const int ActionButton = 5;
+
+    static void MapMenuAction()
+    {
+        TestGame.HostAssets();
+        InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputModes[InputManager.Mode.Menu].m_buttonActions[InputManager.ButtonType.Action];
+        action.m_active = true;
+        action.m_id = ActionButton;
+    }
+
+    static void PressAction()
+    {
+        Rewired.ReInput.SetButton(ActionButton, true);
+        EngineLoop.Step(5);
+        Rewired.ReInput.SetButton(ActionButton, false);
+        EngineLoop.Step(2);
     }
 
     static TMP_Text Shown(string name)
@@ -138,11 +157,7 @@ public class DialogTests
     [Fact]
     public void AMonologueWindowHoldsTheGameUntilThePlayerPressesAction()
     {
-        const int actionButton = 5;
-        TestGame.HostAssets();
-        InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputModes[InputManager.Mode.Menu].m_buttonActions[InputManager.ButtonType.Action];
-        action.m_active = true;
-        action.m_id = actionButton;
+        MapMenuAction();
         Resources.Load<LanguagePackage>("GameContent/Languages/Packages/English").m_utility[LocalizationManager.UtilityType.Monolouges] =
             new TextAsset("#ID;Key;Text\n1;Lost;Where did I put that map?\n");
         using (var run = new GameRun())
@@ -159,12 +174,31 @@ public class DialogTests
             Assert.True(GameManager.Instance.IsPaused);
             Assert.False(ended);
 
-            Rewired.ReInput.SetButton(actionButton, true);
-            EngineLoop.Step(5);
-            Rewired.ReInput.SetButton(actionButton, false);
-            EngineLoop.Step(2);
+            PressAction();
             Assert.True(ended);
             Assert.False(GameManager.TextWindowManager.IsVisible);
+            Assert.False(GameManager.Instance.IsPaused);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void ALoseProgressPromptPausesTheGameUntilThePlayerConfirms()
+    {
+        MapMenuAction();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            bool confirmed = false, canceled = false;
+            GameManager.SystemPromptsManager.DisplayLoseProgressPrompt(() => confirmed = true, () => canceled = true);
+            EngineLoop.Step(2);
+            Assert.NotNull(Object.FindObjectOfType<BasicConfirmPrompt>());
+            Assert.True(GameManager.Instance.IsPaused);
+
+            PressAction();
+            Assert.True(confirmed);
+            Assert.False(canceled);
+            Assert.Null(Object.FindObjectOfType<BasicConfirmPrompt>());
             Assert.False(GameManager.Instance.IsPaused);
             Assert.Empty(run.Exceptions);
         }
