@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -47,6 +48,16 @@ static class TestGame
         if (databaseAsset != null) databaseAsset.ID = id;
         Resources.Add(path, asset);
         return asset;
+    }
+
+    // The start character's experience and skill points by level (levels 1 to 5), on the host's
+    // blank stat progression.
+    public static void HeroProgression()
+    {
+        HostAssets();
+        StatProgressionSystem.CharacterStatProgression progression = DatabaseLoader.CharacterStats.GetAsset(1).m_statProgression;
+        progression.SetStatProgression(Stats.Static.Experience, new List<int> { 0, 100, 250, 450, 700 });
+        progression.SetStatProgression(Stats.Utility.SkillPoints, new List<int> { 0, 2, 3, 4, 5 });
     }
 
     public static void Set(object target, string field, object value)
