@@ -60,6 +60,35 @@ static class TestGame
         progression.SetStatProgression(Stats.Utility.SkillPoints, new List<int> { 0, 2, 3, 4, 5 });
     }
 
+    // A second party character (the start character duplicated, ID 2) and a friendship between the
+    // two (ID 1) with its stat progression: experience and skill points by level (levels 1 to 5).
+    // The game reads each database folder once per process, and an earlier test's game may have
+    // read these already: they are read again. Once per process.
+    public static void PartyAssets()
+    {
+        HostAssets();
+        if (Resources.Load<BaseCharacter>("Database/Player/Characters/Friend_2") != null) return;
+        BaseCharacter friend = UnityEngine.Object.Instantiate(DatabaseLoader.PlayerCharacters.GetAsset(GameScene.StartCharacterID));
+        friend.name = "Friend_2";
+        friend.ID = 2;
+        Resources.Add("Database/Player/Characters/Friend_2", friend);
+
+        StatProgressionSystem.FriendshipStatProgression progression = Asset<DatabaseFriendshipStatProgression>("Database/Player/Stats/Friendships/Friends_1", 1).m_statProgression;
+        // The character tables it shares, which Unity's serializer fills.
+        foreach (FieldInfo table in typeof(StatProgressionSystem.CharacterStatProgression).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            table.SetValue(progression, Activator.CreateInstance(table.FieldType));
+        progression.SetStatProgression(Stats.Static.Experience, new List<int> { 0, 100, 250, 450, 700 });
+        progression.SetStatProgression(Stats.Utility.SkillPoints, new List<int> { 0, 1, 2, 3, 4 });
+        var friendship = Asset<Friendship>("Database/Player/Friendships/HeroAndFriend_1", 1);
+        friendship.characters[0] = GameScene.StartCharacterID;
+        friendship.characters[1] = friend.ID;
+        friendship.m_statProgressionID = 1;
+
+        DatabaseLoader.PlayerCharacters.LoadList();
+        DatabaseLoader.FriendshipStats.LoadList();
+        DatabaseLoader.Friendships.LoadList();
+    }
+
     public static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
