@@ -141,6 +141,7 @@ public static class GameScene
         Set(saveIndicator, "m_canvas", saveIndicator.gameObject.AddComponent<CanvasGroup>());
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
         WireGame(root);
+        PartyMenu(gui);
     }
 
     // ---- the GUI prefabs ----
@@ -174,6 +175,47 @@ public static class GameScene
         Set(menu, "m_loadMenu", load);
         Set(menu, "m_settingsMenu", Child<GUIMenuController>(menu, "SettingsMenu"));
         return menu;
+    }
+
+    // The GUI manager's party menu, on a canvas of its own (opening it turns the master and utility
+    // canvases off): one template with its menu per menu mode (the party's holds the four main
+    // party slots), the top menu with a button per mode up to the settings and the quit button, the
+    // reserve list, strip, cursor, hint, window and raycaster; the camera of the background some
+    // modes show, and the GUI's sounds.
+    static void PartyMenu(GUIManager gui)
+    {
+        gui.m_backgroundCamera = Child<Camera>(gui, "BackgroundCamera");
+        gui.guiAudio = Child<GUIAudio>(gui, "GUIAudio");
+        PartyMenu menu = Child<PartyMenu>(Child<Canvas>(gui, "PartyMenuCanvas"), "PartyMenu");
+        Set(gui, "m_partyMenu", menu);
+        menu.partyMenuTemplate = menu.gameObject.AddComponent<GUITemplate>();
+        for (MenuMode mode = 0; mode < MenuMode.Max; mode++)
+            menu.modeTemplates.Add(Child<GUIMenuController>(menu, "Mode_" + mode).gameObject.AddComponent<GUITemplate>());
+        menu.mainCharacterMenu = menu.modeTemplates[(int)MenuMode.Party].GetComponent<GUIMenuController>();
+        for (int slot = 1; slot <= 4; slot++)
+            menu.mainCharacterMenu.buttons.Add(Child<RectTransform>(menu.mainCharacterMenu, "P" + slot));
+        menu.topMenu = Child<GUIMenuController>(menu, "TopMenu");
+        for (MenuMode mode = 0; mode <= MenuMode.Settings; mode++)
+            menu.topMenu.buttons.Add(Child<RectTransform>(menu.topMenu, mode.ToString()));
+        menu.topMenu.buttons.Add(menu.m_quitGameButton = Child<RectTransform>(menu.topMenu, "QuitGame"));
+        Func<MenuMode, RectTransform> button = mode => menu.topMenu.buttons[(int)mode];
+        menu.m_runeMenuButton = button(MenuMode.Runes);
+        menu.m_pairsMenuButton = button(MenuMode.Pairs);
+        menu.m_friendshipMenuButton = button(MenuMode.Friendships);
+        menu.m_tutorialsMenuButton = button(MenuMode.Tutorials);
+        menu.m_gnartsJournalButton = button(MenuMode.GnartsJournal);
+        menu.m_questLogMenuButton = button(MenuMode.QuestLog);
+        menu.m_bestiaryMenuButton = button(MenuMode.Bestiary);
+        menu.m_equipmentMenuButton = button(MenuMode.Equipment);
+        menu.m_mapMenuButton = button(MenuMode.Map);
+        menu.reserveCharacterMenu = Child<GUIMenuController>(menu, "ReservePanel");
+        menu.characterStrip = Child<CharacterStripMenu>(menu, "CharacterStrip");
+        menu.menuCursor = Child<RectTransform>(menu, "Cursor");
+        menu.m_changeCharacterInstructions = Child<RectTransform>(menu, "ChangeCharacter");
+        Set(menu, "m_window", Child<GUIWindow>(menu, "Window"));
+        Set(menu, "m_interactivity", menu.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>());
+        foreach (GUIMenuController list in menu.GetComponentsInChildren<GUIMenuController>(true))
+            list.eventReceiver = menu.transform;
     }
 
     // ---- as the editor makes objects ----

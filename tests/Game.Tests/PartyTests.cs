@@ -2,7 +2,8 @@ using UnityEngine;
 using Xunit;
 
 // J11: the story's party actions change the party: a character added joins the main party in the
-// first free slot, beside the start character, and leaves it again for the era's reserve.
+// first free slot, beside the start character, and leaves it again for the era's reserve; in the
+// party menu the player swaps two characters' slots.
 public class PartyTests
 {
     [Fact]
@@ -25,6 +26,39 @@ public class PartyTests
             Assert.Same(hero, Assert.Single(party.GetMainParty()));
             Assert.Null(hero.GetNeighbour());
             Assert.Same(friend, Assert.Single(party.CurrentEra.m_reserveCharacters));
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // The party menu, opened by an action on its pairs: the player picks the start character's
+    // slot and then the other character's, and the two swap slots.
+    [Fact]
+    public void TwoCharactersPickedInThePartyMenusPairsSwapSlots()
+    {
+        TestGame.PartyAssets();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            Assert.True(Run(PartyAction(ActionAddPartyMember.Type.Add)));
+            var open = ScriptableObject.CreateInstance<ActionOpenPartyMenu>();
+            open.ModeID = MenuMode.Pairs;
+            Assert.True(Run(open));
+
+            PartyMenu menu = GameManager.GUIManager.GetPartyMenu();
+            Assert.True(menu.IsOpen);
+            Assert.True(GameManager.PauseManager.IsPaused());
+            Assert.Same(menu.mainCharacterMenu, menu.currentMenu);
+            GameCharacter hero = GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID), friend = GameManager.PartyManager.GetCharacter(2);
+            foreach (int slot in new[] { 0, 1 })
+            {
+                menu.OnPointerEnterMain(slot);
+                menu.OnSwappedClicked(slot);
+                EngineLoop.Step();
+            }
+
+            Assert.Equal(SlotManager.Slots.Back_Left, hero.slot);
+            Assert.Equal(SlotManager.Slots.Front_Left, friend.slot);
+            Assert.Same(friend, GameManager.PartyManager.GetMainCharacter());
             Assert.Empty(run.Exceptions);
         }
     }
