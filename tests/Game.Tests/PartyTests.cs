@@ -63,6 +63,35 @@ public class PartyTests
         }
     }
 
+    // Another party of the era set by an action takes the place of the current one, which waits
+    // with its characters until it is set again.
+    [Fact]
+    public void AnotherPartySetByAnActionReplacesTheCurrentOneUntilItIsSetBack()
+    {
+        TestGame.PartyAssets();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            GameCharacter hero = Assert.Single(GameManager.PartyManager.GetMainParty());
+
+            Assert.True(Run(SetParty(2)));
+            Assert.Equal(2, Assert.Single(GameManager.PartyManager.GetMainParty()).character.ID);
+            Assert.Null(GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID));
+
+            Assert.True(Run(SetParty(1)));
+            Assert.Same(hero, Assert.Single(GameManager.PartyManager.GetMainParty()));
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    static ActionParty SetParty(int party)
+    {
+        var action = ScriptableObject.CreateInstance<ActionParty>();
+        action.eraID = BuildConfig.StartEraID;
+        action.partyID = party;
+        return action;
+    }
+
     static ActionAddPartyMember PartyAction(ActionAddPartyMember.Type type)
     {
         var action = ScriptableObject.CreateInstance<ActionAddPartyMember>();

@@ -60,8 +60,9 @@ static class TestGame
         progression.SetStatProgression(Stats.Utility.SkillPoints, new List<int> { 0, 2, 3, 4, 5 });
     }
 
-    // A second party character (the start character duplicated, ID 2) and a friendship between the
-    // two (ID 1) with its stat progression: experience and skill points by level (levels 1 to 5).
+    // A second party character (the start character duplicated, ID 2), a second party of the start
+    // era (ID 2) with that character, and a friendship between the two characters (ID 1) with its
+    // stat progression: experience and skill points by level (levels 1 to 5).
     // The game reads each database folder once per process, and an earlier test's game may have
     // read these already: they are read again. Once per process.
     public static void PartyAssets()
@@ -72,6 +73,9 @@ static class TestGame
         friend.name = "Friend_2";
         friend.ID = 2;
         Resources.Add("Database/Player/Characters/Friend_2", friend);
+        var party = new PlayerParty.PartyConfiguration("Friend", 2);
+        party.main.Add(new PlayerParty.CharacterConfiguration { id = friend.ID });
+        DatabaseLoader.PlayerParty.GetDefaultPartyEra().parties.Add(party);
 
         StatProgressionSystem.FriendshipStatProgression progression = Asset<DatabaseFriendshipStatProgression>("Database/Player/Stats/Friendships/Friends_1", 1).m_statProgression;
         // The character tables it shares, which Unity's serializer fills.
