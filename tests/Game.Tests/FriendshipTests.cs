@@ -18,11 +18,7 @@ public class FriendshipTests
 
             var unlock = ScriptableObject.CreateInstance<ActionUnlockFriendship>();
             unlock.friendshipID = 1;
-            bool done = false;
-            GameManager.ActionManager.ActivateAction(unlock, () => done = true);
-            EngineLoop.Step(5);
-
-            Assert.True(done);
+            Assert.True(TestGame.Run(unlock));
             GameFriendship friendship = Assert.Single(GameManager.PartyManager.GetFriendships());
             Assert.Equal(1, friendship.level);
             GameManager.PartyManager.LevelFriendships();

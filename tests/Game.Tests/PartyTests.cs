@@ -16,13 +16,13 @@ public class PartyTests
             PartyManager party = GameManager.PartyManager;
             GameCharacter hero = Assert.Single(party.GetMainParty());
 
-            Assert.True(Run(PartyAction(ActionAddPartyMember.Type.Add)));
+            Assert.True(TestGame.Run(PartyAction(ActionAddPartyMember.Type.Add)));
             Assert.Equal(2, party.GetMainParty().Count);
             GameCharacter friend = party.GetCharacter(2);
             Assert.Equal(SlotManager.Slots.Back_Left, friend.slot);
             Assert.Same(friend, hero.GetNeighbour());
 
-            Assert.True(Run(PartyAction(ActionAddPartyMember.Type.Remove)));
+            Assert.True(TestGame.Run(PartyAction(ActionAddPartyMember.Type.Remove)));
             Assert.Same(hero, Assert.Single(party.GetMainParty()));
             Assert.Null(hero.GetNeighbour());
             Assert.Same(friend, Assert.Single(party.CurrentEra.m_reserveCharacters));
@@ -39,10 +39,10 @@ public class PartyTests
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            Assert.True(Run(PartyAction(ActionAddPartyMember.Type.Add)));
+            Assert.True(TestGame.Run(PartyAction(ActionAddPartyMember.Type.Add)));
             var open = ScriptableObject.CreateInstance<ActionOpenPartyMenu>();
             open.ModeID = MenuMode.Pairs;
-            Assert.True(Run(open));
+            Assert.True(TestGame.Run(open));
 
             PartyMenu menu = GameManager.GUIManager.GetPartyMenu();
             Assert.True(menu.IsOpen);
@@ -74,11 +74,11 @@ public class PartyTests
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             GameCharacter hero = Assert.Single(GameManager.PartyManager.GetMainParty());
 
-            Assert.True(Run(SetParty(2)));
+            Assert.True(TestGame.Run(SetParty(2)));
             Assert.Equal(2, Assert.Single(GameManager.PartyManager.GetMainParty()).character.ID);
             Assert.Null(GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID));
 
-            Assert.True(Run(SetParty(1)));
+            Assert.True(TestGame.Run(SetParty(1)));
             Assert.Same(hero, Assert.Single(GameManager.PartyManager.GetMainParty()));
             Assert.Empty(run.Exceptions);
         }
@@ -98,14 +98,5 @@ public class PartyTests
         TestGame.Set(action, "m_type", type);
         action.characterID = 2;
         return action;
-    }
-
-    // Activates an action as a level's trigger would and runs frames; true once it has ended.
-    static bool Run(ActionBase action)
-    {
-        bool done = false;
-        GameManager.ActionManager.ActivateAction(action, () => done = true);
-        EngineLoop.Step(5);
-        return done;
     }
 }

@@ -93,6 +93,15 @@ static class TestGame
         DatabaseLoader.Friendships.LoadList();
     }
 
+    // Activates an action as a level's trigger would and runs frames; true once it has ended.
+    public static bool Run(ActionBase action)
+    {
+        bool done = false;
+        GameManager.ActionManager.ActivateAction(action, () => done = true);
+        EngineLoop.Step(5);
+        return done;
+    }
+
     public static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
