@@ -1,30 +1,38 @@
 using UnityEngine;
 using Xunit;
 
-// J19: a friendship unlocked by an action joins the era's friendships; levelling it up grants its
-// characters in the party the new level's skill points.
+// J19: a friendship unlocked by an action joins the era's friendships and bonds its two characters
+// standing as a pair in the party; levelling it up grants both the new level's skill points.
 public class FriendshipTests
 {
     [Fact]
-    public void AnUnlockedFriendshipLevelsUpAndGrantsItsCharacterSkillPoints()
+    public void AnUnlockedFriendshipBondsThePairAndLevelsUpWithSkillPointsForBoth()
     {
         TestGame.PartyAssets();
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var join = ScriptableObject.CreateInstance<ActionAddPartyMember>();
+            join.characterID = 2;
+            Assert.True(TestGame.Run(join));
+            GameCharacter hero = GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID), friend = GameManager.PartyManager.GetCharacter(2);
             Assert.Empty(GameManager.PartyManager.GetFriendships());
-            GameCharacter hero = Assert.Single(GameManager.PartyManager.GetMainParty());
-            Assert.Equal(0, hero.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
+            Assert.False(hero.HasFriend());
 
             var unlock = ScriptableObject.CreateInstance<ActionUnlockFriendship>();
             unlock.friendshipID = 1;
             Assert.True(TestGame.Run(unlock));
+
             GameFriendship friendship = Assert.Single(GameManager.PartyManager.GetFriendships());
+            Assert.Same(friend, hero.GetFriend());
+            Assert.Same(friendship, hero.GetFriendship());
             Assert.Equal(1, friendship.level);
+            Assert.Equal(0, hero.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
             GameManager.PartyManager.LevelFriendships();
             Assert.Equal(2, friendship.level);
             Assert.Equal(100, friendship.stats.GetStat(Stats.Static.Experience, Stats.Range.Normal));
             Assert.Equal(1, hero.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
+            Assert.Equal(1, friend.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
             Assert.Empty(run.Exceptions);
         }
     }
