@@ -36,4 +36,29 @@ public class FriendshipTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    // The friendship's perk unlocks at its level, goes to both friends and is marked new.
+    [Fact]
+    public void AFriendshipsPerkUnlocksAtItsLevelForBothFriends()
+    {
+        TestGame.PartyAssets();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            GameManager.PartyManager.AddPartyMember(2, 0);
+            GameManager.PartyManager.AddFriendship(1);
+            GameCharacter hero = GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID), friend = GameManager.PartyManager.GetCharacter(2);
+            GameFriendship friendship = hero.GetFriendship();
+            Assert.Empty(friendship.GetUnlockedPerks());
+            Assert.Empty(hero.m_friendPassiveAbilities.GetAllPerks());
+
+            GameManager.PartyManager.LevelFriendships();
+            ActiveStatus perk = Assert.Single(friendship.GetUnlockedPerks());
+            Assert.Equal(1, perk.ID);
+            Assert.Same(perk, Assert.Single(hero.m_friendPassiveAbilities.GetAllPerks()));
+            Assert.Same(perk, Assert.Single(friend.m_friendPassiveAbilities.GetAllPerks()));
+            Assert.True(GameManager.NewEntryManager.IsPerkNew(friendship.friendship.ID, perk.ID));
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }

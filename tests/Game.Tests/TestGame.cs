@@ -62,7 +62,8 @@ static class TestGame
 
     // A second party character (the start character duplicated, ID 2), a second party of the start
     // era (ID 2) with that character, and a friendship between the two characters (ID 1) with its
-    // stat progression: experience and skill points by level (levels 1 to 5).
+    // stat progression (experience and skill points by level, levels 1 to 5) and a perk from level
+    // 2 (status ID 1).
     // The game reads each database folder once per process, and an earlier test's game may have
     // read these already: they are read again. Once per process.
     public static void PartyAssets()
@@ -87,10 +88,12 @@ static class TestGame
         friendship.characters[0] = GameScene.StartCharacterID;
         friendship.characters[1] = friend.ID;
         friendship.m_statProgressionID = 1;
+        friendship.perks.Add(new AbilityInfoStat { ability = Asset<ActiveStatus>("Database/Abilities/StatusSystem/ActiveStatuses/Bond_1", 1).ID, level = 2 });
 
         DatabaseLoader.PlayerCharacters.LoadList();
         DatabaseLoader.FriendshipStats.LoadList();
         DatabaseLoader.Friendships.LoadList();
+        DatabaseLoader.ActiveStatuses.LoadList();
     }
 
     // Activates an action as a level's trigger would and runs frames; true once it has ended.
