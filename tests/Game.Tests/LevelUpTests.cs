@@ -8,20 +8,18 @@ public class LevelUpTests
     [Fact]
     public void XPFromAnActionLevelsThePartyAndGrantsEachNewLevelsSkillPoints()
     {
-        TestGame.HeroProgression();
         using (var run = new GameRun())
         {
-            Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            GameCharacter hero = Assert.Single(GameManager.PartyManager.GetMainParty());
-            Assert.Equal(1, hero.GetLevel());
-            Assert.Equal(0, hero.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
+            GameCharacter friend = NewGameWithFriend(run);
+            Assert.Equal(1, friend.GetLevel());
+            Assert.Equal(0, friend.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
 
             var addXP = ScriptableObject.CreateInstance<ActionAddXP>();
             TestGame.Set(addXP, "m_xp", 300);
             Assert.True(TestGame.Run(addXP));
-            Assert.Equal(300, hero.GetStat(Stats.Static.Experience, Stats.Range.Current));
-            Assert.Equal(3, hero.GetLevel());
-            Assert.Equal(2 + 3, hero.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
+            Assert.Equal(300, friend.GetStat(Stats.Static.Experience, Stats.Range.Current));
+            Assert.Equal(3, friend.GetLevel());
+            Assert.Equal(2 + 3, friend.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
             Assert.Empty(run.Exceptions);
         }
     }
@@ -30,20 +28,26 @@ public class LevelUpTests
     [Fact]
     public void LevellingThePartyStopsAtTheLastLevelOfItsProgression()
     {
-        TestGame.HeroProgression();
         using (var run = new GameRun())
         {
-            Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            GameCharacter hero = Assert.Single(GameManager.PartyManager.GetMainParty());
-
+            GameCharacter friend = NewGameWithFriend(run);
             GameManager.PartyManager.LevelAll();
-            Assert.Equal(2, hero.GetLevel());
+            Assert.Equal(2, friend.GetLevel());
             for (int i = 0; i < 5; i++) GameManager.PartyManager.LevelAll();
 
-            Assert.Equal(5, hero.GetLevel());
-            Assert.Equal(700, hero.GetStat(Stats.Static.Experience, Stats.Range.Current));
-            Assert.Equal(2 + 3 + 4 + 5, hero.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
+            Assert.Equal(5, friend.GetLevel());
+            Assert.Equal(700, friend.GetStat(Stats.Static.Experience, Stats.Range.Current));
+            Assert.Equal(2 + 3 + 4 + 5, friend.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
             Assert.Empty(run.Exceptions);
         }
+    }
+
+    // A new game whose party the second character (the one with a stat progression) has joined.
+    static GameCharacter NewGameWithFriend(GameRun run)
+    {
+        TestGame.PartyAssets();
+        Assert.True(GameScene.NewGame(run.Folder, s => { }));
+        GameManager.PartyManager.AddPartyMember(2, 0);
+        return GameManager.PartyManager.GetCharacter(2);
     }
 }

@@ -50,22 +50,12 @@ static class TestGame
         return asset;
     }
 
-    // The start character's experience and skill points by level (levels 1 to 5), on the host's
-    // blank stat progression.
-    public static void HeroProgression()
-    {
-        HostAssets();
-        StatProgressionSystem.CharacterStatProgression progression = DatabaseLoader.CharacterStats.GetAsset(1).m_statProgression;
-        progression.SetStatProgression(Stats.Static.Experience, new List<int> { 0, 100, 250, 450, 700 });
-        progression.SetStatProgression(Stats.Utility.SkillPoints, new List<int> { 0, 2, 3, 4, 5 });
-    }
-
-    // A second party character (the start character duplicated, ID 2), a second party of the start
-    // era (ID 2) with that character, and a friendship between the two characters (ID 1) with its
-    // stat progression (experience and skill points by level, levels 1 to 5) and a perk from level
-    // 2 (status ID 1).
-    // The game reads each database folder once per process, and an earlier test's game may have
-    // read these already: they are read again. Once per process.
+    // A second party character (the start character duplicated, ID 2) with a stat progression of
+    // its own (ID 2: experience and skill points by level, levels 1 to 5), a second party of the
+    // start era (ID 2) with that character, and a friendship between the two characters (ID 1)
+    // with its stat progression (the same, with other skill points) and a perk from level 2
+    // (status ID 1). The game reads each database folder once per process, and an earlier test's
+    // game may have read these already: they are read again. Once per process.
     public static void PartyAssets()
     {
         HostAssets();
@@ -73,17 +63,14 @@ static class TestGame
         BaseCharacter friend = UnityEngine.Object.Instantiate(DatabaseLoader.PlayerCharacters.GetAsset(GameScene.StartCharacterID));
         friend.name = "Friend_2";
         friend.ID = 2;
+        friend.m_statProgressionID = 2;
         Resources.Add("Database/Player/Characters/Friend_2", friend);
+        Progression(Asset<DatabaseCharacterStatProgression>("Database/Player/Stats/Characters/Friend_2", 2).m_statProgression = new StatProgressionSystem.CharacterStatProgression(), 0, 2, 3, 4, 5);
         var party = new PlayerParty.PartyConfiguration("Friend", 2);
         party.main.Add(new PlayerParty.CharacterConfiguration { id = friend.ID });
         DatabaseLoader.PlayerParty.GetDefaultPartyEra().parties.Add(party);
 
-        StatProgressionSystem.FriendshipStatProgression progression = Asset<DatabaseFriendshipStatProgression>("Database/Player/Stats/Friendships/Friends_1", 1).m_statProgression;
-        // The character tables it shares, which Unity's serializer fills.
-        foreach (FieldInfo table in typeof(StatProgressionSystem.CharacterStatProgression).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-            table.SetValue(progression, Activator.CreateInstance(table.FieldType));
-        progression.SetStatProgression(Stats.Static.Experience, new List<int> { 0, 100, 250, 450, 700 });
-        progression.SetStatProgression(Stats.Utility.SkillPoints, new List<int> { 0, 1, 2, 3, 4 });
+        Progression(Asset<DatabaseFriendshipStatProgression>("Database/Player/Stats/Friendships/Friends_1", 1).m_statProgression, 0, 1, 2, 3, 4);
         var friendship = Asset<Friendship>("Database/Player/Friendships/HeroAndFriend_1", 1);
         friendship.characters[0] = GameScene.StartCharacterID;
         friendship.characters[1] = friend.ID;
@@ -91,9 +78,20 @@ static class TestGame
         friendship.perks.Add(new AbilityInfoStat { ability = Asset<ActiveStatus>("Database/Abilities/StatusSystem/ActiveStatuses/Bond_1", 1).ID, level = 2 });
 
         DatabaseLoader.PlayerCharacters.LoadList();
+        DatabaseLoader.CharacterStats.LoadList();
         DatabaseLoader.FriendshipStats.LoadList();
         DatabaseLoader.Friendships.LoadList();
         DatabaseLoader.ActiveStatuses.LoadList();
+    }
+
+    // A stat progression's tables, as Unity's serializer fills them, with experience 0, 100, 250,
+    // 450 and 700 for levels 1 to 5 and the skill points given for each level.
+    static void Progression(StatProgressionSystem.CharacterStatProgression progression, params int[] skillPoints)
+    {
+        foreach (FieldInfo table in typeof(StatProgressionSystem.CharacterStatProgression).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            table.SetValue(progression, Activator.CreateInstance(table.FieldType));
+        progression.SetStatProgression(Stats.Static.Experience, new List<int> { 0, 100, 250, 450, 700 });
+        progression.SetStatProgression(Stats.Utility.SkillPoints, new List<int>(skillPoints));
     }
 
     // Activates an action as a level's trigger would and runs frames; true once it has ended.
