@@ -331,7 +331,7 @@ public static class GameScene
         WireDialogs(root);
     }
 
-    // The GUI's sounds, the conversations' dialog window on the master canvas (J10): its box with
+    // The conversations' dialog window on the master canvas (J10): its box with
     // the speaker's name, the text and the options list (an item with its text), and the menu
     // (with its cursor) over the options that takes the player's input and sends its clicks to the
     // window; the narration window's prefab, its fading canvas with the localized text; the text
@@ -340,7 +340,6 @@ public static class GameScene
     static void WireDialogs(GameObject root)
     {
         var gui = root.GetComponentInChildren<GUIManager>(true);
-        gui.guiAudio = gui.gameObject.AddComponent<GUIAudio>();
         var window = Child<DialogWindow>(gui.m_masterCanvasRoot, "DialogWindow");
         window.gameObject.AddComponent<GUITemplate>();
         window.gameObject.AddComponent<GUIWindow>();
