@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// J25: map points become known through the level's actions and visited when the party enters
+// their zone; the map shows once one is unlocked.
+public class MapTests
+{
+    const int VillagePoint = 1, CavePoint = 2;
+
+    // A world with two map points; the start level's zone holds the village. The map points
+    // folder is loaded on first use, so they go in before the test's game reads it.
+    static DatabaseZone MapData()
+    {
+        if (Resources.Load<DatabaseWorld>("Database/Scenes/Worlds/World_1") == null)
+        {
+            int world = TestGame.Asset<DatabaseWorld>("Database/Scenes/Worlds/World_1", 1).ID;
+            TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Village_1", VillagePoint).m_worldID = world;
+            TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Cave_2", CavePoint).m_worldID = world;
+        }
+        TestGame.HostAssets();
+        return Resources.Load<DatabaseZone>("Database/Scenes/Zones/Start_1");
+    }
+
+    static ActionMapPoint SetState(int mapPoint, MapManager.UnlockedMapPoint.MapPointState state)
+    {
+        var action = ScriptableObject.CreateInstance<ActionMapPoint>();
+        TestGame.Set(action, "m_mapPointID", mapPoint);
+        TestGame.Set(action, "m_state", state);
+        return action;
+    }
+
+    [Fact]
+    public void TheStartZonesPointIsVisitedAndALevelActionMakesAnotherKnown()
+    {
+        DatabaseZone zone = MapData();
+        zone.m_mapPointIDs.Add(VillagePoint);
+        try
+        {
+            using (var run = new GameRun())
+            {
+                Assert.True(GameScene.NewGame(run.Folder, s => { }));
+                MapManager map = GameManager.MapManager;
+                Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Visited, map.GetMapPointState(VillagePoint));
+                Assert.True(map.MapVisible());
+
+                bool done = false;
+                GameManager.ActionManager.ActivateAction(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known), () => done = true);
+                EngineLoop.Step(5);
+
+                Assert.True(done);
+                Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Known, map.GetMapPointState(CavePoint));
+                Assert.Equal(new[] { VillagePoint, CavePoint }, map.GetUnlockedMapPoints().ConvertAll(p => p.MapPoint.ID));
+                Assert.Empty(run.Exceptions);
+            }
+        }
+        finally
+        {
+            zone.m_mapPointIDs.Remove(VillagePoint);
+        }
+    }
+}
