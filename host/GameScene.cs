@@ -141,6 +141,7 @@ public static class GameScene
         Set(saveIndicator, "m_canvas", saveIndicator.gameObject.AddComponent<CanvasGroup>());
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
         WireGame(root);
+        WireBestiary(root);
     }
 
     // ---- the GUI prefabs ----
@@ -285,6 +286,34 @@ public static class GameScene
         levels.levelLoader = levels.gameObject.AddComponent<FoMLevelLoader>();
         var npcs = root.GetComponentInChildren<NPCManager>(true);
         Set(npcs, "m_interactionManager", Child<NPCIneractionNodesManager>(npcs, "InteractionNodes"));
+    }
+
+    // The bestiary's grid (J22): its camera, the root and mover the nodes hang under, and the
+    // prefabs of a node, of an enemy's rune (its icon's material) and of the new-entry mark, four nodes to a row.
+    static void WireBestiary(GameObject root)
+    {
+        var bestiary = root.GetComponentInChildren<BestiaryVisualManager>(true);
+        var camera = Child<Camera>(bestiary, "GridCamera");
+        camera.enabled = false;
+        Set(bestiary, "m_gridCamera", camera);
+        var gridRoot = Child<Transform>(bestiary, "Grid");
+        Set(bestiary, "m_gridRoot", gridRoot);
+        Set(bestiary, "m_gridMover", Child<Transform>(gridRoot, "Mover"));
+        Set(bestiary, "m_nodeSize", Vector2.one);
+        Set(bestiary, "m_gridWidth", 4);
+        var node = Prefab<RuneNodeObject>("BestiaryNode");
+        Set(node, "m_highlighter", Child<RuneHighlighter>(node, "Highlight"));
+        Set(bestiary, "m_nodePrefab", node);
+        var rune = Prefab<VisualRune>("EnemyRune");
+        Set(rune, "m_runeMesh", rune.gameObject.AddComponent<MeshRenderer>());
+        var icon = Child<MeshRenderer>(rune, "Icon");
+        icon.sharedMaterial = new Material(Shader.Find("Standard")) { name = "RuneIcon" };
+        Set(rune, "m_runeIconMesh", icon);
+        Set(rune, "m_highlighter", Child<RuneHighlighter>(rune, "Highlight"));
+        Set(bestiary, "m_enemyFramePrefab", rune);
+        var isNew = Prefab<RectTransform>("NewEntry");
+        isNew.gameObject.AddComponent<WorldToScreen>();
+        Set(bestiary, "m_newIndicatorPrefab", isNew);
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading

@@ -956,7 +956,7 @@ public class StatisticsManager : BaseGameManager
 
                     if (!addNewEntry)
                     {
-                        GameManager.NewEntryManager.SetEnemyNew(ID);
+                        GameManager.NewEntryManager.SetEnemyNew(bestiaryEntry.GetMainID());
                     }
                 }
                 else if(DatabaseLoader.AchievementSettings.m_bosses.Contains(ID))

@@ -7,6 +7,13 @@ using UnityEngine;
 // test adds its own, and a second language for them to switch to.
 static class TestGame
 {
+    // Runs before the first test's game, while the character folder is still unread (it is read
+    // once per process).
+    static TestGame()
+    {
+        Enemies();
+    }
+
     public static string NewFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "test-" + Guid.NewGuid().ToString("N"));
@@ -52,5 +59,14 @@ static class TestGame
     public static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    // Three enemies beside the host's hero (J22): a beast with its alternate form and a bird.
+    public const int Beast = 101, BeastAlt = 102, Bird = 103;
+    static void Enemies()
+    {
+        Asset<BaseCharacter>("Database/Player/Characters/Beast_101", Beast);
+        Asset<BaseCharacter>("Database/Player/Characters/BeastAlt_102", BeastAlt);
+        Asset<BaseCharacter>("Database/Player/Characters/Bird_103", Bird);
     }
 }
