@@ -142,6 +142,8 @@ public static class GameScene
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
         WireGame(root);
         WireBestiary(root);
+        WireCredits(root);
+        WireReset(root);
     }
 
     // ---- the GUI prefabs ----
@@ -314,6 +316,47 @@ public static class GameScene
         var isNew = Prefab<RectTransform>("NewEntry");
         isNew.gameObject.AddComponent<WorldToScreen>();
         Set(bestiary, "m_newIndicatorPrefab", isNew);
+    }
+
+    // The credits menu (J30): its window with the roller, the canvas it fades in, and the main
+    // roll and the end roll it moves up, each in one second.
+    static void WireCredits(GameObject root)
+    {
+        var window = Prefab<GUIWindow>("Credits");
+        var roller = Blank(window.gameObject.AddComponent<CreditsRoller>());
+        var canvas = Child<CanvasGroup>(window, "Canvas");
+        Set(roller, "m_mainCanvas", canvas);
+        Set(roller, "m_mainRoller", Child<RectTransform>(canvas, "MainRoll").gameObject);
+        Set(roller, "m_toPosition", new Vector3(0f, 10f, 0f));
+        Set(roller, "m_speed", 10f);
+        Set(roller, "m_inputDelay", 2f);
+        Set(roller, "m_endRoller", Child<RectTransform>(canvas, "EndRoll").gameObject);
+        Set(roller, "m_endRollerToPosition", new Vector3(0f, 5f, 0f));
+        Set(roller, "m_endRollerSpeed", 5f);
+        root.GetComponentInChildren<GUIManager>(true).menus.Add(new MenuSettings { ID = MenuID.Credits, prefab = window });
+    }
+
+    // What a reset to the title menu reaches in the GUI: the current trigger prompt, the timers'
+    // root and the party menu (on the master canvas, with its quit button); the pop-up texts'
+    // manager with its prompt prefab; the rune board with its camera.
+    static void WireReset(GameObject root)
+    {
+        var gui = root.GetComponentInChildren<GUIManager>(true);
+        Set(gui, "m_currentTriggerWindow", Child<TriggerPromptWindow>(gui.m_utilityCanvas, "CurrentTrigger"));
+        Set(gui, "m_timersRoot", Child<RectTransform>(gui.m_utilityCanvas, "Timers"));
+        var party = new GameObject("PartyMenu");
+        party.SetActive(false);
+        party.transform.SetParent(gui.masterCanvas.transform);
+        var menu = Blank(party.AddComponent<PartyMenu>());
+        menu.m_quitGameButton = Child<RectTransform>(menu, "Quit");
+        Set(gui, "m_partyMenu", menu);
+        var text = root.GetComponentInChildren<UtilityTextManager>(true);
+        var numbers = Child<BattleDamageNumbersManager>(text, "PopUpText");
+        Set(numbers, "m_damagePromptPrefab", Prefab<BattleDamagePrompt>("DamagePrompt"));
+        Set(text, "m_popTextManager", numbers);
+        var runes = root.GetComponentInChildren<RuneManager>(true);
+        runes.m_runeVisualManager = Child<RuneBoardVisualManager>(runes, "RuneBoard");
+        Set(runes.m_runeVisualManager, "m_gridCamera", Child<Camera>(runes.m_runeVisualManager, "GridCamera"));
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading

@@ -1,0 +1,30 @@
+using UnityEngine;
+using Xunit;
+
+// J30: the credits, opened by a level's action at the end of the game, roll their main and end
+// rolls and then reset the game to its title menu.
+public class CreditsTests
+{
+    [Fact]
+    public void TheCreditsRollAndEndOnTheTitleMenu()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var open = ScriptableObject.CreateInstance<ActionOpenMenu>();
+            open.menuID = MenuID.Credits;
+            GameManager.ActionManager.ActivateAction(open, () => { });
+            EngineLoop.Step();
+            CreditsRoller credits = Object.FindObjectOfType<CreditsRoller>();
+            Assert.NotNull(credits);
+            Transform endRoll = credits.transform.Find("Canvas/EndRoll");
+
+            for (int frame = 0; frame < 1200 && !GameScene.TitleMenuOpen(); frame++) EngineLoop.Step();
+
+            Assert.True(GameScene.TitleMenuOpen());
+            Assert.Equal(new Vector3(0f, 5f, 0f), endRoll.localPosition);
+            Assert.False(credits.gameObject.activeSelf);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
