@@ -59,4 +59,26 @@ public class MapTests
             zone.m_mapPointIDs.Remove(VillagePoint);
         }
     }
+
+    [Fact]
+    public void AKnownPointIsSavedAndKnownAgainWhenTheGameIsContinued()
+    {
+        MapData();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            GameManager.ActionManager.ActivateAction(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known), () => { });
+            EngineLoop.Step(5);
+            GameManager.SaveGame.NewSave();
+
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Non, GameManager.MapManager.GetMapPointState(CavePoint));
+            Assert.True(GameScene.ClickTitleButton("Continue"));
+            Assert.True(GameScene.PlayUntilInLevel(s => { }));
+
+            Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Known, GameManager.MapManager.GetMapPointState(CavePoint));
+            Assert.True(GameManager.MapManager.MapVisible());
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }
