@@ -144,6 +144,7 @@ public static class GameScene
         WireBestiary(root);
         WireCredits(root);
         WireReset(root);
+        WireCompass(root);
     }
 
     // ---- the GUI prefabs ----
@@ -357,6 +358,21 @@ public static class GameScene
         var runes = root.GetComponentInChildren<RuneManager>(true);
         runes.m_runeVisualManager = Child<RuneBoardVisualManager>(runes, "RuneBoard");
         Set(runes.m_runeVisualManager, "m_gridCamera", Child<Camera>(runes.m_runeVisualManager, "GridCamera"));
+    }
+
+    // The overworld compass (J25): its ring image, the icon origin whose height is the ring's
+    // radius, and the list of map point icons cloned from one icon.
+    static void WireCompass(GameObject root)
+    {
+        RectTransform compass = Prefab<RectTransform>("OverworldCompass");
+        var view = Blank(compass.gameObject.AddComponent<OverworldCompass>());
+        view.m_compassImage = Child<RectTransform>(compass, "Compass");
+        view.m_mapIconOrigin = Child<RectTransform>(compass, "IconOrigin");
+        view.m_mapIconOrigin.anchoredPosition = new Vector2(0f, 100f);
+        view.m_mapIcons = Child<GUITemplateList>(compass, "MapIcons");
+        var icon = Child<RectTransform>(view.m_mapIcons, "MapIcon");
+        icon.gameObject.AddComponent<GUITemplate>();
+        root.GetComponentInChildren<GUIManager>(true).overworldCompassPrefab = compass.gameObject;
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading

@@ -81,4 +81,43 @@ public class MapTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    // An overworld level shows the compass: its map boundary and a marker of the cave, 50 units
+    // ahead of the start, are in the level when it loads.
+    [Fact]
+    public void TheCompassOfAnOverworldLevelShowsAKnownPoint()
+    {
+        MapData();
+        using (var run = new GameRun())
+        {
+            System.Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> overworld = (scene, mode) =>
+            {
+                new GameObject("Boundary").AddComponent<MapBoundries>().m_boundry = new Vector2(200f, 200f);
+                var marker = new GameObject("CaveMarker");
+                marker.transform.position = new Vector3(0f, 0f, 50f);
+                TestGame.Set(marker.AddComponent<MapPoint>(), "m_mapPointID", CavePoint);
+            };
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += overworld;
+            try
+            {
+                Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            }
+            finally
+            {
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= overworld;
+            }
+            MapManager map = GameManager.MapManager;
+            Assert.True(map.CompassActive);
+            GameManager.ActionManager.ActivateAction(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known), () => { });
+            EngineLoop.Step(5);
+
+            OverworldCompass compass = Object.FindObjectOfType<OverworldCompass>();
+            MapManager.CompassPointInfo cave = Assert.Single(map.GetCompassPoints());
+            Assert.Equal(50f, cave.Distance, 3);
+            GUITemplate icon = Assert.Single(compass.m_mapIcons.ItemTemplates);
+            Assert.True(icon.gameObject.activeSelf);
+            Assert.Equal(Vector3.one, icon.transform.localScale);
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }
