@@ -291,8 +291,9 @@ public static class GameScene
         Set(npcs, "m_interactionManager", Child<NPCIneractionNodesManager>(npcs, "InteractionNodes"));
     }
 
-    // The bestiary's grid (J22): its camera, the root and mover the nodes hang under, and the
-    // prefabs of a node, of an enemy's rune (its icon's material) and of the new-entry mark, four nodes to a row.
+    // The bestiary's grid (J22): its camera, the root and mover the nodes hang under, four nodes to
+    // a row, and the prefabs of a node, of an enemy's rune (with its icon's material) and of the
+    // new-entry mark.
     static void WireBestiary(GameObject root)
     {
         var bestiary = root.GetComponentInChildren<BestiaryVisualManager>(true);

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 
 // What the area tests share: a files folder of their own, the host's assets in Resources before a
-// test adds its own, and a second language for them to switch to.
+// test adds its own, a second language for them to switch to, and enemies to defeat.
 static class TestGame
 {
     // Runs before the first test's game, while the character folder is still unread (it is read
