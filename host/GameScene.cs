@@ -321,7 +321,7 @@ public static class GameScene
     }
 
     // The credits menu (J30): its window with the roller, the canvas it fades in, and the main
-    // roll and the end roll it moves up, each in one second.
+    // roll and the end roll it moves up, each in one second; and the demo screen.
     static void WireCredits(GameObject root)
     {
         var window = Prefab<GUIWindow>("Credits");
@@ -336,6 +336,14 @@ public static class GameScene
         Set(roller, "m_endRollerToPosition", new Vector3(0f, 5f, 0f));
         Set(roller, "m_endRollerSpeed", 5f);
         root.GetComponentInChildren<GUIManager>(true).menus.Add(new MenuSettings { ID = MenuID.Credits, prefab = window });
+
+        // The demo screen: its window, the canvas it fades in and the platform icons.
+        var demoWindow = Prefab<GUIWindow>("Demo");
+        var demo = demoWindow.gameObject.AddComponent<DemoMenu>();
+        Set(demo, "m_window", demoWindow);
+        Set(demo, "m_group", Child<CanvasGroup>(demoWindow, "Canvas"));
+        Set(demo, "m_platformIcons", Child<RectTransform>(demoWindow, "PlatformIcons").gameObject);
+        root.GetComponentInChildren<GUIManager>(true).menus.Add(new MenuSettings { ID = MenuID.Demo, prefab = demoWindow });
     }
 
     // What a reset to the title menu reaches in the GUI: the current trigger prompt, the timers'

@@ -2,7 +2,8 @@ using UnityEngine;
 using Xunit;
 
 // J30: the credits, opened by a level's action at the end of the game, roll their main and end
-// rolls and then reset the game to its title menu.
+// rolls and then reset the game to its title menu; the demo screen, opened the same way, lets the
+// player back into the game.
 public class CreditsTests
 {
     [Fact]
@@ -24,6 +25,37 @@ public class CreditsTests
             Assert.True(GameScene.TitleMenuOpen());
             Assert.Equal(new Vector3(0f, 5f, 0f), endRoll.localPosition);
             Assert.False(credits.gameObject.activeSelf);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // The Rewired action the menus' Cancel button reads (the host's input settings map none).
+    const int CancelAction = 7;
+
+    [Fact]
+    public void CancelOnTheDemoScreenReturnsToTheGame()
+    {
+        TestGame.HostAssets();
+        InputManager.InputAction cancel = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputModes[InputManager.Mode.Menu].m_buttonActions[InputManager.ButtonType.Cancel];
+        cancel.m_active = true;
+        cancel.m_id = CancelAction;
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var open = ScriptableObject.CreateInstance<ActionOpenMenu>();
+            open.menuID = MenuID.Demo;
+            GameManager.ActionManager.ActivateAction(open, () => { });
+            EngineLoop.Step(60);
+            DemoMenu demo = Object.FindObjectOfType<DemoMenu>();
+            Assert.True(GameManager.PauseManager.IsPaused());
+
+            Rewired.ReInput.SetButton(CancelAction, true);
+            EngineLoop.Step(2);
+            Rewired.ReInput.SetButton(CancelAction, false);
+            EngineLoop.Step(30);
+
+            Assert.False(demo.gameObject.activeSelf);
+            Assert.False(GameManager.PauseManager.IsPaused());
             Assert.Empty(run.Exceptions);
         }
     }
