@@ -29,16 +29,25 @@ public class CreditsTests
         }
     }
 
-    // The Rewired action the menus' Cancel button reads (the host's input settings map none).
-    const int CancelAction = 7;
+    // The Cancel button of the menu input mode, which the demo screen listens to: made active in
+    // the game's input settings before the boot reads them, if it is not already.
+    static int MenuCancelButton()
+    {
+        TestGame.HostAssets();
+        InputManager.InputAction cancel = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings")
+            .m_inputModes[InputManager.Mode.Menu].m_buttonActions[InputManager.ButtonType.Cancel];
+        if (!cancel.m_active)
+        {
+            cancel.m_active = true;
+            cancel.m_id = 3001;
+        }
+        return cancel.m_id;
+    }
 
     [Fact]
     public void CancelOnTheDemoScreenReturnsToTheGame()
     {
-        TestGame.HostAssets();
-        InputManager.InputAction cancel = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputModes[InputManager.Mode.Menu].m_buttonActions[InputManager.ButtonType.Cancel];
-        cancel.m_active = true;
-        cancel.m_id = CancelAction;
+        int cancel = MenuCancelButton();
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
@@ -49,9 +58,9 @@ public class CreditsTests
             DemoMenu demo = Object.FindObjectOfType<DemoMenu>();
             Assert.True(GameManager.PauseManager.IsPaused());
 
-            Rewired.ReInput.SetButton(CancelAction, true);
+            Rewired.ReInput.SetButton(cancel, true);
             EngineLoop.Step(2);
-            Rewired.ReInput.SetButton(CancelAction, false);
+            Rewired.ReInput.SetButton(cancel, false);
             EngineLoop.Step(30);
 
             Assert.False(demo.gameObject.activeSelf);

@@ -6,19 +6,21 @@ using Xunit;
 // their zone; the map shows once one is unlocked.
 public class MapTests
 {
-    const int VillagePoint = 1, CavePoint = 2;
+    const int ValleyWorld = 10, VillagePoint = 11, CavePoint = 12;
 
-    // A world with two map points; the start level's zone holds the village. The map points
-    // folder is loaded on first use, so they go in before the test's game reads it.
+    // A world with two map points; the start level's zone holds the village. The worlds and map
+    // points folders are read once per process, so the lists are read again once they are in.
     static DatabaseZone MapData()
     {
-        if (Resources.Load<DatabaseWorld>("Database/Scenes/Worlds/World_1") == null)
-        {
-            int world = TestGame.Asset<DatabaseWorld>("Database/Scenes/Worlds/World_1", 1).ID;
-            TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Village_1", VillagePoint).m_worldID = world;
-            TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Cave_2", CavePoint).m_worldID = world;
-        }
         TestGame.HostAssets();
+        if (Resources.Load<DatabaseMapPoint>("Database/Scenes/MapPoints/Village_11") == null)
+        {
+            TestGame.Asset<DatabaseWorld>("Database/Scenes/Worlds/Valley_10", ValleyWorld);
+            TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Village_11", VillagePoint).m_worldID = ValleyWorld;
+            TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Cave_12", CavePoint).m_worldID = ValleyWorld;
+            DatabaseLoader.Worlds.LoadList();
+            DatabaseLoader.MapPoints.LoadList();
+        }
         return Resources.Load<DatabaseZone>("Database/Scenes/Zones/Start_1");
     }
 
