@@ -1,0 +1,206 @@
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+// J10: a conversation started by an action shows its lines, in the player's language, in the
+// dialog window; the player's clicks advance it, an option chosen decides where it goes on, and
+// the last click ends it and lets the action sequence go on. A narration shows for its time; a
+// monologue's text window and a confirm prompt hold the game until the player presses Action.
+public class DialogTests
+{
+
+    const int ConversationID = 1, ChoiceConversationID = 2;
+
+    // Two conversations and their English text in the language package (its master ID, location,
+    // sub-location and conversation key, then one row per line): one of two lines, and one whose
+    // first line offers a choice: to leave (the conversation ends) or to ask on (it goes on at its
+    // third line). Once per process.
+    static void Conversations()
+    {
+        TestGame.HostAssets();
+        if (Resources.Load<Conversation>("Database/Conversations/Greeting") != null) return;
+        NewConversation("Greeting", ConversationID, 2);
+        Conversation choice = NewConversation("Rope", ChoiceConversationID, 3);
+        choice.dialogs[0].branches.Add(new Conversation.Dialog.Branch("Leave", 1) { text = "Leave.", endType = Conversation.Dialog.EndType.End });
+        choice.dialogs[0].branches.Add(new Conversation.Dialog.Branch("Ask", 2) { text = "Any rope?", goToDialogId = 3 });
+        Resources.Load<LanguagePackage>("GameContent/Languages/Packages/English").m_conversations.m_texts.Add(new TextAsset("x;7\n" +
+            "Town;Square;Greeting;1;;;Hello there.\nTown;Square;Greeting;2;;;Fine weather.\n" +
+            "Town;Square;Rope;1;;;Can I help?\nTown;Square;Rope;2;;;Goodbye.\nTown;Square;Rope;3;;;Rope is sold out.\n"));
+    }
+
+    static Conversation NewConversation(string key, int id, int lines)
+    {
+        var conversation = TestGame.Asset<Conversation>("Database/Conversations/" + key, id);
+        conversation.masterID = 7;
+        conversation.locationID = "Town";
+        conversation.subLocationID = "Square";
+        conversation.conversationID = key;
+        for (int line = 1; line <= lines; line++)
+            conversation.dialogs.Add(new Conversation.Dialog("Line", line));
+        return conversation;
+    }
+
+    // Starts the conversation by its action; true once the sequence it runs in has ended.
+    static System.Func<bool> Talk(int conversationID)
+    {
+        var talk = ScriptableObject.CreateInstance<ActionActivateConversation>();
+        talk.conversationID = conversationID;
+        bool ended = false;
+        GameManager.ActionManager.ActivateActions(new List<ActionBase> { talk }, ActionActivateMultipleActions.ActivationSequence.Sequence, () => ended = true);
+        return () => ended;
+    }
+
+    // The Rewired action the menus' Action button reads, as the game's input settings map it.
+    const int ActionButton = 5;
+
+    static void MapMenuAction()
+    {
+        TestGame.HostAssets();
+        InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputModes[InputManager.Mode.Menu].m_buttonActions[InputManager.ButtonType.Action];
+        action.m_active = true;
+        action.m_id = ActionButton;
+    }
+
+    static void PressAction()
+    {
+        Rewired.ReInput.SetButton(ActionButton, true);
+        EngineLoop.Step(5);
+        Rewired.ReInput.SetButton(ActionButton, false);
+        EngineLoop.Step(2);
+    }
+
+    static TMP_Text Shown(string name)
+    {
+        return GameManager.DialogManager.dialogWindow.GetComponentsInChildren<TMP_Text>(true).First(t => t.name == name);
+    }
+
+    [Fact]
+    public void AConversationActionShowsEachLineAndEndsOnTheLastClick()
+    {
+        Conversations();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            System.Func<bool> ended = Talk(ConversationID);
+            DialogWindow window = GameManager.DialogManager.dialogWindow;
+            TMP_Text text = Shown("DialogText");
+            GUIMenuController menu = window.GetComponentInChildren<GUIMenuController>(true);
+            EngineLoop.Step(120);
+            Assert.Equal("Hello there.", text.text);
+            Assert.True(GameManager.DialogManager.IsDialogActive);
+
+            menu.OnMouseClick(0);
+            EngineLoop.Step(120);
+            Assert.Equal("Fine weather.", text.text);
+            Assert.False(ended());
+
+            menu.OnMouseClick(0);
+            EngineLoop.Step(5);
+            Assert.True(ended());
+            Assert.False(GameManager.DialogManager.IsDialogActive);
+            Assert.False(window.transform.Find("Dialog").gameObject.activeSelf);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void TheOptionChosenDecidesWhereTheConversationGoesOn()
+    {
+        Conversations();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            System.Func<bool> ended = Talk(ChoiceConversationID);
+            GUIMenuController menu = GameManager.DialogManager.dialogWindow.GetComponentInChildren<GUIMenuController>(true);
+            EngineLoop.Step(120);
+            Assert.Equal("Can I help?", Shown("DialogText").text);
+            Assert.Equal(new[] { "Leave.", "Any rope?" }, GameManager.DialogManager.dialogWindow.GetComponentsInChildren<TMP_Text>().Where(t => t.name == "Text").Select(t => t.text));
+
+            menu.OnPointerEnterElement(1);
+            menu.OnMouseClick(1);
+            EngineLoop.Step(120);
+            Assert.Equal("Rope is sold out.", Shown("DialogText").text);
+
+            menu.OnMouseClick(0);
+            EngineLoop.Step(5);
+            Assert.True(ended());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void ANarrationShowsItsTextForItsTimeThenLetsTheSequenceGoOn()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var narrate = ScriptableObject.CreateInstance<ActionActivateNarration>();
+            narrate.m_waitForCompletion = true;
+            narrate.m_textSelection = new LocalizationSelection { m_utilityType = LocalizationManager.UtilityType.GUI, m_id = 1, m_info = UtilityLocalizationData.BaseLocalization.Info.Text };
+            bool ended = false;
+            GameManager.ActionManager.ActivateActions(new List<ActionBase> { narrate }, ActionActivateMultipleActions.ActivationSequence.Sequence, () => ended = true);
+            EngineLoop.Step(5);
+
+            NarrationWindow window = Object.FindObjectOfType<NarrationWindow>();
+            Assert.Equal("Press any button", window.GetComponentInChildren<TMP_Text>().text);
+            Assert.False(ended);
+
+            EngineLoop.Step(Mathf.CeilToInt((narrate.m_fadeTime + narrate.m_time + narrate.m_fadeOutTime) / Time.deltaTime) + 5);
+            Assert.True(ended);
+            Assert.Null(Object.FindObjectOfType<NarrationWindow>());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void AMonologueWindowHoldsTheGameUntilThePlayerPressesAction()
+    {
+        MapMenuAction();
+        Resources.Load<LanguagePackage>("GameContent/Languages/Packages/English").m_utility[LocalizationManager.UtilityType.Monolouges] =
+            new TextAsset("#ID;Key;Text\n1;Lost;Where did I put that map?\n");
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var monologue = ScriptableObject.CreateInstance<ActionDisplayUtilityText>();
+            monologue.type = ActionDisplayUtilityText.Type.Monolouge;
+            monologue.monolougeID = 1;
+            bool ended = false;
+            GameManager.ActionManager.ActivateActions(new List<ActionBase> { monologue }, ActionActivateMultipleActions.ActivationSequence.Sequence, () => ended = true);
+            EngineLoop.Step(60);
+            Assert.True(GameManager.TextWindowManager.IsVisible);
+            Assert.Equal("Where did I put that map?", Object.FindObjectOfType<TextWindow>().GetComponentsInChildren<TMP_Text>().First(t => t.name == "DialogText").text);
+            Assert.True(GameManager.Instance.IsPaused);
+            Assert.False(ended);
+
+            PressAction();
+            Assert.True(ended);
+            Assert.False(GameManager.TextWindowManager.IsVisible);
+            Assert.False(GameManager.Instance.IsPaused);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void ALoseProgressPromptPausesTheGameUntilThePlayerConfirms()
+    {
+        MapMenuAction();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            bool confirmed = false, canceled = false;
+            GameManager.SystemPromptsManager.DisplayLoseProgressPrompt(() => confirmed = true, () => canceled = true);
+            EngineLoop.Step(2);
+            Assert.NotNull(Object.FindObjectOfType<BasicConfirmPrompt>());
+            Assert.True(GameManager.Instance.IsPaused);
+
+            PressAction();
+            Assert.True(confirmed);
+            Assert.False(canceled);
+            Assert.Null(Object.FindObjectOfType<BasicConfirmPrompt>());
+            Assert.False(GameManager.Instance.IsPaused);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
