@@ -1,9 +1,9 @@
 using UnityEngine;
 using Xunit;
 
-// J22: an enemy defeated in a game fills its bestiary entry; the bestiary grid, as the party
-// menu's bestiary page opens and works it, shows the entry's main character with its new mark,
-// and an entry no one has defeated stays empty.
+// J22: an enemy defeated in a game fills its bestiary entry; the party menu's bestiary page,
+// opened by an action, shows the entry's main character as new until the player has seen it, and
+// an entry no one has defeated stays empty.
 public class BestiaryTests
 {
     // The bestiary's entries: the beast in both its forms, then the bird.
@@ -28,16 +28,18 @@ public class BestiaryTests
             GameManager.StatisticsManager.EnemyDeath(DatabaseLoader.PlayerCharacters.GetAsset(TestGame.BeastAlt));
             Assert.Contains(TestGame.BeastAlt, GameManager.StatisticsManager.GameProgress.EnemiesDefeated);
 
-            var newEntries = new GameObject("IsNew").transform;
+            var open = ScriptableObject.CreateInstance<ActionOpenPartyMenu>();
+            open.ModeID = MenuMode.Bestiary;
+            Assert.True(TestGame.Run(open));
             BestiaryVisualManager bestiary = GameManager.BestiaryManager;
-            bestiary.Init(newEntries);
-            EngineLoop.Step();
             Assert.Equal(TestGame.Beast, bestiary.GetSelectedCharacter().ID);
-            Assert.Equal(1, newEntries.childCount);
+            Assert.True(GameManager.NewEntryManager.IsMenuEntryNew(MenuMode.Bestiary));
 
+            // The party menu hands the player's moves to the grid: the bird was never defeated,
+            // and the beast, seen now, is no longer new.
             bestiary.HandleAction(MenuAction.Right);
             Assert.Null(bestiary.GetSelectedCharacter());
-            Assert.False(GameManager.NewEntryManager.IsEnemyNew(TestGame.BeastAlt));
+            Assert.False(GameManager.NewEntryManager.IsMenuEntryNew(MenuMode.Bestiary));
             Assert.Empty(run.Exceptions);
         }
     }

@@ -139,12 +139,15 @@ static class TestGame
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
-    // Three enemies beside the host's hero (J22): a beast with its alternate form and a bird.
+    // Three enemies beside the host's hero (J22), each with its visual character: a beast with its
+    // alternate form and a bird.
     public const int Beast = 101, BeastAlt = 102, Bird = 103;
     static void Enemies()
     {
-        Asset<BaseCharacter>("Database/Player/Characters/Beast_101", Beast);
-        Asset<BaseCharacter>("Database/Player/Characters/BeastAlt_102", BeastAlt);
-        Asset<BaseCharacter>("Database/Player/Characters/Bird_103", Bird);
+        foreach (string enemy in new[] { "Beast_101", "BeastAlt_102", "Bird_103" })
+        {
+            int id = int.Parse(enemy.Substring(enemy.IndexOf('_') + 1));
+            Asset<BaseCharacter>("Database/Player/Characters/" + enemy, id).visualActor = Asset<DatabaseCharacter>("Database/VisualCharacters/" + enemy, id).ID;
+        }
     }
 }
