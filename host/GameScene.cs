@@ -143,6 +143,10 @@ public static class GameScene
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
         WireGame(root);
         PartyMenu(gui);
+        WireBestiary(root);
+        WireCredits(root);
+        WireReset(root);
+        WireCompass(root);
     }
 
     // ---- the GUI prefabs ----
@@ -441,6 +445,92 @@ public static class GameScene
         gui.battleCanvasPrefab = BattleMenu().gameObject;
         gui.m_guiHealthBarPrefab = Prefab<GUITemplate>("HealthBar");
         gui.m_guiCallManager = Child<GUICallManager>(gui, "GUICalls");
+    }
+
+    // The bestiary's grid (J22): its camera, the root and mover the nodes hang under, four nodes to
+    // a row, and the prefabs of a node, of an enemy's rune (with its icon's material) and of the
+    // new-entry mark.
+    static void WireBestiary(GameObject root)
+    {
+        var bestiary = root.GetComponentInChildren<BestiaryVisualManager>(true);
+        var camera = Child<Camera>(bestiary, "GridCamera");
+        camera.enabled = false;
+        Set(bestiary, "m_gridCamera", camera);
+        var gridRoot = Child<Transform>(bestiary, "Grid");
+        Set(bestiary, "m_gridRoot", gridRoot);
+        Set(bestiary, "m_gridMover", Child<Transform>(gridRoot, "Mover"));
+        Set(bestiary, "m_nodeSize", Vector2.one);
+        Set(bestiary, "m_gridWidth", 4);
+        var node = Prefab<RuneNodeObject>("BestiaryNode");
+        Set(node, "m_highlighter", Child<RuneHighlighter>(node, "Highlight"));
+        Set(bestiary, "m_nodePrefab", node);
+        var rune = Prefab<VisualRune>("EnemyRune");
+        Set(rune, "m_runeMesh", rune.gameObject.AddComponent<MeshRenderer>());
+        var icon = Child<MeshRenderer>(rune, "Icon");
+        icon.sharedMaterial = new Material(Shader.Find("Standard")) { name = "RuneIcon" };
+        Set(rune, "m_runeIconMesh", icon);
+        Set(rune, "m_highlighter", Child<RuneHighlighter>(rune, "Highlight"));
+        Set(bestiary, "m_enemyFramePrefab", rune);
+        var isNew = Prefab<RectTransform>("NewEntry");
+        isNew.gameObject.AddComponent<WorldToScreen>();
+        Set(bestiary, "m_newIndicatorPrefab", isNew);
+    }
+
+    // The credits menu (J30): its window with the roller, the canvas it fades in, and the main
+    // roll and the end roll it moves up, each in one second; and the demo screen.
+    static void WireCredits(GameObject root)
+    {
+        var window = Prefab<GUIWindow>("Credits");
+        var roller = Blank(window.gameObject.AddComponent<CreditsRoller>());
+        var canvas = Child<CanvasGroup>(window, "Canvas");
+        Set(roller, "m_mainCanvas", canvas);
+        Set(roller, "m_mainRoller", Child<RectTransform>(canvas, "MainRoll").gameObject);
+        Set(roller, "m_toPosition", new Vector3(0f, 10f, 0f));
+        Set(roller, "m_speed", 10f);
+        Set(roller, "m_inputDelay", 2f);
+        Set(roller, "m_endRoller", Child<RectTransform>(canvas, "EndRoll").gameObject);
+        Set(roller, "m_endRollerToPosition", new Vector3(0f, 5f, 0f));
+        Set(roller, "m_endRollerSpeed", 5f);
+        root.GetComponentInChildren<GUIManager>(true).menus.Add(new MenuSettings { ID = MenuID.Credits, prefab = window });
+
+        // The demo screen: its window, the canvas it fades in and the platform icons.
+        var demoWindow = Prefab<GUIWindow>("Demo");
+        var demo = demoWindow.gameObject.AddComponent<DemoMenu>();
+        Set(demo, "m_window", demoWindow);
+        Set(demo, "m_group", Child<CanvasGroup>(demoWindow, "Canvas"));
+        Set(demo, "m_platformIcons", Child<RectTransform>(demoWindow, "PlatformIcons").gameObject);
+        root.GetComponentInChildren<GUIManager>(true).menus.Add(new MenuSettings { ID = MenuID.Demo, prefab = demoWindow });
+    }
+
+    // What a reset to the title menu reaches: the GUI's current trigger prompt and timers' root,
+    // the pop-up texts' manager with its prompt prefab, and the rune board with its camera.
+    static void WireReset(GameObject root)
+    {
+        var gui = root.GetComponentInChildren<GUIManager>(true);
+        Set(gui, "m_currentTriggerWindow", Child<TriggerPromptWindow>(gui.m_utilityCanvas, "CurrentTrigger"));
+        Set(gui, "m_timersRoot", Child<RectTransform>(gui.m_utilityCanvas, "Timers"));
+        var text = root.GetComponentInChildren<UtilityTextManager>(true);
+        var numbers = Child<BattleDamageNumbersManager>(text, "PopUpText");
+        Set(numbers, "m_damagePromptPrefab", Prefab<BattleDamagePrompt>("DamagePrompt"));
+        Set(text, "m_popTextManager", numbers);
+        var runes = root.GetComponentInChildren<RuneManager>(true);
+        runes.m_runeVisualManager = Child<RuneBoardVisualManager>(runes, "RuneBoard");
+        Set(runes.m_runeVisualManager, "m_gridCamera", Child<Camera>(runes.m_runeVisualManager, "GridCamera"));
+    }
+
+    // The overworld compass (J25): its ring image, the icon origin whose height is the ring's
+    // radius, and the list of map point icons cloned from one icon.
+    static void WireCompass(GameObject root)
+    {
+        RectTransform compass = Prefab<RectTransform>("OverworldCompass");
+        var view = Blank(compass.gameObject.AddComponent<OverworldCompass>());
+        view.m_compassImage = Child<RectTransform>(compass, "Compass");
+        view.m_mapIconOrigin = Child<RectTransform>(compass, "IconOrigin");
+        view.m_mapIconOrigin.anchoredPosition = new Vector2(0f, 100f);
+        view.m_mapIcons = Child<GUITemplateList>(compass, "MapIcons");
+        var icon = Child<RectTransform>(view.m_mapIcons, "MapIcon");
+        icon.gameObject.AddComponent<GUITemplate>();
+        root.GetComponentInChildren<GUIManager>(true).overworldCompassPrefab = compass.gameObject;
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading,

@@ -5,14 +5,15 @@ using System.Reflection;
 using UnityEngine;
 
 // What the area tests share: a files folder of their own, the host's assets in Resources before a
-// test adds its own, and a second language for them to switch to.
+// test adds its own, a second language for them to switch to, and enemies to defeat.
 static class TestGame
 {
     // Database assets go in before the first boot: the game caches each database folder's list
-    // the first time it reads it.
+    // the first time it reads it (the character folder among them).
     static TestGame()
     {
         BattleAssets();
+        Enemies();
     }
 
     public static string NewFolder()
@@ -154,5 +155,17 @@ static class TestGame
         Asset<DatabaseBattleCamera>("Database/Utility/Cameras/Camera_1", BattleCameraID).clip = new AnimationClip { name = "Intro" };
         party.introCameras.Add(BattleCameraID);
         party.defaultCameras.Add(BattleCameraID);
+    }
+
+    // Three enemies beside the host's hero (J22), each with its visual character: a beast with its
+    // alternate form and a bird.
+    public const int Beast = 101, BeastAlt = 102, Bird = 103;
+    static void Enemies()
+    {
+        foreach (string enemy in new[] { "Beast_101", "BeastAlt_102", "Bird_103" })
+        {
+            int id = int.Parse(enemy.Substring(enemy.IndexOf('_') + 1));
+            Asset<BaseCharacter>("Database/Player/Characters/" + enemy, id).visualActor = Asset<DatabaseCharacter>("Database/VisualCharacters/" + enemy, id).ID;
+        }
     }
 }

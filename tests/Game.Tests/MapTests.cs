@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// J25: map points become known through the level's actions and visited when the party enters
+// their zone; the map shows once one is unlocked.
+public class MapTests
+{
+    const int ValleyWorld = 10, VillagePoint = 11, CavePoint = 12;
+
+    // A world with two map points; the start level's zone holds the village. The worlds and map
+    // points folders are read once per process, so the lists are read again once they are in.
+    static DatabaseZone MapData()
+    {
+        TestGame.HostAssets();
+        if (Resources.Load<DatabaseMapPoint>("Database/Scenes/MapPoints/Village_11") == null)
+        {
+            TestGame.Asset<DatabaseWorld>("Database/Scenes/Worlds/Valley_10", ValleyWorld);
+            TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Village_11", VillagePoint).m_worldID = ValleyWorld;
+            TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Cave_12", CavePoint).m_worldID = ValleyWorld;
+            DatabaseLoader.Worlds.LoadList();
+            DatabaseLoader.MapPoints.LoadList();
+        }
+        return Resources.Load<DatabaseZone>("Database/Scenes/Zones/Start_1");
+    }
+
+    static ActionMapPoint SetState(int mapPoint, MapManager.UnlockedMapPoint.MapPointState state)
+    {
+        var action = ScriptableObject.CreateInstance<ActionMapPoint>();
+        TestGame.Set(action, "m_mapPointID", mapPoint);
+        TestGame.Set(action, "m_state", state);
+        return action;
+    }
+
+    [Fact]
+    public void TheStartZonesPointIsVisitedAndALevelActionMakesAnotherKnown()
+    {
+        DatabaseZone zone = MapData();
+        zone.m_mapPointIDs.Add(VillagePoint);
+        try
+        {
+            using (var run = new GameRun())
+            {
+                Assert.True(GameScene.NewGame(run.Folder, s => { }));
+                MapManager map = GameManager.MapManager;
+                Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Visited, map.GetMapPointState(VillagePoint));
+                Assert.True(map.MapVisible());
+
+                bool done = false;
+                GameManager.ActionManager.ActivateAction(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known), () => done = true);
+                EngineLoop.Step(5);
+
+                Assert.True(done);
+                Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Known, map.GetMapPointState(CavePoint));
+                Assert.Equal(new[] { VillagePoint, CavePoint }, map.GetUnlockedMapPoints().ConvertAll(p => p.MapPoint.ID));
+                Assert.Empty(run.Exceptions);
+            }
+        }
+        finally
+        {
+            zone.m_mapPointIDs.Remove(VillagePoint);
+        }
+    }
+
+    [Fact]
+    public void AKnownPointIsSavedAndKnownAgainWhenTheGameIsContinued()
+    {
+        MapData();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            GameManager.ActionManager.ActivateAction(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known), () => { });
+            EngineLoop.Step(5);
+            GameManager.SaveGame.NewSave();
+
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Non, GameManager.MapManager.GetMapPointState(CavePoint));
+            Assert.True(GameScene.ClickTitleButton("Continue"));
+            Assert.True(GameScene.PlayUntilInLevel(s => { }));
+
+            Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Known, GameManager.MapManager.GetMapPointState(CavePoint));
+            Assert.True(GameManager.MapManager.MapVisible());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // An overworld level shows the compass: its map boundary and a marker of the cave, 50 units
+    // ahead of the start, are in the level when it loads.
+    [Fact]
+    public void TheCompassOfAnOverworldLevelShowsAKnownPoint()
+    {
+        MapData();
+        using (var run = new GameRun())
+        {
+            System.Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> overworld = (scene, mode) =>
+            {
+                new GameObject("Boundary").AddComponent<MapBoundries>().m_boundry = new Vector2(200f, 200f);
+                var marker = new GameObject("CaveMarker");
+                marker.transform.position = new Vector3(0f, 0f, 50f);
+                TestGame.Set(marker.AddComponent<MapPoint>(), "m_mapPointID", CavePoint);
+            };
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += overworld;
+            try
+            {
+                Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            }
+            finally
+            {
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded -= overworld;
+            }
+            MapManager map = GameManager.MapManager;
+            Assert.True(map.CompassActive);
+            GameManager.ActionManager.ActivateAction(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known), () => { });
+            EngineLoop.Step(5);
+
+            OverworldCompass compass = Object.FindObjectOfType<OverworldCompass>();
+            MapManager.CompassPointInfo cave = Assert.Single(map.GetCompassPoints());
+            Assert.Equal(50f, cave.Distance, 3);
+            GUITemplate icon = Assert.Single(compass.m_mapIcons.ItemTemplates);
+            Assert.True(icon.gameObject.activeSelf);
+            Assert.Equal(Vector3.one, icon.transform.localScale);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
