@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// J12: the party's inventory: items and money found in the level go into it, consumables fill the
+// quick slots, and items are used up from it.
+public class InventoryTests
+{
+    [Fact]
+    public void ItemsAndMoneyGivenByTheLevelFillTheInventoryAndItsQuickSlotsAndAreTakenBack()
+    {
+        using (var run = new GameRun())
+        {
+            var potion = TestGame.Asset<ConsumableItem>("Database/Items/Consumable/Potion_1", 1);
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            InventoryManager inventory = GameManager.InventoryManager;
+            var added = new List<int>();
+            inventory.m_onItemsAdded += (type, id, quantity) => added.Add(quantity);
+
+            var give = ScriptableObject.CreateInstance<ActionAddItem>();
+            give.itemInfo = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 2);
+            var money = ScriptableObject.CreateInstance<ActionAddMoney>();
+            money.m_Money = 50;
+            var take = ScriptableObject.CreateInstance<ActionAddItem>();
+            take.type = ActionAddItem.Type.Remove;
+            take.itemInfo = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1);
+            GameManager.ActionManager.ActivateAction(give, () => { });
+            GameManager.ActionManager.ActivateAction(money, () => { });
+            EngineLoop.Step(5);
+
+            Assert.Equal(2, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, potion.ID));
+            Assert.Equal(new[] { 2 }, added);
+            Assert.Equal(50, inventory.GetMoney());
+            Assert.Equal(potion.ID, Assert.Single(inventory.MainInventory.Equipped).id);
+
+            GameManager.ActionManager.ActivateAction(take, () => { });
+            EngineLoop.Step(5);
+            Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, potion.ID));
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
