@@ -141,6 +141,7 @@ public static class GameScene
         Set(saveIndicator, "m_canvas", saveIndicator.gameObject.AddComponent<CanvasGroup>());
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
         WireGame(root);
+        TradeMenus(gui);
     }
 
     // ---- the GUI prefabs ----
@@ -299,6 +300,29 @@ public static class GameScene
         Child(root.transform, "Connectors", typeof(LevelConnectorManager));
         Child(root.transform, "Cameras", typeof(LevelCameraManager));
         root.SetActive(true);
+    }
+
+    // ---- the shop menu (J13) ----
+    // The GUI's sounds the menus play, and the shop's window: its menu over the list of the items
+    // for sale (one button each), the buy/sell tabs and panels and the item detail.
+    static void TradeMenus(GUIManager gui)
+    {
+        gui.guiAudio = Child<GUIAudio>(gui, "GUIAudio");
+        GUIWindow window = Prefab<GUIWindow>("ShopMenu");
+        window.gameObject.AddComponent<GUITemplate>();
+        ShopMenu shop = Blank(window.gameObject.AddComponent<ShopMenu>());
+        GUIMenuController controller = Child<GUIMenuController>(window, "Menu");
+        controller.eventReceiver = window.transform;
+        RectTransform list = Child<RectTransform>(controller, "BuyList");
+        controller.buttons.Add(list);
+        Set(shop, "controller", controller);
+        Set(shop, "buyList", Blank(list.gameObject.AddComponent<GUITemplateList>()));
+        Child<RectTransform>(list, "Item").gameObject.AddComponent<GUITemplate>();
+        Set(shop, "m_buyPanel", Child<RectTransform>(window, "BuyPanel").gameObject);
+        Set(shop, "m_sellPanel", Child<RectTransform>(window, "SellPanel").gameObject);
+        Set(shop, "tabs", Child<GUITemplate>(window, "Tabs"));
+        Set(shop, "itemDetail", Child<GUITemplate>(window, "ItemDetail"));
+        gui.menus.Add(new MenuSettings { ID = MenuID.Shop, prefab = window });
     }
 
     // ---- the title menu, as the player works it ----

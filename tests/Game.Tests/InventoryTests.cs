@@ -11,7 +11,8 @@ public class InventoryTests
     {
         using (var run = new GameRun())
         {
-            var potion = TestGame.Asset<ConsumableItem>("Database/Items/Consumable/Potion_1", 1);
+            TestGame.TradeItems();
+            ConsumableItem potion = TestGame.Potion;
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             InventoryManager inventory = GameManager.InventoryManager;
             var added = new List<int>();

@@ -49,6 +49,26 @@ static class TestGame
         return asset;
     }
 
+    // The items the inventory, shop and crafting tests trade (J12-J14), in their database folders
+    // before any boot loads those: a potion (price 10, sells for 4), an ore, and the recipe that
+    // crafts one potion from two ores. Once per process.
+    public static ConsumableItem Potion { get { return Resources.Load<ConsumableItem>("Database/Items/Consumable/Potion_1"); } }
+    public static MaterialItem Ore { get { return Resources.Load<MaterialItem>("Database/Items/Material/Ore_1"); } }
+    public static CraftingRecipe PotionRecipe { get { return Resources.Load<CraftingRecipe>("Database/Items/Recipe/PotionRecipe_1"); } }
+
+    public static void TradeItems()
+    {
+        HostAssets();
+        if (Potion != null) return;
+        var potion = Asset<ConsumableItem>("Database/Items/Consumable/Potion_1", 1);
+        potion.baseValue = 10;
+        potion.baseSellValue = 4;
+        var ore = Asset<MaterialItem>("Database/Items/Material/Ore_1", 1);
+        var recipe = Asset<CraftingRecipe>("Database/Items/Recipe/PotionRecipe_1", 1);
+        recipe.craftItem = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1);
+        recipe.itemsRequired.Add(new GameItem(InventoryManager.ItemType.Material, ore.ID, 2));
+    }
+
     public static void Set(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
