@@ -313,16 +313,45 @@ public static class GameScene
         ShopMenu shop = Blank(window.gameObject.AddComponent<ShopMenu>());
         GUIMenuController controller = Child<GUIMenuController>(window, "Menu");
         controller.eventReceiver = window.transform;
-        RectTransform list = Child<RectTransform>(controller, "BuyList");
-        controller.buttons.Add(list);
+        GUITemplateList list = TemplateList(controller, "BuyList");
+        controller.buttons.Add(list.GetComponent<RectTransform>());
         Set(shop, "controller", controller);
-        Set(shop, "buyList", Blank(list.gameObject.AddComponent<GUITemplateList>()));
-        Child<RectTransform>(list, "Item").gameObject.AddComponent<GUITemplate>();
+        Set(shop, "buyList", list);
         Set(shop, "m_buyPanel", Child<RectTransform>(window, "BuyPanel").gameObject);
         Set(shop, "m_sellPanel", Child<RectTransform>(window, "SellPanel").gameObject);
         Set(shop, "tabs", Child<GUITemplate>(window, "Tabs"));
         Set(shop, "itemDetail", Child<GUITemplate>(window, "ItemDetail"));
         gui.menus.Add(new MenuSettings { ID = MenuID.Shop, prefab = window });
+        CraftingMenu(gui);
+    }
+
+    // ---- the crafting menu (J14) ----
+    // The crafting manager's inventory and the item types it takes materials from, and the
+    // crafting window: its menu over the list of the recipes (one button each), the shop's and
+    // the recipe's details and the recipe's materials.
+    static void CraftingMenu(GUIManager gui)
+    {
+        var crafting = gui.transform.parent.GetComponentInChildren<CraftingManager>(true);
+        Set(crafting, "inventoryManager", gui.transform.parent.GetComponentInChildren<InventoryManager>(true));
+        crafting.craftingItemTypes = new[] { InventoryManager.ItemType.Material };
+        GUIWindow window = Prefab<GUIWindow>("CraftingMenu");
+        CraftingMenu menu = Blank(window.gameObject.AddComponent<CraftingMenu>());
+        menu.controller = Child<GUIMenuController>(window, "Menu");
+        menu.controller.eventReceiver = window.transform;
+        menu.recipeList = TemplateList(menu.controller, "RecipeList");
+        menu.controller.buttons.Add(menu.recipeList.GetComponent<RectTransform>());
+        menu.materialList = TemplateList(window, "MaterialList");
+        menu.craftingShopDetails = Child<GUITemplate>(window, "ShopDetails");
+        menu.recipeDetail = Child<GUITemplate>(window, "RecipeDetail");
+        gui.menus.Add(new MenuSettings { ID = MenuID.Crafting, prefab = window });
+    }
+
+    // A GUI list with the item it clones.
+    static GUITemplateList TemplateList(Component parent, string name)
+    {
+        RectTransform list = Child<RectTransform>(parent, name);
+        Child<RectTransform>(list, "Item").gameObject.AddComponent<GUITemplate>();
+        return Blank(list.gameObject.AddComponent<GUITemplateList>());
     }
 
     // ---- the title menu, as the player works it ----
