@@ -142,6 +142,7 @@ public static class GameScene
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
         WireGame(root);
         TradeMenus(gui);
+        FloatingText(root);
     }
 
     // ---- the GUI prefabs ----
@@ -300,6 +301,24 @@ public static class GameScene
         Child(root.transform, "Connectors", typeof(LevelConnectorManager));
         Child(root.transform, "Cameras", typeof(LevelCameraManager));
         root.SetActive(true);
+    }
+
+    // ---- the floating texts (J12) ----
+    // The text manager's pop-up texts (the item and money notices over the world) with their
+    // prompt prefab, and the GUI's canvas they float on.
+    static void FloatingText(GameObject root)
+    {
+        var gui = root.GetComponentInChildren<GUIManager>(true);
+        gui.m_floatingTextCanvas = Child<Canvas>(gui, "FloatingTextCanvas");
+        BattleDamagePrompt prompt = Prefab<BattleDamagePrompt>("DamagePrompt");
+        Set(prompt, "m_worldToScreen", prompt.gameObject.AddComponent<WorldToScreen>());
+        Set(prompt, "m_template", prompt.gameObject.AddComponent<GUITemplate>());
+        Set(prompt, "m_offsetMover", Child<RectTransform>(prompt, "Offset"));
+        Set(prompt, "m_canvasGroup", prompt.gameObject.AddComponent<CanvasGroup>());
+        var text = root.GetComponentInChildren<UtilityTextManager>(true);
+        var popUps = Child<BattleDamageNumbersManager>(text, "PopUpText");
+        Set(popUps, "m_damagePromptPrefab", prompt);
+        Set(text, "m_popTextManager", popUps);
     }
 
     // ---- the shop menu (J13) ----

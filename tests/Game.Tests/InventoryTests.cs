@@ -3,11 +3,11 @@ using UnityEngine;
 using Xunit;
 
 // J12: the party's inventory: items and money found in the level go into it, consumables fill the
-// quick slots, and items are used up from it.
+// quick slots, and the level's actions take items back from it.
 public class InventoryTests
 {
     [Fact]
-    public void ItemsAndMoneyGivenByTheLevelFillTheInventoryAndItsQuickSlotsAndAreTakenBack()
+    public void AChestsPotionsAndMoneyFillTheInventoryAndAQuickSlotAndALevelActionTakesOneBack()
     {
         using (var run = new GameRun())
         {
@@ -18,15 +18,10 @@ public class InventoryTests
             var added = new List<int>();
             inventory.m_onItemsAdded += (type, id, quantity) => added.Add(quantity);
 
-            var give = ScriptableObject.CreateInstance<ActionAddItem>();
-            give.itemInfo = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 2);
-            var money = ScriptableObject.CreateInstance<ActionAddMoney>();
-            money.m_Money = 50;
-            var take = ScriptableObject.CreateInstance<ActionAddItem>();
-            take.type = ActionAddItem.Type.Remove;
-            take.itemInfo = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1);
-            GameManager.ActionManager.ActivateAction(give, () => { });
-            GameManager.ActionManager.ActivateAction(money, () => { });
+            var chest = new GameObject("Chest").AddComponent<ActionChestObject>();
+            chest.itemInfo = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 2);
+            chest.m_currency = 50;
+            GameManager.ActionManager.ActivateAction(chest, () => { });
             EngineLoop.Step(5);
 
             Assert.Equal(2, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, potion.ID));
@@ -34,6 +29,9 @@ public class InventoryTests
             Assert.Equal(50, inventory.GetMoney());
             Assert.Equal(potion.ID, Assert.Single(inventory.MainInventory.Equipped).id);
 
+            var take = ScriptableObject.CreateInstance<ActionAddItem>();
+            take.type = ActionAddItem.Type.Remove;
+            take.itemInfo = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1);
             GameManager.ActionManager.ActivateAction(take, () => { });
             EngineLoop.Step(5);
             Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, potion.ID));
