@@ -6,29 +6,45 @@ using Xunit;
 // and the shop closes back to the level.
 public class ShopTests
 {
+    // A shop selling three potions (price 10) and buying them back, in the shops folder before
+    // any boot loads it; once per process.
+    static ShopInfo PotionShop()
+    {
+        TestGame.TradeItems();
+        ShopInfo info = Resources.Load<ShopInfo>("Database/Utility/Shops/Shop_1");
+        if (info != null) return info;
+        info = TestGame.Asset<ShopInfo>("Database/Utility/Shops/Shop_1", 1);
+        info.itemsForSale.Add(new GameItem(InventoryManager.ItemType.Consumable, TestGame.Potion.ID, 3));
+        info.itemsForPurchase.Add(new GameItem(InventoryManager.ItemType.Consumable, TestGame.Potion.ID, 1));
+        return info;
+    }
+
+    // Opens the shop through a level's action and clicks its first item for sale.
+    static GUIMenuController OpenShopAndBuy(ShopInfo info, System.Action ended)
+    {
+        var open = ScriptableObject.CreateInstance<ActionOpenShop>();
+        open.m_shopID = info.ID;
+        GameManager.ActionManager.ActivateAction(open, () => ended());
+        EngineLoop.Step(5);
+        GUIMenuController controller = Object.FindObjectOfType<ShopMenu>().GetComponentInChildren<GUIMenuController>();
+        controller.OnPointerEnterElement(0);
+        controller.OnMouseClick(0);
+        EngineLoop.Step(5);
+        return controller;
+    }
+
     [Fact]
     public void APotionBoughtInTheShopCostsItsPriceAndLeavesTheStock()
     {
         using (var run = new GameRun())
         {
-            TestGame.TradeItems();
-            ShopInfo info = TestGame.Asset<ShopInfo>("Database/Utility/Shops/Shop_1", 1);
-            info.itemsForSale.Add(new GameItem(InventoryManager.ItemType.Consumable, TestGame.Potion.ID, 3));
-            info.itemsForPurchase.Add(new GameItem(InventoryManager.ItemType.Consumable, TestGame.Potion.ID, 1));
+            ShopInfo info = PotionShop();
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             InventoryManager inventory = GameManager.InventoryManager;
             inventory.AddMoney(25);
 
-            var open = ScriptableObject.CreateInstance<ActionOpenShop>();
-            open.m_shopID = info.ID;
             bool ended = false;
-            GameManager.ActionManager.ActivateAction(open, () => ended = true);
-            EngineLoop.Step(5);
-            ShopMenu menu = Object.FindObjectOfType<ShopMenu>();
-            GUIMenuController controller = menu.GetComponentInChildren<GUIMenuController>();
-            controller.OnPointerEnterElement(0);
-            controller.OnMouseClick(0);
-            EngineLoop.Step(5);
+            GUIMenuController controller = OpenShopAndBuy(info, () => ended = true);
 
             Assert.Equal(15, inventory.GetMoney());
             Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
@@ -37,7 +53,26 @@ public class ShopTests
             controller.HandleMenuAction(MenuAction.Cancel);
             EngineLoop.Step(5);
             Assert.True(ended);
-            Assert.False(menu.gameObject.activeInHierarchy);
+            Assert.False(controller.gameObject.activeInHierarchy);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void APotionThePlayerCannotAffordIsNotSold()
+    {
+        using (var run = new GameRun())
+        {
+            ShopInfo info = PotionShop();
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            InventoryManager inventory = GameManager.InventoryManager;
+            inventory.AddMoney(9);
+
+            OpenShopAndBuy(info, () => { });
+
+            Assert.Equal(9, inventory.GetMoney());
+            Assert.Equal(0, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
+            Assert.Equal(3, GameManager.ShopManager.CurrentShop.GetBuyItems().Single().Quantity);
             Assert.Empty(run.Exceptions);
         }
     }
