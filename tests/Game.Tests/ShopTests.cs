@@ -76,4 +76,29 @@ public class ShopTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    [Fact]
+    public void ABoughtPotionInItsQuickSlotAndTheShopsStockComeBackWithTheContinuedSave()
+    {
+        using (var run = new GameRun())
+        {
+            ShopInfo info = PotionShop();
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            GameManager.InventoryManager.AddMoney(25);
+            OpenShopAndBuy(info, () => { }).HandleMenuAction(MenuAction.Cancel);
+            EngineLoop.Step(5);
+            GameManager.SaveGame.NewSave();
+
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            Assert.True(GameScene.ClickTitleButton("Continue"));
+            Assert.True(GameScene.PlayUntilInLevel(s => { }));
+
+            InventoryManager inventory = GameManager.InventoryManager;
+            Assert.Equal(15, inventory.GetMoney());
+            Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
+            Assert.Equal(TestGame.Potion.ID, Assert.Single(inventory.MainInventory.Equipped).id);
+            Assert.Equal(2, Assert.Single(GameManager.ShopManager.shops).GetBuyItems().Single().Quantity);
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }
