@@ -5,37 +5,70 @@ using Xunit;
 // the materials in the inventory.
 public class CraftingTests
 {
+    // The alchemist's crafting shop with the potion recipe in its one category, in the crafting
+    // shops folder before any boot loads it; once per process.
+    static CraftingShopInfo Alchemist()
+    {
+        TestGame.TradeItems();
+        CraftingShopInfo info = Resources.Load<CraftingShopInfo>("Database/Utility/CraftingShops/Alchemist_1");
+        if (info != null) return info;
+        info = TestGame.Asset<CraftingShopInfo>("Database/Utility/CraftingShops/Alchemist_1", 1);
+        var potions = new CraftingCategory();
+        potions.m_recipes.Add(new GameItem(InventoryManager.ItemType.Recipe, TestGame.PotionRecipe.ID, 1));
+        info.m_craftingCategories.Add(potions);
+        return info;
+    }
+
+    // The player, holding the potion recipe and the ore given, uses the alchemist's trigger and
+    // points at the first recipe of its menu.
+    static CraftingMenu OpenAlchemist(int ore)
+    {
+        InventoryManager inventory = GameManager.InventoryManager;
+        inventory.AddItem(InventoryManager.ItemType.Recipe, TestGame.PotionRecipe.ID, 1);
+        inventory.AddItem(InventoryManager.ItemType.Material, TestGame.Ore.ID, ore);
+        var trigger = new GameObject("Alchemist").AddComponent<ActionCraftingTrigger>();
+        trigger.m_craftingShopID = Alchemist().ID;
+        trigger.m_triggerStates.Add(new ActionActivateTrigger.ActionTriggerState());
+        trigger.Trigger();
+        EngineLoop.Step(10);
+        CraftingMenu menu = Object.FindObjectOfType<CraftingMenu>();
+        menu.controller.OnPointerEnterElement(0);
+        return menu;
+    }
+
     [Fact]
     public void APotionCraftedAtTheCraftingShopUsesUpTheRecipesOre()
     {
         using (var run = new GameRun())
         {
-            TestGame.TradeItems();
-            CraftingShopInfo info = TestGame.Asset<CraftingShopInfo>("Database/Utility/CraftingShops/Alchemist_1", 1);
-            var potions = new CraftingCategory();
-            potions.m_recipes.Add(new GameItem(InventoryManager.ItemType.Recipe, TestGame.PotionRecipe.ID, 1));
-            info.m_craftingCategories.Add(potions);
+            Alchemist();
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            InventoryManager inventory = GameManager.InventoryManager;
-            inventory.AddItem(InventoryManager.ItemType.Recipe, TestGame.PotionRecipe.ID, 1);
-            inventory.AddItem(InventoryManager.ItemType.Material, TestGame.Ore.ID, 3);
-
-            var trigger = new GameObject("Alchemist").AddComponent<ActionCraftingTrigger>();
-            trigger.m_craftingShopID = info.ID;
-            trigger.m_triggerStates.Add(new ActionActivateTrigger.ActionTriggerState());
-            trigger.Trigger();
-            EngineLoop.Step(10);
-            CraftingMenu menu = Object.FindObjectOfType<CraftingMenu>();
-            menu.controller.OnPointerEnterElement(0);
+            CraftingMenu menu = OpenAlchemist(3);
             menu.controller.OnMouseClick(0);
             EngineLoop.Step(5);
 
+            InventoryManager inventory = GameManager.InventoryManager;
             Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
             Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Material, TestGame.Ore.ID));
             Assert.False(GameManager.CraftingManager.CanCraft(TestGame.PotionRecipe));
+            Assert.Empty(run.Exceptions);
+        }
+    }
 
-            menu.controller.HandleMenuAction(MenuAction.Cancel);
+    [Fact]
+    public void CraftTenCraftsAsManyPotionsAsTheOreMakesWhole()
+    {
+        using (var run = new GameRun())
+        {
+            Alchemist();
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            CraftingMenu menu = OpenAlchemist(7);
+            menu.controller.HandleMenuAction(MenuAction.AltAction);
             EngineLoop.Step(5);
+
+            InventoryManager inventory = GameManager.InventoryManager;
+            Assert.Equal(3, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
+            Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Material, TestGame.Ore.ID));
             Assert.Empty(run.Exceptions);
         }
     }
