@@ -5,29 +5,17 @@ using Xunit;
 // the materials in the inventory.
 public class CraftingTests
 {
-    // The alchemist's crafting shop with the potion recipe in its one category, in the crafting
-    // shops folder before any boot loads it; once per process.
-    static CraftingShopInfo Alchemist()
+    // A new game in which the player, holding the potion recipe and the ore given, uses the
+    // alchemist's trigger and points at the first recipe of its menu.
+    static CraftingMenu NewGameAtTheAlchemist(GameRun run, int ore)
     {
         TestGame.TradeItems();
-        CraftingShopInfo info = Resources.Load<CraftingShopInfo>("Database/Utility/CraftingShops/Alchemist_1");
-        if (info != null) return info;
-        info = TestGame.Asset<CraftingShopInfo>("Database/Utility/CraftingShops/Alchemist_1", 1);
-        var potions = new CraftingCategory();
-        potions.m_recipes.Add(new GameItem(InventoryManager.ItemType.Recipe, TestGame.PotionRecipe.ID, 1));
-        info.m_craftingCategories.Add(potions);
-        return info;
-    }
-
-    // The player, holding the potion recipe and the ore given, uses the alchemist's trigger and
-    // points at the first recipe of its menu.
-    static CraftingMenu OpenAlchemist(int ore)
-    {
+        Assert.True(GameScene.NewGame(run.Folder, s => { }));
         InventoryManager inventory = GameManager.InventoryManager;
         inventory.AddItem(InventoryManager.ItemType.Recipe, TestGame.PotionRecipe.ID, 1);
         inventory.AddItem(InventoryManager.ItemType.Material, TestGame.Ore.ID, ore);
         var trigger = new GameObject("Alchemist").AddComponent<ActionCraftingTrigger>();
-        trigger.m_craftingShopID = Alchemist().ID;
+        trigger.m_craftingShopID = TestGame.Alchemist.ID;
         trigger.m_triggerStates.Add(new ActionActivateTrigger.ActionTriggerState());
         trigger.Trigger();
         EngineLoop.Step(10);
@@ -41,9 +29,7 @@ public class CraftingTests
     {
         using (var run = new GameRun())
         {
-            Alchemist();
-            Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            CraftingMenu menu = OpenAlchemist(3);
+            CraftingMenu menu = NewGameAtTheAlchemist(run, 3);
             menu.controller.OnMouseClick(0);
             EngineLoop.Step(5);
 
@@ -60,9 +46,7 @@ public class CraftingTests
     {
         using (var run = new GameRun())
         {
-            Alchemist();
-            Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            CraftingMenu menu = OpenAlchemist(7);
+            CraftingMenu menu = NewGameAtTheAlchemist(run, 7);
             menu.controller.HandleMenuAction(MenuAction.AltAction);
             EngineLoop.Step(5);
 

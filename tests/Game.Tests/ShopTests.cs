@@ -6,24 +6,15 @@ using Xunit;
 // and the shop closes back to the level.
 public class ShopTests
 {
-    // A shop selling three potions (price 10) and buying them back, in the shops folder before
-    // any boot loads it; once per process.
-    static ShopInfo PotionShop()
+    // Starts a new game with the money given, opens the shop through a level's action and clicks
+    // its first item for sale.
+    static GUIMenuController NewGameBuyingAPotion(GameRun run, int money, System.Action ended)
     {
         TestGame.TradeItems();
-        ShopInfo info = Resources.Load<ShopInfo>("Database/Utility/Shops/Shop_1");
-        if (info != null) return info;
-        info = TestGame.Asset<ShopInfo>("Database/Utility/Shops/Shop_1", 1);
-        info.itemsForSale.Add(new GameItem(InventoryManager.ItemType.Consumable, TestGame.Potion.ID, 3));
-        info.itemsForPurchase.Add(new GameItem(InventoryManager.ItemType.Consumable, TestGame.Potion.ID, 1));
-        return info;
-    }
-
-    // Opens the shop through a level's action and clicks its first item for sale.
-    static GUIMenuController OpenShopAndBuy(ShopInfo info, System.Action ended)
-    {
+        Assert.True(GameScene.NewGame(run.Folder, s => { }));
+        GameManager.InventoryManager.AddMoney(money);
         var open = ScriptableObject.CreateInstance<ActionOpenShop>();
-        open.m_shopID = info.ID;
+        open.m_shopID = TestGame.PotionShop.ID;
         GameManager.ActionManager.ActivateAction(open, () => ended());
         EngineLoop.Step(5);
         GUIMenuController controller = Object.FindObjectOfType<ShopMenu>().GetComponentInChildren<GUIMenuController>();
@@ -38,13 +29,9 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            ShopInfo info = PotionShop();
-            Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            InventoryManager inventory = GameManager.InventoryManager;
-            inventory.AddMoney(25);
-
             bool ended = false;
-            GUIMenuController controller = OpenShopAndBuy(info, () => ended = true);
+            GUIMenuController controller = NewGameBuyingAPotion(run, 25, () => ended = true);
+            InventoryManager inventory = GameManager.InventoryManager;
 
             Assert.Equal(15, inventory.GetMoney());
             Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
@@ -63,12 +50,8 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            ShopInfo info = PotionShop();
-            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            NewGameBuyingAPotion(run, 9, () => { });
             InventoryManager inventory = GameManager.InventoryManager;
-            inventory.AddMoney(9);
-
-            OpenShopAndBuy(info, () => { });
 
             Assert.Equal(9, inventory.GetMoney());
             Assert.Equal(0, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
@@ -82,10 +65,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            ShopInfo info = PotionShop();
-            Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            GameManager.InventoryManager.AddMoney(25);
-            OpenShopAndBuy(info, () => { }).HandleMenuAction(MenuAction.Cancel);
+            NewGameBuyingAPotion(run, 25, () => { }).HandleMenuAction(MenuAction.Cancel);
             EngineLoop.Step(5);
             GameManager.SaveGame.NewSave();
 
