@@ -38,4 +38,25 @@ public class InventoryTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    [Fact]
+    public void ALevelActionEquipsAWeaponOnAPartyCharacter()
+    {
+        using (var run = new GameRun())
+        {
+            TestGame.TradeItems();
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            GameCharacter hero = GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID);
+            Assert.Null(hero.Stance.weapon.m_weapon);
+
+            var equip = ScriptableObject.CreateInstance<ActionEquipment>();
+            equip.m_item = new GameItem(InventoryManager.ItemType.Weapon, TestGame.Sword.ID, 1);
+            equip.m_characterID = hero.character.ID;
+            GameManager.ActionManager.ActivateAction(equip, () => { });
+            EngineLoop.Step(5);
+
+            Assert.Same(TestGame.Sword, hero.Stance.weapon.m_weapon);
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }

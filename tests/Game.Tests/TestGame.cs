@@ -51,11 +51,13 @@ static class TestGame
 
     // What the inventory, shop and crafting tests trade (J12-J14), in their database folders before
     // any boot loads those: a potion (price 10, sells for 4), an ore, the recipe that crafts one
-    // potion from two ores, a shop selling three potions and buying them back, and the alchemist's
-    // crafting shop with the potion recipe in its one category. Once per process.
+    // potion from two ores, a shop selling three potions and buying them back, the alchemist's
+    // crafting shop with the potion recipe in its one category, and a blank weapon. Once per
+    // process.
     public static ConsumableItem Potion { get { return Resources.Load<ConsumableItem>("Database/Items/Consumable/Potion_1"); } }
     public static MaterialItem Ore { get { return Resources.Load<MaterialItem>("Database/Items/Material/Ore_1"); } }
     public static CraftingRecipe PotionRecipe { get { return Resources.Load<CraftingRecipe>("Database/Items/Recipe/PotionRecipe_1"); } }
+    public static BaseWeapon Sword { get { return Resources.Load<BaseWeapon>("Database/Items/Weapon/Sword_1"); } }
     public static ShopInfo PotionShop { get { return Resources.Load<ShopInfo>("Database/Utility/Shops/Shop_1"); } }
     public static CraftingShopInfo Alchemist { get { return Resources.Load<CraftingShopInfo>("Database/Utility/CraftingShops/Alchemist_1"); } }
 
@@ -70,6 +72,7 @@ static class TestGame
         var recipe = Asset<CraftingRecipe>("Database/Items/Recipe/PotionRecipe_1", 1);
         recipe.craftItem = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1);
         recipe.itemsRequired.Add(new GameItem(InventoryManager.ItemType.Material, ore.ID, 2));
+        Asset<BaseWeapon>("Database/Items/Weapon/Sword_1", 1);
         var shop = Asset<ShopInfo>("Database/Utility/Shops/Shop_1", 1);
         shop.itemsForSale.Add(new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 3));
         shop.itemsForPurchase.Add(new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1));
