@@ -9,7 +9,6 @@ public class CraftingTests
     // alchemist's trigger and points at the first recipe of its menu.
     static CraftingMenu NewGameAtTheAlchemist(GameRun run, int ore)
     {
-        TestGame.TradeItems();
         Assert.True(GameScene.NewGame(run.Folder, s => { }));
         InventoryManager inventory = GameManager.InventoryManager;
         inventory.AddItem(InventoryManager.ItemType.Recipe, TestGame.PotionRecipe.ID, 1);

@@ -12,6 +12,8 @@ sealed class GameRun : IDisposable
 
     public GameRun()
     {
+        // The trade data goes into its database folders before any run's game loads them.
+        TestGame.TradeItems();
         Debug.logged += Logged;
     }
 

@@ -11,7 +11,6 @@ public class InventoryTests
     {
         using (var run = new GameRun())
         {
-            TestGame.TradeItems();
             ConsumableItem potion = TestGame.Potion;
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             InventoryManager inventory = GameManager.InventoryManager;
@@ -44,7 +43,6 @@ public class InventoryTests
     {
         using (var run = new GameRun())
         {
-            TestGame.TradeItems();
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             GameCharacter hero = GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID);
             Assert.Null(hero.Stance.weapon.m_weapon);

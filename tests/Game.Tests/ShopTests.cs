@@ -10,7 +10,6 @@ public class ShopTests
     // its first item for sale.
     static GUIMenuController NewGameBuyingAPotion(GameRun run, int money, System.Action ended)
     {
-        TestGame.TradeItems();
         Assert.True(GameScene.NewGame(run.Folder, s => { }));
         GameManager.InventoryManager.AddMoney(money);
         var open = ScriptableObject.CreateInstance<ActionOpenShop>();

@@ -50,7 +50,7 @@ static class TestGame
     }
 
     // What the inventory, shop and crafting tests trade (J12-J14), in their database folders before
-    // any boot loads those: a potion (price 10, sells for 4), an ore, the recipe that crafts one
+    // any boot loads those (each GameRun puts them in): a potion (price 10, sells for 4), an ore, the recipe that crafts one
     // potion from two ores, a shop selling three potions and buying them back, the alchemist's
     // crafting shop with the potion recipe in its one category, and a blank weapon. Once per
     // process.
