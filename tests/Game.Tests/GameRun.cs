@@ -12,8 +12,6 @@ sealed class GameRun : IDisposable
 
     public GameRun()
     {
-        // The trade data goes into its database folders before any run's game loads them.
-        TestGame.TradeItems();
         Debug.logged += Logged;
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -37,6 +38,30 @@ static class TestGame
         Resources.Load<BuildConfig>("Database/Utility/Configs/BuildConfig").m_includedLanguages.Add(FoMLanguage.French);
     }
 
+    // The state chains of the tests that set game states, in before the database first loads
+    // their folder (once per process): one whose state carries achievements (J23), and a journal
+    // chain whose first and third states are journal entries, with their English journal texts
+    // (J21). Once per process.
+    public static void StateChains()
+    {
+        HostAssets();
+        if (Resources.Load<StateChain>("Database/States/Side/Achievements_7001") != null) return;
+        Asset<StateChain>("Database/States/Side/Achievements_7001", 7001).stateList.states.Add(new StateList.State("Reached", 7002)
+        {
+            m_unlockStoryAchievement = AchievementsManager.StoryAchievement.DEBUG,
+            m_achievementProgress = AchievementsManager.ProgressAchievement.Achievement_20,
+            m_achievementProgressValue = 1f,
+        });
+
+        var journal = Asset<StateChain>("Database/States/Side/Journal_7100", 7100);
+        journal.m_stateChainType = StateChain.StateChainType.Journal_Main;
+        journal.stateList.states.Add(new StateList.State("Arrived", 7101) { m_isJournalState = true, m_localizationID = 1 });
+        journal.stateList.states.Add(new StateList.State("Waited", 7102));
+        journal.stateList.states.Add(new StateList.State("MetTrader", 7103) { m_isJournalState = true, m_localizationID = 2 });
+        Resources.Load<LanguagePackage>("GameContent/Languages/Packages/English").m_utility[LocalizationManager.UtilityType.Journal] =
+            new TextAsset("#ID;Key;Name;Text\n1;Arrived;Arrival;We reached the town.\n2;MetTrader;The trader;A trader sells rope.\n");
+    }
+
     // A test's own asset in Resources, named after the last part of its path; a database asset
     // gets its ID.
     public static T Asset<T>(string path, int id = 0) where T : ScriptableObject
@@ -49,11 +74,11 @@ static class TestGame
         return asset;
     }
 
-    // What the inventory, shop and crafting tests trade (J12-J14), in their database folders before
-    // any boot loads those (each GameRun puts them in): a potion (price 10, sells for 4), an ore, the recipe that crafts one
-    // potion from two ores, a shop selling three potions and buying them back, the alchemist's
-    // crafting shop with the potion recipe in its one category, and a blank weapon. Once per
-    // process.
+    // What the inventory, shop and crafting tests trade (J12-J14): a potion (price 10, sells for
+    // 4), an ore, the recipe that crafts one potion from two ores, a blank weapon, a shop selling
+    // three potions and buying them back, and the alchemist's crafting shop with the potion recipe
+    // in its one category. An earlier test's game may have read their folders already: they are
+    // read again. Once per process.
     public static ConsumableItem Potion { get { return Resources.Load<ConsumableItem>("Database/Items/Consumable/Potion_1"); } }
     public static MaterialItem Ore { get { return Resources.Load<MaterialItem>("Database/Items/Material/Ore_1"); } }
     public static CraftingRecipe PotionRecipe { get { return Resources.Load<CraftingRecipe>("Database/Items/Recipe/PotionRecipe_1"); } }
@@ -79,6 +104,66 @@ static class TestGame
         var potions = new CraftingCategory();
         potions.m_recipes.Add(new GameItem(InventoryManager.ItemType.Recipe, recipe.ID, 1));
         Asset<CraftingShopInfo>("Database/Utility/CraftingShops/Alchemist_1", 1).m_craftingCategories.Add(potions);
+
+        DatabaseItems.ItemList<ConsumableItem>().LoadList();
+        DatabaseItems.ItemList<MaterialItem>().LoadList();
+        DatabaseItems.ItemList<CraftingRecipe>().LoadList();
+        DatabaseItems.ItemList<BaseWeapon>().LoadList();
+        DatabaseLoader.Shops.LoadList();
+        DatabaseLoader.CraftingShops.LoadList();
+    }
+
+    // A second party character (the start character duplicated, ID 2) with a stat progression of
+    // its own (ID 2: experience and skill points by level, levels 1 to 5), a second party of the
+    // start era (ID 2) with that character, and a friendship between the two characters (ID 1)
+    // with its stat progression (the same, with other skill points) and a perk from level 2
+    // (status ID 1). The game reads each database folder once per process, and an earlier test's
+    // game may have read these already: they are read again. Once per process.
+    public static void PartyAssets()
+    {
+        HostAssets();
+        if (Resources.Load<BaseCharacter>("Database/Player/Characters/Friend_2") != null) return;
+        BaseCharacter friend = UnityEngine.Object.Instantiate(DatabaseLoader.PlayerCharacters.GetAsset(GameScene.StartCharacterID));
+        friend.name = "Friend_2";
+        friend.ID = 2;
+        friend.m_statProgressionID = 2;
+        Resources.Add("Database/Player/Characters/Friend_2", friend);
+        Progression(Asset<DatabaseCharacterStatProgression>("Database/Player/Stats/Characters/Friend_2", 2).m_statProgression = new StatProgressionSystem.CharacterStatProgression(), 0, 2, 3, 4, 5);
+        var party = new PlayerParty.PartyConfiguration("Friend", 2);
+        party.main.Add(new PlayerParty.CharacterConfiguration { id = friend.ID });
+        DatabaseLoader.PlayerParty.GetDefaultPartyEra().parties.Add(party);
+
+        Progression(Asset<DatabaseFriendshipStatProgression>("Database/Player/Stats/Friendships/Friends_1", 1).m_statProgression, 0, 1, 2, 3, 4);
+        var friendship = Asset<Friendship>("Database/Player/Friendships/HeroAndFriend_1", 1);
+        friendship.characters[0] = GameScene.StartCharacterID;
+        friendship.characters[1] = friend.ID;
+        friendship.m_statProgressionID = 1;
+        friendship.perks.Add(new AbilityInfoStat { ability = Asset<ActiveStatus>("Database/Abilities/StatusSystem/ActiveStatuses/Bond_1", 1).ID, level = 2 });
+
+        DatabaseLoader.PlayerCharacters.LoadList();
+        DatabaseLoader.CharacterStats.LoadList();
+        DatabaseLoader.FriendshipStats.LoadList();
+        DatabaseLoader.Friendships.LoadList();
+        DatabaseLoader.ActiveStatuses.LoadList();
+    }
+
+    // A stat progression's tables, as Unity's serializer fills them, with experience 0, 100, 250,
+    // 450 and 700 for levels 1 to 5 and the skill points given for each level.
+    static void Progression(StatProgressionSystem.CharacterStatProgression progression, params int[] skillPoints)
+    {
+        foreach (FieldInfo table in typeof(StatProgressionSystem.CharacterStatProgression).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            table.SetValue(progression, Activator.CreateInstance(table.FieldType));
+        progression.SetStatProgression(Stats.Static.Experience, new List<int> { 0, 100, 250, 450, 700 });
+        progression.SetStatProgression(Stats.Utility.SkillPoints, new List<int>(skillPoints));
+    }
+
+    // Activates an action as a level's trigger would and runs frames; true once it has ended.
+    public static bool Run(ActionBase action)
+    {
+        bool done = false;
+        GameManager.ActionManager.ActivateAction(action, () => done = true);
+        EngineLoop.Step(5);
+        return done;
     }
 
     public static void Set(object target, string field, object value)
