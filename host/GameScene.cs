@@ -180,6 +180,27 @@ public static class GameScene
         return menu;
     }
 
+    // The battle GUI: a child for each of its templates (named after its field), the ability
+    // frames of its shortcut bar, the enemy party's place in its main template, the fader of its
+    // turn sequence, its fast forward icon and button, and its prompt window.
+    static BattleMenu BattleMenu()
+    {
+        BattleMenu menu = Prefab<BattleMenu>("BattleMenu");
+        foreach (FieldInfo f in typeof(BattleMenu).GetFields(Fields | BindingFlags.DeclaredOnly))
+            if (f.FieldType == typeof(GUITemplate) || f.FieldType == typeof(GUITemplateList)) f.SetValue(menu, Child(menu.transform, f.Name, f.FieldType));
+        Child<GUITemplate>(menu.shortcutBar, "AbilityFrames");
+        Child<RectTransform>(menu.mainTemplate, "EnemyPartyTemplate");
+        var turns = Child<TurnSequenceFader>(menu, "TurnSequenceFader");
+        Set(turns, "m_template", menu.turnSequence);
+        Set(menu, "m_turnSequenceController", turns);
+        Set(menu, "m_fastForwardIcon", Child<RectTransform>(menu, "FastForwardIcon").gameObject);
+        Set(menu, "m_fastForwardButton", Child<RectTransform>(menu, "FastForwardButton").gameObject);
+        var prompt = Child<GUITemplate>(menu, "BattlePrompt");
+        Child<RectTransform>(prompt, "Window");
+        menu.battlePrompt = prompt.gameObject.AddComponent<TextWindow>();
+        return menu;
+    }
+
     // The GUI manager's party menu, on a canvas of its own (opening it turns the master and utility
     // canvases off): one template with its menu per menu mode (the party's holds the four main
     // party slots), the top menu with a button per mode up to the settings and the quit button, the
@@ -330,6 +351,7 @@ public static class GameScene
         levels.levelLoader = levels.gameObject.AddComponent<FoMLevelLoader>();
         var npcs = root.GetComponentInChildren<NPCManager>(true);
         Set(npcs, "m_interactionManager", Child<NPCIneractionNodesManager>(npcs, "InteractionNodes"));
+        WireBattle(root.GetComponentInChildren<BattleManager>(true));
         WireDialogs(root);
     }
 
@@ -398,8 +420,34 @@ public static class GameScene
         return prompt;
     }
 
-    // The start level's scene: its root with the GameLevel and the level managers the loading
-    // and a conversation's search for its speakers reach, and the player's start position.
+    // The battle manager's parts, each on a child of its own, and the camera manager's sockets (J7).
+    static void WireBattle(BattleManager battle)
+    {
+        var cameras = battle.transform.parent.GetComponentInChildren<CameraManager>(true);
+        foreach (string socket in new[] { "moveSocket", "effectSocket", "cameraSocket" })
+            Set(cameras, socket, Child<Transform>(cameras, socket));
+        battle.turnManager = Child<TurnManager>(battle, "Turns");
+        battle.turnManager.battleManager = battle;
+        battle.characterManager = Child<CharacterManager>(battle, "Characters");
+        battle.cameraManager = Child<BattleCameraManager>(battle, "Cameras");
+        battle.cameraManager.animationFocus = Child<Transform>(battle.cameraManager, "Focus");
+        battle.cameraManager.animationTarget = Child<Animation>(battle.cameraManager.animationFocus, "Animation");
+        battle.effectsManager = Child<BattleEffectsManager>(battle, "Effects");
+        battle.abilityManager = Child<AbilityManager>(battle, "Abilities");
+        battle.promptManager = Child<BattlePromptManager>(battle, "Prompts");
+        battle.visualManager = Child<VisualBattleManager>(battle, "Visuals");
+        battle.visualManager.characterIndicatorPrefab = EngineLoop.NewAsset("Indicator");
+        battle.visualManager.m_characterIndicatorPrefab_Special = EngineLoop.NewAsset("SpecialIndicator");
+        battle.controls = Child<BattleControls>(battle, "Controls");
+        var gui = battle.transform.parent.GetComponentInChildren<GUIManager>(true);
+        gui.battleCanvasPrefab = BattleMenu().gameObject;
+        gui.m_guiHealthBarPrefab = Prefab<GUITemplate>("HealthBar");
+        gui.m_guiCallManager = Child<GUICallManager>(gui, "GUICalls");
+    }
+
+    // The start level's scene: its root with the GameLevel and the level managers the loading,
+    // a conversation's search for its speakers and a battle's end reach, and the player's start
+    // position.
     static void BuildStartLevel()
     {
         var root = new GameObject("Start");
