@@ -480,11 +480,10 @@ public static class GameScene
     }
 
     // ---- the shop menu (J13) ----
-    // The GUI's sounds the menus play, and the shop's window: its menu over the list of the items
-    // for sale (one button each), the buy/sell tabs and panels and the item detail.
+    // The shop's window: its menu over the list of the items for sale (one button each), the
+    // buy/sell tabs and panels and the item detail; then the crafting menu.
     static void TradeMenus(GUIManager gui)
     {
-        gui.guiAudio = Child<GUIAudio>(gui, "GUIAudio");
         GUIWindow window = Prefab<GUIWindow>("ShopMenu");
         window.gameObject.AddComponent<GUITemplate>();
         ShopMenu shop = Blank(window.gameObject.AddComponent<ShopMenu>());
