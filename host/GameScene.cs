@@ -142,6 +142,8 @@ public static class GameScene
         Set(saveIndicator, "m_canvas", saveIndicator.gameObject.AddComponent<CanvasGroup>());
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
         WireGame(root);
+        TradeMenus(gui);
+        FloatingText(root);
         PartyMenu(gui);
         WireBestiary(root);
         WireCredits(root);
@@ -547,6 +549,75 @@ public static class GameScene
         Child(root.transform, "Cameras", typeof(LevelCameraManager));
         Child(root.transform, "Critters", typeof(CritterManager));
         root.SetActive(true);
+    }
+
+    // ---- the floating texts (J12) ----
+    // The text manager's pop-up texts (the item and money notices over the world) with their
+    // prompt prefab, and the GUI's canvas they float on.
+    static void FloatingText(GameObject root)
+    {
+        var gui = root.GetComponentInChildren<GUIManager>(true);
+        gui.m_floatingTextCanvas = Child<Canvas>(gui, "FloatingTextCanvas");
+        BattleDamagePrompt prompt = Prefab<BattleDamagePrompt>("DamagePrompt");
+        Set(prompt, "m_worldToScreen", prompt.gameObject.AddComponent<WorldToScreen>());
+        Set(prompt, "m_template", prompt.gameObject.AddComponent<GUITemplate>());
+        Set(prompt, "m_offsetMover", Child<RectTransform>(prompt, "Offset"));
+        Set(prompt, "m_canvasGroup", prompt.gameObject.AddComponent<CanvasGroup>());
+        var text = root.GetComponentInChildren<UtilityTextManager>(true);
+        var popUps = Child<BattleDamageNumbersManager>(text, "PopUpText");
+        Set(popUps, "m_damagePromptPrefab", prompt);
+        Set(text, "m_popTextManager", popUps);
+    }
+
+    // ---- the shop menu (J13) ----
+    // The shop's window: its menu over the list of the items for sale (one button each), the
+    // buy/sell tabs and panels and the item detail; then the crafting menu.
+    static void TradeMenus(GUIManager gui)
+    {
+        GUIWindow window = Prefab<GUIWindow>("ShopMenu");
+        window.gameObject.AddComponent<GUITemplate>();
+        ShopMenu shop = Blank(window.gameObject.AddComponent<ShopMenu>());
+        GUIMenuController controller = Child<GUIMenuController>(window, "Menu");
+        controller.eventReceiver = window.transform;
+        GUITemplateList list = TemplateList(controller, "BuyList");
+        controller.buttons.Add(list.GetComponent<RectTransform>());
+        Set(shop, "controller", controller);
+        Set(shop, "buyList", list);
+        Set(shop, "m_buyPanel", Child<RectTransform>(window, "BuyPanel").gameObject);
+        Set(shop, "m_sellPanel", Child<RectTransform>(window, "SellPanel").gameObject);
+        Set(shop, "tabs", Child<GUITemplate>(window, "Tabs"));
+        Set(shop, "itemDetail", Child<GUITemplate>(window, "ItemDetail"));
+        gui.menus.Add(new MenuSettings { ID = MenuID.Shop, prefab = window });
+        CraftingMenu(gui);
+    }
+
+    // ---- the crafting menu (J14) ----
+    // The crafting manager's inventory and the item types it takes materials from, and the
+    // crafting window: its menu over the list of the recipes (one button each), the shop's and
+    // the recipe's details and the recipe's materials.
+    static void CraftingMenu(GUIManager gui)
+    {
+        var crafting = gui.transform.parent.GetComponentInChildren<CraftingManager>(true);
+        Set(crafting, "inventoryManager", gui.transform.parent.GetComponentInChildren<InventoryManager>(true));
+        crafting.craftingItemTypes = new[] { InventoryManager.ItemType.Material };
+        GUIWindow window = Prefab<GUIWindow>("CraftingMenu");
+        CraftingMenu menu = Blank(window.gameObject.AddComponent<CraftingMenu>());
+        menu.controller = Child<GUIMenuController>(window, "Menu");
+        menu.controller.eventReceiver = window.transform;
+        menu.recipeList = TemplateList(menu.controller, "RecipeList");
+        menu.controller.buttons.Add(menu.recipeList.GetComponent<RectTransform>());
+        menu.materialList = TemplateList(window, "MaterialList");
+        menu.craftingShopDetails = Child<GUITemplate>(window, "ShopDetails");
+        menu.recipeDetail = Child<GUITemplate>(window, "RecipeDetail");
+        gui.menus.Add(new MenuSettings { ID = MenuID.Crafting, prefab = window });
+    }
+
+    // A GUI list with the item it clones.
+    static GUITemplateList TemplateList(Component parent, string name)
+    {
+        RectTransform list = Child<RectTransform>(parent, name);
+        Child<RectTransform>(list, "Item").gameObject.AddComponent<GUITemplate>();
+        return Blank(list.gameObject.AddComponent<GUITemplateList>());
     }
 
     // ---- the title menu, as the player works it ----

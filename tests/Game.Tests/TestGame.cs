@@ -82,6 +82,45 @@ static class TestGame
         return asset;
     }
 
+    // What the inventory, shop and crafting tests trade (J12-J14): a potion (price 10, sells for
+    // 4), an ore, the recipe that crafts one potion from two ores, a blank weapon, a shop selling
+    // three potions and buying them back, and the alchemist's crafting shop with the potion recipe
+    // in its one category. An earlier test's game may have read their folders already: they are
+    // read again. Once per process.
+    public static ConsumableItem Potion { get { return Resources.Load<ConsumableItem>("Database/Items/Consumable/Potion_1"); } }
+    public static MaterialItem Ore { get { return Resources.Load<MaterialItem>("Database/Items/Material/Ore_1"); } }
+    public static CraftingRecipe PotionRecipe { get { return Resources.Load<CraftingRecipe>("Database/Items/Recipe/PotionRecipe_1"); } }
+    public static BaseWeapon Sword { get { return Resources.Load<BaseWeapon>("Database/Items/Weapon/Sword_1"); } }
+    public static ShopInfo PotionShop { get { return Resources.Load<ShopInfo>("Database/Utility/Shops/Shop_1"); } }
+    public static CraftingShopInfo Alchemist { get { return Resources.Load<CraftingShopInfo>("Database/Utility/CraftingShops/Alchemist_1"); } }
+
+    public static void TradeItems()
+    {
+        HostAssets();
+        if (Potion != null) return;
+        var potion = Asset<ConsumableItem>("Database/Items/Consumable/Potion_1", 1);
+        potion.baseValue = 10;
+        potion.baseSellValue = 4;
+        var ore = Asset<MaterialItem>("Database/Items/Material/Ore_1", 1);
+        var recipe = Asset<CraftingRecipe>("Database/Items/Recipe/PotionRecipe_1", 1);
+        recipe.craftItem = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1);
+        recipe.itemsRequired.Add(new GameItem(InventoryManager.ItemType.Material, ore.ID, 2));
+        Asset<BaseWeapon>("Database/Items/Weapon/Sword_1", 1);
+        var shop = Asset<ShopInfo>("Database/Utility/Shops/Shop_1", 1);
+        shop.itemsForSale.Add(new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 3));
+        shop.itemsForPurchase.Add(new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1));
+        var potions = new CraftingCategory();
+        potions.m_recipes.Add(new GameItem(InventoryManager.ItemType.Recipe, recipe.ID, 1));
+        Asset<CraftingShopInfo>("Database/Utility/CraftingShops/Alchemist_1", 1).m_craftingCategories.Add(potions);
+
+        DatabaseItems.ItemList<ConsumableItem>().LoadList();
+        DatabaseItems.ItemList<MaterialItem>().LoadList();
+        DatabaseItems.ItemList<CraftingRecipe>().LoadList();
+        DatabaseItems.ItemList<BaseWeapon>().LoadList();
+        DatabaseLoader.Shops.LoadList();
+        DatabaseLoader.CraftingShops.LoadList();
+    }
+
     // A second party character (the start character duplicated, ID 2) with a stat progression of
     // its own (ID 2: experience and skill points by level, levels 1 to 5), a second party of the
     // start era (ID 2) with that character, and a friendship between the two characters (ID 1)

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// J12: the party's inventory: items and money found in the level go into it, consumables fill the
+// quick slots, and the level's actions take items back from it.
+public class InventoryTests
+{
+    [Fact]
+    public void AChestsPotionsAndMoneyFillTheInventoryAndAQuickSlotAndALevelActionTakesOneBack()
+    {
+        using (var run = new GameRun())
+        {
+            TestGame.TradeItems();
+            ConsumableItem potion = TestGame.Potion;
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            InventoryManager inventory = GameManager.InventoryManager;
+            var added = new List<int>();
+            inventory.m_onItemsAdded += (type, id, quantity) => added.Add(quantity);
+
+            var chest = new GameObject("Chest").AddComponent<ActionChestObject>();
+            chest.itemInfo = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 2);
+            chest.m_currency = 50;
+            GameManager.ActionManager.ActivateAction(chest, () => { });
+            EngineLoop.Step(5);
+
+            Assert.Equal(2, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, potion.ID));
+            Assert.Equal(new[] { 2 }, added);
+            Assert.Equal(50, inventory.GetMoney());
+            Assert.Equal(potion.ID, Assert.Single(inventory.MainInventory.Equipped).id);
+
+            var take = ScriptableObject.CreateInstance<ActionAddItem>();
+            take.type = ActionAddItem.Type.Remove;
+            take.itemInfo = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1);
+            GameManager.ActionManager.ActivateAction(take, () => { });
+            EngineLoop.Step(5);
+            Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, potion.ID));
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void ALevelActionEquipsAWeaponOnAPartyCharacter()
+    {
+        using (var run = new GameRun())
+        {
+            TestGame.TradeItems();
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            GameCharacter hero = GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID);
+            Assert.Null(hero.Stance.weapon.m_weapon);
+
+            var equip = ScriptableObject.CreateInstance<ActionEquipment>();
+            equip.m_item = new GameItem(InventoryManager.ItemType.Weapon, TestGame.Sword.ID, 1);
+            equip.m_characterID = hero.character.ID;
+            GameManager.ActionManager.ActivateAction(equip, () => { });
+            EngineLoop.Step(5);
+
+            Assert.Same(TestGame.Sword, hero.Stance.weapon.m_weapon);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
