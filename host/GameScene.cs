@@ -504,17 +504,13 @@ public static class GameScene
         root.GetComponentInChildren<GUIManager>(true).menus.Add(new MenuSettings { ID = MenuID.Demo, prefab = demoWindow });
     }
 
-    // What a reset to the title menu reaches: the GUI's current trigger prompt and timers' root,
-    // the pop-up texts' manager with its prompt prefab, and the rune board with its camera.
+    // What a reset to the title menu reaches: the GUI's current trigger prompt and timers' root
+    // and the rune board with its camera (the pop-up texts' manager is FloatingText's).
     static void WireReset(GameObject root)
     {
         var gui = root.GetComponentInChildren<GUIManager>(true);
         Set(gui, "m_currentTriggerWindow", Child<TriggerPromptWindow>(gui.m_utilityCanvas, "CurrentTrigger"));
         Set(gui, "m_timersRoot", Child<RectTransform>(gui.m_utilityCanvas, "Timers"));
-        var text = root.GetComponentInChildren<UtilityTextManager>(true);
-        var numbers = Child<BattleDamageNumbersManager>(text, "PopUpText");
-        Set(numbers, "m_damagePromptPrefab", Prefab<BattleDamagePrompt>("DamagePrompt"));
-        Set(text, "m_popTextManager", numbers);
         var runes = root.GetComponentInChildren<RuneManager>(true);
         runes.m_runeVisualManager = Child<RuneBoardVisualManager>(runes, "RuneBoard");
         Set(runes.m_runeVisualManager, "m_gridCamera", Child<Camera>(runes.m_runeVisualManager, "GridCamera"));

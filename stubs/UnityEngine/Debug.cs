@@ -18,7 +18,7 @@ namespace UnityEngine
         static void Write(LogType type, object message, string stackTrace = "")
         {
             string text = message == null ? "Null" : message.ToString();
-            Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
+            Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text + (type == LogType.Exception ? "\n" + stackTrace : ""));
             if (logged != null) logged(text, stackTrace, type);
         }
 
