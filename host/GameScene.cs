@@ -141,6 +141,7 @@ public static class GameScene
         Set(saveIndicator, "m_canvas", saveIndicator.gameObject.AddComponent<CanvasGroup>());
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
         WireGame(root);
+        FloatingText(root);
     }
 
     // ---- the GUI prefabs ----
@@ -285,6 +286,24 @@ public static class GameScene
         levels.levelLoader = levels.gameObject.AddComponent<FoMLevelLoader>();
         var npcs = root.GetComponentInChildren<NPCManager>(true);
         Set(npcs, "m_interactionManager", Child<NPCIneractionNodesManager>(npcs, "InteractionNodes"));
+    }
+
+    // The floating texts over the world (items received, harvests, damage numbers): the text
+    // manager's prompt spawner with its prompt prefab (text template, mover, fade group, world
+    // anchor) and the GUI's canvas the prompts go on.
+    static void FloatingText(GameObject root)
+    {
+        var gui = root.GetComponentInChildren<GUIManager>(true);
+        gui.m_floatingTextCanvas = Child<Canvas>(gui, "FloatingTextCanvas");
+        var prompt = Prefab<BattleDamagePrompt>("DamagePrompt");
+        Set(prompt, "m_template", prompt.gameObject.AddComponent<GUITemplate>());
+        Set(prompt, "m_worldToScreen", prompt.gameObject.AddComponent<WorldToScreen>());
+        Set(prompt, "m_canvasGroup", prompt.gameObject.AddComponent<CanvasGroup>());
+        Set(prompt, "m_offsetMover", Child<Transform>(prompt, "Mover"));
+        var text = root.GetComponentInChildren<UtilityTextManager>(true);
+        var numbers = Child<BattleDamageNumbersManager>(text, "PopUpText");
+        Set(numbers, "m_damagePromptPrefab", prompt);
+        Set(text, "m_popTextManager", numbers);
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading
