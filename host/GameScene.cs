@@ -141,7 +141,7 @@ public static class GameScene
         Set(saveIndicator, "m_canvas", saveIndicator.gameObject.AddComponent<CanvasGroup>());
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
         WireGame(root);
-        FloatingText(root);
+        WorldGUI(root);
     }
 
     // ---- the GUI prefabs ----
@@ -288,12 +288,19 @@ public static class GameScene
         Set(npcs, "m_interactionManager", Child<NPCIneractionNodesManager>(npcs, "InteractionNodes"));
     }
 
-    // The floating texts over the world (items received, harvests, damage numbers): the text
-    // manager's prompt spawner with its prompt prefab (text template, mover, fade group, world
-    // anchor) and the GUI's canvas the prompts go on.
-    static void FloatingText(GameObject root)
+    // The GUI over the world. The floating texts (items received, harvests, damage numbers): the
+    // text manager's prompt spawner with its prompt prefab (text template, mover, fade group, world
+    // anchor) and the GUI's canvas the prompts go on. A field tile's water level window: its bar
+    // and sweet spot markers, anchored to the tile.
+    static void WorldGUI(GameObject root)
     {
         var gui = root.GetComponentInChildren<GUIManager>(true);
+        var water = Prefab<RectTransform>("WaterLevel");
+        Blank(water.gameObject.AddComponent<GUIWindow>());
+        water.gameObject.AddComponent<WorldToScreen>();
+        Blank(water.gameObject.AddComponent<GUITemplate>());
+        foreach (string bar in new[] { "WaterLevelBar", "Sweetspot_Max", "Sweetspot_Min" }) Child<RectTransform>(water, bar);
+        gui.m_waterLevelPrefab = water.gameObject;
         gui.m_floatingTextCanvas = Child<Canvas>(gui, "FloatingTextCanvas");
         var prompt = Prefab<BattleDamagePrompt>("DamagePrompt");
         Set(prompt, "m_template", prompt.gameObject.AddComponent<GUITemplate>());

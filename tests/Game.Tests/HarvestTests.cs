@@ -1,9 +1,9 @@
 using UnityEngine;
 using Xunit;
 
-// J15: a field tile in the level. The player steps onto it, plants a seed from the inventory, the
-// plant and its fruit grow over the frames, and the harvest puts the fruit into the inventory and
-// the statistics.
+// J15: a field tile in the level. The player steps onto it, plants a seed from the inventory,
+// waters it, the plant and its fruit grow over the frames, and the harvest puts the fruit into
+// the inventory and the statistics.
 public class HarvestTests
 {
     const int SeedID = 1501, PlantID = 1501, FruitID = 1501, FruitItemID = 1502;
@@ -31,6 +31,15 @@ public class HarvestTests
             GameManager.HarvestManager.Plant(SeedID);
             Assert.Equal(0, inventory.GetItemQuantity(InventoryManager.ItemType.SpudSeed, SeedID));
             Assert.Equal(SpudPlantGrower.PlantState.Growing_Plant, tile.GetGrower().GetState());
+
+            // Watered while the action button is held, into the plant's sweet spot.
+            Assert.True(BitmaskHelper.IsSet(tile.GetAvailableActions(), SpudTile.SpudTileActions.Water));
+            for (int frame = 0; frame < 600 && tile.GetWaterLevel() < tile.GetPlant().Data.WaterSweetSpot.Min; frame++)
+            {
+                GameManager.HarvestManager.Water();
+                EngineLoop.Step();
+            }
+            Assert.True(tile.GetWaterLevel() >= 0.8f);
             for (int frame = 0; frame < 600 && !tile.GetGrower().CanHarvest(); frame++) EngineLoop.Step();
 
             Assert.True(BitmaskHelper.IsSet(tile.GetAvailableActions(), SpudTile.SpudTileActions.Harvest));
@@ -64,7 +73,6 @@ public class HarvestTests
             data.m_spudFruitID = FruitID;
             data.m_plantGrowTime = new MinMaxRange(1f, 1f);
             data.m_maxAccumulatedHarvests = 1;
-            data.m_needsWater = false;
             data.m_fruitDrop = new DropList();
             data.m_uprootDrop = new DropList();
             var drop = new DropItems();
