@@ -1,0 +1,71 @@
+using UnityEngine;
+using Xunit;
+
+// J16: a treasure zone in the level, marked on the map by a treasure map. The zone's action puts
+// the player into search mode; digging where the treasure lies gives its items and money, and the
+// last treasure dug up completes the zone's treasure map in the statistics and ends the search.
+public class TreasureTests
+{
+    const int MapPointID = 1601, ItemID = 1602;
+
+    [Fact]
+    public void DiggingUpAZonesLastTreasureGivesItsItemsAndCompletesTheTreasureMap()
+    {
+        using (var run = new GameRun())
+        {
+            TestGame.HostAssets();
+            if (Resources.Load<DatabaseMapPoint>("Database/Scenes/MapPoints/Treasure_" + MapPointID) == null)
+            {
+                TestGame.Set(TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Treasure_" + MapPointID, MapPointID), "m_isTreasure", true);
+                TestGame.Asset<MaterialItem>("Database/Items/Material/Pearl_" + ItemID, ItemID);
+            }
+            DatabaseLoader.MapPoints.LoadList();
+            DatabaseItems.ItemList<MaterialItem>().LoadList();
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            GameManager.MapManager.SetMapPointState(MapPointID, MapManager.UnlockedMapPoint.MapPointState.Quest);
+            int money = GameManager.InventoryManager.GetMoney();
+
+            // The zone around the player, its dig zone and one treasure of items under the player.
+            Transform player = GameManager.PlayerManager.GetTarget();
+            var root = new GameObject("TreasureZone");
+            root.SetActive(false);
+            root.transform.position = player.position;
+            var zone = root.AddComponent<TreasureZone>();
+            TestGame.Set(zone, "m_mapPointID", MapPointID);
+            var dig = new GameObject("DigZone");
+            dig.transform.SetParent(root.transform, false);
+            dig.AddComponent<DigZone>();
+            ActivateCurrentTrigger digTrigger = dig.AddComponent<ActivateCurrentTrigger>();
+            var buried = new GameObject("Treasure");
+            buried.transform.SetParent(dig.transform, false);
+            var treasure = buried.AddComponent<Resource_Treasure>();
+            buried.AddComponent<ActivateCurrentTrigger>();
+            treasure.m_treasureType = Resource_Treasure.TreasureType.Items;
+            treasure.m_currency = new MinMaxRange(50f, 50f);
+            var drop = new DropItems();
+            drop.m_dropItems.Add(new DropItem { m_item = new GameItem(InventoryManager.ItemType.Material, ItemID, 1) });
+            treasure.m_itemDrop.m_dropList.Add(drop);
+            root.SetActive(true);
+            EngineLoop.Step();
+
+            var enter = ScriptableObject.CreateInstance<ActionEnterTreasureHuntMode>();
+            TestGame.Set(enter, "m_TreasureZone", zone);
+            GameManager.ActionManager.ActivateAction(enter, () => { });
+            EngineLoop.Step(5);
+            Assert.True(GameManager.PlayerManager.IsSearching);
+
+            // The player presses the action button at the dig zone.
+            GameManager.ActionObjectManager.EnteredActivationTrigger(digTrigger);
+            EngineLoop.Step();
+            Assert.True(GameManager.ActionObjectManager.TriggerActivationRequest());
+            EngineLoop.Step(5);
+
+            Assert.False(treasure.IsBuried());
+            Assert.Equal(1, GameManager.InventoryManager.GetItemQuantity(InventoryManager.ItemType.Material, ItemID));
+            Assert.Equal(money + 50, GameManager.InventoryManager.GetMoney());
+            Assert.Contains(MapPointID, GameManager.StatisticsManager.GameProgress.TreasureMapsCompleted);
+            Assert.False(GameManager.PlayerManager.IsSearching);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
