@@ -5,8 +5,10 @@
 // coroutines waiting for the end of the frame, and the Destroy calls of the frame take effect.
 // Exceptions thrown by a message are logged, as Unity does, and the frame goes on.
 // EngineLoop.Reset() ends the running game as quitting the player would, so that one process can
-// start it again: every scene object is destroyed (OnDisable, OnDestroy), the loop's timers,
-// coroutines and end-of-frame work are dropped, no scene is loaded and time starts again at 0.
+// start it again: every scene object is destroyed (OnDisable, OnDestroy), the loaded scenes'
+// first and the DontDestroyOnLoad ones last, as the scenes unload before the game's lasting
+// objects; the loop's timers, coroutines and end-of-frame work are dropped, no scene is loaded
+// and time starts again at 0.
 // Assets (prefabs, Resources) stay, as the files of a player do.
 using System;
 using System.Collections;
@@ -40,7 +42,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in GameObject.s_scene.Where(g => g.transform.parent == null).ToArray()) Object.DestroyImmediate(go);
+            foreach (GameObject go in GameObject.s_scene.Where(g => g.transform.parent == null).OrderBy(g => g.m_keepOnLoad).ToArray()) Object.DestroyImmediate(go);
             s_coroutines.Clear();
             s_timers.Clear();
             s_frameEnd.Clear();
