@@ -34,16 +34,18 @@ public class HarvestTests
 
             // Watered while the action button is held, into the plant's sweet spot.
             Assert.True(BitmaskHelper.IsSet(tile.GetAvailableActions(), SpudTile.SpudTileActions.Water));
-            for (int frame = 0; frame < 600 && tile.GetWaterLevel() < tile.GetPlant().Data.WaterSweetSpot.Min; frame++)
-            {
-                GameManager.HarvestManager.Water();
-                EngineLoop.Step();
-            }
+            Rewired.ReInput.SetButton(GameScene.ActionButtonID, true);
+            for (int frame = 0; frame < 600 && tile.GetWaterLevel() < tile.GetPlant().Data.WaterSweetSpot.Min; frame++) EngineLoop.Step();
+            Rewired.ReInput.SetButton(GameScene.ActionButtonID, false);
+            EngineLoop.Step();
             Assert.True(tile.GetWaterLevel() >= 0.8f);
             for (int frame = 0; frame < 600 && !tile.GetGrower().CanHarvest(); frame++) EngineLoop.Step();
 
+            // Ripe: a press of the action button harvests it.
             Assert.True(BitmaskHelper.IsSet(tile.GetAvailableActions(), SpudTile.SpudTileActions.Harvest));
-            GameManager.HarvestManager.Harvest();
+            Rewired.ReInput.SetButton(GameScene.ActionButtonID, true);
+            EngineLoop.Step();
+            Rewired.ReInput.SetButton(GameScene.ActionButtonID, false);
             EngineLoop.Step(5);
             Assert.Equal(2, inventory.GetItemQuantity(InventoryManager.ItemType.Material, FruitItemID));
             Assert.True(tile.GetGrower().IsDead());

@@ -57,7 +57,9 @@ public class TreasureTests
             // The player presses the action button at the dig zone.
             GameManager.ActionObjectManager.EnteredActivationTrigger(digTrigger);
             EngineLoop.Step();
-            Assert.True(GameManager.ActionObjectManager.TriggerActivationRequest());
+            Rewired.ReInput.SetButton(GameScene.ActionButtonID, true);
+            EngineLoop.Step();
+            Rewired.ReInput.SetButton(GameScene.ActionButtonID, false);
             EngineLoop.Step(5);
 
             Assert.False(treasure.IsBuried());
