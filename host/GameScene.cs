@@ -67,7 +67,6 @@ public static class GameScene
 
         Resources.Add("GameContent/GUI/LoadingScreens/Blank", new Texture2D(1, 1) { name = "Blank" });
         NewGameAssets();
-        PlayerButtons();
     }
 
     // A blank asset in Resources, as the database folder would hold it.
@@ -227,21 +226,6 @@ public static class GameScene
                     f.SetValue(target, Blank(Activator.CreateInstance(type), depth + 1));
             }
         return target;
-    }
-
-    // ---- the player's buttons ----
-    // The Rewired action the overworld's action button reads (the stand-in's player presses it
-    // with ReInput.SetButton).
-    public const int ActionButtonID = 1;
-
-    // The input settings' overworld map: the action button (talk, open, harvest), active on its
-    // Rewired action.
-    static void PlayerButtons()
-    {
-        var settings = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings");
-        InputManager.InputAction action = settings.m_inputModes[InputManager.Mode.Overworld].m_buttonActions[InputManager.ButtonType.Action];
-        action.m_active = true;
-        action.m_id = ActionButtonID;
     }
 
     // ---- a new game's data and its start level (J2) ----

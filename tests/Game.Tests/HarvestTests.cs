@@ -15,6 +15,7 @@ public class HarvestTests
         {
             TestGame.HostAssets();
             Garden();
+            int actionButton = TestGame.OverworldActionButton();
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             InventoryManager inventory = GameManager.InventoryManager;
             inventory.AddItem(InventoryManager.ItemType.SpudSeed, SeedID, 1, true, InventoryManager.InventoryType.Current);
@@ -34,18 +35,18 @@ public class HarvestTests
 
             // Watered while the action button is held, into the plant's sweet spot.
             Assert.True(BitmaskHelper.IsSet(tile.GetAvailableActions(), SpudTile.SpudTileActions.Water));
-            Rewired.ReInput.SetButton(GameScene.ActionButtonID, true);
+            Rewired.ReInput.SetButton(actionButton, true);
             for (int frame = 0; frame < 600 && tile.GetWaterLevel() < tile.GetPlant().Data.WaterSweetSpot.Min; frame++) EngineLoop.Step();
-            Rewired.ReInput.SetButton(GameScene.ActionButtonID, false);
+            Rewired.ReInput.SetButton(actionButton, false);
             EngineLoop.Step();
             Assert.True(tile.GetWaterLevel() >= 0.8f);
             for (int frame = 0; frame < 600 && !tile.GetGrower().CanHarvest(); frame++) EngineLoop.Step();
 
             // Ripe: a press of the action button harvests it.
             Assert.True(BitmaskHelper.IsSet(tile.GetAvailableActions(), SpudTile.SpudTileActions.Harvest));
-            Rewired.ReInput.SetButton(GameScene.ActionButtonID, true);
+            Rewired.ReInput.SetButton(actionButton, true);
             EngineLoop.Step();
-            Rewired.ReInput.SetButton(GameScene.ActionButtonID, false);
+            Rewired.ReInput.SetButton(actionButton, false);
             EngineLoop.Step(5);
             Assert.Equal(2, inventory.GetItemQuantity(InventoryManager.ItemType.Material, FruitItemID));
             Assert.True(tile.GetGrower().IsDead());

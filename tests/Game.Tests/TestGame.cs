@@ -53,4 +53,19 @@ static class TestGame
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
+
+    // The Rewired action of the overworld's Action button (talk, open, harvest, dig): made active
+    // in the game's input settings before the boot reads them, if it is not already.
+    public static int OverworldActionButton()
+    {
+        HostAssets();
+        InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings")
+            .m_inputModes[InputManager.Mode.Overworld].m_buttonActions[InputManager.ButtonType.Action];
+        if (!action.m_active)
+        {
+            action.m_active = true;
+            action.m_id = 1501;
+        }
+        return action.m_id;
+    }
 }

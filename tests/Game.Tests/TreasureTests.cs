@@ -21,6 +21,7 @@ public class TreasureTests
             }
             DatabaseLoader.MapPoints.LoadList();
             DatabaseItems.ItemList<MaterialItem>().LoadList();
+            int actionButton = TestGame.OverworldActionButton();
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             GameManager.MapManager.SetMapPointState(MapPointID, MapManager.UnlockedMapPoint.MapPointState.Quest);
             int money = GameManager.InventoryManager.GetMoney();
@@ -57,9 +58,9 @@ public class TreasureTests
             // The player presses the action button at the dig zone.
             GameManager.ActionObjectManager.EnteredActivationTrigger(digTrigger);
             EngineLoop.Step();
-            Rewired.ReInput.SetButton(GameScene.ActionButtonID, true);
+            Rewired.ReInput.SetButton(actionButton, true);
             EngineLoop.Step();
-            Rewired.ReInput.SetButton(GameScene.ActionButtonID, false);
+            Rewired.ReInput.SetButton(actionButton, false);
             EngineLoop.Step(5);
 
             Assert.False(treasure.IsBuried());
