@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using TMPro;
 using UnityEngine;
 
 // What the game's first scene would hold, and the assets its boot reads: the GameManager object
@@ -142,6 +143,7 @@ public static class GameScene
         Set(gui, "m_saveIndicatorPrefab", saveIndicator);
         WireGame(root);
         WorldGUI(root);
+        PartyMenu(gui);
     }
 
     // ---- the GUI prefabs ----
@@ -175,6 +177,47 @@ public static class GameScene
         Set(menu, "m_loadMenu", load);
         Set(menu, "m_settingsMenu", Child<GUIMenuController>(menu, "SettingsMenu"));
         return menu;
+    }
+
+    // The GUI manager's party menu, on a canvas of its own (opening it turns the master and utility
+    // canvases off): one template with its menu per menu mode (the party's holds the four main
+    // party slots), the top menu with a button per mode up to the settings and the quit button, the
+    // reserve list, strip, cursor, hint, window and raycaster; the camera of the background some
+    // modes show, and the GUI's sounds.
+    static void PartyMenu(GUIManager gui)
+    {
+        gui.m_backgroundCamera = Child<Camera>(gui, "BackgroundCamera");
+        gui.guiAudio = Child<GUIAudio>(gui, "GUIAudio");
+        PartyMenu menu = Child<PartyMenu>(Child<Canvas>(gui, "PartyMenuCanvas"), "PartyMenu");
+        Set(gui, "m_partyMenu", menu);
+        menu.partyMenuTemplate = menu.gameObject.AddComponent<GUITemplate>();
+        for (MenuMode mode = 0; mode < MenuMode.Max; mode++)
+            menu.modeTemplates.Add(Child<GUIMenuController>(menu, "Mode_" + mode).gameObject.AddComponent<GUITemplate>());
+        menu.mainCharacterMenu = menu.modeTemplates[(int)MenuMode.Party].GetComponent<GUIMenuController>();
+        for (int slot = 1; slot <= 4; slot++)
+            menu.mainCharacterMenu.buttons.Add(Child<RectTransform>(menu.mainCharacterMenu, "P" + slot));
+        menu.topMenu = Child<GUIMenuController>(menu, "TopMenu");
+        for (MenuMode mode = 0; mode <= MenuMode.Settings; mode++)
+            menu.topMenu.buttons.Add(Child<RectTransform>(menu.topMenu, mode.ToString()));
+        menu.topMenu.buttons.Add(menu.m_quitGameButton = Child<RectTransform>(menu.topMenu, "QuitGame"));
+        Func<MenuMode, RectTransform> button = mode => menu.topMenu.buttons[(int)mode];
+        menu.m_runeMenuButton = button(MenuMode.Runes);
+        menu.m_pairsMenuButton = button(MenuMode.Pairs);
+        menu.m_friendshipMenuButton = button(MenuMode.Friendships);
+        menu.m_tutorialsMenuButton = button(MenuMode.Tutorials);
+        menu.m_gnartsJournalButton = button(MenuMode.GnartsJournal);
+        menu.m_questLogMenuButton = button(MenuMode.QuestLog);
+        menu.m_bestiaryMenuButton = button(MenuMode.Bestiary);
+        menu.m_equipmentMenuButton = button(MenuMode.Equipment);
+        menu.m_mapMenuButton = button(MenuMode.Map);
+        menu.reserveCharacterMenu = Child<GUIMenuController>(menu, "ReservePanel");
+        menu.characterStrip = Child<CharacterStripMenu>(menu, "CharacterStrip");
+        menu.menuCursor = Child<RectTransform>(menu, "Cursor");
+        menu.m_changeCharacterInstructions = Child<RectTransform>(menu, "ChangeCharacter");
+        Set(menu, "m_window", Child<GUIWindow>(menu, "Window"));
+        Set(menu, "m_interactivity", menu.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>());
+        foreach (GUIMenuController list in menu.GetComponentsInChildren<GUIMenuController>(true))
+            list.eventReceiver = menu.transform;
     }
 
     // ---- as the editor makes objects ----
@@ -286,6 +329,73 @@ public static class GameScene
         levels.levelLoader = levels.gameObject.AddComponent<FoMLevelLoader>();
         var npcs = root.GetComponentInChildren<NPCManager>(true);
         Set(npcs, "m_interactionManager", Child<NPCIneractionNodesManager>(npcs, "InteractionNodes"));
+        WireDialogs(root);
+    }
+
+    // The GUI's sounds, the conversations' dialog window on the master canvas (J10): its box with
+    // the speaker's name, the text and the options list (an item with its text), and the menu
+    // (with its cursor) over the options that takes the player's input and sends its clicks to the
+    // window; the narration window's prefab, its fading canvas with the localized text; the text
+    // window's prefab, its frame with the speaker's name and the text; and the confirm prompt's
+    // prefab with its three layouts.
+    static void WireDialogs(GameObject root)
+    {
+        var gui = root.GetComponentInChildren<GUIManager>(true);
+        gui.guiAudio = gui.gameObject.AddComponent<GUIAudio>();
+        var window = Child<DialogWindow>(gui.m_masterCanvasRoot, "DialogWindow");
+        window.gameObject.AddComponent<GUITemplate>();
+        window.gameObject.AddComponent<GUIWindow>();
+        var box = Child<RectTransform>(window, "Dialog");
+        Child<TextMeshProUGUI>(box, "CharacterName");
+        Set(window, "m_uiText", Child<TextMeshProUGUI>(box, "DialogText"));
+        var branches = Child<RectTransform>(box, "Branches");
+        branches.gameObject.AddComponent<GUITemplateList>();
+        var option = Child<RectTransform>(branches, "Option");
+        option.gameObject.AddComponent<GUITemplate>();
+        Child<TextMeshProUGUI>(option, "Text");
+        var menu = Child<GUIMenuController>(window, "Menu");
+        menu.buttons.Add(branches);
+        menu.eventReceiver = window.transform;
+        menu.menuCursor = Child<RectTransform>(menu, "Cursor");
+        Set(window, "m_controller", menu);
+        Set(window, "m_target", box.gameObject);
+        box.gameObject.SetActive(false);
+        var dialogs = root.GetComponentInChildren<DialogManager>(true);
+        dialogs.dialogWindow = window;
+
+        var narration = Prefab<NarrationWindow>("NarrationWindow");
+        var canvas = Child<RectTransform>(narration, "Canvas");
+        var text = Child<RectTransform>(canvas, "Text");
+        Set(narration, "m_canvasTransform", canvas);
+        Set(narration, "m_canvas", canvas.gameObject.AddComponent<CanvasGroup>());
+        Set(narration, "m_textTransform", text);
+        Set(narration, "m_text", text.gameObject.AddComponent<TextMeshProUGUI>());
+        Set(narration, "m_localizer", text.gameObject.AddComponent<TextLocalizer>());
+        dialogs.m_narrationWindowPrefab = narration;
+
+        var textWindow = Prefab<TextWindow>("TextWindow");
+        textWindow.gameObject.AddComponent<GUITemplate>();
+        var frame = Child<RectTransform>(textWindow, "Window");
+        Child<TextMeshProUGUI>(frame, "CharacterName");
+        Child<TextMeshProUGUI>(frame, "DialogText");
+        root.GetComponentInChildren<TextWindowManager>(true).textWindowPrefab = textWindow;
+
+        var confirm = Prefab<BasicConfirmPrompt>("ConfirmPrompt");
+        Set(confirm, "m_confirmPromptPrefab", Prompt("OkPrompt", "OK"));
+        Set(confirm, "m_yesCancelPromptPrefab", Prompt("YesCancelPrompt", "OK", "Cancel"));
+        Set(confirm, "m_yesNoCancelPromptPrefab", Prompt("YesNoCancelPrompt", "OK", "No", "Cancel"));
+        gui.m_confirmPromptPrefab = confirm;
+    }
+
+    // A confirm prompt's prefab: its template with the body text and a label per button.
+    static GUIPrompt Prompt(string name, params string[] buttons)
+    {
+        var prompt = Prefab<GUIPrompt>(name);
+        Set(prompt, "m_template", prompt.gameObject.AddComponent<GUITemplate>());
+        Child<TextMeshProUGUI>(prompt, "Body");
+        foreach (string button in buttons)
+            Child<TextMeshProUGUI>(prompt, button);
+        return prompt;
     }
 
     // The GUI over the world. The floating texts (items received, harvests, damage numbers): the
@@ -314,7 +424,7 @@ public static class GameScene
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading
-    // reaches, and the player's start position.
+    // and a conversation's search for its speakers reach, and the player's start position.
     static void BuildStartLevel()
     {
         var root = new GameObject("Start");
@@ -324,6 +434,7 @@ public static class GameScene
         Child(root.transform, "StartPosition", typeof(StartPosition));
         Child(root.transform, "Connectors", typeof(LevelConnectorManager));
         Child(root.transform, "Cameras", typeof(LevelCameraManager));
+        Child(root.transform, "Critters", typeof(CritterManager));
         root.SetActive(true);
     }
 
