@@ -84,14 +84,6 @@ public class CutsceneTests
     // active in the game's input settings before the boot reads them, if it is not already.
     static int MenuActionButton()
     {
-        TestGame.HostAssets();
-        InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings")
-            .m_inputModes[InputManager.Mode.Menu].m_buttonActions[InputManager.ButtonType.Action];
-        if (!action.m_active)
-        {
-            action.m_active = true;
-            action.m_id = 2901;
-        }
-        return action.m_id;
+        return TestGame.ActionButton(InputManager.Mode.Menu, 2901);
     }
 }

@@ -132,17 +132,18 @@ static class TestGame
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
-    // The Rewired action of the overworld's Action button (talk, open, harvest, dig): made active
-    // in the game's input settings before the boot reads them, if it is not already.
-    public static int OverworldActionButton()
+    // The Rewired action of an input mode's Action button (the menu's submit; the overworld's talk,
+    // open, harvest, dig): made active, on the given action, in the game's input settings before
+    // the boot reads them, if it is not already.
+    public static int ActionButton(InputManager.Mode mode, int id)
     {
         HostAssets();
         InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings")
-            .m_inputModes[InputManager.Mode.Overworld].m_buttonActions[InputManager.ButtonType.Action];
+            .m_inputModes[mode].m_buttonActions[InputManager.ButtonType.Action];
         if (!action.m_active)
         {
             action.m_active = true;
-            action.m_id = 1501;
+            action.m_id = id;
         }
         return action.m_id;
     }

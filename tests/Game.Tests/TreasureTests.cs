@@ -21,7 +21,7 @@ public class TreasureTests
             }
             DatabaseLoader.MapPoints.LoadList();
             DatabaseItems.ItemList<MaterialItem>().LoadList();
-            int actionButton = TestGame.OverworldActionButton();
+            int actionButton = TestGame.ActionButton(InputManager.Mode.Overworld, 1501);
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             GameManager.MapManager.SetMapPointState(MapPointID, MapManager.UnlockedMapPoint.MapPointState.Quest);
             int money = GameManager.InventoryManager.GetMoney();
