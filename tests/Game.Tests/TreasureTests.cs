@@ -13,55 +13,12 @@ public class TreasureTests
     {
         using (var run = new GameRun())
         {
-            TestGame.HostAssets();
-            if (Resources.Load<DatabaseMapPoint>("Database/Scenes/MapPoints/Treasure_" + MapPointID) == null)
-            {
-                TestGame.Set(TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Treasure_" + MapPointID, MapPointID), "m_isTreasure", true);
-                TestGame.Asset<MaterialItem>("Database/Items/Material/Pearl_" + ItemID, ItemID);
-            }
-            DatabaseLoader.MapPoints.LoadList();
-            DatabaseItems.ItemList<MaterialItem>().LoadList();
-            int actionButton = TestGame.ActionButton(InputManager.Mode.Overworld, 1501);
-            Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            GameManager.MapManager.SetMapPointState(MapPointID, MapManager.UnlockedMapPoint.MapPointState.Quest);
+            int actionButton = StartWithTreasureMap(run);
             int money = GameManager.InventoryManager.GetMoney();
-
-            // The zone around the player, its dig zone and one treasure of items under the player.
-            Transform player = GameManager.PlayerManager.GetTarget();
-            var root = new GameObject("TreasureZone");
-            root.SetActive(false);
-            root.transform.position = player.position;
-            var zone = root.AddComponent<TreasureZone>();
-            TestGame.Set(zone, "m_mapPointID", MapPointID);
-            var dig = new GameObject("DigZone");
-            dig.transform.SetParent(root.transform, false);
-            dig.AddComponent<DigZone>();
-            ActivateCurrentTrigger digTrigger = dig.AddComponent<ActivateCurrentTrigger>();
-            var buried = new GameObject("Treasure");
-            buried.transform.SetParent(dig.transform, false);
-            var treasure = buried.AddComponent<Resource_Treasure>();
-            buried.AddComponent<ActivateCurrentTrigger>();
-            treasure.m_treasureType = Resource_Treasure.TreasureType.Items;
-            treasure.m_currency = new MinMaxRange(50f, 50f);
-            var drop = new DropItems();
-            drop.m_dropItems.Add(new DropItem { m_item = new GameItem(InventoryManager.ItemType.Material, ItemID, 1) });
-            treasure.m_itemDrop.m_dropList.Add(drop);
-            root.SetActive(true);
-            EngineLoop.Step();
-
-            var enter = ScriptableObject.CreateInstance<ActionEnterTreasureHuntMode>();
-            TestGame.Set(enter, "m_TreasureZone", zone);
-            GameManager.ActionManager.ActivateAction(enter, () => { });
-            EngineLoop.Step(5);
+            Resource_Treasure treasure = ZoneAroundThePlayer(Vector3.zero);
             Assert.True(GameManager.PlayerManager.IsSearching);
 
-            // The player presses the action button at the dig zone.
-            GameManager.ActionObjectManager.EnteredActivationTrigger(digTrigger);
-            EngineLoop.Step();
-            Rewired.ReInput.SetButton(actionButton, true);
-            EngineLoop.Step();
-            Rewired.ReInput.SetButton(actionButton, false);
-            EngineLoop.Step(5);
+            DigAtTheDigZone(actionButton);
 
             Assert.False(treasure.IsBuried());
             Assert.Equal(1, GameManager.InventoryManager.GetItemQuantity(InventoryManager.ItemType.Material, ItemID));
@@ -70,5 +27,90 @@ public class TreasureTests
             Assert.False(GameManager.PlayerManager.IsSearching);
             Assert.Empty(run.Exceptions);
         }
+    }
+
+    // Out of the treasure's reach the dig finds nothing: the treasure stays buried, the map is not
+    // completed and the search goes on.
+    [Fact]
+    public void DiggingOutOfTheTreasuresReachLeavesItBuriedAndTheSearchGoesOn()
+    {
+        using (var run = new GameRun())
+        {
+            int actionButton = StartWithTreasureMap(run);
+            Resource_Treasure treasure = ZoneAroundThePlayer(Vector3.forward * 3f);
+
+            DigAtTheDigZone(actionButton);
+
+            Assert.True(treasure.IsBuried());
+            Assert.Equal(0, GameManager.InventoryManager.GetItemQuantity(InventoryManager.ItemType.Material, ItemID));
+            Assert.DoesNotContain(MapPointID, GameManager.StatisticsManager.GameProgress.TreasureMapsCompleted);
+            Assert.True(GameManager.PlayerManager.IsSearching);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // The treasure map point and the treasure's item; a new game with the map point in its quest
+    // state, as a treasure map used marks it. Returns the action button the player presses.
+    static int StartWithTreasureMap(GameRun run)
+    {
+        TestGame.HostAssets();
+        if (Resources.Load<DatabaseMapPoint>("Database/Scenes/MapPoints/Treasure_" + MapPointID) == null)
+        {
+            TestGame.Set(TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Treasure_" + MapPointID, MapPointID), "m_isTreasure", true);
+            TestGame.Asset<MaterialItem>("Database/Items/Material/Pearl_" + ItemID, ItemID);
+        }
+        DatabaseLoader.MapPoints.LoadList();
+        DatabaseItems.ItemList<MaterialItem>().LoadList();
+        int actionButton = TestGame.ActionButton(InputManager.Mode.Overworld, 1501);
+        Assert.True(GameScene.NewGame(run.Folder, s => { }));
+        GameManager.MapManager.SetMapPointState(MapPointID, MapManager.UnlockedMapPoint.MapPointState.Quest);
+        return actionButton;
+    }
+
+    // The zone around the player, its dig zone and one treasure of an item and 50 money at the
+    // offset from the player; the zone's action starts the search.
+    static Resource_Treasure ZoneAroundThePlayer(Vector3 offset)
+    {
+        Transform player = GameManager.PlayerManager.GetTarget();
+        var root = new GameObject("TreasureZone");
+        root.SetActive(false);
+        root.transform.position = player.position;
+        var zone = root.AddComponent<TreasureZone>();
+        TestGame.Set(zone, "m_mapPointID", MapPointID);
+        var dig = new GameObject("DigZone");
+        dig.transform.SetParent(root.transform, false);
+        dig.AddComponent<DigZone>();
+        dig.AddComponent<ActivateCurrentTrigger>();
+        var buried = new GameObject("Treasure");
+        buried.transform.SetParent(dig.transform, false);
+        buried.transform.position = player.position + offset;
+        var treasure = buried.AddComponent<Resource_Treasure>();
+        buried.AddComponent<ActivateCurrentTrigger>();
+        treasure.m_treasureType = Resource_Treasure.TreasureType.Items;
+        treasure.m_currency = new MinMaxRange(50f, 50f);
+        var drop = new DropItems();
+        drop.m_dropItems.Add(new DropItem { m_item = new GameItem(InventoryManager.ItemType.Material, ItemID, 1) });
+        treasure.m_itemDrop.m_dropList.Add(drop);
+        root.SetActive(true);
+        EngineLoop.Step();
+
+        var enter = ScriptableObject.CreateInstance<ActionEnterTreasureHuntMode>();
+        TestGame.Set(enter, "m_TreasureZone", zone);
+        GameManager.ActionManager.ActivateAction(enter, () => { });
+        EngineLoop.Step(5);
+        return treasure;
+    }
+
+    // The player presses the action button at the dig zone, the trigger in view.
+    static void DigAtTheDigZone(int actionButton)
+    {
+        var digTrigger = Object.FindObjectOfType<DigZone>().GetComponent<ActivateCurrentTrigger>();
+        GameManager.ActionObjectManager.EnteredActivationTrigger(digTrigger);
+        EngineLoop.Step();
+        Assert.Same(digTrigger, GameManager.ActionObjectManager.ActiveTrigger);
+        Rewired.ReInput.SetButton(actionButton, true);
+        EngineLoop.Step();
+        Rewired.ReInput.SetButton(actionButton, false);
+        EngineLoop.Step(5);
     }
 }
