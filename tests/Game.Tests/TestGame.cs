@@ -5,9 +5,17 @@ using System.Reflection;
 using UnityEngine;
 
 // What the area tests share: a files folder of their own, the host's assets in Resources before a
-// test adds its own, and a second language for them to switch to.
+// test adds its own, a second language for them to switch to, and enemies to defeat.
 static class TestGame
 {
+    // Database assets go in before the first boot: the game caches each database folder's list
+    // the first time it reads it (the character folder among them).
+    static TestGame()
+    {
+        BattleAssets();
+        Enemies();
+    }
+
     public static string NewFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "test-" + Guid.NewGuid().ToString("N"));
@@ -146,5 +154,34 @@ static class TestGame
             action.m_id = id;
         }
         return action.m_id;
+    }
+
+    // The battle tests' enemy party (the start character as its one enemy, on the right front
+    // slot), ending without the victory screen, with its arena and its intro and
+    // default camera clip.
+    public const int BattlePartyID = 1, ArenaID = 1, BattleCameraID = 1;
+    static void BattleAssets()
+    {
+        var arena = Asset<ArenaInfo>("Database/Scenes/Arenas/Arena_1", ArenaID);
+        var party = Asset<PartySetup>("Database/Enemy/Parties/Party_1", BattlePartyID);
+        party.arenaOverride = new ArenaConnection { arenaID = arena.ID };
+        party.teams[0].setup = GameScene.StartCharacterID;
+        party.teams[0].slot = SlotManager.Slots.Front_Right;
+        party.m_endWithoutVictory = true;
+        Asset<DatabaseBattleCamera>("Database/Utility/Cameras/Camera_1", BattleCameraID).clip = new AnimationClip { name = "Intro" };
+        party.introCameras.Add(BattleCameraID);
+        party.defaultCameras.Add(BattleCameraID);
+    }
+
+    // Three enemies beside the host's hero (J22), each with its visual character: a beast with its
+    // alternate form and a bird.
+    public const int Beast = 101, BeastAlt = 102, Bird = 103;
+    static void Enemies()
+    {
+        foreach (string enemy in new[] { "Beast_101", "BeastAlt_102", "Bird_103" })
+        {
+            int id = int.Parse(enemy.Substring(enemy.IndexOf('_') + 1));
+            Asset<BaseCharacter>("Database/Player/Characters/" + enemy, id).visualActor = Asset<DatabaseCharacter>("Database/VisualCharacters/" + enemy, id).ID;
+        }
     }
 }
