@@ -144,6 +144,7 @@ public static class GameScene
         WireGame(root);
         TradeMenus(gui);
         FloatingText(root);
+        WorldGUI(root);
         PartyMenu(gui);
         WireBestiary(root);
         WireCredits(root);
@@ -422,6 +423,19 @@ public static class GameScene
         foreach (string button in buttons)
             Child<TextMeshProUGUI>(prompt, button);
         return prompt;
+    }
+
+    // The GUI over the world (the floating texts are FloatingText's): a field tile's water level
+    // window, its bar and sweet spot markers, anchored to the tile.
+    static void WorldGUI(GameObject root)
+    {
+        var gui = root.GetComponentInChildren<GUIManager>(true);
+        var water = Prefab<RectTransform>("WaterLevel");
+        Blank(water.gameObject.AddComponent<GUIWindow>());
+        water.gameObject.AddComponent<WorldToScreen>();
+        Blank(water.gameObject.AddComponent<GUITemplate>());
+        foreach (string bar in new[] { "WaterLevelBar", "Sweetspot_Max", "Sweetspot_Min" }) Child<RectTransform>(water, bar);
+        gui.m_waterLevelPrefab = water.gameObject;
     }
 
     // The battle manager's parts, each on a child of its own, and the camera manager's sockets (J7).

@@ -179,6 +179,22 @@ static class TestGame
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
+    // The Rewired action of an input mode's Action button (the menu's submit; the overworld's talk,
+    // open, harvest, dig): made active, on the given action, in the game's input settings before
+    // the boot reads them, if it is not already.
+    public static int ActionButton(InputManager.Mode mode, int id)
+    {
+        HostAssets();
+        InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings")
+            .m_inputModes[mode].m_buttonActions[InputManager.ButtonType.Action];
+        if (!action.m_active)
+        {
+            action.m_active = true;
+            action.m_id = id;
+        }
+        return action.m_id;
+    }
+
     // The battle tests' enemy party (the start character as its one enemy, on the right front
     // slot), ending without the victory screen, with its arena and its intro and
     // default camera clip.
