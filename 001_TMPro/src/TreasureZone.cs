@@ -62,7 +62,7 @@ public class TreasureZone : ActionBaseObject
 		{
 			// Setting the point to Non makes IsValidMapPoint fail from now on, so the zone cannot
 			// be activated again.
-			GameManager.MapManager.SetMapPointState(m_mapPointID, MapManager.UnlockedMapPoint.MapPointState.Non);
+			GameManager.MapManager.SetMapPointState(m_mapPointID, MapManager.UnlockedMapPoint.MapPointState.Non, true);
 			GameManager.StatisticsManager.TreasureCompleted( m_mapPointID );
 		}
 			

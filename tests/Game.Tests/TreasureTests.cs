@@ -3,7 +3,8 @@ using Xunit;
 
 // J16: a treasure zone in the level, marked on the map by a treasure map. The zone's action puts
 // the player into search mode; digging where the treasure lies gives its items and money, and the
-// last treasure dug up completes the zone's treasure map in the statistics and ends the search.
+// last treasure dug up completes the zone's treasure map in the statistics, takes its point off
+// the map and ends the search.
 public class TreasureTests
 {
     const int MapPointID = 1601, ItemID = 1602;
@@ -24,6 +25,7 @@ public class TreasureTests
             Assert.Equal(1, GameManager.InventoryManager.GetItemQuantity(InventoryManager.ItemType.Material, ItemID));
             Assert.Equal(money + 50, GameManager.InventoryManager.GetMoney());
             Assert.Contains(MapPointID, GameManager.StatisticsManager.GameProgress.TreasureMapsCompleted);
+            Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Non, GameManager.MapManager.GetMapPointState(MapPointID));
             Assert.False(GameManager.PlayerManager.IsSearching);
             Assert.Empty(run.Exceptions);
         }
