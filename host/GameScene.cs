@@ -358,6 +358,15 @@ public static class GameScene
         Set(npcs, "m_interactionManager", Child<NPCIneractionNodesManager>(npcs, "InteractionNodes"));
         WireBattle(root.GetComponentInChildren<BattleManager>(true));
         WireDialogs(root);
+        WireTimers(root.GetComponentInChildren<GUIManager>(true));
+    }
+
+    // The boosts' timers (a fled battle's stealth boost, J9): the root they hang under and the
+    // timer's prefab.
+    static void WireTimers(GUIManager gui)
+    {
+        Set(gui, "m_timersRoot", Child<Transform>(gui, "Timers"));
+        Set(gui, "m_timerPrefab", Prefab<GUITemplate>("Timer"));
     }
 
     // The conversations' dialog window on the master canvas (J10): its box with

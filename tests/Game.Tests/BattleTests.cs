@@ -61,7 +61,7 @@ public class BattleTests
 
     // Starts a new game and, in its level, the party's battle as a level's combat action does (no
     // transition); runs frames until the first character's turn has come.
-    static void StartBattle(GameRun run)
+    internal static void StartBattle(GameRun run)
     {
         Assert.True(GameScene.NewGame(run.Folder, s => { }));
         EngineLoop.Step(10);

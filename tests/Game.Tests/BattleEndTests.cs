@@ -1,0 +1,30 @@
+using UnityEngine;
+using Xunit;
+
+// J9: a battle the party flees ends as a draw.
+public class BattleEndTests
+{
+    // On the player's turn the party flees as the battle controls' Flee does; the battle ends as a
+    // draw, counted as a flee, and the game plays on in the level.
+    [Fact]
+    public void AFledBattleIsCountedAsAFleeAndTheGamePlaysOn()
+    {
+        BattleTests.BattleData();
+        using (var run = new GameRun())
+        {
+            BattleTests.StartBattle(run);
+            TurnManager turns = GameManager.BattleManager.turnManager;
+            for (int frame = 0; frame < 600 && turns.currentCharacter.Side != BattleSide.Player; frame++) EngineLoop.Step();
+
+            turns.AddAction(new BattleActionFlee(turns.currentCharacter, AbilityFlee.FleeType.Feign_Death));
+            EngineLoop.Step(300);
+
+            Assert.Equal(1, GameManager.StatisticsManager.GlobalStats.TotalFlees);
+            Assert.Equal(0, GameManager.StatisticsManager.GlobalStats.TotalVictories);
+            Assert.False(GameManager.BattleManager.IsBattleActive());
+            Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
+            Assert.True(GameScene.InLevel());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
