@@ -148,6 +148,7 @@ public static class GameScene
         PartyMenu(gui);
         WireBestiary(root);
         WireCredits(root);
+        WireDeathMenu(gui);
         WireReset(root);
         WireCompass(root);
     }
@@ -499,6 +500,19 @@ public static class GameScene
         var isNew = Prefab<RectTransform>("NewEntry");
         isNew.gameObject.AddComponent<WorldToScreen>();
         Set(bestiary, "m_newIndicatorPrefab", isNew);
+    }
+
+    // The death menu (J9): its window with the instructions (Continue, Return) and the game-over
+    // text it fades in.
+    static void WireDeathMenu(GUIManager gui)
+    {
+        var window = Prefab<GUIWindow>("Death");
+        var death = window.gameObject.AddComponent<DeathMenu>();
+        Set(death, "m_mainWindow", window);
+        Set(death, "m_instructions", Child<CanvasGroup>(window, "Instructions"));
+        Set(death, "m_instructionsExit", Child<CanvasGroup>(window, "InstructionsExit"));
+        Set(death, "m_gameOverText", Child<CanvasGroup>(window, "GameOver"));
+        gui.menus.Add(new MenuSettings { ID = MenuID.Death, prefab = window });
     }
 
     // The credits menu (J30): its window with the roller, the canvas it fades in, and the main

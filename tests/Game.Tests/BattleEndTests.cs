@@ -27,4 +27,24 @@ public class BattleEndTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    // A lost battle is counted as a defeat and opens the death menu; its Action (no save yet:
+    // Return) goes back to the title menu.
+    [Fact]
+    public void ALostBattleOpensTheDeathMenu()
+    {
+        BattleTests.BattleData();
+        using (var run = new GameRun())
+        {
+            BattleTests.StartBattle(run);
+
+            GameManager.BattleManager.EndBattle(BattleResult.Defeat);
+            EngineLoop.Step(300);
+
+            Assert.Equal(1, GameManager.StatisticsManager.GlobalStats.TotalDefeats);
+            Assert.Equal(MenuID.Death, GameManager.GUIManager.CurrentMenu.ID);
+            Assert.NotNull(Object.FindObjectOfType<DeathMenu>());
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }
