@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J9: a battle the party flees ends as a draw.
+// J9: a battle the party flees ends as a draw; a lost one opens the death menu.
 public class BattleEndTests
 {
     // On the player's turn the party flees as the battle controls' Flee does; the battle ends as a
@@ -14,10 +14,14 @@ public class BattleEndTests
         {
             BattleTests.StartBattle(run);
             TurnManager turns = GameManager.BattleManager.turnManager;
-            for (int frame = 0; frame < 600 && turns.currentCharacter.Side != BattleSide.Player; frame++) EngineLoop.Step();
-
-            turns.AddAction(new BattleActionFlee(turns.currentCharacter, AbilityFlee.FleeType.Feign_Death));
-            EngineLoop.Step(300);
+            bool fled = false;
+            turns.OnReadyForTurnEvent += character =>
+            {
+                if (fled || character.Side != BattleSide.Player) return;
+                fled = true;
+                turns.AddAction(new BattleActionFlee(character, AbilityFlee.FleeType.Feign_Death));
+            };
+            EngineLoop.Step(600);
 
             Assert.Equal(1, GameManager.StatisticsManager.GlobalStats.TotalFlees);
             Assert.Equal(0, GameManager.StatisticsManager.GlobalStats.TotalVictories);
@@ -28,8 +32,7 @@ public class BattleEndTests
         }
     }
 
-    // A lost battle is counted as a defeat and opens the death menu; its Action (no save yet:
-    // Return) goes back to the title menu.
+    // A lost battle is counted as a defeat and opens the death menu.
     [Fact]
     public void ALostBattleOpensTheDeathMenu()
     {

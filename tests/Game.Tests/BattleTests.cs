@@ -10,8 +10,9 @@ public class BattleTests
     const int ArenaBuildIndex = 4;
     static bool s_arenaBuilt;
 
-    // Beside TestGame's battle assets: the start character's stance fighting unarmed, the victory
-    // camera clip, the arena's build index and its scene: the arena with its slots and battle camera.
+    // Beside TestGame's battle assets: the start character's stance fighting unarmed, a wait costing
+    // a turn's time (else the one who waits has the next turn again), the victory camera clip, the
+    // arena's build index and its scene: the arena with its slots and battle camera.
     internal static void BattleData()
     {
         TestGame.HostAssets();
@@ -19,6 +20,8 @@ public class BattleTests
         s_arenaBuilt = true;
         Resources.Load<DatabaseCharacterStance>("Database/Player/Stances/Melee_1").weaponTypes |= BaseWeapon.WeaponType.Unarmed;
         var settings = Resources.Load<GlobalSettings>("Database/Utility/Settings/GlobalSettings");
+        settings.battle.m_actionSettings.m_utilityCosts[AbilityManager.UtilityAction.Wait] = BattleAction.ActionCost.Normal;
+        settings.battle.m_actionSettings.m_actionCosts[BattleAction.ActionCost.Normal] = 1f;
         settings.LevelSettings.SetArenaIndex(TestGame.ArenaID, ArenaBuildIndex);
         settings.defaultVictoryCameras.Add(TestGame.BattleCameraID);
         UnityEngine.SceneManagement.SceneManager.Register(ArenaBuildIndex, "Arena", () =>
