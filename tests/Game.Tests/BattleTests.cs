@@ -7,7 +7,7 @@ using Xunit;
 // battle's turns run and end.
 public class BattleTests
 {
-    const int ArenaBuildIndex = 4;
+    const int ArenaBuildIndex = 9;
     static bool s_arenaBuilt;
 
     // Beside TestGame's battle assets: the start character's stance fighting unarmed, a wait costing
