@@ -35,9 +35,6 @@ namespace QuavoMex.FullSerializer
 
         public static fsResult Fail(string warning) { return new fsResult { m_failed = true, m_message = warning }; }
 
-        public bool Succeeded { get { return !m_failed; } }
-        public bool Failed { get { return m_failed; } }
-        public string FormattedMessages { get { return m_message ?? ""; } }
     }
 
     public abstract class fsBaseConverter

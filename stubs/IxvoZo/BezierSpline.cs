@@ -1,7 +1,7 @@
 // Stand-in for the IxvoZo bezier spline: BezierSplineComponent holds a BezierSpline through
 // points given in the component's local space. Build joins each pair of neighbouring points
 // with a cubic bezier segment whose handles make the curve smooth through every point (each
-// point's tangent is parallel to the line between its neighbours); GetPoint evaluates the curve.
+// point's tangent is parallel to the line between its neighbours).
 using System;
 using UnityEngine;
 
@@ -41,18 +41,6 @@ namespace IxvoZo
                 m_segments[i * 4 + 2] = end - Tangent(i + 1) / 3f;
                 m_segments[i * 4 + 3] = end;
             }
-        }
-
-        // The point at t (0 = first point, 1 = last point), each segment taking an equal share of t.
-        public Vector3 GetPoint(float t)
-        {
-            int segments = m_segments.Length / 4;
-            if (segments == 0) return m_points.Length > 0 ? m_points[0].m_point : Vector3.zero;
-            float scaled = Mathf.Clamp01(t) * segments;
-            int index = Math.Min((int)scaled, segments - 1);
-            float u = scaled - index, v = 1f - u;
-            Vector3 p0 = m_segments[index * 4], p1 = m_segments[index * 4 + 1], p2 = m_segments[index * 4 + 2], p3 = m_segments[index * 4 + 3];
-            return v * v * v * p0 + 3f * v * v * u * p1 + 3f * v * u * u * p2 + u * u * u * p3;
         }
 
         Vector3 Tangent(int i)

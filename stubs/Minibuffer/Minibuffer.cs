@@ -1,6 +1,5 @@
-// Stand-in for the Minibuffer console (QuavoMex.MinibufferConsole): Minibuffer.Register takes an
-// object or a type and registers its [Command] methods (those of the object, or the static ones
-// of the type). Minibuffer.Run(line), the stand-in's own entry for what a user types into the
+// Stand-in for the Minibuffer console (QuavoMex.MinibufferConsole): Minibuffer.Register takes a
+// type and registers its static [Command] methods. Minibuffer.Run(line), the stand-in's own entry for what a user types into the
 // console, reads "name arg1 arg2 ..." (words split at spaces; "double quotes" keep spaces) and
 // calls the matching command with the words converted to its parameter types: numbers, bool
 // (true/false, on/off, yes/no, 1/0), enum names or numbers, strings, KeyChord; a missing argument
@@ -32,11 +31,6 @@ namespace QuavoMex.MinibufferConsole
         static readonly Dictionary<string, Entry> s_commands = new Dictionary<string, Entry>();
 
         public static bool Visible { get; set; }
-
-        public static void Register(object obj)
-        {
-            Add(obj.GetType(), obj);
-        }
 
         public static void Register(Type type)
         {

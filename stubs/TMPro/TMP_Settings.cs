@@ -22,6 +22,5 @@ namespace TMPro
     [System.Serializable]
     public struct VertexGradient
     {
-        public Color topLeft, topRight, bottomLeft, bottomRight;
     }
 }

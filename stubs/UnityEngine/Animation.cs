@@ -1,6 +1,6 @@
 // Plain stand-in for the Unity engine: animation. Nothing is posed; each object keeps what is
-// set on it. Animator stores its parameters and which state each layer plays (Play and
-// CrossFade switch at once); a state's normalizedTime runs with Time over the state's length
+// set on it. Animator stores its parameters and which state each layer plays (Play
+// switches at once); a state's normalizedTime runs with Time over the state's length
 // (the clip of that name in the controller, else one second). Animation (legacy) plays its
 // clips by name over their lengths the same way. AnimationCurve.Evaluate is computed for real
 // (Hermite segments with the keys' tangents; constant where a tangent is infinite).
@@ -19,7 +19,6 @@ namespace UnityEngine
         // Unity reads it from the clip's keys; here the host or a test sets it (stand-in's own setter).
         public float length { get; set; } = 1f;
         public WrapMode wrapMode;
-        public bool legacy;
         public bool isLooping { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
     }
 
@@ -27,20 +26,6 @@ namespace UnityEngine
     {
         // The clips the controller's states play; a state is found by its clip's name.
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
-    }
-
-    public class AnimatorOverrideController : RuntimeAnimatorController
-    {
-        readonly Dictionary<string, AnimationClip> m_overrides = new Dictionary<string, AnimationClip>();
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
-        public AnimationClip this[string name]
-        {
-            get { AnimationClip clip; return m_overrides.TryGetValue(name, out clip) ? clip : null; }
-            set { m_overrides[name] = value; }
-        }
-        public AnimationClip this[AnimationClip clip] { get { return this[clip.name]; } set { this[clip.name] = value; } }
     }
 
     public struct AnimatorStateInfo
@@ -59,7 +44,6 @@ namespace UnityEngine
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
 
@@ -68,7 +52,6 @@ namespace UnityEngine
         class LayerState { public int hash, name; public float start, offset, length = 1f; public bool loop; public float weight; }
 
         readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
-        readonly Dictionary<int, int> m_ints = new Dictionary<int, int>();
         readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
         readonly HashSet<int> m_triggers = new HashSet<int>();
         Dictionary<int, LayerState> m_layers = new Dictionary<int, LayerState>();
@@ -88,19 +71,8 @@ namespace UnityEngine
             return (int)~crc;
         }
 
-        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { m_floats[id] = value; }
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { float v; return m_floats.TryGetValue(id, out v) ? v : 0f; }
-        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
-        public void SetInteger(int id, int value) { m_ints[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { int v; return m_ints.TryGetValue(id, out v) ? v : 0; }
-        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { m_bools[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id) { bool v; return m_bools.TryGetValue(id, out v) && v; }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { m_triggers.Add(id); }
 
@@ -112,17 +84,8 @@ namespace UnityEngine
         }
 
         public void Play(string stateName) { Play(StringToHash(stateName), -1, float.NegativeInfinity, stateName); }
-        public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, float.NegativeInfinity, stateName); }
         public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime, stateName); }
-        public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity, null); }
-        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity, null); }
         public void Play(int stateNameHash, int layer, float normalizedTime) { Play(stateNameHash, layer, normalizedTime, null); }
-        public void CrossFade(string stateName, float normalizedTransitionDuration) { Play(stateName); }
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { Play(stateName, layer); }
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
-        public void CrossFade(int stateNameHash, float normalizedTransitionDuration) { Play(stateNameHash); }
-        public void CrossFade(int stateNameHash, float normalizedTransitionDuration, int layer) { Play(stateNameHash, layer); }
-        public void CrossFade(int stateNameHash, float normalizedTransitionDuration, int layer, float normalizedTime) { Play(stateNameHash, layer, normalizedTime); }
 
         void Play(int hash, int layer, float normalizedTime, string stateName)
         {
@@ -155,14 +118,10 @@ namespace UnityEngine
         }
 
         public void SetLayerWeight(int layerIndex, float weight) { Layer(layerIndex).weight = weight; }
-        public float GetLayerWeight(int layerIndex) { return Layer(layerIndex).weight; }
 
         public void SetLookAtPosition(Vector3 lookAtPosition) { }
-        public void SetLookAtWeight(float weight) { }
         public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight) { }
 
-        public T GetBehaviour<T>() where T : StateMachineBehaviour { return null; }
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour { return new T[0]; }
 
         internal override Component CloneFor(GameObject owner)
         {
@@ -208,7 +167,6 @@ namespace UnityEngine
         List<AnimationState> m_states = new List<AnimationState>();
         AnimationClip m_clip;
 
-        public WrapMode wrapMode;
         public AnimationClip clip { get { return m_clip; } set { m_clip = value; if (value != null && GetState(value.name) == null) AddClip(value, value.name); } }
 
         public AnimationState this[string name] { get { return GetState(name); } }
@@ -223,11 +181,8 @@ namespace UnityEngine
         public void RemoveClip(string clipName) { m_states.RemoveAll(s => s.name == clipName); }
         public AnimationClip GetClip(string name) { AnimationState s = GetState(name); return s == null ? null : s.clip; }
 
-        public bool isPlaying { get { return m_states.Any(s => s.playing); } }
-        public bool IsPlaying(string name) { AnimationState s = GetState(name); return s != null && s.playing; }
 
         public bool Play() { return m_clip != null && Play(m_clip.name); }
-        public bool Play(PlayMode mode) { return Play(); }
         public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
         public bool Play(string animation, PlayMode mode)
         {
@@ -240,10 +195,7 @@ namespace UnityEngine
             return true;
         }
         public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
         public AnimationState CrossFadeQueued(string animation) { return PlayQueued(animation); }
-        public AnimationState CrossFadeQueued(string animation, float fadeLength) { return PlayQueued(animation); }
         // Starts once the others have finished; here it starts when nothing plays, else as they end.
         public AnimationState PlayQueued(string animation)
         {
@@ -254,8 +206,6 @@ namespace UnityEngine
             else EngineLoop.After(wait / Math.Max(Time.timeScale, 1e-6f), () => { if (this) Play(animation); });
             return state;
         }
-        public void Stop() { foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0f; } }
-        public void Stop(string name) { AnimationState s = GetState(name); if (s != null) { s.enabled = false; s.time = 0f; } }
         public void Sample() { }
 
         internal override Component CloneFor(GameObject owner)
@@ -270,7 +220,6 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
         public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
     }
 
@@ -282,11 +231,7 @@ namespace UnityEngine
         public WrapMode postWrapMode = WrapMode.ClampForever;
 
         public AnimationCurve(params Keyframe[] keys) { m_keys = keys.OrderBy(k => k.time).ToList(); }
-        public AnimationCurve() : this(new Keyframe[0]) { }
 
-        public Keyframe[] keys { get { return m_keys.ToArray(); } set { m_keys = value.OrderBy(k => k.time).ToList(); } }
-        public int length { get { return m_keys.Count; } }
-        public Keyframe this[int index] { get { return m_keys[index]; } }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {

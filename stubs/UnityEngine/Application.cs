@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine: Application, PlayerPrefs (kept in memory), Cursor,
+// Plain stand-in for the Unity engine: Application, Cursor,
 // QualitySettings, RenderSettings, LightmapSettings and the enums they use.
 // The host or a test may set Application.persistentDataPath (default: a folder under the
 // system temp folder), dataPath, streamingAssetsPath (default: dataPath/StreamingAssets),
@@ -30,8 +30,6 @@ namespace UnityEngine
         static string s_streamingAssetsPath;
 
         public static string productName = "Game";
-        public static string version = "1.0";
-        public static int targetFrameRate = -1;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
         public static bool isPlaying { get { return true; } }
@@ -62,24 +60,6 @@ namespace UnityEngine
         public static bool isQuitting { get; private set; }
         public static void Quit() { isQuitting = true; }
 
-    }
-
-    // Kept in memory for the process.
-    public static class PlayerPrefs
-    {
-        static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
-
-        public static void SetInt(string key, int value) { s_values[key] = value; }
-        public static void SetFloat(string key, float value) { s_values[key] = value; }
-        public static void SetString(string key, string value) { s_values[key] = value; }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { object v; return s_values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { object v; return s_values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { object v; return s_values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
-        public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-        public static void Save() { }
     }
 
     public enum CursorLockMode { None, Locked, Confined }
@@ -118,7 +98,6 @@ namespace UnityEngine
     {
         public Texture2D lightmapColor;
         public Texture2D lightmapDir;
-        public Texture2D shadowMask;
     }
 
     public static class LightmapSettings

@@ -8,11 +8,9 @@ namespace UnityEngine
     {
         bool m_isDone;
         public bool allowSceneActivation = true;
-        public int priority;
         public event Action<AsyncOperation> completed;
 
         public bool isDone { get { return m_isDone; } }
-        public float progress { get { return m_isDone ? 1f : 0f; } }
 
         // The stand-in's own: the loader calls it when the work is done.
         internal void Complete()

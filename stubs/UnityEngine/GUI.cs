@@ -16,39 +16,25 @@ namespace UnityEngine
 
         public EventType type;
         public Vector2 mousePosition;
-        public int button;
-        public char character;
-        public Vector2 delta;
         public bool shift, control, alt;
-        public EventType rawType { get { return type; } }
-        public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag; } }
-        public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
         public void Use() { type = EventType.Used; }
     }
 
     public class GUIContent
     {
-        public static GUIContent none { get { return new GUIContent(""); } }
         public string text;
         public Texture image;
         public string tooltip;
-        public GUIContent() : this("") { }
         public GUIContent(string text) : this(text, null, "") { }
         public GUIContent(string text, string tooltip) : this(text, null, tooltip) { }
         public GUIContent(Texture image) : this("", image, "") { }
-        public GUIContent(string text, Texture image) : this(text, image, "") { }
-        public GUIContent(Texture image, string tooltip) : this("", image, tooltip) { }
         public GUIContent(string text, Texture image, string tooltip) { this.text = text; this.image = image; this.tooltip = tooltip; }
-        public GUIContent(GUIContent src) : this(src.text, src.image, src.tooltip) { }
     }
 
     public class GUIStyle
     {
-        public static GUIStyle none { get { return new GUIStyle(); } }
-        public string name = "";
         public int fontSize;
         public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { name = other.name; fontSize = other.fontSize; }
     }
 
     public sealed class GUISkin : ScriptableObject
@@ -62,10 +48,7 @@ namespace UnityEngine
         static GUISkin s_skin;
         public static GUISkin skin { get { return s_skin ?? (s_skin = ScriptableObject.CreateInstance<GUISkin>()); } set { s_skin = value; } }
         public static Color color = Color.white;
-        public static Color backgroundColor = Color.white;
-        public static Color contentColor = Color.white;
         public static bool enabled = true;
-        public static int depth;
 
         public static string tooltip { get { return s_tooltip; } set { s_tooltip = value ?? ""; } }
 
@@ -84,11 +67,6 @@ namespace UnityEngine
         public static void Label(Rect position, GUIContent content) { Hover(position, content); }
         public static void Label(Rect position, string text, GUIStyle style) { Label(position, new GUIContent(text)); }
         public static void Label(Rect position, GUIContent content, GUIStyle style) { Label(position, content); }
-        public static void Box(Rect position, string text) { Label(position, text); }
-        public static void Box(Rect position, GUIContent content) { Label(position, content); }
-        public static void Box(Rect position, string text, GUIStyle style) { Label(position, text); }
-        public static void DrawTexture(Rect position, Texture image) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
 
         public static bool Button(Rect position, string text) { return Button(position, new GUIContent(text)); }
         public static bool Button(Rect position, Texture image) { return Button(position, new GUIContent(image)); }
@@ -104,7 +82,6 @@ namespace UnityEngine
         }
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) { return Window(id, clientRect, func, text); }
         public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) { return Window(id, clientRect, func, content.text); }
-        public static void DragWindow() { }
         public static void DragWindow(Rect position) { }
 
         public static bool Button(Rect position, GUIContent content)
@@ -115,8 +92,6 @@ namespace UnityEngine
             return true;
         }
     }
-
-    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 
     public sealed class GUILayoutOption
     {
@@ -141,24 +116,19 @@ namespace UnityEngine
         public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
         public static bool Button(Texture image, params GUILayoutOption[] options) { return false; }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
-        public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return value; }
-        public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return value; }
         public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
         public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) { return selected; }
 
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
         public static void BeginArea(Rect screenRect) { }
         public static void BeginArea(Rect screenRect, GUIStyle style) { }
-        public static void BeginArea(Rect screenRect, string text) { }
         public static void EndArea() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { return scrollPosition; }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style) { return scrollPosition; }
         public static void EndScrollView() { }
     }
 }

@@ -2,7 +2,7 @@
 // test sets the state through the stand-in's own methods Input.SetKey(key, down),
 // Input.SetButton(name, down), Input.SetAxis(name, value) and the settable Input.mousePosition
 // (EngineLoop.Mouse also moves it). A key or button set down between frames reads as pressed
-// "this frame" (GetKeyDown/GetButtonDown) during the next frame only, as in Unity.
+// "this frame" (GetKeyDown) during the next frame only, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +41,6 @@ namespace UnityEngine
         // ---- keys ----
         public static bool GetKey(KeyCode key) { State s; return s_keys.TryGetValue(key, out s) && s.down; }
         public static bool GetKeyDown(KeyCode key) { State s; return s_keys.TryGetValue(key, out s) && s.down && Now(s); }
-        public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
 
         // Unity's key names: "a", "1", "space", "left shift", "[1]" (keypad), "f1", ...
@@ -59,11 +58,6 @@ namespace UnityEngine
         // ---- mouse ----
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 
-        // ---- virtual buttons and axes ----
-        public static bool GetButton(string buttonName) { State s; return s_buttons.TryGetValue(buttonName, out s) && s.down; }
-        public static bool GetButtonDown(string buttonName) { State s; return s_buttons.TryGetValue(buttonName, out s) && s.down && Now(s); }
-        public static bool GetButtonUp(string buttonName) { State s; return s_buttons.TryGetValue(buttonName, out s) && !s.down && Now(s); }
-        public static float GetAxis(string axisName) { float v; return s_axes.TryGetValue(axisName, out v) ? v : 0f; }
     }
 
     public enum KeyCode

@@ -1,7 +1,7 @@
 // Plain stand-in for the Unity engine: particles and audio (ParticleSystem with the modules
 // the scripts use, the legacy ParticleEmitter, AudioSource, AudioClip). Nothing is emitted or
-// heard; each keeps what is set, and a playing system or source counts as playing until it is
-// stopped or, when it does not loop, until its duration or clip length has passed.
+// heard; each keeps what is set, and a playing system counts as playing until it is stopped
+// or, when it does not loop, until its duration has passed.
 using System;
 
 namespace UnityEngine
@@ -57,22 +57,14 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        // The stand-in's own setter: Unity reads it from the audio data.
-        public float length { get; set; }
     }
 
     public sealed class AudioSource : Behaviour
     {
         bool m_playing, m_paused;
-        float m_started;
 
         public AudioClip clip;
-        public float volume = 1f;
-        public bool loop;
-        public bool isPlaying { get { return m_playing && !m_paused && clip != null && (loop || Time.time - m_started < clip.length); } }
 
-        public void Play() { m_playing = true; m_paused = false; m_started = Time.time; }
-        public void Stop() { m_playing = false; m_paused = false; }
         public void Pause() { if (m_playing) m_paused = true; }
     }
 }

@@ -26,7 +26,6 @@ namespace UnityEngine
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
@@ -57,32 +56,19 @@ namespace UnityEngine
             return castHandler != null && castHandler(ray, radius, maxDistance, layerMask, out hit);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit hit; return Cast(new Ray(origin, direction), 0f, Mathf.Infinity, DefaultRaycastLayers, out hit); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { RaycastHit hit; return Cast(new Ray(origin, direction), 0f, maxDistance, DefaultRaycastLayers, out hit); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { RaycastHit hit; return Cast(new Ray(origin, direction), 0f, maxDistance, layerMask, out hit); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Cast(new Ray(origin, direction), 0f, Mathf.Infinity, DefaultRaycastLayers, out hitInfo); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Cast(new Ray(origin, direction), 0f, maxDistance, DefaultRaycastLayers, out hitInfo); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Cast(new Ray(origin, direction), 0f, maxDistance, layerMask, out hitInfo); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction) { return Cast(new Ray(origin, direction), 0f, maxDistance, layerMask, out hitInfo); }
-        public static bool Raycast(Ray ray) { RaycastHit hit; return Cast(ray, 0f, Mathf.Infinity, DefaultRaycastLayers, out hit); }
-        public static bool Raycast(Ray ray, float maxDistance) { RaycastHit hit; return Cast(ray, 0f, maxDistance, DefaultRaycastLayers, out hit); }
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask) { RaycastHit hit; return Cast(ray, 0f, maxDistance, layerMask, out hit); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Cast(ray, 0f, Mathf.Infinity, DefaultRaycastLayers, out hitInfo); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Cast(ray, 0f, maxDistance, DefaultRaycastLayers, out hitInfo); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Cast(ray, 0f, maxDistance, layerMask, out hitInfo); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction) { return Cast(ray, 0f, maxDistance, layerMask, out hitInfo); }
 
         public static bool SphereCast(Ray ray, float radius, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction) { RaycastHit hit; return Cast(ray, radius, maxDistance, layerMask, out hit); }
         public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance) { return Cast(ray, radius, maxDistance, DefaultRaycastLayers, out hitInfo); }
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Cast(ray, radius, maxDistance, layerMask, out hitInfo); }
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction) { return Cast(new Ray(origin, direction), radius, maxDistance, layerMask, out hitInfo); }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, -1); }
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return overlapHandler == null ? new Collider[0] : overlapHandler(position, radius, layerMask) ?? new Collider[0]; }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask, QueryTriggerInteraction queryTriggerInteraction) { return OverlapSphere(position, radius, layerMask); }
-        public static bool CheckSphere(Vector3 position, float radius) { return CheckSphere(position, radius, DefaultRaycastLayers); }
         public static bool CheckSphere(Vector3 position, float radius, int layerMask) { return OverlapSphere(position, radius, layerMask).Length > 0; }
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask, QueryTriggerInteraction queryTriggerInteraction) { return CheckSphere(position, radius, layerMask); }
     }
 
     public class Collider : Component
@@ -112,12 +98,10 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
         public float height = 2f;
-        public int direction = 1;
     }
 
     public class MeshCollider : Collider
     {
-        public Mesh sharedMesh;
     }
 
     public class Rigidbody : Component
@@ -128,9 +112,6 @@ namespace UnityEngine
     // Moves as it is told: there is nothing to collide with.
     public class CharacterController : Collider
     {
-        public float radius = 0.5f;
-        public float height = 2f;
-        public Vector3 center;
         public Vector3 velocity { get; private set; }
         public bool isGrounded { get; private set; }
         public CollisionFlags Move(Vector3 motion)
@@ -144,7 +125,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider { get; set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
         public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
     }
 }

@@ -41,16 +41,6 @@ namespace UnityEngine
             delta[i] = size - ParentSize[i] * (anchorMax[i] - anchorMin[i]);
             sizeDelta = delta;
         }
-
-        // The corners of the rect in world space: bottom left, top left, top right, bottom right.
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
-            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
-            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
-        }
     }
 
     [Flags]
@@ -72,9 +62,6 @@ namespace UnityEngine
     public struct UIVertex
     {
         public Vector3 position;
-        public Vector3 normal;
-        public Color32 color;
-        public Vector2 uv0;
     }
 
     public sealed class TextGenerator

@@ -24,8 +24,6 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
         public RenderTexture targetTexture;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         public bool allowHDR;
@@ -68,7 +66,6 @@ namespace UnityEngine
             return transform.position + transform.rotation * p;
         }
         public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
         public Vector3 ViewportToScreenPoint(Vector3 position)
         {
             Rect r = pixelRect;
@@ -95,7 +92,6 @@ namespace UnityEngine
         public LightType type = LightType.Point;
         public Color color = Color.white;
         public float intensity = 1f;
-        public float range = 10f;
     }
 
     public class Renderer : Component
@@ -172,16 +168,6 @@ namespace UnityEngine
         Mesh m_mesh;
         bool m_instanced;
         public Mesh sharedMesh { get { return m_mesh; } set { m_mesh = value; m_instanced = false; } }
-        // As in Unity, reading mesh gives this filter its own copy.
-        public Mesh mesh
-        {
-            get
-            {
-                if (!m_instanced && m_mesh != null) { m_mesh = Instantiate(m_mesh); m_instanced = true; }
-                return m_mesh;
-            }
-            set { m_mesh = value; m_instanced = true; }
-        }
     }
 
     public struct BoneWeight
@@ -261,7 +247,6 @@ namespace UnityEngine
     public sealed class Shader : Object
     {
         static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
-        static readonly Dictionary<string, int> s_ids = new Dictionary<string, int>();
 
         // Any shader name is found: there are no shader files to miss.
         public static Shader Find(string name)
@@ -270,13 +255,6 @@ namespace UnityEngine
             if (!s_shaders.TryGetValue(name, out shader)) s_shaders[name] = shader = new Shader { name = name };
             return shader;
         }
-        public static int PropertyToID(string name)
-        {
-            int id;
-            if (!s_ids.TryGetValue(name, out id)) s_ids[name] = id = s_ids.Count + 1;
-            return id;
-        }
-        internal static string NameOf(int id) { return s_ids.First(p => p.Value == id).Key; }
     }
 
     public class Material : Object
@@ -302,26 +280,16 @@ namespace UnityEngine
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 
         public bool HasProperty(string name) { return m_floats.ContainsKey(name) || m_colors.ContainsKey(name) || m_vectors.ContainsKey(name) || m_textures.ContainsKey(name); }
-        public bool HasProperty(int nameID) { return HasProperty(Shader.NameOf(nameID)); }
 
         public void SetFloat(string name, float value) { m_floats[name] = value; }
-        public void SetFloat(int nameID, float value) { SetFloat(Shader.NameOf(nameID), value); }
         public float GetFloat(string name) { float v; return m_floats.TryGetValue(name, out v) ? v : 0f; }
-        public float GetFloat(int nameID) { return GetFloat(Shader.NameOf(nameID)); }
         public void SetInt(string name, int value) { SetFloat(name, value); }
-        public void SetInt(int nameID, int value) { SetFloat(nameID, value); }
         public int GetInt(string name) { return (int)GetFloat(name); }
-        public int GetInt(int nameID) { return (int)GetFloat(nameID); }
         public void SetColor(string name, Color value) { m_colors[name] = value; }
-        public void SetColor(int nameID, Color value) { SetColor(Shader.NameOf(nameID), value); }
         public Color GetColor(string name) { Color v; return m_colors.TryGetValue(name, out v) ? v : new Color(0f, 0f, 0f, 0f); }
-        public Color GetColor(int nameID) { return GetColor(Shader.NameOf(nameID)); }
         public void SetVector(string name, Vector4 value) { m_vectors[name] = value; }
-        public void SetVector(int nameID, Vector4 value) { SetVector(Shader.NameOf(nameID), value); }
         public void SetTexture(string name, Texture value) { m_textures[name] = value; }
-        public void SetTexture(int nameID, Texture value) { SetTexture(Shader.NameOf(nameID), value); }
         public Texture GetTexture(string name) { Texture v; return m_textures.TryGetValue(name, out v) ? v : null; }
-        public Texture GetTexture(int nameID) { return GetTexture(Shader.NameOf(nameID)); }
         public void SetTextureOffset(string name, Vector2 value) { m_offsets[name] = value; }
         public Vector2 GetTextureOffset(string name) { Vector2 v; return m_offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
         public void SetTextureScale(string name, Vector2 value) { m_scales[name] = value; }
@@ -372,14 +340,6 @@ namespace UnityEngine
         }
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_pixels[y * width + x] = color; }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        // Nothing is rendered, so the pixels read from the screen are black.
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            for (int y = 0; y < (int)source.height; y++)
-                for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
-        }
 
         // A real PNG file of the pixels (8-bit RGBA, rows from the top as PNG stores them).
         public byte[] EncodeToPNG()
@@ -424,18 +384,11 @@ namespace UnityEngine
 
     public sealed class RenderTexture : Texture
     {
-        public static RenderTexture active { get; set; }
-        public int depth;
-        public RenderTexture(int width, int height, int depth) { base.width = width; base.height = height; this.depth = depth; }
-        public bool Create() { return true; }
-        public void Release() { }
     }
 
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest) { }
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
     }
 
     public sealed class Sprite : Object
@@ -446,12 +399,6 @@ namespace UnityEngine
         public float pixelsPerUnit { get; private set; }
         public Bounds bounds { get { return new Bounds(new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0f), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-        // pivot is given relative to the rect (0..1), and kept in pixels as Unity does.
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture == null ? "" : texture.name };
-        }
     }
 
     public sealed class Canvas : Behaviour
@@ -464,7 +411,6 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
     }
 
     public sealed class LightProbeGroup : Behaviour

@@ -48,7 +48,6 @@ namespace UnityEngine
         }
 
         // Every asset at path or in the folder path and the folders below it.
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
         public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
@@ -65,7 +64,6 @@ namespace UnityEngine
         }
 
         // Completes on the next frame of EngineLoop.
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
         public static ResourceRequest LoadAsync(string path, Type type)
         {
@@ -92,12 +90,6 @@ namespace UnityEngine
         }
 
         public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var operation = new AsyncOperation();
-            operation.Complete();
-            return operation;
-        }
     }
 
     public class ResourceRequest : AsyncOperation
@@ -110,12 +102,8 @@ namespace UnityEngine
     {
         readonly string m_text;
         readonly byte[] m_bytes;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_text = text ?? ""; m_bytes = System.Text.Encoding.UTF8.GetBytes(m_text); }
-        // The stand-in's own: a binary asset.
-        public TextAsset(byte[] bytes) { m_bytes = bytes; m_text = System.Text.Encoding.UTF8.GetString(bytes); }
         public string text { get { return m_text; } }
-        public byte[] bytes { get { return m_bytes; } }
         public override string ToString() { return m_text; }
     }
 
@@ -126,10 +114,7 @@ namespace UnityEngine
         public static AssetBundle LoadFromFile(string path) { return null; }
 
         public T LoadAsset<T>(string name) where T : Object { Object asset; return m_assets.TryGetValue(name, out asset) ? asset as T : null; }
-        public Object LoadAsset(string name) { Object asset; return m_assets.TryGetValue(name, out asset) ? asset : null; }
         public T[] LoadAllAssets<T>() where T : Object { return m_assets.Values.OfType<T>().ToArray(); }
-        public Object[] LoadAllAssets() { return m_assets.Values.ToArray(); }
-        public void Unload(bool unloadAllLoadedObjects) { m_destroyed = true; }
     }
 
     public sealed class AssetBundleManifest : Object

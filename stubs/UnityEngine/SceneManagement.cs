@@ -21,12 +21,6 @@ namespace UnityEngine.SceneManagement
         internal int m_handle;
         internal Scene(int handle) { m_handle = handle; }
 
-        public int handle { get { return m_handle; } }
-        public string name { get { var s = SceneManager.Find(m_handle); return s == null ? null : s.name; } }
-        public int buildIndex { get { var s = SceneManager.Find(m_handle); return s == null ? -1 : s.buildIndex; } }
-        public bool isLoaded { get { var s = SceneManager.Find(m_handle); return s != null && s.loaded; } }
-        public bool IsValid() { return SceneManager.Find(m_handle) != null; }
-        public GameObject[] GetRootGameObjects() { return SceneManager.RootsOf(m_handle); }
 
         public static bool operator ==(Scene a, Scene b) { return a.m_handle == b.m_handle; }
         public static bool operator !=(Scene a, Scene b) { return a.m_handle != b.m_handle; }
@@ -82,28 +76,16 @@ namespace UnityEngine.SceneManagement
                 && (scene == first ? !claimed.Contains(g) : scene.roots.Contains(g))).ToArray();
         }
 
-        public static int sceneCount { get { First(); return s_loaded.Count; } }
-        public static Scene GetActiveScene() { return new Scene(First().handle); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { EngineLoop.AtFrameEnd(() => Load(ByIndex(sceneBuildIndex), sceneBuildIndex, null, mode)); }
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { EngineLoop.AtFrameEnd(() => Load(ByName(sceneName), -1, sceneName, mode)); }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return Later(() => Load(ByIndex(sceneBuildIndex), sceneBuildIndex, null, mode)); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Later(() => Load(ByName(sceneName), -1, sceneName, mode)); }
 
         [Obsolete("Use SceneManager.UnloadSceneAsync.")]
         public static bool UnloadScene(int sceneBuildIndex) { return Unload(s_loaded.FirstOrDefault(s => s.buildIndex == sceneBuildIndex && s.loaded)); }
-        [Obsolete("Use SceneManager.UnloadSceneAsync.")]
-        public static bool UnloadScene(string sceneName) { return Unload(s_loaded.FirstOrDefault(s => s.name == sceneName && s.loaded)); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return Later(() => Unload(s_loaded.FirstOrDefault(s => s.buildIndex == sceneBuildIndex && s.loaded))); }
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return Later(() => Unload(s_loaded.FirstOrDefault(s => s.name == sceneName && s.loaded))); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return Later(() => Unload(Find(scene.handle))); }
 
         static Registration ByIndex(int buildIndex) { return s_registered.FirstOrDefault(r => r.buildIndex == buildIndex); }
-        static Registration ByName(string name) { return s_registered.FirstOrDefault(r => r.name == name || r.name.EndsWith("/" + name)); }
 
         // Runs the work on the next frame; the operation completes then (or, while the game
         // holds allowSceneActivation false, on the first frame after it lets go).

@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         public static int width = 1920;
         public static int height = 1080;
-        public static float dpi { get { return 96f; } }
         public static bool fullScreen { get; set; }
         // The modes the display offers; the host or a test may set other ones.
         public static Resolution[] resolutions = {
@@ -26,6 +25,5 @@ namespace UnityEngine
         };
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
         public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
     }
 }

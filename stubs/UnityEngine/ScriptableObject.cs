@@ -14,15 +14,6 @@ namespace UnityEngine
             EngineLoop.Send(instance, "OnEnable");
             return instance;
         }
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type type = assembly.GetType(className);
-                if (type != null) return CreateInstance(type);
-            }
-            return null;
-        }
     }
 
     public class Texture : Object

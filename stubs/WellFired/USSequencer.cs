@@ -2,7 +2,7 @@
 // it (from the beginning if it had ended), each Update (sent by EngineLoop) moves RunningTime on
 // by Time.deltaTime, and every USEventBase below the sequencer (active ones, in FireTime order)
 // gets FireEvent once its FireTime has passed and ProcessEvent(time since firing) while it lasts.
-// At Duration the timeline stops (IsPlaying false) and PlaybackFinished is called once.
+// At Duration the timeline stops and PlaybackFinished is called once.
 // SkipTimelineTo jumps to a time at once: the events it passes over are skipped, not fired, and
 // a jump to Duration finishes the timeline there and then.
 using System.Linq;
@@ -25,7 +25,6 @@ namespace WellFired
 
         public float Duration { get { return duration; } set { duration = value; } }
         public float RunningTime { get { return m_runningTime; } }
-        public bool IsPlaying { get { return m_playing; } }
 
         public void Play()
         {

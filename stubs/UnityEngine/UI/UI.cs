@@ -1,7 +1,7 @@
 // Plain stand-in for the Unity engine: UnityEngine.UI. The UI components are plain holders of what
 // is set on them (nothing is drawn or laid out here), but their events work as in Unity: a Button
-// calls onClick when it is submitted or clicked, setting Toggle.isOn or Slider.value fires
-// onValueChanged when the value changes, and a ToggleGroup turns its other toggles off when one
+// calls its click event when it is submitted or clicked, setting Toggle.isOn or Slider.value fires
+// its value-changed event when the value changes, and a ToggleGroup turns its other toggles off when one
 // is turned on. The game's own UnityEngine.UI.ForceCanvasAspectRatio is not declared here.
 using System;
 using System.Collections.Generic;
@@ -81,8 +81,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] bool m_Interactable = true;
 
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-
         public virtual bool IsInteractable() { return m_Interactable; }
     }
 
@@ -92,8 +90,6 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
 
         void Press()
         {
@@ -229,11 +225,9 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
         public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
         public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         // Clamped to the range (and rounded for whole numbers); the event fires only on a change.
         void Set(float input)
