@@ -34,7 +34,6 @@ namespace QuavoMex.FullSerializer
         public static readonly fsResult Success = new fsResult();
 
         public static fsResult Fail(string warning) { return new fsResult { m_failed = true, m_message = warning }; }
-
     }
 
     public abstract class fsBaseConverter

@@ -46,7 +46,6 @@ namespace UnityEngine
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
-
     public class Animator : Behaviour
     {
         class LayerState { public int hash, name; public float start, offset, length = 1f; public bool loop; public float weight; }
@@ -122,7 +121,6 @@ namespace UnityEngine
         public void SetLookAtPosition(Vector3 lookAtPosition) { }
         public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight) { }
 
-
         internal override Component CloneFor(GameObject owner)
         {
             var copy = (Animator)base.CloneFor(owner);
@@ -181,7 +179,6 @@ namespace UnityEngine
         public void RemoveClip(string clipName) { m_states.RemoveAll(s => s.name == clipName); }
         public AnimationClip GetClip(string name) { AnimationState s = GetState(name); return s == null ? null : s.clip; }
 
-
         public bool Play() { return m_clip != null && Play(m_clip.name); }
         public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
         public bool Play(string animation, PlayMode mode)
@@ -231,7 +228,6 @@ namespace UnityEngine
         public WrapMode postWrapMode = WrapMode.ClampForever;
 
         public AnimationCurve(params Keyframe[] keys) { m_keys = keys.OrderBy(k => k.time).ToList(); }
-
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {

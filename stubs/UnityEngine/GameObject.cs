@@ -150,7 +150,6 @@ namespace UnityEngine
             return go;
         }
 
-
         // ---- the stand-in's own plumbing ----
         // Sends Awake, OnEnable and OnDisable as the active state of this object and its children now asks.
         internal void Refresh()

@@ -57,7 +57,6 @@ namespace UnityEngine
 
         // ---- mouse ----
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-
     }
 
     public enum KeyCode

@@ -21,7 +21,6 @@ namespace UnityEngine.SceneManagement
         internal int m_handle;
         internal Scene(int handle) { m_handle = handle; }
 
-
         public static bool operator ==(Scene a, Scene b) { return a.m_handle == b.m_handle; }
         public static bool operator !=(Scene a, Scene b) { return a.m_handle != b.m_handle; }
         public override bool Equals(object other) { return other is Scene && this == (Scene)other; }
