@@ -1,8 +1,7 @@
 // Plain stand-in for the Unity engine: Input and KeyCode. There are no devices: the host or a
-// test sets the state through the stand-in's own methods Input.SetKey(key, down),
-// Input.SetButton(name, down), Input.SetAxis(name, value) and the settable Input.mousePosition
-// (EngineLoop.Mouse also moves it). A key or button set down between frames reads as pressed
-// "this frame" (GetKeyDown) during the next frame only, as in Unity.
+// test sets the state through the stand-in's own method Input.SetKey(key, down) and the settable
+// Input.mousePosition (EngineLoop.Mouse also moves it). A key set down between frames reads as
+// pressed "this frame" (GetKeyDown) during the next frame only, as in Unity.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,17 +12,13 @@ namespace UnityEngine
     {
         class State { public bool down; public int changedFrame = -1; }
         static readonly Dictionary<KeyCode, State> s_keys = new Dictionary<KeyCode, State>();
-        static readonly Dictionary<string, State> s_buttons = new Dictionary<string, State>();
-        static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; set; }
 
         // ---- the stand-in's own setters ----
         public static void SetKey(KeyCode key, bool down) { Set(Get(s_keys, key), down); }
-        public static void SetButton(string buttonName, bool down) { Set(Get(s_buttons, buttonName), down); }
-        public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
 
-        static State Get<TKey>(Dictionary<TKey, State> table, TKey key)
+        static State Get(Dictionary<KeyCode, State> table, KeyCode key)
         {
             State state;
             if (!table.TryGetValue(key, out state)) table[key] = state = new State();
@@ -53,7 +48,7 @@ namespace UnityEngine
             throw new ArgumentException("Input Key named: " + name + " is unknown");
         }
 
-        public static bool anyKeyDown { get { return s_keys.Values.Any(s => s.down && Now(s)) || s_buttons.Values.Any(s => s.down && Now(s)); } }
+        public static bool anyKeyDown { get { return s_keys.Values.Any(s => s.down && Now(s)); } }
 
         // ---- mouse ----
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }

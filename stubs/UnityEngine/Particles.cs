@@ -61,10 +61,9 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        bool m_playing, m_paused;
-
         public AudioClip clip;
 
-        public void Pause() { if (m_playing) m_paused = true; }
+        // Nothing plays here, so there is nothing to pause.
+        public void Pause() { }
     }
 }
