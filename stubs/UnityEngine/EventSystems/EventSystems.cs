@@ -1,11 +1,10 @@
 // Plain stand-in for the Unity engine: UnityEngine.EventSystems. UIBehaviour (the base of the UI
 // components), the EventSystem (EventSystem.current is the first one enabled), the event data, the
 // handler interfaces, ExecuteEvents (Execute calls the handler on each enabled component of the
-// target that implements it, as Unity does) and EventTrigger (its entries are called for the
-// events it is sent). No input module: nothing sends pointer events unless the caller does.
+// target that implements it, as Unity does) and EventTrigger (with no entries). No input module:
+// nothing sends pointer events unless the caller does.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
@@ -74,35 +73,6 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public enum EventTriggerType { Submit = 15, Cancel = 16 }
-
-    public class EventTrigger : MonoBehaviour, ISubmitHandler, ICancelHandler
-    {
-        [Serializable]
-        public class TriggerEvent : UnityEvent<BaseEventData> { }
-
-        [Serializable]
-        public class Entry
-        {
-            public EventTriggerType eventID = EventTriggerType.Submit;
-            public TriggerEvent callback = new TriggerEvent();
-        }
-
-        [SerializeField] List<Entry> m_Delegates;
-
-        public List<Entry> triggers
-        {
-            get { if (m_Delegates == null) m_Delegates = new List<Entry>(); return m_Delegates; }
-            set { m_Delegates = value; }
-        }
-
-        void Execute(EventTriggerType id, BaseEventData eventData)
-        {
-            foreach (Entry entry in triggers.ToArray())
-                if (entry.eventID == id && entry.callback != null) entry.callback.Invoke(eventData);
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData) { Execute(EventTriggerType.Submit, eventData); }
-        public virtual void OnCancel(BaseEventData eventData) { Execute(EventTriggerType.Cancel, eventData); }
-    }
+    // Required beside a game component; no script gives it entries.
+    public class EventTrigger : MonoBehaviour { }
 }

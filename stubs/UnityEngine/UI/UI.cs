@@ -1,11 +1,10 @@
 // Plain stand-in for the Unity engine: UnityEngine.UI. The UI components are plain holders of what
-// is set on them (nothing is drawn or laid out here), but their events work as in Unity: a Button
-// calls its click event when it is submitted or clicked, setting Toggle.isOn or Slider.value fires
-// its value-changed event when the value changes, and a ToggleGroup turns its other toggles off when one
-// is turned on. The game's own UnityEngine.UI.ForceCanvasAspectRatio is not declared here.
+// is set on them (nothing is drawn or laid out here; no script listens to their events, so they
+// have none): a Toggle flips when it is submitted or clicked, a ToggleGroup turns its other
+// toggles off when one is turned on, and a Slider keeps its value in its range. The game's own
+// UnityEngine.UI.ForceCanvasAspectRatio is not declared here.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -84,40 +83,12 @@ namespace UnityEngine.UI
         public virtual bool IsInteractable() { return m_Interactable; }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
-    {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent { }
-
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        void Press()
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            m_OnClick.Invoke();
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData) { Press(); }
-        public virtual void OnSubmit(BaseEventData eventData) { Press(); }
-
-        // As in Unity, a copy does not keep the listeners added at run time.
-        internal override Component CloneFor(GameObject owner)
-        {
-            var copy = (Button)base.CloneFor(owner);
-            copy.m_OnClick = new ButtonClickedEvent();
-            return copy;
-        }
-    }
+    public class Button : Selectable { }
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool> { }
-
         [SerializeField] ToggleGroup m_Group;
         [SerializeField] bool m_IsOn;
-
-        public ToggleEvent onValueChanged = new ToggleEvent();
 
         public ToggleGroup group
         {
@@ -149,7 +120,6 @@ namespace UnityEngine.UI
                     m_Group.NotifyToggleOn(this);
                 }
             }
-            onValueChanged.Invoke(m_IsOn);
         }
 
         protected override void OnEnable()
@@ -176,14 +146,6 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData) { InternalToggle(); }
         public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
-
-        // As in Unity, a copy does not keep the listeners added at run time.
-        internal override Component CloneFor(GameObject owner)
-        {
-            var copy = (Toggle)base.CloneFor(owner);
-            copy.onValueChanged = new ToggleEvent();
-            return copy;
-        }
     }
 
     public class ToggleGroup : UIBehaviour
@@ -196,7 +158,7 @@ namespace UnityEngine.UI
         internal void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
         internal void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
 
-        // Turns every other toggle of the group off, firing their onValueChanged.
+        // Turns every other toggle of the group off.
         internal void NotifyToggleOn(Toggle toggle)
         {
             foreach (Toggle other in m_Toggles.ToArray())
@@ -216,35 +178,21 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float> { }
-
         [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] bool m_WholeNumbers;
         [SerializeField] protected float m_Value;
-        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
         public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
         public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
         public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
 
-        // Clamped to the range (and rounded for whole numbers); the event fires only on a change.
+        // Clamped to the range (and rounded for whole numbers).
         void Set(float input)
         {
             float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
             if (m_WholeNumbers) newValue = Mathf.Round(newValue);
-            if (m_Value == newValue) return;
             m_Value = newValue;
-            m_OnValueChanged.Invoke(newValue);
-        }
-
-        // As in Unity, a copy does not keep the listeners added at run time.
-        internal override Component CloneFor(GameObject owner)
-        {
-            var copy = (Slider)base.CloneFor(owner);
-            copy.m_OnValueChanged = new SliderEvent();
-            return copy;
         }
     }
 
