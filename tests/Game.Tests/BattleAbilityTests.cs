@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// J8: an ability used in battle hurts its target through the ability resolver, and the turn
+// passes on.
+public class BattleAbilityTests
+{
+    const int StrikeID = 1;
+
+    // A plain strike (one enemy, a fixed 10 damage to Health; its settings' classes made as Unity's
+    // serializer makes them) in the abilities folder, read again in case an earlier game read it,
+    // and the start character's Health (100 at level 1) in its stat progression. Once per process.
+    static BaseAbility Strike()
+    {
+        BattleTests.BattleData();
+        BaseAbility strike = Resources.Load<BaseAbility>("Database/Abilities/Abilities/Strike_1");
+        if (strike != null) return strike;
+        strike = TestGame.Asset<BaseAbility>("Database/Abilities/Abilities/Strike_1", StrikeID);
+        foreach (FieldInfo field in typeof(BaseAbility).GetFields())
+            if (field.GetValue(strike) == null && field.FieldType.IsSerializable && field.FieldType.GetConstructor(Type.EmptyTypes) != null)
+                field.SetValue(strike, Activator.CreateInstance(field.FieldType));
+        var damage = new AbilityComponent();
+        damage.m_statAttack.m_modifyStatType = BaseAbility.ModifyStatType.Damage;
+        damage.m_statAttack.m_modifyStat = Stats.Main.Health;
+        damage.m_statAttack.m_statAttackInfos.Add(new AbilityComponent.ModInfo { m_formula = BaseAbility.Formula.Fixed, m_modeValue = 10 });
+        strike.components.Add(damage);
+        DatabaseLoader.Abilities.LoadList();
+        Resources.Load<DatabaseCharacterStatProgression>("Database/Player/Stats/Characters/Hero_1").m_statProgression
+            .SetStatProgression(Stats.Main.Health, new List<int> { 100 });
+        return strike;
+    }
+
+    // On the player's turn the character uses the strike on the enemy, as the battle controls'
+    // ability menu does; the enemy loses Health and the next turn comes.
+    [Fact]
+    public void AnAbilityUsedInBattleLowersTheTargetsHealthAndTheTurnPassesOn()
+    {
+        BaseAbility strike = Strike();
+        using (var run = new GameRun())
+        {
+            BattleTests.StartBattle(run);
+            TurnManager turns = GameManager.BattleManager.turnManager;
+            BattleCharacter user = null, target = null;
+            int health = 0, turnsAfter = 0;
+            turns.OnReadyForTurnEvent += character =>
+            {
+                if (user != null) { turnsAfter++; return; }
+                if (character.Side != BattleSide.Player) return;
+                user = character;
+                target = GameManager.BattleManager.GetCurrentState().monsters[0];
+                health = target.gameCharacter.GetStat(Stats.Main.Health, Stats.Range.Current);
+                turns.AddAction(new BattleActionAbility(character, strike, target));
+            };
+            EngineLoop.Step(600);
+
+            Assert.NotNull(user);
+            Assert.Equal(100, health);
+            Assert.Equal(90, target.gameCharacter.GetStat(Stats.Main.Health, Stats.Range.Current));
+            Assert.True(turnsAfter > 0);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+}
