@@ -34,7 +34,7 @@ public class BattleAbilityTests
     }
 
     // On the player's turn the character uses the strike on the enemy, as the battle controls'
-    // ability menu does; the enemy loses Health and the next turn comes.
+    // ExecuteCurrentAbility does; the enemy loses Health and the next turn comes.
     [Fact]
     public void AnAbilityUsedInBattleLowersTheTargetsHealthAndTheTurnPassesOn()
     {
@@ -52,7 +52,7 @@ public class BattleAbilityTests
                 user = character;
                 target = GameManager.BattleManager.GetCurrentState().monsters[0];
                 health = target.gameCharacter.GetStat(Stats.Main.Health, Stats.Range.Current);
-                turns.AddAction(new BattleActionAbility(character, strike, target));
+                turns.AddAction(new BattleActionAbilityReady(character, strike, new[] { target }));
             };
             EngineLoop.Step(600);
 
