@@ -263,7 +263,7 @@ public static class GameScene
     static T Prefab<T>(string name) where T : Component { return Blank(EngineLoop.NewAsset(name).AddComponent<T>()); }
 
     // Sets a serialized field as the inspector would.
-    static void Set(object target, string field, object value)
+    public static void Set(object target, string field, object value)
     {
         for (Type t = target.GetType(); t != null; t = t.BaseType)
         {

@@ -29,22 +29,14 @@ public class BattleTests
             var root = new GameObject("Arena");
             root.SetActive(false);
             root.AddComponent<Arena>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Arena, TestGame.ArenaID);
-            var slots = Child<SlotManager>(root.transform, "Slots");
+            var slots = TestGame.Child<SlotManager>(root.transform, "Slots");
             slots.enemySlotsRoot = Slots(slots, BattleSide.Enemy);
             slots.playerSlotsRoot = Slots(slots, BattleSide.Player);
-            var cameras = Child<LevelCameraManager>(root.transform, "Cameras");
-            Child<Camera>(cameras.transform, "Camera");
+            var cameras = TestGame.Child<LevelCameraManager>(root.transform, "Cameras");
+            TestGame.Child<Camera>(cameras.transform, "Camera");
             cameras.startCamera = cameras.transform.Find("Camera").gameObject.AddComponent<BattleCamera>();
             root.SetActive(true);
         });
-    }
-
-    // An object under the parent holding a component, placed before the component wakes.
-    static T Child<T>(Transform parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent);
-        return go.AddComponent<T>();
     }
 
     // A side's slot root with a slot at each position.
@@ -55,7 +47,7 @@ public class BattleTests
         foreach (SlotManager.Slots position in System.Enum.GetValues(typeof(SlotManager.Slots)))
         {
             if (position == SlotManager.Slots.Non) continue;
-            var slot = Child<ArenaSlot>(root, position.ToString());
+            var slot = TestGame.Child<ArenaSlot>(root, position.ToString());
             slot.side = side;
             slot.slot = position;
         }

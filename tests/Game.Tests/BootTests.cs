@@ -6,17 +6,10 @@ using Xunit;
 // The game boots through the host's own scene building, each boot with its own files folder.
 public class BootTests
 {
-    static string NewFolder()
-    {
-        string folder = Path.Combine(Path.GetTempPath(), "boot-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(folder);
-        return folder;
-    }
-
     [Fact]
     public void TheBootEndsAtTheTitleMenuWithTheProfileLoadedAndTheSettingsFileWritten()
     {
-        string folder = NewFolder();
+        string folder = TestGame.NewFolder();
         var printed = new List<string>();
 
         Assert.True(GameScene.Boot(folder, printed.Add));
@@ -31,7 +24,7 @@ public class BootTests
     [Fact]
     public void ASecondBootReadsTheSettingsFileTheFirstWrote()
     {
-        string folder = NewFolder();
+        string folder = TestGame.NewFolder();
         Assert.True(GameScene.Boot(folder, s => { }));
         Assert.Equal(0.5f, GameManager.DialogManager.TextSpeed);
         GameManager.DialogManager.TextSpeed = 0.75f;

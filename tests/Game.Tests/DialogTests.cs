@@ -63,14 +63,6 @@ public class DialogTests
         action.m_id = ActionButton;
     }
 
-    static void PressAction()
-    {
-        Rewired.ReInput.SetButton(ActionButton, true);
-        EngineLoop.Step(5);
-        Rewired.ReInput.SetButton(ActionButton, false);
-        EngineLoop.Step(2);
-    }
-
     static TMP_Text Shown(string name)
     {
         return GameManager.DialogManager.dialogWindow.GetComponentsInChildren<TMP_Text>(true).First(t => t.name == name);
@@ -174,7 +166,7 @@ public class DialogTests
             Assert.True(GameManager.Instance.IsPaused);
             Assert.False(ended);
 
-            PressAction();
+            TestGame.Press(ActionButton);
             Assert.True(ended);
             Assert.False(GameManager.TextWindowManager.IsVisible);
             Assert.False(GameManager.Instance.IsPaused);
@@ -195,7 +187,7 @@ public class DialogTests
             Assert.NotNull(Object.FindObjectOfType<BasicConfirmPrompt>());
             Assert.True(GameManager.Instance.IsPaused);
 
-            PressAction();
+            TestGame.Press(ActionButton);
             Assert.True(confirmed);
             Assert.False(canceled);
             Assert.Null(Object.FindObjectOfType<BasicConfirmPrompt>());

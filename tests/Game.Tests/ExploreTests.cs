@@ -17,7 +17,7 @@ public class ExploreTests
             int money = GameManager.InventoryManager.GetMoney();
             ActionActivateTrigger trigger = TriggerAhead(25);
 
-            PressAction();
+            TestGame.Press(ActionButton);
 
             Assert.Equal(money + 25, GameManager.InventoryManager.GetMoney());
             Assert.False(trigger.IsActivated);
@@ -37,7 +37,7 @@ public class ExploreTests
             trigger.triggerRequirement.playerRequirements.m_containers.Add(new PlayerRequirement { m_playerID = 2 });
             trigger.deactiveAction = AddMoney(5);
 
-            PressAction();
+            TestGame.Press(ActionButton);
 
             Assert.Equal(money + 5, GameManager.InventoryManager.GetMoney());
             Assert.Empty(run.Exceptions);
@@ -73,13 +73,5 @@ public class ExploreTests
         var action = ScriptableObject.CreateInstance<ActionAddMoney>();
         action.m_Money = money;
         return action;
-    }
-
-    static void PressAction()
-    {
-        Rewired.ReInput.SetButton(ActionButton, true);
-        EngineLoop.Step(5);
-        Rewired.ReInput.SetButton(ActionButton, false);
-        EngineLoop.Step();
     }
 }

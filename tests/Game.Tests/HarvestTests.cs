@@ -81,10 +81,10 @@ public class HarvestTests
             var drop = new DropItems();
             drop.m_dropItems.Add(new DropItem { m_item = new GameItem(InventoryManager.ItemType.Material, FruitItemID, 1), m_quantity = new MinMaxRange(2f, 2f) });
             data.m_fruitDrop.m_dropList.Add(drop);
-            TestGame.Set(plant, "m_visuals", visuals);
-            TestGame.Set(plant, "m_data", data);
-            TestGame.Set(plant, "m_upgrade", new SpudPlantUpgradeInfo());
-            TestGame.Set(plant, "m_mutation", new SpudPlantMutation());
+            GameScene.Set(plant, "m_visuals", visuals);
+            GameScene.Set(plant, "m_data", data);
+            GameScene.Set(plant, "m_upgrade", new SpudPlantUpgradeInfo());
+            GameScene.Set(plant, "m_mutation", new SpudPlantMutation());
         }
         DatabaseItems.ItemList<SpudSeedItem>().LoadList();
         DatabaseItems.ItemList<MaterialItem>().LoadList();

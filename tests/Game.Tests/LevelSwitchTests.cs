@@ -32,20 +32,13 @@ public class LevelSwitchTests
         var root = new GameObject("Second");
         root.SetActive(false);
         root.AddComponent<GameLevel>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Level, SecondLevelID);
-        Child<LevelActionSequenceManager>(root.transform, "Actions");
-        Child<StartPosition>(root.transform, "StartPosition");
-        Child<LevelCameraManager>(root.transform, "Cameras");
-        var port = Child<VolumeLevelConnector>(Child<LevelConnectorManager>(root.transform, "Connectors").transform, "Port");
+        TestGame.Child<LevelActionSequenceManager>(root.transform, "Actions");
+        TestGame.Child<StartPosition>(root.transform, "StartPosition");
+        TestGame.Child<LevelCameraManager>(root.transform, "Cameras");
+        var port = TestGame.Child<VolumeLevelConnector>(TestGame.Child<LevelConnectorManager>(root.transform, "Connectors").transform, "Port");
         port.connectionPort = SecondLevelPort;
-        Child<LevelConnectorSpawnNode>(port.transform, "Spawn").transform.position = SecondLevelSpawn;
+        TestGame.Child<LevelConnectorSpawnNode>(port.transform, "Spawn").transform.position = SecondLevelSpawn;
         root.SetActive(true);
-    }
-
-    static T Child<T>(Transform parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent);
-        return go.AddComponent<T>();
     }
 
     [Fact]
@@ -80,7 +73,7 @@ public class LevelSwitchTests
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             var activate = ScriptableObject.CreateInstance<ActionActivateWarp>();
-            TestGame.Set(activate, "m_warpID", warp.ID);
+            GameScene.Set(activate, "m_warpID", warp.ID);
             GameManager.ActionManager.ActivateAction(activate, null);
             Assert.True(GameManager.WarpManager.IsActivated(warp));
 

@@ -15,7 +15,7 @@ public class LevelUpTests
             Assert.Equal(0, friend.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
 
             var addXP = ScriptableObject.CreateInstance<ActionAddXP>();
-            TestGame.Set(addXP, "m_xp", 300);
+            GameScene.Set(addXP, "m_xp", 300);
             Assert.True(TestGame.Run(addXP));
             Assert.Equal(300, friend.GetStat(Stats.Static.Experience, Stats.Range.Current));
             Assert.Equal(3, friend.GetLevel());

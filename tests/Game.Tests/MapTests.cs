@@ -27,8 +27,8 @@ public class MapTests
     static ActionMapPoint SetState(int mapPoint, MapManager.UnlockedMapPoint.MapPointState state)
     {
         var action = ScriptableObject.CreateInstance<ActionMapPoint>();
-        TestGame.Set(action, "m_mapPointID", mapPoint);
-        TestGame.Set(action, "m_state", state);
+        GameScene.Set(action, "m_mapPointID", mapPoint);
+        GameScene.Set(action, "m_state", state);
         return action;
     }
 
@@ -97,7 +97,7 @@ public class MapTests
                 new GameObject("Boundary").AddComponent<MapBoundries>().m_boundry = new Vector2(200f, 200f);
                 var marker = new GameObject("CaveMarker");
                 marker.transform.position = new Vector3(0f, 0f, 50f);
-                TestGame.Set(marker.AddComponent<MapPoint>(), "m_mapPointID", CavePoint);
+                GameScene.Set(marker.AddComponent<MapPoint>(), "m_mapPointID", CavePoint);
             };
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += overworld;
             try

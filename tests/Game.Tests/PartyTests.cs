@@ -95,7 +95,7 @@ public class PartyTests
     static ActionAddPartyMember PartyAction(ActionAddPartyMember.Type type)
     {
         var action = ScriptableObject.CreateInstance<ActionAddPartyMember>();
-        TestGame.Set(action, "m_type", type);
+        GameScene.Set(action, "m_type", type);
         action.characterID = 2;
         return action;
     }

@@ -16,6 +16,14 @@ static class TestGame
         Enemies();
     }
 
+    // An object under the parent holding a component, placed before the component wakes.
+    public static T Child<T>(Transform parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent);
+        return go.AddComponent<T>();
+    }
+
     public static string NewFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "test-" + Guid.NewGuid().ToString("N"));
@@ -39,8 +47,8 @@ static class TestGame
         HostAssets();
         if (Resources.Load<LanguageDetails>("GameContent/Languages/Details/French") != null) return;
         var details = Asset<LanguageDetails>("GameContent/Languages/Details/French");
-        Set(details, "m_language", FoMLanguage.French);
-        Set(details, "m_name", "Français");
+        GameScene.Set(details, "m_language", FoMLanguage.French);
+        GameScene.Set(details, "m_name", "Français");
         Asset<LanguagePackage>("GameContent/Languages/Packages/French").m_utility[LocalizationManager.UtilityType.GUI] =
             new TextAsset("#ID;Key;Text\n1;PressStart;Appuyez sur un bouton\n");
         Resources.Load<BuildConfig>("Database/Utility/Configs/BuildConfig").m_includedLanguages.Add(FoMLanguage.French);
@@ -174,9 +182,13 @@ static class TestGame
         return done;
     }
 
-    public static void Set(object target, string field, object value)
+    // The player presses and releases the button of a Rewired action.
+    public static void Press(int action)
     {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        Rewired.ReInput.SetButton(action, true);
+        EngineLoop.Step(5);
+        Rewired.ReInput.SetButton(action, false);
+        EngineLoop.Step(2);
     }
 
     // The Rewired action of an input mode's Action button (the menu's submit; the overworld's talk,

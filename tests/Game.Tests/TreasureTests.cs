@@ -58,7 +58,7 @@ public class TreasureTests
         TestGame.HostAssets();
         if (Resources.Load<DatabaseMapPoint>("Database/Scenes/MapPoints/Treasure_" + MapPointID) == null)
         {
-            TestGame.Set(TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Treasure_" + MapPointID, MapPointID), "m_isTreasure", true);
+            GameScene.Set(TestGame.Asset<DatabaseMapPoint>("Database/Scenes/MapPoints/Treasure_" + MapPointID, MapPointID), "m_isTreasure", true);
             TestGame.Asset<MaterialItem>("Database/Items/Material/Pearl_" + ItemID, ItemID);
         }
         DatabaseLoader.MapPoints.LoadList();
@@ -78,7 +78,7 @@ public class TreasureTests
         root.SetActive(false);
         root.transform.position = player.position;
         var zone = root.AddComponent<TreasureZone>();
-        TestGame.Set(zone, "m_mapPointID", MapPointID);
+        GameScene.Set(zone, "m_mapPointID", MapPointID);
         var dig = new GameObject("DigZone");
         dig.transform.SetParent(root.transform, false);
         dig.AddComponent<DigZone>();
@@ -97,7 +97,7 @@ public class TreasureTests
         EngineLoop.Step();
 
         var enter = ScriptableObject.CreateInstance<ActionEnterTreasureHuntMode>();
-        TestGame.Set(enter, "m_TreasureZone", zone);
+        GameScene.Set(enter, "m_TreasureZone", zone);
         GameManager.ActionManager.ActivateAction(enter, () => { });
         EngineLoop.Step(5);
         return treasure;
