@@ -11,7 +11,7 @@ using UnityEngine;
 // language and GUI assets; and the blank data a new game reads, with its start level's scene. Boot
 // starts the game on a clean engine and runs frames until the title menu is open; ClickTitleButton
 // works the title menu as the player would, and NewGame plays from it into the start level.
-public static class GameScene
+public static partial class GameScene
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
     const string GlobalSettingsPath = "Database/Utility/Settings/GlobalSettings";
@@ -56,7 +56,13 @@ public static class GameScene
     {
         Asset<GlobalSettings>(GlobalSettingsPath).m_buildConfigID = Asset<BuildConfig>("Database/Utility/Configs/BuildConfig", 1).ID;
         Asset<GlobalConversationSettings>("Database/Utility/Settings/GlobalConversationSettings");
-        Asset<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputGlyphSets = new[] { Blank(new InputGlyphSet()) };
+        var input = Asset<GlobalInputSettings>("Database/Utility/Settings/InputSettings");
+        input.m_inputGlyphSets = new[] { Blank(new InputGlyphSet()) };
+        foreach (InputManager.InputMode mode in input.m_inputModes.Values)
+        {
+            foreach (var button in mode.m_buttonActions) Map(button.Value, Button(button.Key));
+            foreach (var axis in mode.m_axisActions) Map(axis.Value, Axis(axis.Key));
+        }
         Asset<GlobalAudioSettings>("Database/Utility/Settings/GlobalAudioSettings");
         Asset<AudioEvents>("Database/Audio/AudioEvents");
 
@@ -68,6 +74,17 @@ public static class GameScene
 
         Resources.Add("GameContent/GUI/LoadingScreens/Blank", new Texture2D(1, 1) { name = "Blank" });
         NewGameAssets();
+    }
+
+    // The Rewired actions the game's input settings map, the same in every input mode: a button
+    // type's action is its number (0-15), an axis type's is 16 on (16-19).
+    public static int Button(InputManager.ButtonType type) { return (int)type; }
+    public static int Axis(InputManager.AxisType type) { return 16 + (int)type; }
+
+    static void Map(InputManager.InputAction action, int id)
+    {
+        action.m_active = true;
+        action.m_id = id;
     }
 
     // A blank asset in Resources, as the database folder would hold it.

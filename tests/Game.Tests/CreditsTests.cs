@@ -29,25 +29,10 @@ public class CreditsTests
         }
     }
 
-    // The Cancel button of the menu input mode, which the demo screen listens to: made active in
-    // the game's input settings before the boot reads them, if it is not already.
-    static int MenuCancelButton()
-    {
-        TestGame.HostAssets();
-        InputManager.InputAction cancel = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings")
-            .m_inputModes[InputManager.Mode.Menu].m_buttonActions[InputManager.ButtonType.Cancel];
-        if (!cancel.m_active)
-        {
-            cancel.m_active = true;
-            cancel.m_id = 3001;
-        }
-        return cancel.m_id;
-    }
-
     [Fact]
     public void CancelOnTheDemoScreenReturnsToTheGame()
     {
-        int cancel = MenuCancelButton();
+        int cancel = GameScene.Button(InputManager.ButtonType.Cancel);
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));

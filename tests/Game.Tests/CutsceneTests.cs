@@ -39,7 +39,7 @@ public class CutsceneTests
     [Fact]
     public void ASkippedCutsceneEndsWithoutFiringTheEventsItSkips()
     {
-        int actionButton = MenuActionButton();
+        int actionButton = GameScene.Button(InputManager.ButtonType.Action);
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
@@ -78,12 +78,5 @@ public class CutsceneTests
         addMoney.m_Money = 100;
         pay.action = addMoney;
         return cutscene;
-    }
-
-    // The Action button of the menu input mode, which a skippable cutscene listens to: made
-    // active in the game's input settings before the boot reads them, if it is not already.
-    static int MenuActionButton()
-    {
-        return TestGame.ActionButton(InputManager.Mode.Menu, 2901);
     }
 }

@@ -52,17 +52,6 @@ public class DialogTests
         return () => ended;
     }
 
-    // The Rewired action the menus' Action button reads, as the game's input settings map it.
-    const int ActionButton = 5;
-
-    static void MapMenuAction()
-    {
-        TestGame.HostAssets();
-        InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputModes[InputManager.Mode.Menu].m_buttonActions[InputManager.ButtonType.Action];
-        action.m_active = true;
-        action.m_id = ActionButton;
-    }
-
     static TMP_Text Shown(string name)
     {
         return GameManager.DialogManager.dialogWindow.GetComponentsInChildren<TMP_Text>(true).First(t => t.name == name);
@@ -149,7 +138,6 @@ public class DialogTests
     [Fact]
     public void AMonologueWindowHoldsTheGameUntilThePlayerPressesAction()
     {
-        MapMenuAction();
         Resources.Load<LanguagePackage>("GameContent/Languages/Packages/English").m_utility[LocalizationManager.UtilityType.Monolouges] =
             new TextAsset("#ID;Key;Text\n1;Lost;Where did I put that map?\n");
         using (var run = new GameRun())
@@ -166,7 +154,7 @@ public class DialogTests
             Assert.True(GameManager.Instance.IsPaused);
             Assert.False(ended);
 
-            TestGame.Press(ActionButton);
+            TestGame.Press(InputManager.ButtonType.Action);
             Assert.True(ended);
             Assert.False(GameManager.TextWindowManager.IsVisible);
             Assert.False(GameManager.Instance.IsPaused);
@@ -177,7 +165,6 @@ public class DialogTests
     [Fact]
     public void ALoseProgressPromptPausesTheGameUntilThePlayerConfirms()
     {
-        MapMenuAction();
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
@@ -187,7 +174,7 @@ public class DialogTests
             Assert.NotNull(Object.FindObjectOfType<BasicConfirmPrompt>());
             Assert.True(GameManager.Instance.IsPaused);
 
-            TestGame.Press(ActionButton);
+            TestGame.Press(InputManager.ButtonType.Action);
             Assert.True(confirmed);
             Assert.False(canceled);
             Assert.Null(Object.FindObjectOfType<BasicConfirmPrompt>());

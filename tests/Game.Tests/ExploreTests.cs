@@ -5,19 +5,16 @@ using Xunit;
 // button; the trigger runs its action, or its deactive action while its requirement is unmet.
 public class ExploreTests
 {
-    // The Rewired action the overworld's Action button reads, as the game's input settings map it.
-    const int ActionButton = 5;
-
     [Fact]
     public void TheActionButtonAtATriggerRunsItsAction()
     {
         using (var run = new GameRun())
         {
-            Assert.True(StartWithActionButton(run));
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
             int money = GameManager.InventoryManager.GetMoney();
             ActionActivateTrigger trigger = TriggerAhead(25);
 
-            TestGame.Press(ActionButton);
+            TestGame.Press(InputManager.ButtonType.Action);
 
             Assert.Equal(money + 25, GameManager.InventoryManager.GetMoney());
             Assert.False(trigger.IsActivated);
@@ -30,28 +27,18 @@ public class ExploreTests
     {
         using (var run = new GameRun())
         {
-            Assert.True(StartWithActionButton(run));
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
             // Only another character may use the trigger; for the player it pays 5 instead.
             ActionActivateTrigger trigger = TriggerAhead(25);
             int money = GameManager.InventoryManager.GetMoney();
             trigger.triggerRequirement.playerRequirements.m_containers.Add(new PlayerRequirement { m_playerID = 2 });
             trigger.deactiveAction = AddMoney(5);
 
-            TestGame.Press(ActionButton);
+            TestGame.Press(InputManager.ButtonType.Action);
 
             Assert.Equal(money + 5, GameManager.InventoryManager.GetMoney());
             Assert.Empty(run.Exceptions);
         }
-    }
-
-    // Maps the overworld's Action button in the input settings, then starts a new game.
-    static bool StartWithActionButton(GameRun run)
-    {
-        TestGame.HostAssets();
-        InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings").m_inputModes[InputManager.Mode.Overworld].m_buttonActions[InputManager.ButtonType.Action];
-        action.m_active = true;
-        action.m_id = ActionButton;
-        return GameScene.NewGame(run.Folder, s => { });
     }
 
     // A trigger a step ahead of the player with an action that pays the money given; the player's

@@ -15,7 +15,7 @@ public class HarvestTests
         {
             TestGame.HostAssets();
             Garden();
-            int actionButton = TestGame.ActionButton(InputManager.Mode.Overworld, 1501);
+            int actionButton = GameScene.Button(InputManager.ButtonType.Action);
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             InventoryManager inventory = GameManager.InventoryManager;
             inventory.AddItem(InventoryManager.ItemType.SpudSeed, SeedID, 1, true, InventoryManager.InventoryType.Current);

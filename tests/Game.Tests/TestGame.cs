@@ -6,7 +6,7 @@ using UnityEngine;
 
 // What the area tests share: a files folder of their own, the host's assets in Resources before a
 // test adds its own, a second language for them to switch to, and enemies to defeat.
-static class TestGame
+static partial class TestGame
 {
     // Database assets go in before the first boot: the game caches each database folder's list
     // the first time it reads it (the character folder among them).
@@ -182,29 +182,14 @@ static class TestGame
         return done;
     }
 
-    // The player presses and releases the button of a Rewired action.
-    public static void Press(int action)
+    // The player presses and releases a button, on the Rewired action the host's input settings
+    // map it to.
+    public static void Press(InputManager.ButtonType button)
     {
-        Rewired.ReInput.SetButton(action, true);
+        Rewired.ReInput.SetButton(GameScene.Button(button), true);
         EngineLoop.Step(5);
-        Rewired.ReInput.SetButton(action, false);
+        Rewired.ReInput.SetButton(GameScene.Button(button), false);
         EngineLoop.Step(2);
-    }
-
-    // The Rewired action of an input mode's Action button (the menu's submit; the overworld's talk,
-    // open, harvest, dig): made active, on the given action, in the game's input settings before
-    // the boot reads them, if it is not already.
-    public static int ActionButton(InputManager.Mode mode, int id)
-    {
-        HostAssets();
-        InputManager.InputAction action = Resources.Load<GlobalInputSettings>("Database/Utility/Settings/InputSettings")
-            .m_inputModes[mode].m_buttonActions[InputManager.ButtonType.Action];
-        if (!action.m_active)
-        {
-            action.m_active = true;
-            action.m_id = id;
-        }
-        return action.m_id;
     }
 
     // The battle tests' enemy party (the start character as its one enemy, on the right front

@@ -63,7 +63,7 @@ public class TreasureTests
         }
         DatabaseLoader.MapPoints.LoadList();
         DatabaseItems.ItemList<MaterialItem>().LoadList();
-        int actionButton = TestGame.ActionButton(InputManager.Mode.Overworld, 1501);
+        int actionButton = GameScene.Button(InputManager.ButtonType.Action);
         Assert.True(GameScene.NewGame(run.Folder, s => { }));
         GameManager.MapManager.SetMapPointState(MapPointID, MapManager.UnlockedMapPoint.MapPointState.Quest);
         return actionButton;
