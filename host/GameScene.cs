@@ -199,7 +199,9 @@ public static partial class GameScene
         var load = Child<GUIMenuController>(menu, "LoadMenu");
         load.gameObject.AddComponent<GUITemplate>();
         Set(menu, "m_loadMenu", load);
-        Set(menu, "m_settingsMenu", Child<GUIMenuController>(menu, "SettingsMenu"));
+        var settings = Child<GUIMenuController>(menu, "SettingsMenu");
+        Set(menu, "m_settingsMenu", settings);
+        main.handleInput = load.handleInput = settings.handleInput = true;
         return menu;
     }
 
@@ -226,9 +228,9 @@ public static partial class GameScene
 
     // The GUI manager's party menu, on a canvas of its own (opening it turns the master and utility
     // canvases off): one template with its menu per menu mode (the party's holds the four main
-    // party slots), the top menu with a button per mode up to the settings and the quit button, the
-    // reserve list, strip, cursor, hint, window and raycaster; the camera of the background some
-    // modes show, and the GUI's sounds.
+    // party slots, the settings' the help and quit buttons, the items' the consumables panel), the
+    // top menu with a button per mode up to the settings, the reserve list, strip, cursor, hint,
+    // window and raycaster; the camera of the background some modes show, and the GUI's sounds.
     static void PartyMenu(GUIManager gui)
     {
         gui.m_backgroundCamera = Child<Camera>(gui, "BackgroundCamera");
@@ -241,10 +243,19 @@ public static partial class GameScene
         menu.mainCharacterMenu = menu.modeTemplates[(int)MenuMode.Party].GetComponent<GUIMenuController>();
         for (int slot = 1; slot <= 4; slot++)
             menu.mainCharacterMenu.buttons.Add(Child<RectTransform>(menu.mainCharacterMenu, "P" + slot));
+        // The top menu's button i opens page i, the hidden ones counted.
         menu.topMenu = Child<GUIMenuController>(menu, "TopMenu");
+        menu.topMenu.useInactiveButtons = true;
         for (MenuMode mode = 0; mode <= MenuMode.Settings; mode++)
             menu.topMenu.buttons.Add(Child<RectTransform>(menu.topMenu, mode.ToString()));
-        menu.topMenu.buttons.Add(menu.m_quitGameButton = Child<RectTransform>(menu.topMenu, "QuitGame"));
+        // The settings page's buttons: help, quit to the title and quit the game.
+        GUIMenuController settings = menu.modeTemplates[(int)MenuMode.Settings].GetComponent<GUIMenuController>();
+        settings.buttons.Add(MenuButton(settings, "Help", menu.Help));
+        settings.buttons.Add(MenuButton(settings, "QuitToTitle", menu.QuitToTitle));
+        settings.buttons.Add(menu.m_quitGameButton = MenuButton(settings, "QuitGame", menu.Quit));
+        // The items page's consumables panel: the consumables, one button each.
+        menu.m_consumablesMenu = Child<GUIMenuController>(menu.modeTemplates[(int)MenuMode.Items], "ConsumablesPanel");
+        menu.m_consumablesMenu.buttons.Add(TemplateList(menu.m_consumablesMenu, "ConsumablesList").GetComponent<RectTransform>());
         Func<MenuMode, RectTransform> button = mode => menu.topMenu.buttons[(int)mode];
         menu.m_runeMenuButton = button(MenuMode.Runes);
         menu.m_pairsMenuButton = button(MenuMode.Pairs);
@@ -263,6 +274,14 @@ public static partial class GameScene
         Set(menu, "m_interactivity", menu.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>());
         foreach (GUIMenuController list in menu.GetComponentsInChildren<GUIMenuController>(true))
             list.eventReceiver = menu.transform;
+    }
+
+    // A menu button whose click calls the listener given, as the inspector wires it.
+    static RectTransform MenuButton(Component parent, string name, UnityEngine.Events.UnityAction onClick)
+    {
+        RectTransform button = Child<RectTransform>(parent, name);
+        button.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(onClick);
+        return button;
     }
 
     // ---- as the editor makes objects ----
@@ -671,9 +690,9 @@ public static partial class GameScene
     }
 
     // ---- the title menu, as the player works it ----
-    // Presses a key at the press-start prompt until the main menu has the focus, then points at
-    // the named main menu button and clicks it, as the mouse would. False if the main menu never
-    // came or the button is not shown.
+    // Presses a key at the press-start prompt until the main menu has the focus, then moves its
+    // cursor to the named main menu button with Down and presses Action. False if the main menu
+    // never came or the button is not shown.
     public static bool ClickTitleButton(string button, int frameLimit = 300)
     {
         GUIMenuController main = UnityEngine.Object.FindObjectOfType<TitleMenu>().transform.Find("MainMenu").GetComponent<GUIMenuController>();
@@ -683,11 +702,22 @@ public static partial class GameScene
             EngineLoop.Step();
         }
         Input.SetKey(KeyCode.Return, false);
-        int index = main.buttons.FindIndex(b => b.name == button);
-        if (!main.IsFocused || index < 0 || !main.buttons[index].gameObject.activeSelf) return false;
-        main.OnPointerEnter(index);
-        main.OnMouseClick(index);
+        EngineLoop.Step();
+        int index = main.CurrentButtonList.FindIndex(b => b.name == button);
+        if (!main.IsFocused || index < 0) return false;
+        for (int presses = 0; presses < main.CurrentButtonList.Count && main.CurrentIndex != index; presses++)
+            Press(InputManager.ButtonType.Down);
+        Press(InputManager.ButtonType.Action);
         return true;
+    }
+
+    // The player presses and releases a button (one frame down, then up).
+    public static void Press(InputManager.ButtonType button)
+    {
+        Rewired.ReInput.SetButton(Button(button), true);
+        EngineLoop.Step();
+        Rewired.ReInput.SetButton(Button(button), false);
+        EngineLoop.Step();
     }
 
     // Boots the game, clicks New Game on its title menu and plays until the start level is in.

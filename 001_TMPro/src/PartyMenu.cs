@@ -2516,6 +2516,7 @@ public class PartyMenu : MonoBehaviour
 
         if (menuName == "TopMenu")
         {
+            OnButtonClicked_TopMenu(menuEvent);
         }
         else if (menuName == "Mode_Party" || menuName == "ReservePanel")
         {

@@ -1,5 +1,8 @@
-// Plain stand-in for the Unity engine: UnityEngine.Serialization (FormerlySerializedAs) and
-// ISerializationCallbackReceiver.
+// Plain stand-in for the Unity engine: UnityEngine.Serialization (FormerlySerializedAs),
+// ISerializationCallbackReceiver, and UnityEngine.Events' UnityEvent. A UnityEvent keeps the calls
+// the inspector would hold, each a target object and its method's name (AddListener takes a method
+// of an engine object, as the inspector does, so a clone's event calls the clone's objects), and
+// Invoke calls them in order.
 using System;
 using System.Collections.Generic;
 
@@ -20,5 +23,29 @@ namespace UnityEngine
     {
         void OnBeforeSerialize();
         void OnAfterDeserialize();
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    [Serializable]
+    public class UnityEvent
+    {
+        [SerializeField] List<Object> m_Targets = new List<Object>();
+        [SerializeField] List<string> m_Methods = new List<string>();
+
+        public void AddListener(UnityAction call)
+        {
+            m_Targets.Add((Object)call.Target);
+            m_Methods.Add(call.Method.Name);
+        }
+
+        public void Invoke()
+        {
+            for (int i = 0; i < m_Targets.Count; i++)
+                m_Targets[i].GetType().GetMethod(m_Methods[i], Type.EmptyTypes).Invoke(m_Targets[i], null);
+        }
     }
 }

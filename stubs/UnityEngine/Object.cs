@@ -66,8 +66,8 @@ namespace UnityEngine
 
         // Unity copies a script's serialized fields (public or [SerializeField], of a kind it can
         // serialize) and leaves the others as a new instance has them; the engine's own
-        // components (declared here) keep all their state. References into the cloned hierarchy
-        // point at the clones.
+        // components (declared here) keep all their state (a UnityEvent's calls copied whole).
+        // References into the cloned hierarchy point at the clones.
         static void RemapFields(object target, Dictionary<Object, Object> map)
         {
             object fresh = null;
@@ -76,7 +76,7 @@ namespace UnityEngine
                 bool engine = type.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (engine || Serialized(field)) field.SetValue(target, CopyValue(field.GetValue(target), map, engine ? 1 : 10));
+                    if (engine || Serialized(field)) field.SetValue(target, CopyValue(field.GetValue(target), map, engine && !typeof(Events.UnityEvent).IsAssignableFrom(field.FieldType) ? 1 : 10));
                     else
                     {
                         if (fresh == null) fresh = Activator.CreateInstance(target.GetType(), true);

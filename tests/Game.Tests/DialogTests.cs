@@ -154,7 +154,7 @@ public class DialogTests
             Assert.True(GameManager.Instance.IsPaused);
             Assert.False(ended);
 
-            TestGame.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Action);
             Assert.True(ended);
             Assert.False(GameManager.TextWindowManager.IsVisible);
             Assert.False(GameManager.Instance.IsPaused);
@@ -174,7 +174,7 @@ public class DialogTests
             Assert.NotNull(Object.FindObjectOfType<BasicConfirmPrompt>());
             Assert.True(GameManager.Instance.IsPaused);
 
-            TestGame.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Action);
             Assert.True(confirmed);
             Assert.False(canceled);
             Assert.Null(Object.FindObjectOfType<BasicConfirmPrompt>());

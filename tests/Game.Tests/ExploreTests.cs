@@ -14,7 +14,7 @@ public class ExploreTests
             int money = GameManager.InventoryManager.GetMoney();
             ActionActivateTrigger trigger = TriggerAhead(25);
 
-            TestGame.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Action);
 
             Assert.Equal(money + 25, GameManager.InventoryManager.GetMoney());
             Assert.False(trigger.IsActivated);
@@ -34,7 +34,7 @@ public class ExploreTests
             trigger.triggerRequirement.playerRequirements.m_containers.Add(new PlayerRequirement { m_playerID = 2 });
             trigger.deactiveAction = AddMoney(5);
 
-            TestGame.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Action);
 
             Assert.Equal(money + 5, GameManager.InventoryManager.GetMoney());
             Assert.Empty(run.Exceptions);

@@ -182,16 +182,6 @@ static partial class TestGame
         return done;
     }
 
-    // The player presses and releases a button, on the Rewired action the host's input settings
-    // map it to.
-    public static void Press(InputManager.ButtonType button)
-    {
-        Rewired.ReInput.SetButton(GameScene.Button(button), true);
-        EngineLoop.Step(5);
-        Rewired.ReInput.SetButton(GameScene.Button(button), false);
-        EngineLoop.Step(2);
-    }
-
     // The battle tests' enemy party (the start character as its one enemy, on the right front
     // slot), ending without the victory screen, with its arena and its intro and
     // default camera clip.

@@ -1,7 +1,7 @@
 // Plain stand-in for the Unity engine: UnityEngine.UI. The UI components are plain holders of what
-// is set on them (nothing is drawn or laid out here; no script listens to their events, so they
-// have none): a Toggle flips when it is submitted or clicked, a ToggleGroup turns its other
-// toggles off when one is turned on, and a Slider keeps its value in its range. The game's own
+// is set on them (nothing is drawn or laid out here): a Button runs its onClick when it is
+// submitted or clicked, a Toggle flips when it is submitted or clicked, a ToggleGroup turns its
+// other toggles off when one is turned on, and a Slider keeps its value in its range. The game's own
 // UnityEngine.UI.ForceCanvasAspectRatio is not declared here.
 using System;
 using System.Collections.Generic;
@@ -83,7 +83,24 @@ namespace UnityEngine.UI
         public virtual bool IsInteractable() { return m_Interactable; }
     }
 
-    public class Button : Selectable { }
+    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : Events.UnityEvent { }
+
+        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
+
+        void Press()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            m_OnClick.Invoke();
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData) { Press(); }
+        public virtual void OnSubmit(BaseEventData eventData) { Press(); }
+    }
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
