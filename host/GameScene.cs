@@ -351,7 +351,7 @@ public static partial class GameScene
         hero.m_statProgressionID = 1;
         var visual = Asset<DatabaseCharacter>("Database/VisualCharacters/Hero_1", 1);
         visual.controller.resourcePath = "GameContent/Player/Hero";
-        Resources.Add(visual.controller.resourcePath, Prefab<FoMPlayerController>("Hero").gameObject);
+        Resources.Add(visual.controller.resourcePath, PlayerPrefab().gameObject);
         hero.visualActor = visual.ID;
         hero.startStances.stances[0].stanceID = Asset<DatabaseCharacterStance>("Database/Player/Stances/Melee_1", 1).ID;
         var party = Blank(new PlayerParty.PartyConfiguration("Party", 1));
@@ -373,6 +373,18 @@ public static partial class GameScene
         Resources.Add(settings.playerSettings.crystal.resourcePath, Prefab<CrystalActivator>("Crystal").gameObject);
         settings.playerSettings.defaultPlayerPartySlots.AddRange(new[] { SlotManager.Slots.Front_Left, SlotManager.Slots.Back_Left, SlotManager.Slots.Front_Right, SlotManager.Slots.Back_Right });
         UnityEngine.SceneManagement.SceneManager.Register(StartLevelBuildIndex, "Start", BuildStartLevel);
+    }
+
+    // The player's prefab: its controller with the character controller it moves through, and its
+    // speeds (walk 2, run 4 units a second; turning 10 radians a second).
+    static FoMPlayerController PlayerPrefab()
+    {
+        FoMPlayerController player = Prefab<FoMPlayerController>("Hero");
+        player.controller = player.gameObject.AddComponent<CharacterController>();
+        player.walkSpeed = 2f;
+        player.runSpeed = 4f;
+        player.turnSpeed = 10f;
+        return player;
     }
 
     // The inspector references a game's start, loading and levels reach: the level manager's
@@ -605,8 +617,8 @@ public static partial class GameScene
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading,
-    // a conversation's search for its speakers and a battle's end reach, and the player's start
-    // position.
+    // a conversation's search for its speakers and a battle's end reach, the level's camera (the
+    // player moves relative to it), the player's start position and the floor.
     static void BuildStartLevel()
     {
         var root = new GameObject("Start");
@@ -614,10 +626,20 @@ public static partial class GameScene
         root.AddComponent<GameLevel>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Level, StartLevelID);
         Child(root.transform, "Actions", typeof(LevelActionSequenceManager));
         Child(root.transform, "StartPosition", typeof(StartPosition));
+        Physics.castHandler = Floor;
         Child(root.transform, "Connectors", typeof(LevelConnectorManager));
-        Child(root.transform, "Cameras", typeof(LevelCameraManager));
+        Component camera = Child(Child(root.transform, "Cameras", typeof(LevelCameraManager)).transform, "StartCamera", typeof(StaticCamera));
+        Child(camera.transform, "Camera", typeof(Camera));
         Child(root.transform, "Critters", typeof(CritterManager));
         root.SetActive(true);
+    }
+
+    // The start level's floor, the plane y = 0: a cast down from above it hits it within reach.
+    static bool Floor(Ray ray, float radius, float maxDistance, int layerMask, out RaycastHit hit)
+    {
+        float distance = ray.direction.y < 0f ? ray.origin.y / -ray.direction.y : -1f;
+        hit = new RaycastHit { point = ray.origin + ray.direction * distance, normal = Vector3.up };
+        return distance >= 0f && distance <= maxDistance;
     }
 
     // ---- the floating texts (J12) ----

@@ -2,7 +2,8 @@
 // colliders, Rigidbody, CharacterController, Collision). There is no physics world: colliders
 // and bodies keep what is set on them, and every cast and overlap finds nothing unless the host
 // or a test has told Physics otherwise through the stand-in's own hooks, Physics.castHandler and
-// Physics.overlapHandler.
+// Physics.overlapHandler. A CharacterController moves by what it is given and lands on the ground
+// that a cast down finds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -114,11 +115,16 @@ namespace UnityEngine
     {
         public Vector3 velocity { get; private set; }
         public bool isGrounded { get; private set; }
+        // Moves by the displacement; the ground (what a ray down from the feet hits, as far as
+        // the move goes down) stops a fall. Nothing else collides.
         public CollisionFlags Move(Vector3 motion)
         {
+            RaycastHit ground = new RaycastHit();
+            isGrounded = motion.y < 0f && Physics.Raycast(transform.position, Vector3.down, out ground, -motion.y, Physics.DefaultRaycastLayers);
+            if (isGrounded) motion.y = ground.point.y - transform.position.y;
             transform.position += motion;
             velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
-            return CollisionFlags.None;
+            return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
         }
     }
 

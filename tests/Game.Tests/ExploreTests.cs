@@ -41,6 +41,27 @@ public class ExploreTests
         }
     }
 
+    // The player holds the horizontal axis and walks that way, to the level camera's right, on
+    // the level's floor.
+    [Fact]
+    public void HoldingTheHorizontalAxisMovesThePlayer()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            Transform player = GameManager.PlayerManager.GetTarget();
+            Vector3 start = player.position;
+            int horizontal = GameScene.Axis(InputManager.AxisType.Horizontal);
+            Rewired.ReInput.SetAxis(horizontal, 1f);
+            EngineLoop.Step(60);
+            Rewired.ReInput.SetAxis(horizontal, 0f);
+
+            Assert.True(player.position.x - start.x > 1f);
+            Assert.Equal(start.y, player.position.y);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
     // A trigger a step ahead of the player with an action that pays the money given; the player's
     // body enters its sphere, as the physics engine reports it, and it becomes the one in view.
     static ActionActivateTrigger TriggerAhead(int money)
