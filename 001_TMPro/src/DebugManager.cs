@@ -77,6 +77,27 @@ public class DebugManager : BaseGameManager
 		{
 			base.InitStart();
 			m_debugInfo = BuildConfig.DebugInfo;
+
+			if (m_debugInfo.ConsoleOn)
+			{
+				CreateConsole();
+			}
+		}
+
+		private void Update()
+		{
+			if (m_debugInfo.Input)
+			{
+				UpdateControllerInput();
+			}
+		}
+
+		private void OnGUI()
+		{
+			if (m_debugInfo.DebugMenus && m_guiOn)
+			{
+				OnDebugGUI();
+			}
 		}
 
 		private void CreateConsole()
