@@ -74,6 +74,7 @@ public static partial class GameScene
 
         Resources.Add("GameContent/GUI/LoadingScreens/Blank", new Texture2D(1, 1) { name = "Blank" });
         NewGameAssets();
+        DebugConsole();
     }
 
     // The Rewired actions the game's input settings map, the same in every input mode: a button
