@@ -1,6 +1,7 @@
-// Plain stand-in for Steamworks.NET (the Steam platform and billing service). There is no Steam
-// client here: SteamManager is not initialised, stats and achievements are not stored, and no DLC
-// is installed. Only a test's own call to the stand-in's own method
+// Plain stand-in for Steamworks.NET (the Steam platform and billing service), as a running Steam
+// client: SteamManager is initialised, and SteamUserStats keeps the achievements and stats set for
+// its getters (GetAchievement, GetStat). No DLC is installed: only a test's own call to the
+// stand-in's own method
 //   SteamApps.MarkDlcInstalled(appId)
 // (Steamworks has none) marks a DLC installed; it then dispatches DlcInstalled_t to the
 // registered Callback<DlcInstalled_t> handlers, as Steam does when a DLC is installed.
@@ -67,10 +68,30 @@ namespace Steamworks
 
     public static class SteamUserStats
     {
-        // Without a Steam client nothing is stored, so each call fails.
-        public static bool SetAchievement(string pchName) { return false; }
-        public static bool SetStat(string pchName, int nData) { return false; }
-        public static bool SetStat(string pchName, float fData) { return false; }
-        public static bool StoreStats() { return false; }
+        static readonly HashSet<string> s_achievements = new HashSet<string>();
+        static readonly Dictionary<string, object> s_stats = new Dictionary<string, object>();
+
+        public static bool SetAchievement(string pchName) { s_achievements.Add(pchName); return true; }
+        public static bool SetStat(string pchName, int nData) { s_stats[pchName] = nData; return true; }
+        public static bool SetStat(string pchName, float fData) { s_stats[pchName] = fData; return true; }
+        public static bool StoreStats() { return true; }
+
+        public static bool GetAchievement(string pchName, out bool pbAchieved)
+        {
+            pbAchieved = s_achievements.Contains(pchName);
+            return true;
+        }
+
+        // False for a stat never set of that type (Steam: a name it does not know).
+        public static bool GetStat(string pchName, out int pData) { return GetStat<int>(pchName, out pData); }
+        public static bool GetStat(string pchName, out float pData) { return GetStat<float>(pchName, out pData); }
+
+        static bool GetStat<T>(string name, out T data)
+        {
+            object value;
+            bool known = s_stats.TryGetValue(name, out value) && value is T;
+            data = known ? (T)value : default(T);
+            return known;
+        }
     }
 }
