@@ -90,6 +90,7 @@ namespace UnityEngine
             foreach (MonoBehaviour behaviour in behaviours) if (behaviour.m_started && Live(behaviour)) Send(behaviour, "Update");
             ResumeCoroutines(false);
             foreach (MonoBehaviour behaviour in behaviours) if (behaviour.m_started && Live(behaviour)) Send(behaviour, "LateUpdate");
+            GUI.BeginFrame();
             foreach (MonoBehaviour behaviour in behaviours)
             {
                 if (!Live(behaviour) || FindMethod(behaviour.GetType(), "OnGUI") == null) continue;

@@ -1,9 +1,11 @@
 // Plain stand-in for the Unity engine: immediate-mode GUI (GUI, GUILayout, GUIContent, GUISkin,
 // GUIStyle, Event). Nothing is drawn; GUI.Button answers true on the mouse-down event that falls
 // inside its rect, and GUI.tooltip is the tooltip of the control under the mouse. GUI.Window
-// calls its window function, as Unity does. GUILayout places nothing: its buttons answer false
+// calls its window function, as Unity does; GUI.WindowsDrawn (the stand-in's own) holds the titles
+// of the windows the last frame's OnGUI drew. GUILayout places nothing: its buttons answer false
 // and its toggles, sliders and scroll views give back the value they were given.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -55,6 +57,11 @@ namespace UnityEngine
         // The stand-in's own: EngineLoop calls it before each OnGUI pass.
         internal static void BeginPass() { s_tooltip = ""; }
 
+        static readonly HashSet<string> s_windows = new HashSet<string>();
+        public static ICollection<string> WindowsDrawn { get { return s_windows; } }
+        // The stand-in's own: EngineLoop calls it before a frame's OnGUI.
+        internal static void BeginFrame() { s_windows.Clear(); }
+
         static bool Hover(Rect position, GUIContent content)
         {
             bool inside = position.Contains(Event.current.mousePosition);
@@ -77,6 +84,7 @@ namespace UnityEngine
         // Calls the window function with the window's id, as Unity does on each GUI event.
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
         {
+            s_windows.Add(text);
             if (func != null) func(id);
             return clientRect;
         }
