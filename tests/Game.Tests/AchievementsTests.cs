@@ -1,23 +1,31 @@
+using Steamworks;
 using Xunit;
 
 // J23: a game state that carries achievements unlocks them in the achievements manager, which
-// reports them on to the platform's messenger (Steam, not initialised here: nothing is sent).
+// reports them on to the platform (Steam): the story achievement unlocked, the progress as its
+// stat in percent.
 public class AchievementsTests
 {
     [Fact]
-    public void SettingAStateUnlocksItsStoryAchievementAndItsProgress()
+    public void SettingAStateUnlocksItsStoryAchievementAndItsProgressOnThePlatform()
     {
         TestGame.StateChains();
 
         using (var run = new GameRun())
         {
             Assert.True(GameScene.Boot(run.Folder, s => { }));
-            AchievementsManager achievements = GameManager.AchievementsManager;
-            Assert.False(achievements.StoryAchievements[AchievementsManager.StoryAchievement.DEBUG]);
+            bool unlocked;
+            float progress;
+            Assert.True(SteamUserStats.GetAchievement("DEBUG", out unlocked));
+            Assert.False(unlocked);
 
             GameManager.StateManager.SetState(7001, 7002);
-            Assert.True(achievements.StoryAchievements[AchievementsManager.StoryAchievement.DEBUG]);
-            Assert.Equal(1f, achievements.ProgressAchievements[AchievementsManager.ProgressAchievement.Achievement_20]);
+            Assert.True(GameManager.AchievementsManager.StoryAchievements[AchievementsManager.StoryAchievement.DEBUG]);
+            SteamUserStats.GetAchievement("DEBUG", out unlocked);
+            Assert.True(unlocked);
+            Assert.True(SteamUserStats.GetStat("Stat_Achievement_20", out progress));
+            Assert.Equal(100f, progress);
+            Assert.True(SteamUserStats.GetAchievement("Achievement_20", out unlocked) && unlocked);
             Assert.Empty(run.Exceptions);
         }
     }
