@@ -70,7 +70,7 @@ public class ExploreTests
         trigger.singleAction = AddMoney(money);
         Transform player = GameManager.PlayerManager.GetTarget();
         trigger.transform.position = GameManager.PlayerManager.GetHeadInteractPosition() + player.forward * 0.25f;
-        trigger.OnTriggerEnter(player.gameObject.AddComponent<CapsuleCollider>());
+        trigger.OnTriggerEnter(player.GetComponent<Collider>());
         EngineLoop.Step(2);
         Assert.Same(trigger, GameManager.ActionObjectManager.ActiveTrigger);
         return trigger;
