@@ -168,6 +168,7 @@ public static partial class GameScene
         WireDeathMenu(gui);
         WireReset(root);
         WireCompass(root);
+        WireWorld(root);
     }
 
     // ---- the GUI prefabs ----
@@ -387,7 +388,8 @@ public static partial class GameScene
         Set(gui, "m_timerPrefab", Prefab<GUITemplate>("Timer"));
     }
 
-    // The conversations' dialog window on the master canvas (J10): its box with
+    // The conversations' dialog window on the master canvas, beside the root that a level's unload
+    // clears (J10): its box with
     // the speaker's name, the text and the options list (an item with its text), and the menu
     // (with its cursor) over the options that takes the player's input and sends its clicks to the
     // window; the narration window's prefab, its fading canvas with the localized text; the text
@@ -396,7 +398,7 @@ public static partial class GameScene
     static void WireDialogs(GameObject root)
     {
         var gui = root.GetComponentInChildren<GUIManager>(true);
-        var window = Child<DialogWindow>(gui.m_masterCanvasRoot, "DialogWindow");
+        var window = Child<DialogWindow>(gui.masterCanvas, "DialogWindow");
         window.gameObject.AddComponent<GUITemplate>();
         window.gameObject.AddComponent<GUIWindow>();
         var box = Child<RectTransform>(window, "Dialog");

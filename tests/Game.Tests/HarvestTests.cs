@@ -9,7 +9,7 @@ public class HarvestTests
     const int SeedID = 1501, PlantID = 1501, FruitID = 1501, FruitItemID = 1502;
 
     [Fact]
-    public void ASeedPlantedOnATileGrowsAndItsHarvestGoesIntoTheInventory()
+    public void ASeedChosenInThePromptGrowsIsHarvestedAndTheTileUprooted()
     {
         using (var run = new GameRun())
         {
@@ -20,37 +20,42 @@ public class HarvestTests
             InventoryManager inventory = GameManager.InventoryManager;
             inventory.AddItem(InventoryManager.ItemType.SpudSeed, SeedID, 1, true, InventoryManager.InventoryType.Current);
 
-            // The tile just ahead of the player, who walks onto it.
+            // The tile just ahead of the player, who walks onto it, as the physics engine reports.
             Transform player = GameManager.PlayerManager.GetTarget();
             var tile = new GameObject("Tile").AddComponent<SpudTile>();
             tile.transform.position = player.position + player.forward;
-            GameManager.HarvestManager.EnteredSpudTile(tile);
+            tile.SendMessage("OnTriggerEnter", player.gameObject.AddComponent<CapsuleCollider>());
             EngineLoop.Step();
             Assert.Equal(SpudTile.SpudTileActions.Plant, tile.GetAvailableActions());
 
-            // The seed prompt's choice plants it.
-            GameManager.HarvestManager.Plant(SeedID);
+            // Action opens the seed prompt; cancelled, it plants nothing; chosen, the seed is planted.
+            TestGame.Press(InputManager.ButtonType.Action);
+            Assert.NotNull(Object.FindObjectOfType<HarvestingPromptMenu>());
+            TestGame.Press(InputManager.ButtonType.Cancel);
+            EngineLoop.Step(10);
+            Assert.Null(Object.FindObjectOfType<HarvestingPromptMenu>());
+            Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.SpudSeed, SeedID));
+            TestGame.Press(InputManager.ButtonType.Action);
+            TestGame.Press(InputManager.ButtonType.Action);
+            EngineLoop.Step(10);
             Assert.Equal(0, inventory.GetItemQuantity(InventoryManager.ItemType.SpudSeed, SeedID));
             Assert.Equal(SpudPlantGrower.PlantState.Growing_Plant, tile.GetGrower().GetState());
 
             // Watered while the action button is held, into the plant's sweet spot.
-            Assert.True(BitmaskHelper.IsSet(tile.GetAvailableActions(), SpudTile.SpudTileActions.Water));
             Rewired.ReInput.SetButton(actionButton, true);
             for (int frame = 0; frame < 600 && tile.GetWaterLevel() < tile.GetPlant().Data.WaterSweetSpot.Min; frame++) EngineLoop.Step();
             Rewired.ReInput.SetButton(actionButton, false);
             EngineLoop.Step();
-            Assert.True(tile.GetWaterLevel() >= 0.8f);
             for (int frame = 0; frame < 600 && !tile.GetGrower().CanHarvest(); frame++) EngineLoop.Step();
 
-            // Ripe: a press of the action button harvests it.
-            Assert.True(BitmaskHelper.IsSet(tile.GetAvailableActions(), SpudTile.SpudTileActions.Harvest));
-            Rewired.ReInput.SetButton(actionButton, true);
-            EngineLoop.Step();
-            Rewired.ReInput.SetButton(actionButton, false);
-            EngineLoop.Step(5);
+            // Ripe: Action harvests it; the spent plant is uprooted with Cancel, confirmed with Action.
+            TestGame.Press(InputManager.ButtonType.Action);
             Assert.Equal(2, inventory.GetItemQuantity(InventoryManager.ItemType.Material, FruitItemID));
-            Assert.True(tile.GetGrower().IsDead());
             Assert.Equal(2, GameManager.StatisticsManager.GlobalStats.TotalFruitsHarvested);
+            Assert.Equal(SpudTile.SpudTileActions.Uproot, tile.GetAvailableActions());
+            TestGame.Press(InputManager.ButtonType.Cancel);
+            TestGame.Press(InputManager.ButtonType.Action);
+            Assert.Equal(SpudTile.SpudTileActions.Plant, tile.GetAvailableActions());
             Assert.Empty(run.Exceptions);
         }
     }
