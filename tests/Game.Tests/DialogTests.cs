@@ -6,7 +6,8 @@ using Xunit;
 
 // J10: a conversation started by an action shows its lines, in the player's language, in the
 // dialog window; the player's clicks advance it, an option chosen decides where it goes on, and
-// the last click ends it and lets the action sequence go on. A narration shows for its time; a
+// the last click ends it and lets the action sequence go on; an NPC in a level the player switched
+// to talks when the player presses Action at it. A narration shows for its time; a
 // monologue's text window and a confirm prompt hold the game until the player presses Action.
 public class DialogTests
 {
@@ -86,27 +87,54 @@ public class DialogTests
         }
     }
 
-    [Fact]
-    public void TheOptionChosenDecidesWhereTheConversationGoesOn()
+    // An NPC in the second level, who speaks the choice conversation; its prefab holds the trigger
+    // the player talks to it at. Once per process.
+    static void TraderInTheSecondLevel()
     {
         Conversations();
+        if (Resources.Load<DatabaseNPC>("Database/AI/NPCS/Trader_1") == null)
+        {
+            var trader = TestGame.Asset<DatabaseNPC>("Database/AI/NPCS/Trader_1", 1);
+            trader.visualActor = GameScene.StartCharacterID;
+            GameScene.Set(trader, "m_behaviourSettings", new NPCBehaviour.NPCBehaviourSettings());
+            trader.npcPrefab.resourcePath = "GameContent/NPC/Trader";
+            var prefab = EngineLoop.NewAsset("Trader").AddComponent<NPCEntity>();
+            prefab.gameObject.AddComponent<NPCBehaviour>();
+            TestGame.Child<ActionNPCConversationTrigger>(prefab.transform, "Talk");
+            Resources.Add(trader.npcPrefab.resourcePath, prefab.gameObject);
+            trader.dialogs.Add(new DatabaseNPC.NPCDialog("Rope") { conversationID = ChoiceConversationID });
+            DatabaseLoader.NPCs.LoadList();
+        }
+        TestGame.SecondLevel(critters => TestGame.Child<NPCSpawner>(critters, "Trader").npcID = 1);
+    }
+
+    // After a level switch the player talks to an NPC with Action and picks the second option with
+    // Down and Action; the conversation goes on where that option leads and ends on the last Action.
+    [Fact]
+    public void AfterALevelSwitchAnNPCsConversationGoesOnWhereTheOptionChosenLeads()
+    {
+        TraderInTheSecondLevel();
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            System.Func<bool> ended = Talk(ChoiceConversationID);
-            GUIMenuController menu = GameManager.DialogManager.dialogWindow.GetComponentInChildren<GUIMenuController>(true);
+            TestGame.WalkToSecondLevel();
+            Assert.Equal(TestGame.SecondLevelID, GameManager.LevelManager.CurrentLevelID);
+            var talk = Object.FindObjectOfType<ActionNPCConversationTrigger>();
+            talk.transform.position = GameManager.PlayerManager.GetHeadInteractPosition() + GameManager.PlayerManager.GetTarget().forward * 0.25f;
+            TestGame.Enter(talk);
+
+            TestGame.Press(InputManager.ButtonType.Action);
             EngineLoop.Step(120);
             Assert.Equal("Can I help?", Shown("DialogText").text);
             Assert.Equal(new[] { "Leave.", "Any rope?" }, GameManager.DialogManager.dialogWindow.GetComponentsInChildren<TMP_Text>().Where(t => t.name == "Text").Select(t => t.text));
-
-            menu.OnPointerEnterElement(1);
-            menu.OnMouseClick(1);
+            TestGame.Press(InputManager.ButtonType.Down);
+            TestGame.Press(InputManager.ButtonType.Action);
             EngineLoop.Step(120);
             Assert.Equal("Rope is sold out.", Shown("DialogText").text);
 
-            menu.OnMouseClick(0);
+            TestGame.Press(InputManager.ButtonType.Action);
             EngineLoop.Step(5);
-            Assert.True(ended());
+            Assert.False(GameManager.DialogManager.IsDialogActive);
             Assert.Empty(run.Exceptions);
         }
     }

@@ -1,0 +1,67 @@
+using System;
+using UnityEngine;
+
+// What the world tests share (J3, J6, J10): a second level with the test's content, reached by
+// walking into a connector, and the player's body entering a trigger.
+static partial class TestGame
+{
+    public const int SecondLevelID = 2, SecondLevelBuildIndex = 4, SecondLevelPort = 0;
+    public static readonly Vector3 SecondLevelSpawn = new Vector3(10f, 0f, 5f);
+
+    // A second level beside the host's start level: its database entry (a copy of the start
+    // level's, in the same zone), its build index, and its scene with a connector at the port the
+    // player arrives at and the content given under its critter manager.
+    public static void SecondLevel(Action<Transform> content = null)
+    {
+        HostAssets();
+        if (DatabaseLoader.Levels.GetAsset(SecondLevelID) == null)
+        {
+            LevelInfo level = UnityEngine.Object.Instantiate(DatabaseLoader.Levels.GetAsset(GameScene.StartLevelID));
+            level.name = "Second_2";
+            level.ID = SecondLevelID;
+            Resources.Add("Database/Scenes/Levels/Second_2", level);
+            DatabaseLoader.Levels.LoadList();
+            DatabaseLoader.GlobalSettings.LevelSettings.SetLevelIndex(SecondLevelID, SecondLevelBuildIndex);
+        }
+        UnityEngine.SceneManagement.SceneManager.Register(SecondLevelBuildIndex, "Second", () =>
+        {
+            var root = new GameObject("Second");
+            root.SetActive(false);
+            root.AddComponent<GameLevel>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Level, SecondLevelID);
+            Child<LevelActionSequenceManager>(root.transform, "Actions");
+            Child<StartPosition>(root.transform, "StartPosition");
+            Child<LevelCameraManager>(root.transform, "Cameras");
+            var port = Child<VolumeLevelConnector>(Child<LevelConnectorManager>(root.transform, "Connectors").transform, "Port");
+            port.connectionPort = SecondLevelPort;
+            Child<LevelConnectorSpawnNode>(port.transform, "Spawn").transform.position = SecondLevelSpawn;
+            var critters = Child<CritterManager>(root.transform, "Critters");
+            if (content != null) content(critters.transform);
+            root.SetActive(true);
+        });
+    }
+
+    // The player walks into a connector to the second level; runs frames until it plays there.
+    public static void WalkToSecondLevel()
+    {
+        var connector = new GameObject("Exit").AddComponent<VolumeLevelConnector>();
+        connector.connection = new LevelConnection(SecondLevelID, SecondLevelPort);
+        Enter(connector);
+        PlayUntilIn(SecondLevelID);
+    }
+
+    // Runs frames until the game plays in the level given.
+    public static void PlayUntilIn(int levelID)
+    {
+        for (int frame = 0; frame < 600 && !(GameScene.InLevel() && GameManager.LevelManager.CurrentLevelID == levelID); frame++)
+            EngineLoop.Step();
+    }
+
+    // The player's body enters the trigger's volume, as the physics engine reports it.
+    public static void Enter(Component trigger)
+    {
+        GameObject player = GameManager.PlayerManager.GetTarget().gameObject;
+        Collider body = player.GetComponent<CapsuleCollider>() ?? player.AddComponent<CapsuleCollider>();
+        trigger.SendMessage("OnTriggerEnter", body);
+        EngineLoop.Step(2);
+    }
+}
