@@ -30,17 +30,17 @@ public static partial class GameScene
         var rootMenu = Blank(menu.m_menuRoot.gameObject.AddComponent<GUIMenuController>());
         rootMenu.handleInput = true;
         rootMenu.eventReceiver = window.transform;
-        System.Func<string, Button> button = label =>
+        System.Func<string, UnityEngine.Events.UnityAction, Button> button = (label, click) =>
         {
-            RectTransform rect = Child<RectTransform>(menu.m_menuRoot, label);
+            RectTransform rect = MenuButton(menu.m_menuRoot, label, click);
             rootMenu.buttons.Add(rect);
-            return Blank(rect.gameObject.AddComponent<Button>());
+            return rect.GetComponent<Button>();
         };
-        menu.m_continueButton = button("Continue");
+        menu.m_continueButton = button("Continue", menu.SaveAndContinue);
         menu.m_continueButtonLocalizer = Child<TextLocalizer>(menu.m_continueButton, "Text");
-        menu.m_slotsButton = button("Slots");
-        menu.m_warpButton = button("Warp");
-        button("Quit");
+        menu.m_slotsButton = button("Slots", menu.SaveMenu_Open);
+        menu.m_warpButton = button("Warp", menu.Warp);
+        button("Quit", menu.SaveAndQuit);
         menu.m_slotsMenu = Child<RectTransform>(window, "Slots");
         menu.m_slotsMenu.gameObject.AddComponent<GUITemplate>();
         ListMenu(menu.m_slotsMenu, window.transform);

@@ -379,6 +379,7 @@ public class GUIManager : BaseGameManager
         if (instance != null)
         {
             instance.BroadcastMessage("Close");
+            Destroy(instance.gameObject);
         }
 
         activeMenu = null;

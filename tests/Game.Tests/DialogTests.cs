@@ -119,20 +119,18 @@ public class DialogTests
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             TestGame.WalkToSecondLevel();
             Assert.Equal(TestGame.SecondLevelID, GameManager.LevelManager.CurrentLevelID);
-            var talk = Object.FindObjectOfType<ActionNPCConversationTrigger>();
-            talk.transform.position = GameManager.PlayerManager.GetHeadInteractPosition() + GameManager.PlayerManager.GetTarget().forward * 0.25f;
-            TestGame.Enter(talk);
+            TestGame.WalkUpTo(Object.FindObjectOfType<ActionNPCConversationTrigger>());
 
-            TestGame.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Action);
             EngineLoop.Step(120);
             Assert.Equal("Can I help?", Shown("DialogText").text);
             Assert.Equal(new[] { "Leave.", "Any rope?" }, GameManager.DialogManager.dialogWindow.GetComponentsInChildren<TMP_Text>().Where(t => t.name == "Text").Select(t => t.text));
-            TestGame.Press(InputManager.ButtonType.Down);
-            TestGame.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Down);
+            GameScene.Press(InputManager.ButtonType.Action);
             EngineLoop.Step(120);
             Assert.Equal("Rope is sold out.", Shown("DialogText").text);
 
-            TestGame.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Action);
             EngineLoop.Step(5);
             Assert.False(GameManager.DialogManager.IsDialogActive);
             Assert.Empty(run.Exceptions);

@@ -29,14 +29,14 @@ public class HarvestTests
             Assert.Equal(SpudTile.SpudTileActions.Plant, tile.GetAvailableActions());
 
             // Action opens the seed prompt; cancelled, it plants nothing; chosen, the seed is planted.
-            TestGame.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Action);
             Assert.NotNull(Object.FindObjectOfType<HarvestingPromptMenu>());
-            TestGame.Press(InputManager.ButtonType.Cancel);
+            GameScene.Press(InputManager.ButtonType.Cancel);
             EngineLoop.Step(10);
             Assert.Null(Object.FindObjectOfType<HarvestingPromptMenu>());
             Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.SpudSeed, SeedID));
-            TestGame.Press(InputManager.ButtonType.Action);
-            TestGame.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Action);
             EngineLoop.Step(10);
             Assert.Equal(0, inventory.GetItemQuantity(InventoryManager.ItemType.SpudSeed, SeedID));
             Assert.Equal(SpudPlantGrower.PlantState.Growing_Plant, tile.GetGrower().GetState());
@@ -49,12 +49,12 @@ public class HarvestTests
             for (int frame = 0; frame < 600 && !tile.GetGrower().CanHarvest(); frame++) EngineLoop.Step();
 
             // Ripe: Action harvests it; the spent plant is uprooted with Cancel, confirmed with Action.
-            TestGame.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Action);
             Assert.Equal(2, inventory.GetItemQuantity(InventoryManager.ItemType.Material, FruitItemID));
             Assert.Equal(2, GameManager.StatisticsManager.GlobalStats.TotalFruitsHarvested);
             Assert.Equal(SpudTile.SpudTileActions.Uproot, tile.GetAvailableActions());
-            TestGame.Press(InputManager.ButtonType.Cancel);
-            TestGame.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            GameScene.Press(InputManager.ButtonType.Action);
             Assert.Equal(SpudTile.SpudTileActions.Plant, tile.GetAvailableActions());
             Assert.Empty(run.Exceptions);
         }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -7,22 +8,53 @@ using Xunit;
 // the next boot.
 public class SaveLoadTests
 {
+    // J3: at a save point in the level the player presses Action; on the save menu's slots page the
+    // first item makes a new save; later, with more money, the same again makes a second file.
     [Fact]
-    public void ANewSaveWritesAnEncodedSaveFileIntoTheProfile()
+    public void TwoNewSavesAtASavePointWriteTwoSaveFiles()
     {
+        TestGame.SecondLevel(level => TestGame.SavePoint(level, new LevelConnection(TestGame.SecondLevelID, TestGame.SecondLevelPort)));
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            Assert.Empty(GameManager.SaveGame.GetSaveList());
-            GameManager.SaveGame.NewSave();
-            EngineLoop.Step(10);
+            TestGame.WalkToSecondLevel();
+            ActionActivateTrigger savePoint = Object.FindObjectOfType<ActionActivateTrigger>();
+            GameManager.InventoryManager.AddMoney(100);
+            NewSave(savePoint);
+            string first = Assert.Single(Directory.GetFiles(run.Folder, "*.efom"));
+            Assert.Matches(@"_Save_\d{14}\.efom$", first);
 
-            string file = Assert.Single(Directory.GetFiles(run.Folder, "*.efom"));
-            Assert.Matches(@"_Save_\d{14}\.efom$", file);
-            Assert.Contains("#MetaSeparator#", Encoding.ASCII.GetString(EncryptorDecryptor.EncryptDecrypt(File.ReadAllBytes(file))));
-            Assert.Same(GameManager.SaveGame.CurrentSaveFile, Assert.Single(GameManager.SaveGame.GetSaveList()));
+            // A save file is named after the second it is made in.
+            System.Threading.Thread.Sleep(1000);
+            GameManager.InventoryManager.AddMoney(50);
+            NewSave(savePoint, InputManager.ButtonType.Down);
+            string[] files = Directory.GetFiles(run.Folder, "*.efom").OrderBy(f => f).ToArray();
+            Assert.Equal(2, files.Length);
+            Assert.Equal(first, files[0]);
+            Assert.Contains("\"m_money\":100,", Decoded(files[0]));
+            Assert.Contains("\"m_money\":150,", Decoded(files[1]));
             Assert.Empty(run.Exceptions);
         }
+    }
+
+    // A save file's content and metadata, its encoding undone.
+    static string Decoded(string file)
+    {
+        string text = Encoding.ASCII.GetString(EncryptorDecryptor.EncryptDecrypt(File.ReadAllBytes(file)));
+        Assert.Contains("#MetaSeparator#", text);
+        return text;
+    }
+
+    // Action at the save point opens its menu; the buttons given move to its Slots button; Action
+    // opens the slots page and Action on its first item makes a new save.
+    static void NewSave(ActionActivateTrigger savePoint, params InputManager.ButtonType[] toSlots)
+    {
+        TestGame.WalkUpTo(savePoint);
+        TestGame.PressAndWait(InputManager.ButtonType.Action);
+        Assert.NotNull(Object.FindObjectOfType<SaveMenu>());
+        foreach (InputManager.ButtonType button in toSlots) TestGame.PressAndWait(button);
+        TestGame.PressAndWait(InputManager.ButtonType.Action);
+        TestGame.PressAndWait(InputManager.ButtonType.Action);
     }
 
     [Fact]

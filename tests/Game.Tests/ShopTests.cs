@@ -40,7 +40,7 @@ public class ShopTests
             controller.HandleMenuAction(MenuAction.Cancel);
             EngineLoop.Step(5);
             Assert.True(ended);
-            Assert.False(controller.gameObject.activeInHierarchy);
+            Assert.False(controller);
             Assert.Empty(run.Exceptions);
         }
     }

@@ -64,4 +64,30 @@ static partial class TestGame
         trigger.SendMessage("OnTriggerEnter", body);
         EngineLoop.Step(2);
     }
+
+    // A save point (a warp gate, if asked) under the parent: its book, its connector home to the
+    // level and port given, and the trigger the player uses it at.
+    public static void SavePoint(Transform parent, LevelConnection home, bool warpGate = false)
+    {
+        var connector = Child<SavePointLevelConnector>(parent, warpGate ? "WarpGate" : "SavePoint");
+        connector.connection = home;
+        var use = ScriptableObject.CreateInstance<ActionIndividual>();
+        use.m_indieObject = warpGate ? connector.gameObject.AddComponent<ActionWarpGateObject>() : connector.gameObject.AddComponent<ActionSavepointObject>();
+        Child<ActionActivateTrigger>(connector.transform, "Use").singleAction = use;
+    }
+
+    // The player walks up to the trigger, a step ahead, and its body enters it.
+    public static void WalkUpTo(ActivateBaseTrigger trigger)
+    {
+        trigger.transform.position = GameManager.PlayerManager.GetHeadInteractPosition() + GameManager.PlayerManager.GetTarget().forward * 0.25f;
+        Enter(trigger);
+    }
+
+    // The player presses a button, then the game runs a few frames (a menu opened wakes and takes
+    // its input).
+    public static void PressAndWait(InputManager.ButtonType button)
+    {
+        GameScene.Press(button);
+        EngineLoop.Step(5);
+    }
 }
