@@ -179,10 +179,14 @@ public class SaveGameController : BaseGameManager {
     }
 
     /// <summary>
-    /// Saves over the newest uncorrupted file; with none, save is null and SaveGame throws.
+    /// Saves over the newest uncorrupted file; with none yet, makes a new one as NewSave does.
     /// </summary>
     public void Save() {
         SaveFileInfo save = currentProfile.GetLatestSave();
+        if (save == null) {
+            NewSave();
+            return;
+        }
         SaveGame(save);
     }
 

@@ -37,6 +37,26 @@ public class SaveLoadTests
         }
     }
 
+    // A level's save action with no save file yet makes a new one, as a new save does.
+    [Fact]
+    public void ALevelsSaveActionWithNoSaveFileYetMakesOne()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var save = ScriptableObject.CreateInstance<ActionSaveGame>();
+            save.saveType = ActionSaveGame.SaveType.Main;
+            var trigger = new GameObject("Save").AddComponent<ActionActivateTrigger>();
+            trigger.singleAction = save;
+            TestGame.WalkUpTo(trigger);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+
+            Decoded(Assert.Single(Directory.GetFiles(run.Folder, "*.efom")));
+            Assert.Same(GameManager.SaveGame.CurrentSaveFile, Assert.Single(GameManager.SaveGame.GetSaveList()));
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
     // A save file's content and metadata, its encoding undone.
     static string Decoded(string file)
     {
