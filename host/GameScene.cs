@@ -100,8 +100,9 @@ public static partial class GameScene
     // ---- the scene ----
     static void Build(Action<FoMPlatformSettings.PlatformSettings> platform)
     {
-        // Rewired's input manager object, with the game's user data store.
-        new GameObject("Rewired Input Manager").AddComponent<Rewired.Data.FoMUserDataStore>();
+        // Rewired's input manager object, with the game's user data store, kept across level loads
+        // as Rewired keeps it.
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("Rewired Input Manager").AddComponent<Rewired.Data.FoMUserDataStore>().gameObject);
 
         // Built inactive, so that every object is in place before the first Awake.
         var root = new GameObject("GameManager");

@@ -164,6 +164,7 @@ public class DialogTests
     [Fact]
     public void AMonologueWindowHoldsTheGameUntilThePlayerPressesAction()
     {
+        TestGame.HostAssets();
         Resources.Load<LanguagePackage>("GameContent/Languages/Packages/English").m_utility[LocalizationManager.UtilityType.Monolouges] =
             new TextAsset("#ID;Key;Text\n1;Lost;Where did I put that map?\n");
         using (var run = new GameRun())

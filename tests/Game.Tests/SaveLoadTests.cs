@@ -9,7 +9,8 @@ using Xunit;
 public class SaveLoadTests
 {
     // J3: at a save point in the level the player presses Action; on the save menu's slots page the
-    // first item makes a new save; later, with more money, the same again makes a second file.
+    // first item makes a new save; later, with more money, the same again makes a second file;
+    // Continue then saves over it once its prompt is confirmed, and Quit goes back to the title.
     [Fact]
     public void TwoNewSavesAtASavePointWriteTwoSaveFiles()
     {
@@ -33,6 +34,23 @@ public class SaveLoadTests
             Assert.Equal(first, files[0]);
             Assert.Contains("\"m_money\":100,", Decoded(files[0]));
             Assert.Contains("\"m_money\":150,", Decoded(files[1]));
+
+            // Continue saves over the current file once the prompt is confirmed; Quit saves the
+            // place and goes back to the title.
+            GameManager.InventoryManager.AddMoney(50);
+            TestGame.WalkUpTo(savePoint);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.NotNull(Object.FindObjectOfType<BasicConfirmPrompt>());
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.Equal(files, Directory.GetFiles(run.Folder, "*.efom").OrderBy(f => f));
+            Assert.Contains("\"m_money\":200,", Decoded(files[1]));
+            TestGame.WalkUpTo(savePoint);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            for (int press = 0; press < 3; press++) TestGame.PressAndWait(InputManager.ButtonType.Down);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            for (int frame = 0; frame < 600 && !GameScene.TitleMenuOpen(); frame++) EngineLoop.Step();
+            Assert.True(GameScene.TitleMenuOpen());
             Assert.Empty(run.Exceptions);
         }
     }
