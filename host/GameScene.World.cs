@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The menus the world's objects open (J3, J6, J15): the save point's save menu, the warp gate's
-// save menu with its warp page, and a field tile's seed prompt.
+// The menus and windows the world's objects open (J3, J5, J6, J15): the save point's save menu, the
+// warp gate's save menu with its warp page, a field tile's seed prompt and the items-received window.
 public static partial class GameScene
 {
     static void WireWorld(GameObject root)
@@ -17,6 +17,15 @@ public static partial class GameScene
         warpGate.GetComponent<SaveMenu>().m_warpSubMenu = warps;
         gui.menus.Add(new MenuSettings { ID = MenuID.Warp, prefab = warpGate });
         SeedPrompt(gui);
+
+        // The items-received window (J5): its frame with the list of the items (an item cloned per
+        // entry) and the money panel.
+        var items = Prefab<TextWindow>("ItemsReceivedWindow");
+        items.gameObject.AddComponent<GUITemplate>();
+        var frame = Child<RectTransform>(items, "Window");
+        TemplateList(frame, "ItemsList");
+        Child<TMPro.TextMeshProUGUI>(Child<RectTransform>(frame, "DalerPanel"), "Daler");
+        root.GetComponentInChildren<TextWindowManager>(true).itemsReceivedPrefab = items;
     }
 
     // A save menu's window: the root page, a menu over its four buttons (continue, with the

@@ -41,16 +41,48 @@ public class ExploreTests
         }
     }
 
-    // A trigger a step ahead of the player with an action that pays the money given; the player's
-    // body enters its sphere, as the physics engine reports it, and it becomes the one in view.
+    // A pickup the player takes with Action puts its item into the inventory; its notice closes by
+    // itself. An item a level's trigger gives with its notice holds the game until Action.
+    [Fact]
+    public void APickupsNoticeClosesByItselfAndAGivenItemsOnAction()
+    {
+        TestGame.TradeItems();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var potion = new GameItem(InventoryManager.ItemType.Consumable, TestGame.Potion.ID, 1);
+            var pickup = new GameObject("Pickup").AddComponent<ActionPickupObject>();
+            pickup.pickupItem = potion;
+            TestGame.WalkUpTo(pickup);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.Equal(1, GameManager.InventoryManager.GetItemQuantity(potion.type, potion.id));
+            Assert.True(GameManager.TextWindowManager.IsVisible);
+            EngineLoop.Step(Mathf.CeilToInt(GlobalSettings.Instance.gui.defaultTextWindowTime / Time.deltaTime) + 2);
+            Assert.False(GameManager.TextWindowManager.IsVisible);
+
+            var give = ScriptableObject.CreateInstance<ActionAddItem>();
+            give.itemInfo = potion;
+            give.includeNotification = true;
+            var chest = new GameObject("Chest").AddComponent<ActionActivateTrigger>();
+            chest.singleAction = give;
+            TestGame.WalkUpTo(chest);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.Equal(2, GameManager.InventoryManager.GetItemQuantity(potion.type, potion.id));
+            Assert.True(GameManager.Instance.IsPaused);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.False(GameManager.TextWindowManager.IsVisible);
+            Assert.False(GameManager.Instance.IsPaused);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // A trigger a step ahead of the player with an action that pays the money given; the player
+    // walks up to it and it becomes the one in view.
     static ActionActivateTrigger TriggerAhead(int money)
     {
         var trigger = new GameObject("Trigger").AddComponent<ActionActivateTrigger>();
         trigger.singleAction = AddMoney(money);
-        Transform player = GameManager.PlayerManager.GetTarget();
-        trigger.transform.position = GameManager.PlayerManager.GetHeadInteractPosition() + player.forward * 0.25f;
-        trigger.OnTriggerEnter(player.gameObject.AddComponent<CapsuleCollider>());
-        EngineLoop.Step(2);
+        TestGame.WalkUpTo(trigger);
         Assert.Same(trigger, GameManager.ActionObjectManager.ActiveTrigger);
         return trigger;
     }
