@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -7,22 +8,91 @@ using Xunit;
 // the next boot.
 public class SaveLoadTests
 {
+    // J3: at a save point in the level the player presses Action; on the save menu's slots page the
+    // first item makes a new save; later, with more money, the same again makes a second file;
+    // Continue then saves over it once its prompt is confirmed, and Quit goes back to the title.
     [Fact]
-    public void ANewSaveWritesAnEncodedSaveFileIntoTheProfile()
+    public void TwoNewSavesAtASavePointWriteTwoSaveFiles()
+    {
+        TestGame.SecondLevel(level => TestGame.SavePoint(level, new LevelConnection(TestGame.SecondLevelID, TestGame.SecondLevelPort)));
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            TestGame.WalkToSecondLevel();
+            ActionActivateTrigger savePoint = Object.FindObjectOfType<ActionActivateTrigger>();
+            GameManager.InventoryManager.AddMoney(100);
+            NewSave(savePoint);
+            string first = Assert.Single(Directory.GetFiles(run.Folder, "*.efom"));
+            Assert.Matches(@"_Save_\d{14}\.efom$", first);
+
+            // A save file is named after the second it is made in.
+            System.Threading.Thread.Sleep(1000);
+            GameManager.InventoryManager.AddMoney(50);
+            NewSave(savePoint, InputManager.ButtonType.Down);
+            string[] files = Directory.GetFiles(run.Folder, "*.efom").OrderBy(f => f).ToArray();
+            Assert.Equal(2, files.Length);
+            Assert.Equal(first, files[0]);
+            Assert.Contains("\"m_money\":100,", Decoded(files[0]));
+            Assert.Contains("\"m_money\":150,", Decoded(files[1]));
+
+            // Continue saves over the current file once the prompt is confirmed; Quit saves the
+            // place and goes back to the title.
+            GameManager.InventoryManager.AddMoney(50);
+            TestGame.WalkUpTo(savePoint);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.NotNull(Object.FindObjectOfType<BasicConfirmPrompt>());
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.Equal(files, Directory.GetFiles(run.Folder, "*.efom").OrderBy(f => f));
+            Assert.Contains("\"m_money\":200,", Decoded(files[1]));
+            TestGame.WalkUpTo(savePoint);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            for (int press = 0; press < 3; press++) TestGame.PressAndWait(InputManager.ButtonType.Down);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            for (int frame = 0; frame < 600 && !GameScene.TitleMenuOpen(); frame++) EngineLoop.Step();
+            Assert.True(GameScene.TitleMenuOpen());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // A level's save action with no save file yet makes a new one, as a new save does.
+    [Fact]
+    public void ALevelsSaveActionWithNoSaveFileYetMakesOne()
     {
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            Assert.Empty(GameManager.SaveGame.GetSaveList());
-            GameManager.SaveGame.NewSave();
-            EngineLoop.Step(10);
+            var save = ScriptableObject.CreateInstance<ActionSaveGame>();
+            save.saveType = ActionSaveGame.SaveType.Main;
+            var trigger = new GameObject("Save").AddComponent<ActionActivateTrigger>();
+            trigger.singleAction = save;
+            TestGame.WalkUpTo(trigger);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
 
-            string file = Assert.Single(Directory.GetFiles(run.Folder, "*.efom"));
-            Assert.Matches(@"_Save_\d{14}\.efom$", file);
-            Assert.Contains("#MetaSeparator#", Encoding.ASCII.GetString(EncryptorDecryptor.EncryptDecrypt(File.ReadAllBytes(file))));
+            Decoded(Assert.Single(Directory.GetFiles(run.Folder, "*.efom")));
             Assert.Same(GameManager.SaveGame.CurrentSaveFile, Assert.Single(GameManager.SaveGame.GetSaveList()));
             Assert.Empty(run.Exceptions);
         }
+    }
+
+    // A save file's content and metadata, its encoding undone.
+    static string Decoded(string file)
+    {
+        string text = Encoding.ASCII.GetString(EncryptorDecryptor.EncryptDecrypt(File.ReadAllBytes(file)));
+        Assert.Contains("#MetaSeparator#", text);
+        return text;
+    }
+
+    // Action at the save point opens its menu; the buttons given move to its Slots button; Action
+    // opens the slots page and Action on its first item makes a new save.
+    static void NewSave(ActionActivateTrigger savePoint, params InputManager.ButtonType[] toSlots)
+    {
+        TestGame.WalkUpTo(savePoint);
+        TestGame.PressAndWait(InputManager.ButtonType.Action);
+        Assert.NotNull(Object.FindObjectOfType<SaveMenu>());
+        foreach (InputManager.ButtonType button in toSlots) TestGame.PressAndWait(button);
+        TestGame.PressAndWait(InputManager.ButtonType.Action);
+        TestGame.PressAndWait(InputManager.ButtonType.Action);
     }
 
     [Fact]
