@@ -182,8 +182,8 @@ public static partial class GameScene
         return screen;
     }
 
-    // The title menu: its template, the main menu with its five buttons, and the load and
-    // settings pages.
+    // The title menu: its template, the main menu with its five buttons, the load page with the
+    // list of the saves (one button each), and the settings page.
     static TitleMenu TitleMenu()
     {
         TitleMenu menu = Prefab<TitleMenu>("TitleMenu");
@@ -198,6 +198,7 @@ public static partial class GameScene
         }
         var load = Child<GUIMenuController>(menu, "LoadMenu");
         load.gameObject.AddComponent<GUITemplate>();
+        load.buttons.Add(TemplateList(load, "ItemList").GetComponent<RectTransform>());
         Set(menu, "m_loadMenu", load);
         var settings = Child<GUIMenuController>(menu, "SettingsMenu");
         Set(menu, "m_settingsMenu", settings);
@@ -705,10 +706,16 @@ public static partial class GameScene
         EngineLoop.Step();
         int index = main.CurrentButtonList.FindIndex(b => b.name == button);
         if (!main.IsFocused || index < 0) return false;
-        for (int presses = 0; presses < main.CurrentButtonList.Count && main.CurrentIndex != index; presses++)
+        Choose(main, index);
+        return true;
+    }
+
+    // Moves the menu's cursor to its button at index with Down and presses Action.
+    public static void Choose(GUIMenuController menu, int index)
+    {
+        for (int presses = 0; presses < menu.CurrentButtonList.Count && menu.CurrentIndex != index; presses++)
             Press(InputManager.ButtonType.Down);
         Press(InputManager.ButtonType.Action);
-        return true;
     }
 
     // The player presses and releases a button (one frame down, then up).
