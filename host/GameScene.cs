@@ -18,7 +18,7 @@ public static partial class GameScene
 
     // Boots the game with its files in persistentDataPath (null: the stand-in's default folder);
     // prints each game state passed through. True once the title menu is open. platform, if
-    // given, sets the options of the build's platform settings (blank otherwise) before the boot.
+    // given, changes the build's platform settings (a desktop build's) before the boot.
     public static bool Boot(string persistentDataPath, Action<string> print, int frameLimit = 600, Action<FoMPlatformSettings.PlatformSettings> platform = null)
     {
         EngineLoop.Reset();
@@ -100,8 +100,11 @@ public static partial class GameScene
     // ---- the scene ----
     static void Build(Action<FoMPlatformSettings.PlatformSettings> platform)
     {
-        // Rewired's input manager object, with the game's user data store.
-        new GameObject("Rewired Input Manager").AddComponent<Rewired.Data.FoMUserDataStore>();
+        // Rewired's input manager object, with the game's user data store, kept across level loads
+        // (Rewired's "Don't Destroy On Load").
+        var rewired = new GameObject("Rewired Input Manager");
+        rewired.AddComponent<Rewired.Data.FoMUserDataStore>();
+        UnityEngine.Object.DontDestroyOnLoad(rewired);
 
         // Built inactive, so that every object is in place before the first Awake.
         var root = new GameObject("GameManager");
@@ -112,6 +115,7 @@ public static partial class GameScene
 
         var platforms = ScriptableObject.CreateInstance<FoMPlatformSettings>();
         platforms.m_platforms[FoMPlatformSettings.GetPlatform()] = Blank(new FoMPlatformSettings.PlatformSettings());
+        DesktopPlatform(platforms.m_platforms[FoMPlatformSettings.GetPlatform()]);
         if (platform != null) platform(platforms.m_platforms[FoMPlatformSettings.GetPlatform()]);
         GameManager gameManager = root.AddComponent<GameManager>();
         Set(gameManager, "m_platformSettings", platforms);
@@ -168,6 +172,7 @@ public static partial class GameScene
         WireDeathMenu(gui);
         WireReset(root);
         WireCompass(root);
+        WireSettings(gui);
     }
 
     // ---- the GUI prefabs ----
@@ -183,7 +188,7 @@ public static partial class GameScene
     }
 
     // The title menu: its template, the main menu with its five buttons, the load page with the
-    // list of the saves (one button each), and the settings page.
+    // list of the saves (one button each), and the settings page (TitleSettings).
     static TitleMenu TitleMenu()
     {
         TitleMenu menu = Prefab<TitleMenu>("TitleMenu");
@@ -202,6 +207,7 @@ public static partial class GameScene
         Set(menu, "m_loadMenu", load);
         var settings = Child<GUIMenuController>(menu, "SettingsMenu");
         Set(menu, "m_settingsMenu", settings);
+        TitleSettings(menu, settings);
         main.handleInput = load.handleInput = settings.handleInput = true;
         return menu;
     }

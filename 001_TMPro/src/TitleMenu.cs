@@ -59,6 +59,13 @@ public class TitleMenu : MonoBehaviour
     private GUIMenuController m_settingsMenu;
 
     /// <summary>
+    /// The settings page's language panel: the page's clicks on its list go to it, as the party
+    /// menu's language page does.
+    /// </summary>
+    [SerializeField]
+    private LanguageMenu m_languageMenu;
+
+    /// <summary>
     /// Seconds InitMainMenuDelayed waits, so the press that finished the sign-in does not also
     /// choose a menu entry.
     /// </summary>
@@ -239,7 +246,14 @@ public class TitleMenu : MonoBehaviour
         }
         else if (m_state == State.SubMenu && m_currentSubMenu == m_settingsMenu && menuEvent.menu == m_settingsMenu.transform)
         {
-            GUIAudio.PlayGUIAudio(GUIAudio.AudioType.Selection_Confirm);
+            if (m_languageMenu != null && menuEvent.button != null && menuEvent.button.IsChildOf(m_languageMenu.transform))
+            {
+                m_languageMenu.OnButtonClicked(menuEvent);
+            }
+            else
+            {
+                GUIAudio.PlayGUIAudio(GUIAudio.AudioType.Selection_Confirm);
+            }
         }
     }
 

@@ -1,8 +1,9 @@
 // Plain stand-in for the Unity engine: UnityEngine.Serialization (FormerlySerializedAs),
 // ISerializationCallbackReceiver, and UnityEngine.Events' UnityEvent. A UnityEvent keeps the calls
-// the inspector would hold, each a target object and its method's name (AddListener takes a method
-// of an engine object, as the inspector does, so a clone's event calls the clone's objects), and
-// Invoke calls them in order.
+// the inspector would hold, each a target object, its method's name and the int argument the
+// inspector may give it (AddListener and AddIntPersistentListener take a method of an engine
+// object, as the inspector does, so a clone's event calls the clone's objects), and Invoke calls
+// them in order.
 using System;
 using System.Collections.Generic;
 
@@ -29,23 +30,35 @@ namespace UnityEngine
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
     public class UnityEvent
     {
         [SerializeField] List<Object> m_Targets = new List<Object>();
         [SerializeField] List<string> m_Methods = new List<string>();
+        [SerializeField] List<object> m_Arguments = new List<object>();
 
-        public void AddListener(UnityAction call)
+        public void AddListener(UnityAction call) { Add(call.Target, call.Method.Name, null); }
+
+        // A call with an int argument, as the editor's UnityEventTools.AddIntPersistentListener adds.
+        public void AddIntPersistentListener(UnityAction<int> call, int argument) { Add(call.Target, call.Method.Name, argument); }
+
+        void Add(object target, string method, object argument)
         {
-            m_Targets.Add((Object)call.Target);
-            m_Methods.Add(call.Method.Name);
+            m_Targets.Add((Object)target);
+            m_Methods.Add(method);
+            m_Arguments.Add(argument);
         }
 
         public void Invoke()
         {
             for (int i = 0; i < m_Targets.Count; i++)
-                m_Targets[i].GetType().GetMethod(m_Methods[i], Type.EmptyTypes).Invoke(m_Targets[i], null);
+            {
+                object argument = m_Arguments[i];
+                Type[] types = argument == null ? Type.EmptyTypes : new[] { argument.GetType() };
+                m_Targets[i].GetType().GetMethod(m_Methods[i], types).Invoke(m_Targets[i], argument == null ? null : new[] { argument });
+            }
         }
     }
 }

@@ -2,33 +2,38 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// J26: the player's language choice switches the game's text, and the shown texts follow.
+// J26: French chosen in the title's settings page switches the game's texts; leaving the page
+// saves it, and the next boot's press-start prompt is in French.
 public class LocalizationTests
 {
     [Fact]
-    public void SetLanguageSwitchesTheLookupsAndTheShownTextsToTheOtherLanguage()
+    public void FrenchChosenInTheTitleSettingsSwitchesTheTextsAndIsReadBackAfterAReboot()
     {
         TestGame.AddFrench();
         using (var run = new GameRun())
         {
             Assert.True(GameScene.Boot(run.Folder, s => { }));
-            LocalizationManager localization = GameManager.Localization;
-            Assert.Equal(FoMLanguage.English, localization.CurrentLanguage);
+            Assert.Equal("Press any button", PressStart());
+            Assert.True(GameScene.ClickTitleButton("Settings"));
+            Transform page = Object.FindObjectOfType<TitleMenu>().transform.Find("SettingsMenu");
+            GameScene.Choose(page.GetComponent<GUIMenuController>(), LocalizationManager.GetAvailableLanguages().FindIndex(l => l.Language == FoMLanguage.French));
 
-            var label = new GameObject("Label");
-            TMP_Text text = label.AddComponent<TextMeshProUGUI>();
-            TextLocalizer localizer = label.AddComponent<TextLocalizer>();
-            localizer.type = LocalizationManager.UtilityType.GUI;
-            localizer.id = 1;
-            localizer.info = UtilityLocalizationData.BaseLocalization.Info.Text;
-            EngineLoop.Step();
-            Assert.Equal("Press any button", text.text);
-
-            Assert.True(localization.SetLanguage(FoMLanguage.French));
-            Assert.Equal(FoMLanguage.French, localization.CurrentLanguage);
+            Assert.Equal(FoMLanguage.French, GameManager.Localization.CurrentLanguage);
+            Assert.Equal("Français", page.Find("Language/Language").GetComponent<TMP_Text>().text);
             Assert.Equal("Appuyez sur un bouton", LocalizationManager.GetLocalization(1, LocalizationManager.UtilityType.GUI, UtilityLocalizationData.BaseLocalization.Info.Text));
-            Assert.Equal("Appuyez sur un bouton", text.text);
+            GameScene.Press(InputManager.ButtonType.Cancel);
+
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            Assert.Equal(FoMLanguage.French, GameManager.Localization.CurrentLanguage);
+            Assert.Equal("Appuyez sur un bouton", PressStart());
             Assert.Empty(run.Exceptions);
         }
+    }
+
+    // The press-start prompt's text, a frame after the boot (its localizer starts then).
+    static string PressStart()
+    {
+        EngineLoop.Step();
+        return Object.FindObjectOfType<TitleMenu>().transform.Find("PressStart").GetComponent<TMP_Text>().text;
     }
 }

@@ -1,31 +1,31 @@
 using UnityEngine;
 using Xunit;
 
-// J31: a pause registered by a source pauses the game's managers at its level until the source
-// lets go: at Time level the system pause stops game time.
+// J31: the party menu the player opens pauses the game; its settings page's quit to title asks
+// for confirmation and returns to the title menu, from which a new game starts again.
 public class PauseTests
 {
     [Fact]
-    public void ATimePauseStopsGameTimeUntilItsSourceUnpauses()
+    public void QuitToTitleInThePartyMenuReturnsToTheTitleMenu()
     {
         using (var run = new GameRun())
         {
-            Assert.True(GameScene.Boot(run.Folder, s => { }));
-            PauseManager pause = GameManager.PauseManager;
-            var popup = new object();
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            GameScene.Press(InputManager.ButtonType.Menu);
+            PartyMenu menu = GameManager.GUIManager.GetPartyMenu();
+            Assert.True(menu.IsOpen);
+            Assert.True(GameManager.PauseManager.IsPaused());
 
-            pause.RegisterPause(PauseManager.PauseLevel.Time, popup);
-            Assert.True(pause.IsPaused());
-            Assert.Equal(0f, Time.timeScale);
-            float time = Time.time;
-            EngineLoop.Step(5);
-            Assert.Equal(time, Time.time);
+            GameScene.Choose(menu.topMenu, (int)MenuMode.Settings);
+            GameScene.Choose(menu.currentMenu, menu.currentMenu.CurrentButtonList.FindIndex(b => b.name == "QuitToTitle"));
+            GameScene.Press(InputManager.ButtonType.Action);
+            for (int frame = 0; frame < 600 && !GameScene.TitleMenuOpen(); frame++) EngineLoop.Step();
 
-            pause.RegisterUnPause(popup);
-            Assert.False(pause.IsPaused());
-            Assert.Equal(1f, Time.timeScale);
-            EngineLoop.Step();
-            Assert.True(Time.time > time);
+            Assert.True(GameScene.TitleMenuOpen());
+            Assert.False(menu.IsOpen);
+            Assert.True(GameScene.ClickTitleButton("NewGame"));
+            Assert.True(GameScene.PlayUntilInLevel(s => { }));
+            Assert.False(GameManager.PauseManager.IsPaused());
             Assert.Empty(run.Exceptions);
         }
     }

@@ -1,34 +1,31 @@
 using UnityEngine;
 using Xunit;
 
-// J27: the settings the player changes are saved to the settings file and restored on the next
-// boot, on a platform that shows the graphics and language options.
+// J27: vsync turned on in the party menu's graphics page takes effect when applied, and leaving
+// the menu saves it to the settings file, which the next boot reads back.
 public class SettingsTests
 {
-    static void Options(FoMPlatformSettings.PlatformSettings platform)
-    {
-        platform.m_graphicOptionEnabled = true;
-        platform.m_languageOptionEnabled = true;
-    }
-
     [Fact]
-    public void TheVSyncAndLanguageChosenAreRestoredOnTheNextBoot()
+    public void VSyncChosenInTheGraphicsPageIsInEffectAndReadBackAfterAReboot()
     {
-        TestGame.AddFrench();
         using (var run = new GameRun())
         {
-            Assert.True(GameScene.Boot(run.Folder, s => { }, platform: Options));
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
             Assert.False(GameManager.SettingsManager.VSyncOn);
-            // As the graphics and language menus apply a choice.
-            GameManager.SettingsManager.SetVSync(true);
-            Assert.True(GameManager.Localization.SetLanguage(FoMLanguage.French));
-            GameManager.SettingsManager.SettingsEdited();
-            GameManager.SettingsManager.SaveSettings();
-
-            Assert.True(GameScene.Boot(run.Folder, s => { }, platform: Options));
+            GameScene.Press(InputManager.ButtonType.Menu);
+            PartyMenu menu = GameManager.GUIManager.GetPartyMenu();
+            GameScene.Choose(menu.topMenu, (int)MenuMode.Settings);
+            GameScene.Choose(menu.currentMenu, menu.currentMenu.CurrentButtonList.FindIndex(b => b.name == "Graphics"));
+            GameScene.Choose(menu.currentMenu, menu.currentMenu.CurrentButtonList.FindIndex(b => b.name == "VSync"));
+            GameScene.Choose(menu.currentMenu, menu.currentMenu.CurrentButtonList.FindIndex(b => b.name == "Apply"));
             Assert.True(GameManager.SettingsManager.VSyncOn);
             Assert.Equal(1, QualitySettings.vSyncCount);
-            Assert.Equal(FoMLanguage.French, GameManager.Localization.CurrentLanguage);
+            for (int press = 0; press < 3; press++) GameScene.Press(InputManager.ButtonType.Cancel);
+            Assert.False(menu.IsOpen);
+
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            Assert.True(GameManager.SettingsManager.VSyncOn);
+            Assert.Equal(1, QualitySettings.vSyncCount);
             Assert.Empty(run.Exceptions);
         }
     }
