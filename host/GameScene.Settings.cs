@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 // The settings family (J26, J27, J31): the desktop platform's settings, Rewired's control mapper,
 // the party menu's settings page with the controls, graphics and language pages it opens, and the
-// title's settings page.
+// title's settings page, comic book page and start slides (J30).
 public static partial class GameScene
 {
     // What a desktop build's platform settings hold: quitting, and the controls, audio, graphics
@@ -114,5 +114,30 @@ public static partial class GameScene
         button.gameObject.AddComponent<Button>().onClick.AddIntPersistentListener(setMode, (int)mode);
         settings.buttons.Insert(index, button);
         return button;
+    }
+
+    // The title's comic book page, saved inactive: its ComicBookMenu with four pages from page 1,
+    // windowed and full screen, a left and a right page each; and the start slides, one slide.
+    static void ComicAndSlides(TitleMenu title)
+    {
+        var page = Child<GUIMenuController>(title, "ComicMenu");
+        page.gameObject.SetActive(false);
+        page.handleInput = true;
+        var comic = page.gameObject.AddComponent<ComicBookMenu>();
+        Set(comic, "m_pages", 4);
+        Set(comic, "m_startPage", 1);
+        var windowed = Child<RectTransform>(page, "WindowedComic");
+        var fullscreen = Child<RectTransform>(page, "FullscreenComic");
+        Set(comic, "m_windowedComic", windowed);
+        Set(comic, "m_fullscreenComic", fullscreen);
+        Set(comic, "m_leftPage", Child<RawImage>(windowed, "LeftPage"));
+        Set(comic, "m_rightPage", Child<RawImage>(windowed, "RightPage"));
+        Set(comic, "m_leftPageFull", Child<RawImage>(fullscreen, "LeftPage"));
+        Set(comic, "m_rightPageFull", Child<RawImage>(fullscreen, "RightPage"));
+        Set(title, "m_comicMenu", page);
+
+        var slides = Child<StartMenuSlides>(title, "StartSlides");
+        slides.sprites = new[] { Child<RectTransform>(slides, "Slide").gameObject };
+        Set(title, "m_startSlides", slides);
     }
 }

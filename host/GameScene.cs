@@ -187,15 +187,16 @@ public static partial class GameScene
         return screen;
     }
 
-    // The title menu: its template, the main menu with its five buttons, the load page with the
-    // list of the saves (one button each), and the settings page (TitleSettings).
+    // The title menu: its template, the main menu with its six buttons, the load page with the
+    // list of the saves (one button each), the settings page (TitleSettings), the comic book page
+    // and the start slides (ComicAndSlides).
     static TitleMenu TitleMenu()
     {
         TitleMenu menu = Prefab<TitleMenu>("TitleMenu");
         Set(menu, "m_template", menu.gameObject.AddComponent<GUITemplate>());
         var main = Child<GUIMenuController>(menu, "MainMenu");
         Set(menu, "m_mainMenu", main);
-        foreach (string button in new[] { "Continue", "NewGame", "Load", "Settings", "Quit" })
+        foreach (string button in new[] { "Continue", "NewGame", "Load", "Settings", "Comic", "Quit" })
         {
             RectTransform rect = Child<RectTransform>(main, button);
             main.buttons.Add(rect);
@@ -208,6 +209,7 @@ public static partial class GameScene
         var settings = Child<GUIMenuController>(menu, "SettingsMenu");
         Set(menu, "m_settingsMenu", settings);
         TitleSettings(menu, settings);
+        ComicAndSlides(menu);
         main.handleInput = load.handleInput = settings.handleInput = true;
         return menu;
     }
@@ -697,18 +699,20 @@ public static partial class GameScene
     }
 
     // ---- the title menu, as the player works it ----
-    // Presses a key at the press-start prompt until the main menu has the focus, then moves its
-    // cursor to the named main menu button with Down and presses Action. False if the main menu
-    // never came or the button is not shown.
+    // Presses Start and a key at the start slides and the press-start prompt until the main menu
+    // has the focus, then moves its cursor to the named main menu button with Down and presses
+    // Action. False if the main menu never came or the button is not shown.
     public static bool ClickTitleButton(string button, int frameLimit = 300)
     {
         GUIMenuController main = UnityEngine.Object.FindObjectOfType<TitleMenu>().transform.Find("MainMenu").GetComponent<GUIMenuController>();
         for (int frame = 0; frame < frameLimit && !(main.gameObject.activeInHierarchy && main.IsFocused); frame++)
         {
             Input.SetKey(KeyCode.Return, frame % 2 == 0);
+            Rewired.ReInput.SetButton(Button(InputManager.ButtonType.Start), frame % 2 == 0);
             EngineLoop.Step();
         }
         Input.SetKey(KeyCode.Return, false);
+        Rewired.ReInput.SetButton(Button(InputManager.ButtonType.Start), false);
         EngineLoop.Step();
         int index = main.CurrentButtonList.FindIndex(b => b.name == button);
         if (!main.IsFocused || index < 0) return false;

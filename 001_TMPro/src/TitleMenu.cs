@@ -7,13 +7,15 @@ using UnityEngine;
 /// OnSignInComplete around a sign-in, InitMainMenuDelayed once a user and profile are in, and
 /// UpdateUserName when the user changes.
 ///
-/// The main menu offers Continue (the latest save), New Game, Load (a save slot), Settings and
-/// Quit. Continue and Load are shown only when the profile has saves, Quit only where the platform
-/// settings allow quitting. Leaving the title for a game, or Close, calls the handler given to Init,
-/// with which GUIManager destroys this menu.
+/// The main menu offers Continue (the latest save), New Game, Load (a save slot), Settings, Comic
+/// (the comic book) and Quit. Continue and Load are shown only when the profile has saves, Comic
+/// only when the comic book DLC has enabled it, Quit only where the platform settings allow
+/// quitting. Leaving the title for a game, or Close, calls the handler given to Init, with which
+/// GUIManager destroys this menu.
 ///
-/// The main menu and its two pages are GUIMenuControllers that take their own input (handleInput);
-/// Init makes this object their event receiver, so their button messages come here.
+/// The main menu and its three pages are GUIMenuControllers that take their own input
+/// (handleInput); Init makes this object their event receiver, so their button messages come here.
+/// The start slides, where the prefab holds them, come before the first press-start prompt.
 /// </summary>
 public class TitleMenu : MonoBehaviour
 {
@@ -43,6 +45,8 @@ public class TitleMenu : MonoBehaviour
     [SerializeField]
     private RectTransform m_settingsButton;
     [SerializeField]
+    private RectTransform m_comicButton;
+    [SerializeField]
     private RectTransform m_quitButton;
 
     /// <summary>
@@ -66,6 +70,19 @@ public class TitleMenu : MonoBehaviour
     private LanguageMenu m_languageMenu;
 
     /// <summary>
+    /// The comic book page: its ComicBookMenu turns the pages; Cancel goes back to the main menu.
+    /// </summary>
+    [SerializeField]
+    private GUIMenuController m_comicMenu;
+
+    /// <summary>
+    /// Optional: the slides shown before this menu's first press-start prompt; the main menu waits
+    /// until they end.
+    /// </summary>
+    [SerializeField]
+    private StartMenuSlides m_startSlides;
+
+    /// <summary>
     /// Seconds InitMainMenuDelayed waits, so the press that finished the sign-in does not also
     /// choose a menu entry.
     /// </summary>
@@ -78,6 +95,7 @@ public class TitleMenu : MonoBehaviour
     private bool m_mainMenuOpen;
     private bool m_signingIn;
     private bool m_closed;
+    private bool m_slidesShown;
 
     public void Init(System.Action finishedHandler)
     {
@@ -86,6 +104,7 @@ public class TitleMenu : MonoBehaviour
         m_mainMenu.eventReceiver = transform;
         m_loadMenu.eventReceiver = transform;
         m_settingsMenu.eventReceiver = transform;
+        m_comicMenu.eventReceiver = transform;
 
         if (GameManager.SocialManager.ShouldShowVersion())
         {
@@ -104,6 +123,11 @@ public class TitleMenu : MonoBehaviour
         m_mainMenu.gameObject.SetActive(false);
         m_loadMenu.gameObject.SetActive(false);
         m_settingsMenu.gameObject.SetActive(false);
+        m_comicMenu.gameObject.SetActive(false);
+        if (m_startSlides != null)
+        {
+            m_startSlides.gameObject.SetActive(false);
+        }
     }
 
     /// <summary>
@@ -119,7 +143,26 @@ public class TitleMenu : MonoBehaviour
         m_signingIn = false;
 
         m_template.OnUpdateGUI(GUIStrings.SignIn, new ViewData(ViewData.Action.SetActive, false));
+
+        if (m_startSlides != null && !m_slidesShown)
+        {
+            m_slidesShown = true;
+            m_startSlides.gameObject.SetActive(true);
+            m_startSlides.Init(OnSlidesFinished);
+            return;
+        }
+
         m_template.OnUpdateGUI(GUIStrings.PressStart, new ViewData(ViewData.Action.SetActive, true));
+    }
+
+    private void OnSlidesFinished()
+    {
+        m_startSlides.gameObject.SetActive(false);
+
+        if (m_state == State.PressStart && !m_signingIn)
+        {
+            m_template.OnUpdateGUI(GUIStrings.PressStart, new ViewData(ViewData.Action.SetActive, true));
+        }
     }
 
     public void InitMainMenuDelayed()
@@ -131,6 +174,10 @@ public class TitleMenu : MonoBehaviour
     private IEnumerator DoInitMainMenu()
     {
         yield return new WaitForSeconds(m_mainMenuDelay);
+        while (m_startSlides != null && m_startSlides.gameObject.activeSelf)
+        {
+            yield return null;
+        }
         InitMainMenu();
     }
 
@@ -297,6 +344,10 @@ public class TitleMenu : MonoBehaviour
         {
             OpenSubMenu(m_settingsMenu);
         }
+        else if (menuEvent.button == m_comicButton)
+        {
+            OpenSubMenu(m_comicMenu);
+        }
         else if (menuEvent.button == m_quitButton)
         {
             if (GameManager.CanQuit())
@@ -307,7 +358,8 @@ public class TitleMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Continue and Load need saves in the profile; Quit needs the platform to allow quitting.
+    /// Continue and Load need saves in the profile; Comic the comic book enabled; Quit needs the
+    /// platform to allow quitting.
     /// </summary>
     private void UpdateMainMenuButtons()
     {
@@ -315,6 +367,7 @@ public class TitleMenu : MonoBehaviour
 
         m_continueButton.gameObject.SetActive(profileLoaded && GameManager.SaveGame.CanContinue());
         m_loadButton.gameObject.SetActive(profileLoaded && GameManager.SaveGame.HasSaves());
+        m_comicButton.gameObject.SetActive(GameManager.GUIManager.ComicEnabled);
         m_quitButton.gameObject.SetActive(GameManager.CanQuit());
     }
 

@@ -30,10 +30,10 @@ public class LocalizationTests
         }
     }
 
-    // The press-start prompt's text, a frame after the boot (its localizer starts then).
+    // The press-start prompt's text once the player has pressed Start past the start slides.
     static string PressStart()
     {
-        EngineLoop.Step();
+        GameScene.Press(InputManager.ButtonType.Start);
         return Object.FindObjectOfType<TitleMenu>().transform.Find("PressStart").GetComponent<TMP_Text>().text;
     }
 }
