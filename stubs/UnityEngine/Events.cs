@@ -41,7 +41,7 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { Add(call.Target, call.Method.Name, null); }
 
-        // A call with an int argument, as the editor's UnityEventTools.AddIntPersistentListener adds.
+        // A call with an int argument (the stand-in's own; the editor's UnityEventTools adds one so).
         public void AddIntPersistentListener(UnityAction<int> call, int argument) { Add(call.Target, call.Method.Name, argument); }
 
         void Add(object target, string method, object argument)

@@ -29,4 +29,31 @@ public class PauseTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    // A pause registered by a source (a system prompt's) at Time level stops game time until the
+    // source lets go.
+    [Fact]
+    public void ATimePauseStopsGameTimeUntilItsSourceUnpauses()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            PauseManager pause = GameManager.PauseManager;
+            var popup = new object();
+
+            pause.RegisterPause(PauseManager.PauseLevel.Time, popup);
+            Assert.True(pause.IsPaused());
+            Assert.Equal(0f, Time.timeScale);
+            float time = Time.time;
+            EngineLoop.Step(5);
+            Assert.Equal(time, Time.time);
+
+            pause.RegisterUnPause(popup);
+            Assert.False(pause.IsPaused());
+            Assert.Equal(1f, Time.timeScale);
+            EngineLoop.Step();
+            Assert.True(Time.time > time);
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }
