@@ -49,8 +49,7 @@ public static partial class GameScene
 
     // The title's settings page, saved inactive: the option panels the platform may hide: the
     // controls (empty: the mapper is the party menu's), the language panel with the list of the
-    // languages, the page's first buttons (button i chooses language i), and the graphics options;
-    // and the text of the title's press-start prompt.
+    // languages, the page's first buttons (button i chooses language i), and the graphics options.
     static void TitleSettings(TitleMenu title, GUIMenuController page)
     {
         page.gameObject.SetActive(false);
@@ -61,12 +60,6 @@ public static partial class GameScene
         Set(title, "m_languageMenu", LanguageOptions(page, options.m_language));
         options.m_graphics = Child<RectTransform>(page, "Graphics");
         GraphicsOptions(page, options.m_graphics);
-
-        var prompt = Child<TextLocalizer>(title, "PressStart");
-        prompt.gameObject.AddComponent<TextMeshProUGUI>();
-        prompt.type = LocalizationManager.UtilityType.GUI;
-        prompt.id = 1;
-        prompt.info = UtilityLocalizationData.BaseLocalization.Info.Text;
     }
 
     // The language options on the panel (a template): the current language's name, and the list of
@@ -117,8 +110,8 @@ public static partial class GameScene
     }
 
     // The title's comic book page, saved inactive: its ComicBookMenu with four pages from page 1,
-    // windowed and full screen, a left and a right page each; and the start slides, one slide.
-    static void ComicAndSlides(TitleMenu title)
+    // windowed and full screen, a left and a right page each.
+    static void ComicPage(TitleMenu title)
     {
         var page = Child<GUIMenuController>(title, "ComicMenu");
         page.gameObject.SetActive(false);
@@ -135,9 +128,19 @@ public static partial class GameScene
         Set(comic, "m_leftPageFull", Child<RawImage>(fullscreen, "LeftPage"));
         Set(comic, "m_rightPageFull", Child<RawImage>(fullscreen, "RightPage"));
         Set(title, "m_comicMenu", page);
+    }
 
+    // What the title shows before its main menu: the start slides (one slide), and the press-start
+    // prompt with its localized text.
+    static void StartScreen(TitleMenu title)
+    {
         var slides = Child<StartMenuSlides>(title, "StartSlides");
         slides.sprites = new[] { Child<RectTransform>(slides, "Slide").gameObject };
         Set(title, "m_startSlides", slides);
+        var prompt = Child<TextLocalizer>(title, "PressStart");
+        prompt.gameObject.AddComponent<TextMeshProUGUI>();
+        prompt.type = LocalizationManager.UtilityType.GUI;
+        prompt.id = 1;
+        prompt.info = UtilityLocalizationData.BaseLocalization.Info.Text;
     }
 }

@@ -188,8 +188,8 @@ public static partial class GameScene
     }
 
     // The title menu: its template, the main menu with its six buttons, the load page with the
-    // list of the saves (one button each), the settings page (TitleSettings), the comic book page
-    // and the start slides (ComicAndSlides).
+    // list of the saves (one button each), the settings page, the comic book page, the start slides
+    // and the press-start prompt.
     static TitleMenu TitleMenu()
     {
         TitleMenu menu = Prefab<TitleMenu>("TitleMenu");
@@ -209,7 +209,8 @@ public static partial class GameScene
         var settings = Child<GUIMenuController>(menu, "SettingsMenu");
         Set(menu, "m_settingsMenu", settings);
         TitleSettings(menu, settings);
-        ComicAndSlides(menu);
+        ComicPage(menu);
+        StartScreen(menu);
         main.handleInput = load.handleInput = settings.handleInput = true;
         return menu;
     }
