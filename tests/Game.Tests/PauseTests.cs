@@ -18,6 +18,7 @@ public class PauseTests
 
             GameScene.Choose(menu.topMenu, (int)MenuMode.Settings);
             GameScene.Choose(menu.currentMenu, menu.currentMenu.CurrentButtonList.FindIndex(b => b.name == "QuitToTitle"));
+            Assert.NotNull(Object.FindObjectOfType<BasicConfirmPrompt>());
             GameScene.Press(InputManager.ButtonType.Action);
             for (int frame = 0; frame < 600 && !GameScene.TitleMenuOpen(); frame++) EngineLoop.Step();
 
