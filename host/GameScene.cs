@@ -18,7 +18,7 @@ public static partial class GameScene
 
     // Boots the game with its files in persistentDataPath (null: the stand-in's default folder);
     // prints each game state passed through. True once the title menu is open. platform, if
-    // given, sets the options of the build's platform settings (blank otherwise) before the boot.
+    // given, changes the build's platform settings (a desktop build's) before the boot.
     public static bool Boot(string persistentDataPath, Action<string> print, int frameLimit = 600, Action<FoMPlatformSettings.PlatformSettings> platform = null)
     {
         EngineLoop.Reset();
@@ -114,6 +114,7 @@ public static partial class GameScene
 
         var platforms = ScriptableObject.CreateInstance<FoMPlatformSettings>();
         platforms.m_platforms[FoMPlatformSettings.GetPlatform()] = Blank(new FoMPlatformSettings.PlatformSettings());
+        DesktopPlatform(platforms.m_platforms[FoMPlatformSettings.GetPlatform()]);
         if (platform != null) platform(platforms.m_platforms[FoMPlatformSettings.GetPlatform()]);
         GameManager gameManager = root.AddComponent<GameManager>();
         Set(gameManager, "m_platformSettings", platforms);
@@ -171,6 +172,7 @@ public static partial class GameScene
         WireReset(root);
         WireCompass(root);
         WireWorld(root);
+        WireSettings(gui);
     }
 
     // ---- the GUI prefabs ----
@@ -185,15 +187,16 @@ public static partial class GameScene
         return screen;
     }
 
-    // The title menu: its template, the main menu with its five buttons, and the load and
-    // settings pages.
+    // The title menu: its template, the main menu with its six buttons, the load page with the
+    // list of the saves (one button each), the settings page, the comic book page, the start slides
+    // and the press-start prompt.
     static TitleMenu TitleMenu()
     {
         TitleMenu menu = Prefab<TitleMenu>("TitleMenu");
         Set(menu, "m_template", menu.gameObject.AddComponent<GUITemplate>());
         var main = Child<GUIMenuController>(menu, "MainMenu");
         Set(menu, "m_mainMenu", main);
-        foreach (string button in new[] { "Continue", "NewGame", "Load", "Settings", "Quit" })
+        foreach (string button in new[] { "Continue", "NewGame", "Load", "Settings", "Comic", "Quit" })
         {
             RectTransform rect = Child<RectTransform>(main, button);
             main.buttons.Add(rect);
@@ -201,9 +204,13 @@ public static partial class GameScene
         }
         var load = Child<GUIMenuController>(menu, "LoadMenu");
         load.gameObject.AddComponent<GUITemplate>();
+        load.buttons.Add(TemplateList(load, "ItemList").GetComponent<RectTransform>());
         Set(menu, "m_loadMenu", load);
         var settings = Child<GUIMenuController>(menu, "SettingsMenu");
         Set(menu, "m_settingsMenu", settings);
+        TitleSettings(menu, settings);
+        ComicPage(menu);
+        StartScreen(menu);
         main.handleInput = load.handleInput = settings.handleInput = true;
         return menu;
     }
@@ -716,25 +723,33 @@ public static partial class GameScene
     }
 
     // ---- the title menu, as the player works it ----
-    // Presses a key at the press-start prompt until the main menu has the focus, then moves its
-    // cursor to the named main menu button with Down and presses Action. False if the main menu
-    // never came or the button is not shown.
+    // Presses Start and a key at the start slides and the press-start prompt until the main menu
+    // has the focus, then moves its cursor to the named main menu button with Down and presses
+    // Action. False if the main menu never came or the button is not shown.
     public static bool ClickTitleButton(string button, int frameLimit = 300)
     {
         GUIMenuController main = UnityEngine.Object.FindObjectOfType<TitleMenu>().transform.Find("MainMenu").GetComponent<GUIMenuController>();
         for (int frame = 0; frame < frameLimit && !(main.gameObject.activeInHierarchy && main.IsFocused); frame++)
         {
             Input.SetKey(KeyCode.Return, frame % 2 == 0);
+            Rewired.ReInput.SetButton(Button(InputManager.ButtonType.Start), frame % 2 == 0);
             EngineLoop.Step();
         }
         Input.SetKey(KeyCode.Return, false);
+        Rewired.ReInput.SetButton(Button(InputManager.ButtonType.Start), false);
         EngineLoop.Step();
         int index = main.CurrentButtonList.FindIndex(b => b.name == button);
         if (!main.IsFocused || index < 0) return false;
-        for (int presses = 0; presses < main.CurrentButtonList.Count && main.CurrentIndex != index; presses++)
+        Choose(main, index);
+        return true;
+    }
+
+    // Moves the menu's cursor to its button at index with Down and presses Action.
+    public static void Choose(GUIMenuController menu, int index)
+    {
+        for (int presses = 0; presses < menu.CurrentButtonList.Count && menu.CurrentIndex != index; presses++)
             Press(InputManager.ButtonType.Down);
         Press(InputManager.ButtonType.Action);
-        return true;
     }
 
     // The player presses and releases a button (one frame down, then up).

@@ -1,10 +1,38 @@
 using UnityEngine;
 using Xunit;
 
-// J31: a pause registered by a source pauses the game's managers at its level until the source
-// lets go: at Time level the system pause stops game time.
+// J31: the party menu the player opens pauses the game; its settings page's quit to title asks
+// for confirmation and returns to the title menu, from which a new game starts again.
 public class PauseTests
 {
+    [Fact]
+    public void QuitToTitleInThePartyMenuReturnsToTheTitleMenu()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            GameScene.Press(InputManager.ButtonType.Menu);
+            PartyMenu menu = GameManager.GUIManager.GetPartyMenu();
+            Assert.True(menu.IsOpen);
+            Assert.True(GameManager.PauseManager.IsPaused());
+
+            GameScene.Choose(menu.topMenu, (int)MenuMode.Settings);
+            GameScene.Choose(menu.currentMenu, menu.currentMenu.CurrentButtonList.FindIndex(b => b.name == "QuitToTitle"));
+            Assert.NotNull(Object.FindObjectOfType<BasicConfirmPrompt>());
+            GameScene.Press(InputManager.ButtonType.Action);
+            for (int frame = 0; frame < 600 && !GameScene.TitleMenuOpen(); frame++) EngineLoop.Step();
+
+            Assert.True(GameScene.TitleMenuOpen());
+            Assert.False(menu.IsOpen);
+            Assert.True(GameScene.ClickTitleButton("NewGame"));
+            Assert.True(GameScene.PlayUntilInLevel(s => { }));
+            Assert.False(GameManager.PauseManager.IsPaused());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // A pause registered by a source (a system prompt's) at Time level stops game time until the
+    // source lets go.
     [Fact]
     public void ATimePauseStopsGameTimeUntilItsSourceUnpauses()
     {
