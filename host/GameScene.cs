@@ -64,6 +64,7 @@ public static partial class GameScene
             foreach (var axis in mode.m_axisActions) Map(axis.Value, Axis(axis.Key));
         }
         Asset<GlobalAudioSettings>("Database/Utility/Settings/GlobalAudioSettings");
+        Asset<AchievementSettings>("Database/Utility/Settings/AchievementSettings");
         Asset<AudioEvents>("Database/Audio/AudioEvents");
 
         var english = Asset<LanguageDetails>("GameContent/Languages/Details/English");
@@ -168,6 +169,7 @@ public static partial class GameScene
         WireDeathMenu(gui);
         WireReset(root);
         WireCompass(root);
+        WireRuneBoard(root);
     }
 
     // ---- the GUI prefabs ----
@@ -228,8 +230,8 @@ public static partial class GameScene
 
     // The GUI manager's party menu, on a canvas of its own (opening it turns the master and utility
     // canvases off): one template with its menu per menu mode (the party's holds the four main
-    // party slots, the settings' the help and quit buttons, the items' the consumables panel), the
-    // top menu with a button per mode up to the settings, the reserve list, strip, cursor, hint,
+    // party slots, the settings' the help and quit buttons, the other pages are PartyMenuPages'),
+    // the top menu with a button per mode up to the settings, the reserve list, strip, cursor, hint,
     // window and raycaster; the camera of the background some modes show, and the GUI's sounds.
     static void PartyMenu(GUIManager gui)
     {
@@ -253,9 +255,6 @@ public static partial class GameScene
         settings.buttons.Add(MenuButton(settings, "Help", menu.Help));
         settings.buttons.Add(MenuButton(settings, "QuitToTitle", menu.QuitToTitle));
         settings.buttons.Add(menu.m_quitGameButton = MenuButton(settings, "QuitGame", menu.Quit));
-        // The items page's consumables panel: the consumables, one button each.
-        menu.m_consumablesMenu = Child<GUIMenuController>(menu.modeTemplates[(int)MenuMode.Items], "ConsumablesPanel");
-        menu.m_consumablesMenu.buttons.Add(TemplateList(menu.m_consumablesMenu, "ConsumablesList").GetComponent<RectTransform>());
         Func<MenuMode, RectTransform> button = mode => menu.topMenu.buttons[(int)mode];
         menu.m_runeMenuButton = button(MenuMode.Runes);
         menu.m_pairsMenuButton = button(MenuMode.Pairs);
@@ -272,8 +271,9 @@ public static partial class GameScene
         menu.m_changeCharacterInstructions = Child<RectTransform>(menu, "ChangeCharacter");
         Set(menu, "m_window", Child<GUIWindow>(menu, "Window"));
         Set(menu, "m_interactivity", menu.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>());
+        PartyMenuPages(menu);
         foreach (GUIMenuController list in menu.GetComponentsInChildren<GUIMenuController>(true))
-            list.eventReceiver = menu.transform;
+            if (list.eventReceiver == null) list.eventReceiver = menu.transform;
     }
 
     // A menu button whose click calls the listener given, as the inspector wires it.
@@ -339,8 +339,9 @@ public static partial class GameScene
     public const int StartLevelID = 1, StartLevelBuildIndex = 3, StartCharacterID = 1;
 
     // What a new game reads: the player's party configuration (one era with its default inventory,
-    // its party of one character), that character with its stats, stance and visual character (and
-    // its controller prefab), the player's crystal and party slots, the quest settings, the start
+    // its party of one character), that character (on a rune grid of its own) with its stats,
+    // stance (with no abilities; its weapon a blank staff) and visual character (and its controller
+    // prefab), the player's crystal and party slots, the quest settings, the start
     // era, party and level in the build config, and the start level's database entry, zone, build
     // index and scene.
     static void NewGameAssets()
@@ -349,11 +350,15 @@ public static partial class GameScene
         Blank(Asset<DatabaseCharacterStatProgression>("Database/Player/Stats/Characters/Hero_1", 1).m_statProgression);
         var hero = Asset<BaseCharacter>("Database/Player/Characters/Hero_1", StartCharacterID);
         hero.m_statProgressionID = 1;
+        hero.m_useRuneGrid = true;
         var visual = Asset<DatabaseCharacter>("Database/VisualCharacters/Hero_1", 1);
         visual.controller.resourcePath = "GameContent/Player/Hero";
         Resources.Add(visual.controller.resourcePath, Prefab<FoMPlayerController>("Hero").gameObject);
         hero.visualActor = visual.ID;
-        hero.startStances.stances[0].stanceID = Asset<DatabaseCharacterStance>("Database/Player/Stances/Melee_1", 1).ID;
+        var stance = Asset<DatabaseCharacterStance>("Database/Player/Stances/Melee_1", 1);
+        stance.abilities.Clear();
+        hero.startStances.stances[0].stanceID = stance.ID;
+        hero.startStances.stances[0].weaponID = Asset<BaseWeapon>("Database/Items/Weapon/Staff_1", 1).ID;
         var party = Blank(new PlayerParty.PartyConfiguration("Party", 1));
         party.main.Add(new PlayerParty.CharacterConfiguration { id = hero.ID });
         var era = Blank(new PlayerParty.PartyEraConfiguration("Era", 1));
@@ -523,19 +528,34 @@ public static partial class GameScene
         Set(bestiary, "m_gridMover", Child<Transform>(gridRoot, "Mover"));
         Set(bestiary, "m_nodeSize", Vector2.one);
         Set(bestiary, "m_gridWidth", 4);
-        var node = Prefab<RuneNodeObject>("BestiaryNode");
+        Set(bestiary, "m_nodePrefab", RuneNode("BestiaryNode"));
+        Set(bestiary, "m_enemyFramePrefab", VisualRune("EnemyRune"));
+        var isNew = Prefab<RectTransform>("NewEntry");
+        isNew.gameObject.AddComponent<WorldToScreen>();
+        Set(bestiary, "m_newIndicatorPrefab", isNew);
+    }
+
+    // A rune grid's node prefab: its highlight and the renderer of its socket's texture.
+    static RuneNodeObject RuneNode(string name)
+    {
+        var node = Prefab<RuneNodeObject>(name);
         Set(node, "m_highlighter", Child<RuneHighlighter>(node, "Highlight"));
-        Set(bestiary, "m_nodePrefab", node);
-        var rune = Prefab<VisualRune>("EnemyRune");
+        var socket = node.gameObject.AddComponent<MeshRenderer>();
+        socket.sharedMaterial = new Material(Shader.Find("Standard")) { name = "Socket" };
+        Set(node, "m_renderer", socket);
+        return node;
+    }
+
+    // A rune's prefab: its mesh, its icon (with the icon's material) and its highlight.
+    static VisualRune VisualRune(string name)
+    {
+        var rune = Prefab<VisualRune>(name);
         Set(rune, "m_runeMesh", rune.gameObject.AddComponent<MeshRenderer>());
         var icon = Child<MeshRenderer>(rune, "Icon");
         icon.sharedMaterial = new Material(Shader.Find("Standard")) { name = "RuneIcon" };
         Set(rune, "m_runeIconMesh", icon);
         Set(rune, "m_highlighter", Child<RuneHighlighter>(rune, "Highlight"));
-        Set(bestiary, "m_enemyFramePrefab", rune);
-        var isNew = Prefab<RectTransform>("NewEntry");
-        isNew.gameObject.AddComponent<WorldToScreen>();
-        Set(bestiary, "m_newIndicatorPrefab", isNew);
+        return rune;
     }
 
     // The death menu (J9): its window with the instructions (Continue, Return) and the game-over

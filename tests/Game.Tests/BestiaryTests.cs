@@ -6,11 +6,13 @@ using Xunit;
 // an entry no one has defeated stays empty.
 public class BestiaryTests
 {
-    // The bestiary's entries: the beast in both its forms, then the bird.
-    static void BestiaryData()
+    // The bestiary's entries in the host's achievement settings: the beast in both its forms, then
+    // the bird. Once per process.
+    public static void BestiaryData()
     {
-        if (Resources.Load<AchievementSettings>("Database/Utility/Settings/AchievementSettings") != null) return;
-        var settings = TestGame.Asset<AchievementSettings>("Database/Utility/Settings/AchievementSettings");
+        TestGame.HostAssets();
+        var settings = Resources.Load<AchievementSettings>("Database/Utility/Settings/AchievementSettings");
+        if (settings.m_enemies.m_entries.Count > 0) return;
         var beast = new AchievementSettings.BestiaryEntry();
         beast.m_characters.AddRange(new[] { TestGame.Beast, TestGame.BeastAlt });
         var bird = new AchievementSettings.BestiaryEntry();

@@ -47,7 +47,7 @@ public class InventoryTests
             TestGame.TradeItems();
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             GameCharacter hero = GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID);
-            Assert.Null(hero.Stance.weapon.m_weapon);
+            Assert.NotSame(TestGame.Sword, hero.Stance.weapon.m_weapon);
 
             var equip = ScriptableObject.CreateInstance<ActionEquipment>();
             equip.m_item = new GameItem(InventoryManager.ItemType.Weapon, TestGame.Sword.ID, 1);

@@ -98,7 +98,7 @@ static partial class TestGame
     public static ConsumableItem Potion { get { return Resources.Load<ConsumableItem>("Database/Items/Consumable/Potion_1"); } }
     public static MaterialItem Ore { get { return Resources.Load<MaterialItem>("Database/Items/Material/Ore_1"); } }
     public static CraftingRecipe PotionRecipe { get { return Resources.Load<CraftingRecipe>("Database/Items/Recipe/PotionRecipe_1"); } }
-    public static BaseWeapon Sword { get { return Resources.Load<BaseWeapon>("Database/Items/Weapon/Sword_1"); } }
+    public static BaseWeapon Sword { get { return Resources.Load<BaseWeapon>("Database/Items/Weapon/Sword_2"); } }
     public static ShopInfo PotionShop { get { return Resources.Load<ShopInfo>("Database/Utility/Shops/Shop_1"); } }
     public static CraftingShopInfo Alchemist { get { return Resources.Load<CraftingShopInfo>("Database/Utility/CraftingShops/Alchemist_1"); } }
 
@@ -113,7 +113,7 @@ static partial class TestGame
         var recipe = Asset<CraftingRecipe>("Database/Items/Recipe/PotionRecipe_1", 1);
         recipe.craftItem = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1);
         recipe.itemsRequired.Add(new GameItem(InventoryManager.ItemType.Material, ore.ID, 2));
-        Asset<BaseWeapon>("Database/Items/Weapon/Sword_1", 1);
+        Asset<BaseWeapon>("Database/Items/Weapon/Sword_2", 2);
         var shop = Asset<ShopInfo>("Database/Utility/Shops/Shop_1", 1);
         shop.itemsForSale.Add(new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 3));
         shop.itemsForPurchase.Add(new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1));
