@@ -18,18 +18,8 @@ public class BattleAbilityTests
         BattleTests.BattleData();
         BaseAbility strike = Resources.Load<BaseAbility>("Database/Abilities/Abilities/Strike_1");
         if (strike != null) return strike;
-        strike = TestGame.Asset<BaseAbility>("Database/Abilities/Abilities/Strike_1", StrikeID);
-        foreach (FieldInfo field in typeof(BaseAbility).GetFields())
-            if (field.GetValue(strike) == null && field.FieldType.IsSerializable && field.FieldType.GetConstructor(Type.EmptyTypes) != null)
-                field.SetValue(strike, Activator.CreateInstance(field.FieldType));
-        var damage = new AbilityComponent();
-        damage.m_statAttack.m_modifyStatType = BaseAbility.ModifyStatType.Damage;
-        damage.m_statAttack.m_modifyStat = Stats.Main.Health;
-        damage.m_statAttack.m_statAttackInfos.Add(new AbilityComponent.ModInfo { m_formula = BaseAbility.Formula.Fixed, m_modeValue = 10 });
-        strike.components.Add(damage);
-        DatabaseLoader.Abilities.LoadList();
-        Resources.Load<DatabaseCharacterStatProgression>("Database/Player/Stats/Characters/Hero_1").m_statProgression
-            .SetStatProgression(Stats.Main.Health, new List<int> { 100 });
+        strike = TestGame.Ability("Database/Abilities/Abilities/Strike_1", StrikeID, BaseAbility.ModifyStatType.Damage, 10);
+        TestGame.HeroHealth();
         return strike;
     }
 

@@ -59,4 +59,39 @@ public class InventoryTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    // The player opens the items page (on the consumables panel), uses a potion on the hero with
+    // the AltAction button (refused while the hero is unhurt, then healing 20), and on the
+    // equipment page equips the sword with Action; Cancel goes back and closes the menu.
+    [Fact]
+    public void TheItemsPageUsesAPotionOnTheHeroAndTheEquipmentPageEquipsASword()
+    {
+        using (var run = new GameRun())
+        {
+            TestGame.TradeItems();
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            InventoryManager inventory = GameManager.InventoryManager;
+            inventory.AddItem(InventoryManager.ItemType.Consumable, TestGame.Potion.ID, 2);
+            inventory.AddItem(InventoryManager.ItemType.Weapon, TestGame.Sword.ID, 1);
+            GameCharacter hero = GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID);
+
+            PartyMenu menu = TestGame.OpenPage(MenuMode.Items);
+            Assert.Same(menu.m_consumablesMenu, menu.currentMenu);
+            GameScene.Press(InputManager.ButtonType.AltAction);
+            Assert.Equal(2, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
+            hero.ModifyStat(Stats.Main.Health, -30, Stats.Range.Current);
+            GameScene.Press(InputManager.ButtonType.AltAction);
+            Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
+            Assert.Equal(90, hero.GetHealth());
+
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            TestGame.OpenPage(MenuMode.Equipment);
+            GameScene.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            Assert.False(menu.IsOpen);
+            Assert.Same(TestGame.Sword, hero.Stance.weapon.m_weapon);
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }

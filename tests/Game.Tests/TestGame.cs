@@ -91,7 +91,8 @@ static partial class TestGame
     }
 
     // What the inventory, shop and crafting tests trade (J12-J14): a potion (price 10, sells for
-    // 4), an ore, the recipe that crafts one potion from two ores, a blank weapon, a shop selling
+    // 4) healing 20 Health (the hero's is 100), an ore, the recipe that crafts one potion from two
+    // ores, a sword (the start stance takes swords), a shop selling
     // three potions and buying them back, and the alchemist's crafting shop with the potion recipe
     // in its one category. An earlier test's game may have read their folders already: they are
     // read again. Once per process.
@@ -113,7 +114,10 @@ static partial class TestGame
         var recipe = Asset<CraftingRecipe>("Database/Items/Recipe/PotionRecipe_1", 1);
         recipe.craftItem = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1);
         recipe.itemsRequired.Add(new GameItem(InventoryManager.ItemType.Material, ore.ID, 2));
-        Asset<BaseWeapon>("Database/Items/Weapon/Sword_2", 2);
+        potion.abilityID = Ability("Database/Abilities/Abilities/Mend_2", 2, BaseAbility.ModifyStatType.Restoration, 20).ID;
+        HeroHealth();
+        Asset<BaseWeapon>("Database/Items/Weapon/Sword_2", 2).weaponType = BaseWeapon.WeaponType.Sword;
+        Resources.Load<DatabaseCharacterStance>("Database/Player/Stances/Melee_1").weaponTypes |= BaseWeapon.WeaponType.Sword;
         var shop = Asset<ShopInfo>("Database/Utility/Shops/Shop_1", 1);
         shop.itemsForSale.Add(new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 3));
         shop.itemsForPurchase.Add(new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1));
@@ -127,6 +131,31 @@ static partial class TestGame
         DatabaseItems.ItemList<BaseWeapon>().LoadList();
         DatabaseLoader.Shops.LoadList();
         DatabaseLoader.CraftingShops.LoadList();
+    }
+
+    // An ability (its settings' classes made as Unity's serializer makes them) whose one component
+    // changes Health by a fixed value, in the abilities folder, read again in case an earlier game
+    // read it.
+    public static BaseAbility Ability(string path, int id, BaseAbility.ModifyStatType type, int value)
+    {
+        var ability = Asset<BaseAbility>(path, id);
+        foreach (FieldInfo field in typeof(BaseAbility).GetFields())
+            if (field.GetValue(ability) == null && field.FieldType.IsSerializable && field.FieldType.GetConstructor(Type.EmptyTypes) != null)
+                field.SetValue(ability, Activator.CreateInstance(field.FieldType));
+        var component = new AbilityComponent();
+        component.m_statAttack.m_modifyStatType = type;
+        component.m_statAttack.m_modifyStat = Stats.Main.Health;
+        component.m_statAttack.m_statAttackInfos.Add(new AbilityComponent.ModInfo { m_formula = BaseAbility.Formula.Fixed, m_modeValue = value });
+        ability.components.Add(component);
+        DatabaseLoader.Abilities.LoadList();
+        return ability;
+    }
+
+    // The start character's Health (100 at level 1) in its stat progression.
+    public static void HeroHealth()
+    {
+        Resources.Load<DatabaseCharacterStatProgression>("Database/Player/Stats/Characters/Hero_1").m_statProgression
+            .SetStatProgression(Stats.Main.Health, new List<int> { 100 });
     }
 
     // A second party character (the start character duplicated, ID 2) with a stat progression of

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+// The party menu as the player works it.
+static partial class TestGame
+{
+    // Presses Menu (when the party menu is closed), then Down along the top menu to the page's
+    // button and Action; the party menu.
+    public static PartyMenu OpenPage(MenuMode mode)
+    {
+        PartyMenu menu = GameManager.GUIManager.GetPartyMenu();
+        if (menu == null || !menu.IsOpen)
+        {
+            GameScene.Press(InputManager.ButtonType.Menu);
+            EngineLoop.Step(10);
+            menu = GameManager.GUIManager.GetPartyMenu();
+        }
+        for (int presses = 0; presses <= (int)MenuMode.Settings && menu.topMenu.CurrentIndex != (int)mode; presses++)
+            GameScene.Press(InputManager.ButtonType.Down);
+        GameScene.Press(InputManager.ButtonType.Action);
+        return menu;
+    }
+
+    // The texts of a page's list (the names of its entries shown).
+    public static string[] Listed(PartyMenu menu, MenuMode mode, string list)
+    {
+        var items = menu.modeTemplates[(int)mode].transform.Find(list).GetComponent<GUITemplateList>();
+        var names = new System.Collections.Generic.List<string>();
+        for (int i = 0; i < items.Count; i++) names.Add(items.ItemTemplates[i].GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+        return names.ToArray();
+    }
+}
