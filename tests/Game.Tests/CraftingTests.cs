@@ -1,13 +1,14 @@
 using UnityEngine;
 using Xunit;
 
-// J14: a crafting shop in the level: the player picks a recipe they hold and crafts its item from
-// the materials in the inventory.
+// J14: a crafting shop the player opens with the Action button at its trigger in the level: Action
+// crafts the recipe chosen (one the player holds) from the materials in the inventory, AltAction
+// crafts up to ten, and Cancel closes the menu back to the level.
 public class CraftingTests
 {
-    // A new game in which the player, holding the potion recipe and the ore given, uses the
-    // alchemist's trigger and points at the first recipe of its menu.
-    static CraftingMenu NewGameAtTheAlchemist(GameRun run, int ore)
+    // A new game in which the player, holding the potion recipe and the ore given, opens the
+    // alchemist's menu at its trigger.
+    static void NewGameAtTheAlchemist(GameRun run, int ore)
     {
         TestGame.TradeItems();
         Assert.True(GameScene.NewGame(run.Folder, s => { }));
@@ -17,26 +18,30 @@ public class CraftingTests
         var trigger = new GameObject("Alchemist").AddComponent<ActionCraftingTrigger>();
         trigger.m_craftingShopID = TestGame.Alchemist.ID;
         trigger.m_triggerStates.Add(new ActionActivateTrigger.ActionTriggerState());
-        trigger.Trigger();
+        TestGame.Approach(trigger);
+        GameScene.Press(InputManager.ButtonType.Action);
         EngineLoop.Step(10);
-        CraftingMenu menu = Object.FindObjectOfType<CraftingMenu>();
-        menu.controller.OnPointerEnterElement(0);
-        return menu;
+        Assert.NotNull(Object.FindObjectOfType<CraftingMenu>());
     }
 
+    // With three ores the first potion uses two; the second is refused for want of ore; Cancel
+    // closes the menu and the game goes on unpaused.
     [Fact]
-    public void APotionCraftedAtTheCraftingShopUsesUpTheRecipesOre()
+    public void APotionCraftedAtTheAlchemistUsesUpTheRecipesOreAndASecondLacksIt()
     {
         using (var run = new GameRun())
         {
-            CraftingMenu menu = NewGameAtTheAlchemist(run, 3);
-            menu.controller.OnMouseClick(0);
-            EngineLoop.Step(5);
+            NewGameAtTheAlchemist(run, 3);
+            GameScene.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Action);
 
             InventoryManager inventory = GameManager.InventoryManager;
             Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
             Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Material, TestGame.Ore.ID));
-            Assert.False(GameManager.CraftingManager.CanCraft(TestGame.PotionRecipe));
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            EngineLoop.Step(10);
+            Assert.Null(Object.FindObjectOfType<CraftingMenu>());
+            Assert.False(GameManager.PauseManager.IsPaused());
             Assert.Empty(run.Exceptions);
         }
     }
@@ -46,9 +51,8 @@ public class CraftingTests
     {
         using (var run = new GameRun())
         {
-            CraftingMenu menu = NewGameAtTheAlchemist(run, 7);
-            menu.controller.HandleMenuAction(MenuAction.AltAction);
-            EngineLoop.Step(5);
+            NewGameAtTheAlchemist(run, 7);
+            GameScene.Press(InputManager.ButtonType.AltAction);
 
             InventoryManager inventory = GameManager.InventoryManager;
             Assert.Equal(3, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));

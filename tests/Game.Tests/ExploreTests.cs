@@ -41,18 +41,12 @@ public class ExploreTests
         }
     }
 
-    // A trigger a step ahead of the player with an action that pays the money given; the player's
-    // body enters its sphere, as the physics engine reports it, and it becomes the one in view.
+    // A trigger a step ahead of the player with an action that pays the money given.
     static ActionActivateTrigger TriggerAhead(int money)
     {
         var trigger = new GameObject("Trigger").AddComponent<ActionActivateTrigger>();
         trigger.singleAction = AddMoney(money);
-        Transform player = GameManager.PlayerManager.GetTarget();
-        trigger.transform.position = GameManager.PlayerManager.GetHeadInteractPosition() + player.forward * 0.25f;
-        trigger.OnTriggerEnter(player.gameObject.AddComponent<CapsuleCollider>());
-        EngineLoop.Step(2);
-        Assert.Same(trigger, GameManager.ActionObjectManager.ActiveTrigger);
-        return trigger;
+        return TestGame.Approach(trigger);
     }
 
     static ActionAddMoney AddMoney(int money)

@@ -2,60 +2,47 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J13: a shop opened by the level: the player buys from its stock with money from the inventory,
-// and the shop closes back to the level.
+// J13: a shop the player opens with the Action button at its trigger in the level: Action buys the
+// item chosen with money from the inventory, the sell tab (Right) sells the player's items back,
+// and Cancel closes the shop back to the level.
 public class ShopTests
 {
-    // Starts a new game with the money given, opens the shop through a level's action and clicks
-    // its first item for sale.
-    static GUIMenuController NewGameBuyingAPotion(GameRun run, int money, System.Action ended)
+    // Starts a new game with the money given and opens the potion shop at its trigger.
+    static void NewGameAtTheShop(GameRun run, int money)
     {
         TestGame.TradeItems();
         Assert.True(GameScene.NewGame(run.Folder, s => { }));
         GameManager.InventoryManager.AddMoney(money);
-        var open = ScriptableObject.CreateInstance<ActionOpenShop>();
-        open.m_shopID = TestGame.PotionShop.ID;
-        GameManager.ActionManager.ActivateAction(open, () => ended());
-        EngineLoop.Step(5);
-        GUIMenuController controller = Object.FindObjectOfType<ShopMenu>().GetComponentInChildren<GUIMenuController>();
-        controller.OnPointerEnterElement(0);
-        controller.OnMouseClick(0);
-        EngineLoop.Step(5);
-        return controller;
+        var trigger = new GameObject("Shop").AddComponent<ActionShopTrigger>();
+        trigger.shopID = TestGame.PotionShop.ID;
+        TestGame.Approach(trigger);
+        GameScene.Press(InputManager.ButtonType.Action);
+        Assert.NotNull(Object.FindObjectOfType<ShopMenu>());
     }
 
+    // Two potions bought with 25, the third refused (5 left), one sold back on the sell tab for 4;
+    // Cancel closes the shop and the game goes on unpaused.
     [Fact]
-    public void APotionBoughtInTheShopCostsItsPriceAndLeavesTheStock()
+    public void ThePlayerBuysTwoPotionsCannotAffordAThirdSellsOneBackAndLeaves()
     {
         using (var run = new GameRun())
         {
-            bool ended = false;
-            GUIMenuController controller = NewGameBuyingAPotion(run, 25, () => ended = true);
+            NewGameAtTheShop(run, 25);
             InventoryManager inventory = GameManager.InventoryManager;
+            for (int i = 0; i < 3; i++) GameScene.Press(InputManager.ButtonType.Action);
+            Assert.Equal(5, inventory.GetMoney());
+            Assert.Equal(2, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
+            Assert.Equal(1, GameManager.ShopManager.CurrentShop.GetBuyItems().Single().Quantity);
 
-            Assert.Equal(15, inventory.GetMoney());
-            Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
-            Assert.Equal(2, GameManager.ShopManager.CurrentShop.GetBuyItems().Single().Quantity);
-
-            controller.HandleMenuAction(MenuAction.Cancel);
-            EngineLoop.Step(5);
-            Assert.True(ended);
-            Assert.False(controller.gameObject.activeInHierarchy);
-            Assert.Empty(run.Exceptions);
-        }
-    }
-
-    [Fact]
-    public void APotionThePlayerCannotAffordIsNotSold()
-    {
-        using (var run = new GameRun())
-        {
-            NewGameBuyingAPotion(run, 9, () => { });
-            InventoryManager inventory = GameManager.InventoryManager;
-
+            GameScene.Press(InputManager.ButtonType.Right);
+            GameScene.Press(InputManager.ButtonType.Action);
             Assert.Equal(9, inventory.GetMoney());
-            Assert.Equal(0, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
-            Assert.Equal(3, GameManager.ShopManager.CurrentShop.GetBuyItems().Single().Quantity);
+            Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
+
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            EngineLoop.Step(10);
+            Assert.Null(Object.FindObjectOfType<ShopMenu>());
+            Assert.False(GameManager.PauseManager.IsPaused());
             Assert.Empty(run.Exceptions);
         }
     }
@@ -65,8 +52,10 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            NewGameBuyingAPotion(run, 25, () => { }).HandleMenuAction(MenuAction.Cancel);
-            EngineLoop.Step(5);
+            NewGameAtTheShop(run, 25);
+            GameScene.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            EngineLoop.Step(10);
             GameManager.SaveGame.NewSave();
 
             Assert.True(GameScene.Boot(run.Folder, s => { }));
