@@ -110,7 +110,9 @@ public static partial class GameScene
         Set(board, "m_verticalGlowPrefab", Prefab<Transform>("VerticalGlow"));
         Set(board, "m_horizontalGlowPrefab", Prefab<Transform>("HorizontalGlow"));
         runes.m_errorEffectPrefab = EngineLoop.NewAsset("RuneError");
-        runes.m_errorCanvasPrefab = Prefab<GUITemplate>("RuneErrorText").gameObject;
-        Child<TextMeshProUGUI>(runes.m_errorCanvasPrefab.transform, "Text");
+        var error = Prefab<RectTransform>("RuneErrorText");
+        error.gameObject.AddComponent<GUITemplate>();
+        Child<TextMeshProUGUI>(error, "Text");
+        runes.m_errorCanvasPrefab = error.gameObject;
     }
 }

@@ -382,8 +382,8 @@ public class RuneMenu : MonoBehaviour
 		}
 		else
 		{
-			// Cursor moves are blocked while the confirm prompt is open. Down is bound to the Next
-			// action.
+			// Cursor moves are blocked while the confirm prompt is open. Up and Down are bound to the
+			// Previous and Next actions.
 			if (!this.m_confirmPrompt.isActive)
 			{
 				if (action == MenuAction.Left)
@@ -394,7 +394,7 @@ public class RuneMenu : MonoBehaviour
 				{
 					this.SelectRight();
 				}
-				else if (action == MenuAction.Up)
+				else if (action == MenuAction.Previous)
 				{
 					this.SelectUp();
 				}
@@ -417,6 +417,7 @@ public class RuneMenu : MonoBehaviour
 			}
 			else if (action == MenuAction.AltAction)
 			{
+				this.SelectAltAction();
 			}
 		}
 		// Any real action refreshes either the rune detail or the node info, depending on the
