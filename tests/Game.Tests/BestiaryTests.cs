@@ -8,7 +8,7 @@ public class BestiaryTests
 {
     // The bestiary's entries in the host's achievement settings: the beast in both its forms, then
     // the bird. Once per process.
-    public static void BestiaryData()
+    internal static void BestiaryData()
     {
         TestGame.HostAssets();
         var settings = Resources.Load<AchievementSettings>("Database/Utility/Settings/AchievementSettings");

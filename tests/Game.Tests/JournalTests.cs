@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // J21: the states a game reaches in a journal chain become journal entries, newest first, with
-// their journal texts; states that are not journal states leave the journal as it is. A save keeps
-// the journal.
+// their journal texts, on the party menu's journal page; states that are not journal states leave
+// the journal as it is. A save keeps the journal.
 public class JournalTests
 {
     static void SetState(int stateID)
@@ -17,8 +17,10 @@ public class JournalTests
         EngineLoop.Step(2);
     }
 
+    // The journal page lists the entries (their names), newest first; the text of the one chosen
+    // shows beside them.
     [Fact]
-    public void StatesReachedInAJournalChainAreListedNewestFirst()
+    public void StatesReachedInAJournalChainAreListedNewestFirstOnTheJournalPage()
     {
         TestGame.StateChains();
         using (var run = new GameRun())
@@ -28,11 +30,9 @@ public class JournalTests
             SetState(7102);
             SetState(7103);
 
-            List<JournalManager.JournalList> journal = GameManager.JournalManager.GetJournalEntries();
-            Assert.Equal(7100, Assert.Single(journal).m_stateChainID);
-            Assert.Equal(new[] { 7103, 7101 }, journal[0].m_entries.Select(e => e.ID));
-            Assert.Equal("The trader", journal[0].m_entries[0].Name.GetText());
-            Assert.Equal("We reached the town.", journal[0].m_entries[1].Description.GetText());
+            PartyMenu menu = TestGame.OpenPage(MenuMode.GnartsJournal);
+            Assert.Equal(new[] { "The trader", "Arrival" }, TestGame.Listed(menu, MenuMode.GnartsJournal, "QuestLogList"));
+            Assert.Equal("A trader sells rope.", menu.modeTemplates[(int)MenuMode.GnartsJournal].transform.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text);
             Assert.Empty(run.Exceptions);
         }
     }

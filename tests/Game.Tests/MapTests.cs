@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // J25: map points become known through the level's actions and visited when the party enters
-// their zone; the map shows once one is unlocked.
+// their zone; the map shows once one is unlocked, and its page lists the points.
 public class MapTests
 {
     const int ValleyWorld = 10, VillagePoint = 11, CavePoint = 12;
@@ -53,6 +53,8 @@ public class MapTests
                 Assert.True(done);
                 Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Known, map.GetMapPointState(CavePoint));
                 Assert.Equal(new[] { VillagePoint, CavePoint }, map.GetUnlockedMapPoints().ConvertAll(p => p.MapPoint.ID));
+                PartyMenu menu = TestGame.OpenPage(MenuMode.Map);
+                Assert.Equal(2, TestGame.Listed(menu, MenuMode.Map, "ZoneList").Length);
                 Assert.Empty(run.Exceptions);
             }
         }

@@ -74,6 +74,26 @@ public class QuestTests
         }
     }
 
+    // The quest log page opens on the main quests (none); Right shows the side quests, the two
+    // activated.
+    [Fact]
+    public void TheQuestLogPageListsTheActivatedSideQuests()
+    {
+        Quests();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            Run(Activate(QuestID));
+            Run(Activate(AutoQuestID));
+
+            PartyMenu menu = TestGame.OpenPage(MenuMode.QuestLog);
+            Assert.Empty(TestGame.Listed(menu, MenuMode.QuestLog, "QuestLogList"));
+            GameScene.Press(InputManager.ButtonType.Right);
+            Assert.Equal(2, TestGame.Listed(menu, MenuMode.QuestLog, "QuestLogList").Length);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
     [Fact]
     public void AQuestInProgressIsSavedAndContinuedAtItsObjective()
     {

@@ -1,30 +1,35 @@
 using UnityEngine;
 using Xunit;
 
-// J28: tutorials. A level's activator runs Unlock Tutorial: the topic joins the party menu's
-// tutorial list, marked new.
+// J28: tutorials. A level's activator runs Unlock Tutorial actions: the topics join the party
+// menu's tutorials page, marked new.
 public class TutorialTests
 {
     [Fact]
-    public void AnActivatorsUnlockTutorialActionAddsTheTopicToTheMenuTutorials()
+    public void AnActivatorsUnlockTutorialActionsListTheTopicsOnTheTutorialsPage()
     {
-        var topic = TestGame.Asset<TutorialEvent>("Database/Utility/Tutorial/Runes", 701);
+        var runes = TestGame.Asset<TutorialEvent>("Database/Utility/Tutorial/Runes", 701);
+        var map = TestGame.Asset<TutorialEvent>("Database/Utility/Tutorial/Map", 702);
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             Assert.False(GameManager.TutorialRenderer.TutorialsEnabled());
 
-            var unlock = ScriptableObject.CreateInstance<ActionUnlockTutorial>();
-            unlock.m_tutorialID = topic.ID;
             var activator = new GameObject("Activator").AddComponent<ActionActivateMultipleActions>();
-            activator.actions.Add(unlock);
+            foreach (TutorialEvent topic in new[] { runes, map })
+            {
+                var unlock = ScriptableObject.CreateInstance<ActionUnlockTutorial>();
+                unlock.m_tutorialID = topic.ID;
+                activator.actions.Add(unlock);
+            }
             bool done = false;
             GameManager.ActionManager.ActivateAction(activator, () => done = true);
             EngineLoop.Step(5);
-
             Assert.True(done);
-            Assert.Equal(topic, Assert.Single(GameManager.TutorialRenderer.GetMenuTutorials()));
-            Assert.True(GameManager.NewEntryManager.IsTutorialNew(topic.ID));
+            Assert.True(GameManager.NewEntryManager.IsTutorialNew(map.ID));
+
+            PartyMenu menu = TestGame.OpenPage(MenuMode.Tutorials);
+            Assert.Equal(2, TestGame.Listed(menu, MenuMode.Tutorials, "ItemList").Length);
             Assert.Empty(run.Exceptions);
         }
     }
