@@ -169,7 +169,7 @@ public static partial class GameScene
         WireDeathMenu(gui);
         WireReset(root);
         WireCompass(root);
-        WireRuneBoard(root);
+        WireRunes(root);
     }
 
     // ---- the GUI prefabs ----

@@ -67,7 +67,7 @@ public class RuneTests
             GameScene.Press(InputManager.ButtonType.Cancel);
             GameScene.Press(InputManager.ButtonType.Cancel);
             Assert.False(menu.IsOpen);
-            Assert.True(run.Exceptions.Count == 0, string.Join("\n", run.Exceptions));
+            Assert.Empty(run.Exceptions);
         }
     }
 }

@@ -33,4 +33,38 @@ public class TutorialTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    // Activate Rune Tutorial opens the party menu's runes page under the runes' interactive
+    // tutorial, its first step's text shown (two steps, the second moving the rune cursor); Action
+    // steps through them to the end, and Cancel then leaves the page and closes the menu.
+    [Fact]
+    public void TheRuneTutorialShowsItsStepsOnTheRunesPageUntilActionEndsIt()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            TutorialRenderer tutorials = GameManager.TutorialRenderer;
+            tutorials.m_runesTutorial.m_events.Add(new InteractiveTutorialEvents.InteractiveTutorialEvent { m_localizationID = 1 });
+            tutorials.m_runesTutorial.m_events.Add(new InteractiveTutorialEvents.InteractiveTutorialEvent { m_localizationID = 1, m_shouldChangeSquare = true, x = 2, y = 1 });
+
+            Assert.True(TestGame.Run(ScriptableObject.CreateInstance<ActionActivateTutorial>()));
+            PartyMenu menu = GameManager.GUIManager.GetPartyMenu();
+            Assert.True(menu.modeTemplates[(int)MenuMode.Runes].gameObject.activeSelf);
+            Assert.True(tutorials.IsActive());
+            GUIWindow step = System.Array.Find(Object.FindObjectsOfType<GUIWindow>(), w => w.name.StartsWith("InteractiveTutorial"));
+            Assert.Equal("Press any button", step.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+            GameScene.Press(InputManager.ButtonType.Action);
+            Assert.False(step.gameObject.activeSelf);
+            Assert.True(tutorials.IsActive());
+            GameScene.Press(InputManager.ButtonType.Action);
+            Assert.False(tutorials.IsActive());
+            Assert.True(tutorials.IsCompleted(tutorials.m_runesTutorial));
+
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            Assert.False(menu.IsOpen);
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }
