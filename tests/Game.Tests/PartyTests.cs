@@ -30,8 +30,8 @@ public class PartyTests
         }
     }
 
-    // The party menu, opened by an action on its pairs: the player picks the start character's
-    // slot and then the other character's, and the two swap slots.
+    // The party menu's pairs, opened with the player's buttons: Action picks the start character's
+    // slot, Down and Action the other character's, and the two swap slots.
     [Fact]
     public void TwoCharactersPickedInThePartyMenusPairsSwapSlots()
     {
@@ -40,21 +40,13 @@ public class PartyTests
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             Assert.True(TestGame.Run(PartyAction(ActionAddPartyMember.Type.Add)));
-            var open = ScriptableObject.CreateInstance<ActionOpenPartyMenu>();
-            open.ModeID = MenuMode.Pairs;
-            Assert.True(TestGame.Run(open));
-
-            PartyMenu menu = GameManager.GUIManager.GetPartyMenu();
-            Assert.True(menu.IsOpen);
+            PartyMenu menu = TestGame.OpenPage(MenuMode.Pairs);
             Assert.True(GameManager.PauseManager.IsPaused());
             Assert.Same(menu.mainCharacterMenu, menu.currentMenu);
             GameCharacter hero = GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID), friend = GameManager.PartyManager.GetCharacter(2);
-            foreach (int slot in new[] { 0, 1 })
-            {
-                menu.OnPointerEnterMain(slot);
-                menu.OnSwappedClicked(slot);
-                EngineLoop.Step();
-            }
+            GameScene.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Down);
+            GameScene.Press(InputManager.ButtonType.Action);
 
             Assert.Equal(SlotManager.Slots.Back_Left, hero.slot);
             Assert.Equal(SlotManager.Slots.Front_Left, friend.slot);
