@@ -30,7 +30,8 @@ public static partial class GameScene
 
         // Runes: the rune menu over the rune board (the page's own menu leaves the buttons to
         // it), with the list of the runes that fit the node chosen (a menu of its own, shown while
-        // choosing), the character's and the rune's panels, the confirm prompts' and its hints.
+        // choosing, that sends its clicks to the rune menu), the character's and the rune's panels
+        // and the hints.
         GUIMenuController runes = menu.modeTemplates[(int)MenuMode.Runes].GetComponent<GUIMenuController>();
         runes.ignoreButtonPresses = true;
         RuneMenu runeMenu = menu.m_runeMenu = Blank(runes.gameObject.AddComponent<RuneMenu>());
@@ -71,7 +72,7 @@ public static partial class GameScene
         Child<RectTransform>(map, "ZoneCursor");
         Child<UnityEngine.UI.Image>(map, "Image");
 
-        // Tutorials: their list and the tutorial's own prefab shown beside it.
+        // Tutorials: their list.
         Page(menu, MenuMode.Tutorials, "ItemList");
     }
 

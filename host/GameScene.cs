@@ -341,9 +341,8 @@ public static partial class GameScene
     // What a new game reads: the player's party configuration (one era with its default inventory,
     // its party of one character), that character (on a rune grid of its own) with its stats,
     // stance (with no abilities; its weapon a blank staff) and visual character (and its controller
-    // prefab), the player's crystal and party slots, the quest settings, the start
-    // era, party and level in the build config, and the start level's database entry, zone, build
-    // index and scene.
+    // prefab), the player's crystal and party slots, the quest settings, the start era, party and
+    // level in the build config, and the start level's database entry, zone, build index and scene.
     static void NewGameAssets()
     {
         var config = Resources.Load<BuildConfig>("Database/Utility/Configs/BuildConfig");
