@@ -64,6 +64,40 @@ public class MapTests
         }
     }
 
+    // A treasure map of the cave used (a level's action) opens the map page on the cave, the
+    // second point, with the cursor on it; the action ends when the player closes the menu.
+    [Fact]
+    public void ATreasureMapUsedOpensTheMapPageAtItsPoint()
+    {
+        MapData();
+        var cave = Resources.Load<DatabaseMapPoint>("Database/Scenes/MapPoints/Cave_12");
+        cave.m_position = new Vector2(40f, 30f);
+        var caveMap = TestGame.Asset<TreasureMapItem>("Database/Items/Quest/CaveMap_13", 13);
+        GameScene.Set(caveMap, "m_mapPointID", CavePoint);
+        DatabaseItems.ItemList<QuestItem>().LoadList();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            Assert.True(TestGame.Run(SetState(VillagePoint, MapManager.UnlockedMapPoint.MapPointState.Known)));
+            GameManager.InventoryManager.AddItem(InventoryManager.ItemType.Quest, caveMap.ID, 1);
+
+            bool ended = false;
+            GameManager.ActionManager.ActivateAction(ScriptableObject.CreateInstance<ActionTreasureMap>(), () => ended = true);
+            EngineLoop.Step(5);
+            PartyMenu menu = GameManager.GUIManager.GetPartyMenu();
+            Assert.Same(menu.modeTemplates[(int)MenuMode.Map].GetComponent<GUIMenuController>(), menu.currentMenu);
+            Assert.Equal(1, menu.currentMenu.CurrentIndex);
+            Assert.Equal(cave.m_position, menu.modeTemplates[(int)MenuMode.Map].transform.Find("ZoneCursor").GetComponent<RectTransform>().anchoredPosition);
+
+            Assert.False(ended);
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            Assert.False(menu.IsOpen);
+            Assert.True(ended);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
     [Fact]
     public void AKnownPointIsSavedAndKnownAgainWhenTheGameIsContinued()
     {
