@@ -340,9 +340,10 @@ public static partial class GameScene
 
     // What a new game reads: the player's party configuration (one era with its default inventory,
     // its party of one character), that character (on a rune grid of its own) with its stats,
-    // stance (with no abilities; its weapon a blank staff) and visual character (and its controller
-    // prefab), the player's crystal and party slots, the quest settings, the start era, party and
-    // level in the build config, and the start level's database entry, zone, build index and scene.
+    // stance (with no abilities; its weapon a staff, the one type it takes) and visual character
+    // (and its controller prefab), the player's crystal and party slots, the quest settings, the
+    // start era, party and level in the build config, and the start level's database entry, zone,
+    // build index and scene.
     static void NewGameAssets()
     {
         var config = Resources.Load<BuildConfig>("Database/Utility/Configs/BuildConfig");
@@ -356,8 +357,11 @@ public static partial class GameScene
         hero.visualActor = visual.ID;
         var stance = Asset<DatabaseCharacterStance>("Database/Player/Stances/Melee_1", 1);
         stance.abilities.Clear();
+        stance.weaponTypes = BaseWeapon.WeaponType.Staff;
         hero.startStances.stances[0].stanceID = stance.ID;
-        hero.startStances.stances[0].weaponID = Asset<BaseWeapon>("Database/Items/Weapon/Staff_1", 1).ID;
+        var staff = Asset<BaseWeapon>("Database/Items/Weapon/Staff_1", 1);
+        staff.weaponType = BaseWeapon.WeaponType.Staff;
+        hero.startStances.stances[0].weaponID = staff.ID;
         var party = Blank(new PlayerParty.PartyConfiguration("Party", 1));
         party.main.Add(new PlayerParty.CharacterConfiguration { id = hero.ID });
         var era = Blank(new PlayerParty.PartyEraConfiguration("Era", 1));

@@ -62,7 +62,8 @@ public class InventoryTests
 
     // The player opens the items page (on the consumables panel), uses a potion on the hero with
     // the AltAction button (refused while the hero is unhurt, then healing 20), and on the
-    // equipment page equips the sword with Action; Cancel goes back and closes the menu.
+    // equipment page, which lists the hero's staff and the sword, equips the sword with Down and
+    // Action; Cancel goes back and closes the menu.
     [Fact]
     public void TheItemsPageUsesAPotionOnTheHeroAndTheEquipmentPageEquipsASword()
     {
@@ -86,6 +87,8 @@ public class InventoryTests
 
             GameScene.Press(InputManager.ButtonType.Cancel);
             TestGame.OpenPage(MenuMode.Equipment);
+            Assert.Equal(2, TestGame.Listed(menu, MenuMode.Equipment, "ItemList").Length);
+            GameScene.Press(InputManager.ButtonType.Down);
             GameScene.Press(InputManager.ButtonType.Action);
             GameScene.Press(InputManager.ButtonType.Cancel);
             GameScene.Press(InputManager.ButtonType.Cancel);
