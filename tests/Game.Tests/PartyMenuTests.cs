@@ -3,8 +3,8 @@ using Xunit;
 
 // J11: the party menu worked with the player's buttons: Menu opens it (the game paused) on the top
 // menu; Down moves along the top menu and Action opens each page shown (the bestiary's with its
-// entries); Cancel goes back from a page to the top menu and closes the menu from there (the game
-// unpaused).
+// entries), where Right goes to the next tab; Cancel goes back from a page to the top menu and
+// closes the menu from there (the game unpaused).
 public class PartyMenuTests
 {
     [Fact]
@@ -26,10 +26,11 @@ public class PartyMenuTests
                 GameScene.Press(InputManager.ButtonType.Down);
                 if (!menu.topMenu.CurrentButton.gameObject.activeSelf) continue;
                 GameScene.Press(InputManager.ButtonType.Action);
-                Assert.True(menu.modeTemplates[(int)mode].gameObject.activeSelf, mode + " " + string.Join("\n", run.Exceptions));
+                Assert.True(menu.modeTemplates[(int)mode].gameObject.activeSelf, mode.ToString());
                 Assert.Same(menu.modeTemplates[(int)mode], menu.currentMenu.GetComponentInParent<GUITemplate>());
+                GameScene.Press(InputManager.ButtonType.Right);
                 GameScene.Press(InputManager.ButtonType.Cancel);
-                Assert.True(menu.topMenu == menu.currentMenu, mode + " " + string.Join("\n", run.Exceptions));
+                Assert.Same(menu.topMenu, menu.currentMenu);
             }
 
             GameScene.Press(InputManager.ButtonType.Cancel);
