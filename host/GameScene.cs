@@ -538,29 +538,6 @@ public static partial class GameScene
         Set(bestiary, "m_newIndicatorPrefab", isNew);
     }
 
-    // A rune grid's node prefab: its highlight and the renderer of its socket's texture.
-    static RuneNodeObject RuneNode(string name)
-    {
-        var node = Prefab<RuneNodeObject>(name);
-        Set(node, "m_highlighter", Child<RuneHighlighter>(node, "Highlight"));
-        var socket = node.gameObject.AddComponent<MeshRenderer>();
-        socket.sharedMaterial = new Material(Shader.Find("Standard")) { name = "Socket" };
-        Set(node, "m_renderer", socket);
-        return node;
-    }
-
-    // A rune's prefab: its mesh, its icon (with the icon's material) and its highlight.
-    static VisualRune VisualRune(string name)
-    {
-        var rune = Prefab<VisualRune>(name);
-        Set(rune, "m_runeMesh", rune.gameObject.AddComponent<MeshRenderer>());
-        var icon = Child<MeshRenderer>(rune, "Icon");
-        icon.sharedMaterial = new Material(Shader.Find("Standard")) { name = "RuneIcon" };
-        Set(rune, "m_runeIconMesh", icon);
-        Set(rune, "m_highlighter", Child<RuneHighlighter>(rune, "Highlight"));
-        return rune;
-    }
-
     // The death menu (J9): its window with the instructions (Continue, Return) and the game-over
     // text it fades in.
     static void WireDeathMenu(GUIManager gui)
