@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using TMPro;
 using UnityEngine;
 
 // The party menu as the player works it.
@@ -24,8 +26,8 @@ static partial class TestGame
     public static string[] Listed(PartyMenu menu, MenuMode mode, string list)
     {
         var items = menu.modeTemplates[(int)mode].transform.Find(list).GetComponent<GUITemplateList>();
-        var names = new System.Collections.Generic.List<string>();
-        for (int i = 0; i < items.Count; i++) names.Add(items.ItemTemplates[i].GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text);
+        var names = new List<string>();
+        for (int i = 0; i < items.Count; i++) names.Add(items.ItemTemplates[i].GetComponentInChildren<TextMeshProUGUI>(true).text);
         return names.ToArray();
     }
 }
