@@ -47,7 +47,7 @@ public class InventoryTests
             TestGame.TradeItems();
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             GameCharacter hero = GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID);
-            Assert.Null(hero.Stance.weapon.m_weapon);
+            Assert.NotSame(TestGame.Sword, hero.Stance.weapon.m_weapon);
 
             var equip = ScriptableObject.CreateInstance<ActionEquipment>();
             equip.m_item = new GameItem(InventoryManager.ItemType.Weapon, TestGame.Sword.ID, 1);
@@ -55,6 +55,44 @@ public class InventoryTests
             GameManager.ActionManager.ActivateAction(equip, () => { });
             EngineLoop.Step(5);
 
+            Assert.Same(TestGame.Sword, hero.Stance.weapon.m_weapon);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // The player opens the items page (on the consumables panel), uses a potion on the hero with
+    // the AltAction button (refused while the hero is unhurt, then healing 20), and on the
+    // equipment page, which lists the hero's staff and the sword, equips the sword with Down and
+    // Action; Cancel goes back and closes the menu.
+    [Fact]
+    public void TheItemsPageUsesAPotionOnTheHeroAndTheEquipmentPageEquipsASword()
+    {
+        using (var run = new GameRun())
+        {
+            TestGame.TradeItems();
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            InventoryManager inventory = GameManager.InventoryManager;
+            inventory.AddItem(InventoryManager.ItemType.Consumable, TestGame.Potion.ID, 2);
+            inventory.AddItem(InventoryManager.ItemType.Weapon, TestGame.Sword.ID, 1);
+            GameCharacter hero = GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID);
+
+            PartyMenu menu = TestGame.OpenPage(MenuMode.Items);
+            Assert.Same(menu.m_consumablesMenu, menu.currentMenu);
+            GameScene.Press(InputManager.ButtonType.AltAction);
+            Assert.Equal(2, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
+            hero.ModifyStat(Stats.Main.Health, -30, Stats.Range.Current);
+            GameScene.Press(InputManager.ButtonType.AltAction);
+            Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
+            Assert.Equal(90, hero.GetHealth());
+
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            TestGame.OpenPage(MenuMode.Equipment);
+            Assert.Equal(2, TestGame.Listed(menu, MenuMode.Equipment, "ItemList").Length);
+            GameScene.Press(InputManager.ButtonType.Down);
+            GameScene.Press(InputManager.ButtonType.Action);
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            Assert.False(menu.IsOpen);
             Assert.Same(TestGame.Sword, hero.Stance.weapon.m_weapon);
             Assert.Empty(run.Exceptions);
         }

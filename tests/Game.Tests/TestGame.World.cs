@@ -1,3 +1,4 @@
+using Xunit;
 using System;
 using UnityEngine;
 
@@ -59,9 +60,7 @@ static partial class TestGame
     // The player's body enters the trigger's volume, as the physics engine reports it.
     public static void Enter(Component trigger)
     {
-        GameObject player = GameManager.PlayerManager.GetTarget().gameObject;
-        Collider body = player.GetComponent<CapsuleCollider>() ?? player.AddComponent<CapsuleCollider>();
-        trigger.SendMessage("OnTriggerEnter", body);
+        trigger.SendMessage("OnTriggerEnter", GameManager.PlayerManager.GetTarget().GetComponent<Collider>());
         EngineLoop.Step(2);
     }
 
@@ -76,11 +75,15 @@ static partial class TestGame
         Child<ActionActivateTrigger>(connector.transform, "Use").singleAction = use;
     }
 
-    // The player walks up to the trigger, a step ahead, and its body enters it.
+    // The player walks up to the trigger, a step ahead: its body leaves the trigger it was at and
+    // enters this one, which comes in view (the one the Action button uses).
     public static void WalkUpTo(ActivateBaseTrigger trigger)
     {
         trigger.transform.position = GameManager.PlayerManager.GetHeadInteractPosition() + GameManager.PlayerManager.GetTarget().forward * 0.25f;
+        var left = GameManager.ActionObjectManager.ActiveTrigger as ActivateBaseTrigger;
+        if (left != null) left.OnTriggerExit(GameManager.PlayerManager.GetTarget().GetComponent<Collider>());
         Enter(trigger);
+        Assert.Same(trigger, GameManager.ActionObjectManager.ActiveTrigger);
     }
 
     // The player presses a button, then the game runs a few frames (a menu opened wakes and takes
