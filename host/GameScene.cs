@@ -168,6 +168,7 @@ public static partial class GameScene
         WireDeathMenu(gui);
         WireReset(root);
         WireCompass(root);
+        WireBattleControls(root);
     }
 
     // ---- the GUI prefabs ----
@@ -293,7 +294,7 @@ public static partial class GameScene
     // Fills what Unity's serializer never leaves null in a saved object: the script's serialized
     // arrays, lists and strings, and its serializable classes (to Unity's depth limit), also those
     // inside the ones its initialisers made.
-    static T Blank<T>(T target, int depth = 0)
+    public static T Blank<T>(T target, int depth = 0)
     {
         if (depth > 7) return target;
         for (Type t = target.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
@@ -330,6 +331,7 @@ public static partial class GameScene
         Blank(Asset<DatabaseCharacterStatProgression>("Database/Player/Stats/Characters/Hero_1", 1).m_statProgression);
         var hero = Asset<BaseCharacter>("Database/Player/Characters/Hero_1", StartCharacterID);
         hero.m_statProgressionID = 1;
+        hero.m_playerControllable = true;
         var visual = Asset<DatabaseCharacter>("Database/VisualCharacters/Hero_1", 1);
         visual.controller.resourcePath = "GameContent/Player/Hero";
         Resources.Add(visual.controller.resourcePath, Prefab<FoMPlayerController>("Hero").gameObject);
