@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // J7-J9: a combat action in the level starts a battle in the arena the enemy party names; the
-// battle's turns run and end.
+// player fights it with the battle buttons and wins it.
 public class BattleTests
 {
     const int ArenaBuildIndex = 9;
@@ -54,18 +54,32 @@ public class BattleTests
         return root;
     }
 
-    // Starts a new game and, in its level, the party's battle as a level's combat action does (no
-    // transition); runs frames until the first character's turn has come.
-    internal static void StartBattle(GameRun run)
+    // Starts a new game and, in its level, a battle against the enemy party as a level's combat
+    // action does (no transition); runs frames until the first character's turn has come.
+    internal static void StartBattle(GameRun run, int partyID = TestGame.BattlePartyID, System.Action inLevel = null)
     {
         Assert.True(GameScene.NewGame(run.Folder, s => { }));
+        if (inLevel != null) inLevel();
         EngineLoop.Step(10);
         var combat = ScriptableObject.CreateInstance<ActionCombat>();
-        combat.combatID = TestGame.BattlePartyID;
+        combat.combatID = partyID;
         combat.doTransition = false;
         GameManager.ActionManager.ActivateActions(new List<ActionBase> { combat }, ActionActivateMultipleActions.ActivationSequence.Sequence, null);
         for (int frame = 0; frame < 600 && !GameManager.BattleManager.IsInBattle(); frame++) EngineLoop.Step();
         EngineLoop.Step(200);
+    }
+
+    // The player presses Action until done holds: on the party's turns each press picks the
+    // first ability (the strike), then confirms it on its target; false after limit presses.
+    internal static bool PressActionUntil(System.Func<bool> done, int limit = 200)
+    {
+        for (int press = 0; press < limit; press++)
+        {
+            if (done()) return true;
+            TestGame.Press(InputManager.ButtonType.Action);
+            EngineLoop.Step(20);
+        }
+        return done();
     }
 
     [Fact]
@@ -86,25 +100,44 @@ public class BattleTests
         }
     }
 
-    // J9: a won battle awards its rewards, is counted, and the game plays on in the level.
+    // J8, J9, J18, J19, J22, J24: the hero and the friend, bonded, fight the beast and the bird
+    // with the strike chosen by the player's buttons; the enemies' AI stings them with the poison.
+    // The victory screen shows the battle's XP, money and loot; the player confirms it and the
+    // party has gained them, the hero a level with its skill points, the friendship XP; the
+    // victory and both enemies are counted, and the game plays on in the level.
     [Fact]
-    public void AWonBattleAwardsItsMoneyAndIsCountedAndTheGamePlaysOn()
+    public void ABattleWonWithThePlayersButtonsAwardsTheVictoryScreensRewards()
     {
-        BattleData();
+        TestGame.Fight();
+        BestiaryTests.BestiaryData();
         using (var run = new GameRun())
         {
-            StartBattle(run);
+            StartBattle(run, TestGame.FightPartyID, () =>
+            {
+                GameManager.PartyManager.AddPartyMember(2, 0);
+                GameManager.PartyManager.AddFriendship(1);
+            });
+            GameCharacter friend = GameManager.PartyManager.GetCharacter(2);
+            GameFriendship friendship = friend.GetFriendship();
             int money = GameManager.InventoryManager.MainInventory.Currency;
+
+            Assert.True(PressActionUntil(() => Object.FindObjectOfType<BattleVictoryMenu>() != null));
             VictoryRewards rewards = GameManager.BattleManager.GetVictoryRewards();
+            Transform screen = Object.FindObjectOfType<BattleVictoryMenu>().transform;
+            Assert.Equal("+" + rewards.m_XP, screen.Find("XPEarned").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal("+" + rewards.money, screen.Find("DalerEarned").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.Equal(1, screen.GetComponentInChildren<GUITemplateList>().Count);
+            Assert.True(PressActionUntil(GameScene.InLevel));
 
-            GameManager.BattleManager.EndBattle(BattleResult.Victory);
-            EngineLoop.Step(300);
-
-            Assert.True(rewards.money > 0);
             Assert.Equal(money + rewards.money, GameManager.InventoryManager.MainInventory.Currency);
+            Assert.Equal(2, GameManager.InventoryManager.GetItemQuantity(InventoryManager.ItemType.Material, TestGame.Ore.ID));
+            GameCharacter hero = GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID);
+            Assert.Equal(2, hero.GetLevel());
+            Assert.Equal(1, hero.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
+            Assert.True(friendship.stats.GetStat(Stats.Static.Experience, Stats.Range.Normal) > 0);
             Assert.Equal(1, GameManager.StatisticsManager.GlobalStats.TotalVictories);
-            Assert.False(GameManager.BattleManager.IsBattleActive());
-            Assert.True(GameScene.InLevel());
+            Assert.Contains(TestGame.Beast, GameManager.StatisticsManager.GameProgress.EnemiesDefeated);
+            Assert.Contains(TestGame.Bird, GameManager.StatisticsManager.GameProgress.EnemiesDefeated);
             Assert.Empty(run.Exceptions);
         }
     }

@@ -7,7 +7,7 @@ using Xunit;
 public class BestiaryTests
 {
     // The bestiary's entries: the beast in both its forms, then the bird.
-    static void BestiaryData()
+    internal static void BestiaryData()
     {
         if (Resources.Load<AchievementSettings>("Database/Utility/Settings/AchievementSettings") != null) return;
         var settings = TestGame.Asset<AchievementSettings>("Database/Utility/Settings/AchievementSettings");
