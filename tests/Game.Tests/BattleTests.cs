@@ -101,7 +101,8 @@ public class BattleTests
     }
 
     // J8, J9, J18, J19, J22, J24: the hero and the friend, bonded, fight the beast and the bird
-    // with the strike chosen by the player's buttons; the enemies' AI stings them with the poison.
+    // with the strike chosen by the player's buttons; the enemies' AI stings them (the one ability
+    // of the three it weighs), and the poison bites on its holder's turn and ends.
     // The victory screen shows the battle's XP, money and loot; the player confirms it and the
     // party has gained them, the hero a level with its skill points, the friendship XP; the
     // victory and both enemies are counted, and the game plays on in the level.
@@ -121,7 +122,20 @@ public class BattleTests
             GameFriendship friendship = friend.GetFriendship();
             int money = GameManager.InventoryManager.MainInventory.Currency;
 
-            Assert.True(PressActionUntil(() => Object.FindObjectOfType<BattleVictoryMenu>() != null));
+            List<GameCharacter> party = GameManager.PartyManager.GetMainParty();
+            bool poisoned = false, poisonEnded = false;
+            Assert.True(PressActionUntil(() =>
+            {
+                bool now = party.Exists(c => c.statuses.Contains(TestGame.PoisonID));
+                poisonEnded |= poisoned && !now && GameManager.BattleManager.IsBattleActive();
+                poisoned |= now;
+                return Object.FindObjectOfType<BattleVictoryMenu>() != null;
+            }));
+            Assert.True(poisonEnded);
+            List<BattleActionAbility> abilities = GameManager.BattleManager.turnManager.m_battleActionQueue.history.OfType<BattleActionAbility>().ToList();
+            Assert.Contains(abilities, a => a.Character.Side == BattleSide.Enemy);
+            Assert.All(abilities, a => Assert.Equal(a.Character.Side == BattleSide.Enemy ? TestGame.StingID : TestGame.StrikeID, a.ability.ID));
+            Assert.Contains(GameManager.BattleManager.turnManager.m_battleActionQueue.history, a => a is BattleActionDot);
             VictoryRewards rewards = GameManager.BattleManager.GetVictoryRewards();
             Transform screen = Object.FindObjectOfType<BattleVictoryMenu>().transform;
             Assert.Equal("+" + rewards.m_XP, screen.Find("XPEarned").GetComponent<TMPro.TextMeshProUGUI>().text);

@@ -7,17 +7,16 @@ static partial class TestGame
 {
     public const int StrikeID = 1, NipID = 2, StingID = 3, HowlID = 4, PoisonID = 2, DeathID = 3, WeakID = 4, FightPartyID = 2, MaulID = 5, DoomPartyID = 3;
 
-    public static BaseAbility Strike { get { return DatabaseLoader.Abilities.GetAsset(StrikeID); } }
-
     // The strike (one enemy, a fixed 10 damage to Health), the party's stance's one ability; the
     // enemies' stance with three abilities and their AI weights: the nip (1 damage, weight 0), the
     // sting (1 damage and the poison, weight 100) and the howl (no effect, weight 0); the poison,
-    // ending after its first activation; death (the status of a character with no Health
-    // left) and weakness (a quarter of its Health left). The start character levels as the friend
-    // does (PartyAssets, with other skill points); its Health and the friend's are 100, the enemies' 20
-    // (each worth 60 XP, 20 FP and 30 money, and an ore each). The fight's party: the beast and the
-    // bird; and the party the player loses to: the beast's other form, mauling (1000 damage). Once
-    // per process; the folders an earlier game read are read again.
+    // biting its holder (1 damage) as its turn comes, which ends it; death (the status of a
+    // character with no Health left) and weakness (a quarter of its Health left). The start
+    // character levels as the friend does (PartyAssets, with other skill points); its Health and
+    // the friend's are 100, the enemies' 20 (each worth 60 XP, 40 FP, 100 money and an ore). The
+    // fight's party: the beast and the bird; and the party the player loses to: the beast's other
+    // form, mauling (1000 damage). Once per process; the folders an earlier game read are read
+    // again.
     public static void Fight()
     {
         BattleTests.BattleData();
@@ -29,6 +28,11 @@ static partial class TestGame
         Ability("Sting_3", StingID, 1, PoisonID);
         Ability("Howl_4", HowlID, 0, 0);
         var poison = GameScene.Blank(Asset<ActiveStatus>("Database/Abilities/StatusSystem/ActiveStatuses/Poison_2", PoisonID));
+        var onItsTurn = GameScene.Blank(new CombatEventListener { m_combatEvents = BattleEvent.MainEvent.Character_Ready, m_sourceType = GameCharacter.CharacterType.Self });
+        var bite = GameScene.Blank(new BaseStatus.AbilityActivation { m_combatEventListener = onItsTurn });
+        bite.m_abilityComponent = Damage(1, 0);
+        poison.m_abilityActivations.Add(bite);
+        poison.endConditionSystem.m_endConditionActivators.Add(GameScene.Blank(new ActiveStatus.EndConditionSystem.EndConditionActivator { m_combatEventListener = onItsTurn, m_useActivations = true }));
         Resources.Load<DatabaseCharacterStance>("Database/Player/Stances/Melee_1").abilities[0].ability = StrikeID;
         var claws = GameScene.Blank(Asset<DatabaseCharacterStance>("Database/Player/Stances/Claws_2", 2));
         claws.weaponTypes = BaseWeapon.WeaponType.Unarmed;
@@ -85,16 +89,21 @@ static partial class TestGame
         DatabaseLoader.EnemyParties.LoadList();
     }
 
-    // An ability on one enemy, dealing a fixed damage to Health and inflicting a status (0: none),
-    // as Unity's serializer makes it.
+    // An ability on one enemy with the effect below, as Unity's serializer makes it.
     static void Ability(string name, int id, int damage, int status)
     {
         var ability = GameScene.Blank(Asset<BaseAbility>("Database/Abilities/Abilities/" + name, id));
+        ability.components.Add(Damage(damage, status));
+    }
+
+    // An ability's effect: a fixed damage to Health, inflicting a status (0: none).
+    static AbilityComponent Damage(int damage, int status)
+    {
         var component = GameScene.Blank(new AbilityComponent());
         component.m_statAttack.m_modifyStatType = BaseAbility.ModifyStatType.Damage;
         component.m_statAttack.m_modifyStat = Stats.Main.Health;
         component.m_statAttack.m_statAttackInfos.Add(new AbilityComponent.ModInfo { m_formula = BaseAbility.Formula.Fixed, m_modeValue = damage });
         if (status != 0) component.inflictStatuses.statuses.Add(new AbilityComponent.StatusInfo(status));
-        ability.components.Add(component);
+        return component;
     }
 }
