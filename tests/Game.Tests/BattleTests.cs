@@ -105,7 +105,7 @@ public class BattleTests
     // of the three it weighs), and the poison bites on its holder's turn and ends.
     // The victory screen shows the battle's XP, money and loot; the player confirms it and the
     // party has gained them, the hero a level with its skill points, the friendship XP; the
-    // victory and both enemies are counted, and the game plays on in the level.
+    // victory is counted, the game plays on in the level, and the bestiary shows both enemies.
     [Fact]
     public void ABattleWonWithThePlayersButtonsAwardsTheVictoryScreensRewards()
     {
@@ -150,8 +150,12 @@ public class BattleTests
             Assert.Equal(1, hero.GetStat(Stats.Utility.SkillPoints, Stats.Range.Current));
             Assert.True(friendship.stats.GetStat(Stats.Static.Experience, Stats.Range.Normal) > 0);
             Assert.Equal(1, GameManager.StatisticsManager.GlobalStats.TotalVictories);
-            Assert.Contains(TestGame.Beast, GameManager.StatisticsManager.GameProgress.EnemiesDefeated);
-            Assert.Contains(TestGame.Bird, GameManager.StatisticsManager.GameProgress.EnemiesDefeated);
+            var bestiary = ScriptableObject.CreateInstance<ActionOpenPartyMenu>();
+            bestiary.ModeID = MenuMode.Bestiary;
+            Assert.True(TestGame.Run(bestiary));
+            Assert.Equal(TestGame.Beast, GameManager.BestiaryManager.GetSelectedCharacter().ID);
+            GameManager.BestiaryManager.HandleAction(MenuAction.Right);
+            Assert.Equal(TestGame.Bird, GameManager.BestiaryManager.GetSelectedCharacter().ID);
             Assert.Empty(run.Exceptions);
         }
     }
