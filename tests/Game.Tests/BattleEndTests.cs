@@ -4,12 +4,14 @@ using Xunit;
 // J9: a battle the party flees ends as a draw; a lost one opens the death menu.
 public class BattleEndTests
 {
-    // Runs frames until the party's turn has come (at most limit frames).
-    static void UntilThePartysTurn(int limit = 600)
+    // Runs frames until the party's turn has come (at most limit frames); false if the battle
+    // has ended instead.
+    static bool UntilThePartysTurn(int limit = 600)
     {
-        for (int frame = 0; frame < limit && !(GameManager.BattleManager.IsBattleActive() && GameManager.BattleManager.turnManager.currentCharacter.Side == BattleSide.Player); frame++)
+        for (int frame = 0; frame < limit && GameManager.BattleManager.IsBattleActive() && GameManager.BattleManager.turnManager.currentCharacter.Side != BattleSide.Player; frame++)
             EngineLoop.Step();
         EngineLoop.Step(30);
+        return GameManager.BattleManager.IsBattleActive();
     }
 
     // On the party's turn the player opens the utilities (Right), picks the flee (Action's slot)
@@ -36,30 +38,55 @@ public class BattleEndTests
         }
     }
 
-    // The party waits (Right, then Cancel's slot, twice) until the enemy's maul has felled it; the
-    // defeat is counted and the death menu opens; its Return (Action, with no save to continue
-    // from) takes the game to the title menu.
+    // A new game (with what inLevel does in its level) whose party waits (Right, then Cancel's
+    // slot, twice) until the enemy's maul has felled it; the defeat is counted and the death menu
+    // opens, taking the buttons after its game-over lead-in.
+    static void LoseABattle(GameRun run, System.Action inLevel = null)
+    {
+        TestGame.Fight();
+        BattleTests.StartBattle(run, TestGame.DoomPartyID, inLevel);
+        for (int turn = 0; turn < 5 && UntilThePartysTurn(); turn++)
+        {
+            TestGame.Press(InputManager.ButtonType.Right);
+            TestGame.Press(InputManager.ButtonType.Cancel);
+            TestGame.Press(InputManager.ButtonType.Cancel);
+        }
+        for (int frame = 0; frame < 600 && GameManager.GUIManager.CurrentMenu == null; frame++) EngineLoop.Step();
+        Assert.Equal(1, GameManager.StatisticsManager.GlobalStats.TotalDefeats);
+        Assert.Equal(MenuID.Death, GameManager.GUIManager.CurrentMenu.ID);
+        EngineLoop.Step(300);
+    }
+
+    // With no save to continue from, the death menu's Action returns to the title menu.
     [Fact]
     public void ALostBattleOpensTheDeathMenuWhoseReturnReachesTheTitleMenu()
     {
-        TestGame.Fight();
         using (var run = new GameRun())
         {
-            BattleTests.StartBattle(run, TestGame.DoomPartyID);
-            for (int turn = 0; turn < 5 && GameManager.BattleManager.IsBattleActive(); turn++)
-            {
-                UntilThePartysTurn();
-                TestGame.Press(InputManager.ButtonType.Right);
-                TestGame.Press(InputManager.ButtonType.Cancel);
-                TestGame.Press(InputManager.ButtonType.Cancel);
-            }
-            EngineLoop.Step(600);
-
-            Assert.Equal(1, GameManager.StatisticsManager.GlobalStats.TotalDefeats);
-            Assert.Equal(MenuID.Death, GameManager.GUIManager.CurrentMenu.ID);
+            LoseABattle(run);
             TestGame.Press(InputManager.ButtonType.Action);
             for (int frame = 0; frame < 600 && !GameScene.TitleMenuOpen(); frame++) EngineLoop.Step();
             Assert.True(GameScene.TitleMenuOpen());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // After a save (as a save point's menu makes it) the death menu's Action continues: the saved
+    // game is loaded, without the money gained after the save.
+    [Fact]
+    public void TheDeathMenusContinueLoadsTheLatestSave()
+    {
+        using (var run = new GameRun())
+        {
+            LoseABattle(run, () =>
+            {
+                GameManager.InventoryManager.AddMoney(500);
+                GameManager.SaveGame.NewSave();
+                GameManager.InventoryManager.AddMoney(100);
+            });
+            TestGame.Press(InputManager.ButtonType.Action);
+            Assert.True(GameScene.PlayUntilInLevel(s => { }));
+            Assert.Equal(500, GameManager.InventoryManager.GetMoney());
             Assert.Empty(run.Exceptions);
         }
     }
