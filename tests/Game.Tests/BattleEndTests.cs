@@ -6,7 +6,7 @@ public class BattleEndTests
 {
     // Runs frames until the party's turn has come (at most limit frames); false if the battle
     // has ended instead.
-    static bool UntilThePartysTurn(int limit = 600)
+    internal static bool UntilThePartysTurn(int limit = 600)
     {
         for (int frame = 0; frame < limit && GameManager.BattleManager.IsBattleActive() && GameManager.BattleManager.turnManager.currentCharacter.Side != BattleSide.Player; frame++)
             EngineLoop.Step();

@@ -159,4 +159,25 @@ public class BattleTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    // J8: on the friend's turn (the friend's party set in the level) the right bumper picks the
+    // stance change and confirms it: the friend stands in its other stance.
+    [Fact]
+    public void TheRightBumperChangesTheCharactersStance()
+    {
+        TestGame.Fight();
+        using (var run = new GameRun())
+        {
+            StartBattle(run, TestGame.BattlePartyID, () => GameManager.PartyManager.SetParty(BuildConfig.StartEraID, 2));
+            GameCharacter friend = Assert.Single(GameManager.PartyManager.GetMainParty());
+            Assert.True(BattleEndTests.UntilThePartysTurn());
+            int stance = friend.BattleStance;
+            TestGame.Press(InputManager.ButtonType.Bumper_Right);
+            TestGame.Press(InputManager.ButtonType.Bumper_Right);
+            EngineLoop.Step(300);
+
+            Assert.Equal(BattleCharacter.GetOtherStance(stance), friend.BattleStance);
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }
