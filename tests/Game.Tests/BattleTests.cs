@@ -180,4 +180,31 @@ public class BattleTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    // J8: with three in the party, on a party turn the player opens the utilities (Right), picks
+    // the swap (AltAction's slot) and confirms it on the first of the others: the two change slots.
+    [Fact]
+    public void TheSwapChosenWithTheButtonsExchangesTwoCharactersSlots()
+    {
+        TestGame.Fight();
+        using (var run = new GameRun())
+        {
+            StartBattle(run, TestGame.BattlePartyID, () =>
+            {
+                GameManager.PartyManager.AddPartyMember(2, 0);
+                GameManager.PartyManager.AddPartyMember(TestGame.AllyID, 0);
+            });
+            Assert.True(BattleEndTests.UntilThePartysTurn());
+            GameCharacter character = GameManager.BattleManager.turnManager.currentCharacter.gameCharacter;
+            SlotManager.Slots slot = character.slot;
+            TestGame.Press(InputManager.ButtonType.Right);
+            TestGame.Press(InputManager.ButtonType.AltAction);
+            TestGame.Press(InputManager.ButtonType.AltAction);
+            EngineLoop.Step(300);
+
+            Assert.NotEqual(slot, character.slot);
+            Assert.Contains(GameManager.PartyManager.GetMainParty(), c => c != character && c.slot == slot);
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }

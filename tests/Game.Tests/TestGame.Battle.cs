@@ -5,18 +5,19 @@ using UnityEngine;
 // TestGame.Enemies as the two enemies of a party that ends with the victory screen.
 static partial class TestGame
 {
-    public const int StrikeID = 1, NipID = 2, StingID = 3, HowlID = 4, PoisonID = 2, DeathID = 3, WeakID = 4, FightPartyID = 2, MaulID = 5, DoomPartyID = 3;
+    public const int StrikeID = 1, NipID = 2, StingID = 3, HowlID = 4, PoisonID = 2, DeathID = 3, WeakID = 4, FightPartyID = 2, MaulID = 5, DoomPartyID = 3, AllyID = 3;
 
     // The strike (one enemy, a fixed 10 damage to Health), the party's stance's one ability; the
     // enemies' stance with three abilities and their AI weights: the nip (1 damage, weight 0), the
     // sting (1 damage and the poison, weight 100) and the howl (no effect, weight 0); the poison,
-    // biting its holder (1 damage) as its turn comes, which ends it; the claws as the friend's
-    // second stance; death (the status of a character with no Health left) and weakness (a
-    // quarter of its Health left). The start character levels as the friend does (PartyAssets,
-    // with other skill points); its Health and the friend's are 100, the enemies' 20 (each worth
-    // 60 XP, 40 FP, 100 money and an ore). The fight's party: the beast and the bird; and the
-    // party the player loses to: the beast's other form, mauling (1000 damage). Once per process;
-    // the folders an earlier game read are read again.
+    // biting its holder (1 damage) as its turn comes, which ends it; a third party character (the
+    // friend duplicated, ID 3); the claws as the friend's second stance; death (the status of a
+    // character with no Health left) and weakness (a quarter of its Health left). The start
+    // character levels as the friend does (PartyAssets, with other skill points); its Health and
+    // the friend's are 100, the enemies' 20 (each worth 60 XP, 40 FP, 100 money and an ore). The
+    // fight's party: the beast and the bird; and the party the player loses to: the beast's other
+    // form, mauling (1000 damage). Once per process; the folders an earlier game read are read
+    // again.
     public static void Fight()
     {
         BattleTests.BattleData();
@@ -40,6 +41,10 @@ static partial class TestGame
         claws.abilities.Add(new AbilityInfoStat(NipID) { aiWeight = 0 });
         claws.abilities.Add(new AbilityInfoStat(StingID) { aiWeight = 100 });
         claws.abilities.Add(new AbilityInfoStat(HowlID) { aiWeight = 0 });
+        BaseCharacter ally = Object.Instantiate(DatabaseLoader.PlayerCharacters.GetAsset(2));
+        ally.name = "Ally_3";
+        ally.ID = AllyID;
+        Resources.Add("Database/Player/Characters/Ally_3", ally);
         var friendStances = DatabaseLoader.PlayerCharacters.GetAsset(2).startStances = new CharacterStanceSettings();
         friendStances.stances[0].stanceID = 1;
         friendStances.stances.Add(new CharacterStanceSettings.StanceSettings { stanceID = claws.ID });
@@ -85,6 +90,7 @@ static partial class TestGame
         doom.introCameras = party.introCameras;
         doom.defaultCameras = party.defaultCameras;
 
+        DatabaseLoader.PlayerCharacters.LoadList();
         DatabaseLoader.Abilities.LoadList();
         DatabaseLoader.ActiveStatuses.LoadList();
         DatabaseLoader.Stances.LoadList();
