@@ -3,8 +3,8 @@ using System.Reflection;
 using TMPro;
 using UnityEngine;
 
-// The battle's player side (J8, J9): the utility actions the battle controls' inspector holds, and
-// the victory screen.
+// The battle's player side (J8, J9): the utility actions the battle controls' inspector holds, the
+// parts of the battle GUI its turns show, and the victory screen.
 public static partial class GameScene
 {
     static void WireBattleControls(GameObject root)

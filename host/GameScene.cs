@@ -321,8 +321,8 @@ public static partial class GameScene
     public const int StartLevelID = 1, StartLevelBuildIndex = 3, StartCharacterID = 1;
 
     // What a new game reads: the player's party configuration (one era with its default inventory,
-    // its party of one character), that character with its stats, stance and visual character (and
-    // its controller prefab), the player's crystal and party slots, the quest settings, the start
+    // its party of one character), that character (the player's to control in battle) with its
+    // stats, stance and visual character (and its controller prefab), the player's crystal and party slots, the quest settings, the start
     // era, party and level in the build config, and the start level's database entry, zone, build
     // index and scene.
     static void NewGameAssets()
