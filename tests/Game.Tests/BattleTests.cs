@@ -101,11 +101,12 @@ public class BattleTests
     }
 
     // J8, J9, J18, J19, J22, J24: the hero and the friend, bonded, fight the beast and the bird
-    // with the strike chosen by the player's buttons; the enemies' AI stings them (the one ability
-    // of the three it weighs), and the poison bites on its holder's turn and ends.
-    // The victory screen shows the battle's XP, money and loot; the player confirms it and the
-    // party has gained them, the hero a level with its skill points, the friendship XP; the
-    // victory is counted, the game plays on in the level, and the bestiary shows both enemies.
+    // with the strike chosen by the player's buttons, two strikes (10 damage each) felling each
+    // enemy (20 Health); the enemies' AI stings them (the one ability of the three it weighs), and
+    // the poison bites on its holder's turn and ends. The victory screen shows the battle's XP,
+    // money and loot; the player confirms it and the party has gained them, the hero a level with
+    // its skill points, the friendship XP; the victory is counted, the game plays on in the level,
+    // and the bestiary shows both enemies.
     [Fact]
     public void ABattleWonWithThePlayersButtonsAwardsTheVictoryScreensRewards()
     {
@@ -134,6 +135,7 @@ public class BattleTests
             Assert.True(poisonEnded);
             List<BattleActionAbility> abilities = GameManager.BattleManager.turnManager.m_battleActionQueue.history.OfType<BattleActionAbility>().ToList();
             Assert.Contains(abilities, a => a.Character.Side == BattleSide.Enemy);
+            Assert.Equal(4, abilities.Count(a => a.Character.Side == BattleSide.Player));
             Assert.All(abilities, a => Assert.Equal(a.Character.Side == BattleSide.Enemy ? TestGame.StingID : TestGame.StrikeID, a.ability.ID));
             Assert.Contains(GameManager.BattleManager.turnManager.m_battleActionQueue.history, a => a is BattleActionDot);
             VictoryRewards rewards = GameManager.BattleManager.GetVictoryRewards();
