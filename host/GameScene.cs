@@ -175,6 +175,7 @@ public static partial class GameScene
         WireWorld(root);
         WireSettings(gui);
         WireRunes(root);
+        WireBattleControls(root);
     }
 
     // ---- the GUI prefabs ----
@@ -322,7 +323,7 @@ public static partial class GameScene
     // Fills what Unity's serializer never leaves null in a saved object: the script's serialized
     // arrays, lists and strings, and its serializable classes (to Unity's depth limit), also those
     // inside the ones its initialisers made.
-    static T Blank<T>(T target, int depth = 0)
+    public static T Blank<T>(T target, int depth = 0)
     {
         if (depth > 7) return target;
         for (Type t = target.GetType(); t != null && t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
@@ -349,18 +350,18 @@ public static partial class GameScene
     public const int StartLevelID = 1, StartLevelBuildIndex = 3, StartCharacterID = 1;
 
     // What a new game reads: the player's party configuration (one era with its default inventory,
-    // its party of one character), that character (on a rune grid of its own) with its stats,
-    // stance (with no abilities; its weapon a staff, the one type it takes) and visual character
-    // (and its controller prefab), the player's crystal and party slots, the quest settings, the
-    // start era, party and level in the build config, and the start level's database entry, zone,
-    // build index and scene.
+    // its party of one character), that character (the player's to control in battle) with its
+    // stats, stance (with no abilities; its weapon a staff, the one type it takes) and visual
+    // character (and its controller prefab), the player's crystal and party slots, the quest
+    // settings, the start era, party and level in the build config, and the start level's database
+    // entry, zone, build index and scene.
     static void NewGameAssets()
     {
         var config = Resources.Load<BuildConfig>("Database/Utility/Configs/BuildConfig");
         Blank(Asset<DatabaseCharacterStatProgression>("Database/Player/Stats/Characters/Hero_1", 1).m_statProgression);
         var hero = Asset<BaseCharacter>("Database/Player/Characters/Hero_1", StartCharacterID);
         hero.m_statProgressionID = 1;
-        hero.m_useRuneGrid = true;
+        hero.m_playerControllable = true;
         var visual = Asset<DatabaseCharacter>("Database/VisualCharacters/Hero_1", 1);
         visual.controller.resourcePath = "GameContent/Player/Hero";
         Resources.Add(visual.controller.resourcePath, PlayerPrefab().gameObject);

@@ -4,49 +4,89 @@ using Xunit;
 // J9: a battle the party flees ends as a draw; a lost one opens the death menu.
 public class BattleEndTests
 {
-    // On the player's turn the party flees as the battle controls' Flee does; the battle ends as a
-    // draw, counted as a flee, and the game plays on in the level.
-    [Fact]
-    public void AFledBattleIsCountedAsAFleeAndTheGamePlaysOn()
+    // Runs frames until the party's turn has come (at most limit frames); false if the battle
+    // has ended instead.
+    internal static bool UntilThePartysTurn(int limit = 600)
     {
-        BattleTests.BattleData();
+        for (int frame = 0; frame < limit && GameManager.BattleManager.IsBattleActive() && GameManager.BattleManager.turnManager.currentCharacter.Side != BattleSide.Player; frame++)
+            EngineLoop.Step();
+        EngineLoop.Step(30);
+        return GameManager.BattleManager.IsBattleActive();
+    }
+
+    // On the party's turn the player opens the utilities (Right), picks the flee (Action's slot)
+    // and confirms it; the battle ends as a draw, counted as a flee, and the game plays on in the
+    // level.
+    [Fact]
+    public void APartyFleeingWithThePlayersButtonsIsCountedAsAFleeAndTheGamePlaysOn()
+    {
+        TestGame.Fight();
         using (var run = new GameRun())
         {
             BattleTests.StartBattle(run);
-            TurnManager turns = GameManager.BattleManager.turnManager;
-            bool fled = false;
-            turns.OnReadyForTurnEvent += character =>
-            {
-                if (fled || character.Side != BattleSide.Player) return;
-                fled = true;
-                turns.AddAction(new BattleActionFlee(character, AbilityFlee.FleeType.Feign_Death));
-            };
+            UntilThePartysTurn();
+            TestGame.PressAndWait(InputManager.ButtonType.Right);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
             EngineLoop.Step(600);
 
             Assert.Equal(1, GameManager.StatisticsManager.GlobalStats.TotalFlees);
             Assert.Equal(0, GameManager.StatisticsManager.GlobalStats.TotalVictories);
             Assert.False(GameManager.BattleManager.IsBattleActive());
-            Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
             Assert.True(GameScene.InLevel());
             Assert.Empty(run.Exceptions);
         }
     }
 
-    // A lost battle is counted as a defeat and opens the death menu.
-    [Fact]
-    public void ALostBattleOpensTheDeathMenu()
+    // A new game (with what inLevel does in its level) whose party waits (Right, then Cancel's
+    // slot, twice) until the enemy's maul has felled it; the defeat is counted and the death menu
+    // opens, taking the buttons after its game-over lead-in.
+    static void LoseABattle(GameRun run, System.Action inLevel = null)
     {
-        BattleTests.BattleData();
+        TestGame.Fight();
+        BattleTests.StartBattle(run, TestGame.DoomPartyID, inLevel);
+        for (int turn = 0; turn < 5 && UntilThePartysTurn(); turn++)
+        {
+            TestGame.PressAndWait(InputManager.ButtonType.Right);
+            TestGame.PressAndWait(InputManager.ButtonType.Cancel);
+            TestGame.PressAndWait(InputManager.ButtonType.Cancel);
+        }
+        for (int frame = 0; frame < 600 && GameManager.GUIManager.CurrentMenu == null; frame++) EngineLoop.Step();
+        Assert.Equal(1, GameManager.StatisticsManager.GlobalStats.TotalDefeats);
+        Assert.Equal(MenuID.Death, GameManager.GUIManager.CurrentMenu.ID);
+        EngineLoop.Step(300);
+    }
+
+    // With no save to continue from, the death menu's Action returns to the title menu.
+    [Fact]
+    public void ALostBattleOpensTheDeathMenuWhoseReturnReachesTheTitleMenu()
+    {
         using (var run = new GameRun())
         {
-            BattleTests.StartBattle(run);
+            LoseABattle(run);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            for (int frame = 0; frame < 600 && !GameScene.TitleMenuOpen(); frame++) EngineLoop.Step();
+            Assert.True(GameScene.TitleMenuOpen());
+            Assert.Empty(run.Exceptions);
+        }
+    }
 
-            GameManager.BattleManager.EndBattle(BattleResult.Defeat);
-            EngineLoop.Step(300);
-
-            Assert.Equal(1, GameManager.StatisticsManager.GlobalStats.TotalDefeats);
-            Assert.Equal(MenuID.Death, GameManager.GUIManager.CurrentMenu.ID);
-            Assert.NotNull(Object.FindObjectOfType<DeathMenu>());
+    // After a save (as a save point's menu makes it) the death menu's Action continues: the saved
+    // game is loaded, without the money gained after the save.
+    [Fact]
+    public void TheDeathMenusContinueLoadsTheLatestSave()
+    {
+        using (var run = new GameRun())
+        {
+            LoseABattle(run, () =>
+            {
+                GameManager.InventoryManager.AddMoney(500);
+                GameManager.SaveGame.NewSave();
+                GameManager.InventoryManager.AddMoney(100);
+            });
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.True(GameScene.PlayUntilInLevel(s => { }));
+            Assert.Equal(500, GameManager.InventoryManager.GetMoney());
             Assert.Empty(run.Exceptions);
         }
     }

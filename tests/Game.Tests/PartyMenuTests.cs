@@ -11,6 +11,7 @@ public class PartyMenuTests
     public void MenuOpensThePartyMenuWhosePagesTheTopMenuSwitchesAndCancelClosesIt()
     {
         BestiaryTests.BestiaryData();
+        TestGame.RuneGrid(true);
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));

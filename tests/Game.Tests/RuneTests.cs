@@ -13,7 +13,7 @@ public class RuneTests
     // process.
     static void RuneData()
     {
-        TestGame.HostAssets();
+        TestGame.RuneGrid(true);
         if (Resources.Load<RuneItem>("Database/Items/Rune/Health_" + RuneID) != null) return;
         var rune = TestGame.Asset<RuneItem>("Database/Items/Rune/Health_" + RuneID, RuneID);
         rune.m_stanceIndependent = true;

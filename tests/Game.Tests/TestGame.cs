@@ -133,22 +133,34 @@ static partial class TestGame
         DatabaseLoader.CraftingShops.LoadList();
     }
 
-    // An ability (its settings' classes made as Unity's serializer makes them) whose one component
-    // changes Health by a fixed value, in the abilities folder, read again in case an earlier game
-    // read it.
-    public static BaseAbility Ability(string path, int id, BaseAbility.ModifyStatType type, int value)
+    // An ability (made as Unity's serializer makes it) whose one component changes Health by a
+    // fixed value and inflicts a status (0: none), in the abilities folder, read again in case an
+    // earlier game read it.
+    public static BaseAbility Ability(string path, int id, BaseAbility.ModifyStatType type, int value, int status = 0)
     {
-        var ability = Asset<BaseAbility>(path, id);
-        foreach (FieldInfo field in typeof(BaseAbility).GetFields())
-            if (field.GetValue(ability) == null && field.FieldType.IsSerializable && field.FieldType.GetConstructor(Type.EmptyTypes) != null)
-                field.SetValue(ability, Activator.CreateInstance(field.FieldType));
-        var component = new AbilityComponent();
+        var ability = GameScene.Blank(Asset<BaseAbility>(path, id));
+        ability.components.Add(Effect(type, value, status));
+        DatabaseLoader.Abilities.LoadList();
+        return ability;
+    }
+
+    // An ability's effect: a fixed change to Health, inflicting a status (0: none).
+    public static AbilityComponent Effect(BaseAbility.ModifyStatType type, int value, int status = 0)
+    {
+        var component = GameScene.Blank(new AbilityComponent());
         component.m_statAttack.m_modifyStatType = type;
         component.m_statAttack.m_modifyStat = Stats.Main.Health;
         component.m_statAttack.m_statAttackInfos.Add(new AbilityComponent.ModInfo { m_formula = BaseAbility.Formula.Fixed, m_modeValue = value });
-        ability.components.Add(component);
-        DatabaseLoader.Abilities.LoadList();
-        return ability;
+        if (status != 0) component.inflictStatuses.statuses.Add(new AbilityComponent.StatusInfo(status));
+        return component;
+    }
+
+    // Whether the start character grows on its rune grid (its abilities then come from the runes
+    // placed) or learns its stance's abilities; set before the new game that reads it.
+    public static void RuneGrid(bool on)
+    {
+        HostAssets();
+        DatabaseLoader.PlayerCharacters.GetAsset(GameScene.StartCharacterID).m_useRuneGrid = on;
     }
 
     // The start character's Health (100 at level 1) in its stat progression.

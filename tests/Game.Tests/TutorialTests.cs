@@ -40,6 +40,7 @@ public class TutorialTests
     [Fact]
     public void TheRuneTutorialShowsItsStepsOnTheRunesPageUntilActionEndsIt()
     {
+        TestGame.RuneGrid(true);
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
