@@ -2,9 +2,9 @@ using UnityEngine;
 using WellFired;
 using Xunit;
 
-// J29: a cutscene in the level. Activated, it puts the game into the Cutscene state and plays its
-// timeline; the timeline's events fire as it passes them, and when it ends the game plays again
-// and the cutscene reports completion.
+// J29: a cutscene in the level. Started at its trigger with the player's Action, it puts the game
+// into the Cutscene state and plays its timeline; the timeline's events fire as it passes them, and
+// when it ends the game plays again and the trigger's action completes.
 public class CutsceneTests
 {
     [Fact]
@@ -16,17 +16,15 @@ public class CutsceneTests
             FoMCutscene cutscene = PayingCutscene(2f, 1f);
             int money = GameManager.InventoryManager.GetMoney();
 
-            bool completed = false;
-            GameManager.ActionManager.ActivateAction(cutscene, () => completed = true);
-            EngineLoop.Step(3);
+            ActionActivateTrigger trigger = StartAtItsTrigger(cutscene);
             Assert.Equal(GameManager.GameState.Cutscene, GameManager.CurrentGameState);
             Assert.Same(cutscene, GameManager.ActorManager.CurrentCutscene);
             Assert.Equal(FoMCutscene.State.Playing, cutscene.CurrentState);
             Assert.Equal(money, GameManager.InventoryManager.GetMoney());
 
-            for (int frame = 0; frame < 600 && !completed; frame++) EngineLoop.Step();
+            for (int frame = 0; frame < 600 && trigger.IsActivated; frame++) EngineLoop.Step();
 
-            Assert.True(completed);
+            Assert.False(trigger.IsActivated);
             Assert.Equal(money + 100, GameManager.InventoryManager.GetMoney());
             Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
             Assert.Null(GameManager.ActorManager.CurrentCutscene);
@@ -39,7 +37,6 @@ public class CutsceneTests
     [Fact]
     public void ASkippedCutsceneEndsWithoutFiringTheEventsItSkips()
     {
-        int actionButton = GameScene.Button(InputManager.ButtonType.Action);
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
@@ -47,20 +44,28 @@ public class CutsceneTests
             cutscene.m_skippable = true;
             int money = GameManager.InventoryManager.GetMoney();
 
-            bool completed = false;
-            GameManager.ActionManager.ActivateAction(cutscene, () => completed = true);
-            EngineLoop.Step(3);
-            Rewired.ReInput.SetButton(actionButton, true);
-            EngineLoop.Step();
-            Rewired.ReInput.SetButton(actionButton, false);
+            ActionActivateTrigger trigger = StartAtItsTrigger(cutscene);
+            GameScene.Press(InputManager.ButtonType.Action);
             // Two seconds of frames, well short of the timeline's ten.
-            for (int frame = 0; frame < 120 && !completed; frame++) EngineLoop.Step();
+            for (int frame = 0; frame < 120 && trigger.IsActivated; frame++) EngineLoop.Step();
 
-            Assert.True(completed);
+            Assert.False(trigger.IsActivated);
             Assert.Equal(money, GameManager.InventoryManager.GetMoney());
             Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
             Assert.Empty(run.Exceptions);
         }
+    }
+
+    // The player walks up to the cutscene's trigger and presses Action; the cutscene starts.
+    static ActionActivateTrigger StartAtItsTrigger(FoMCutscene cutscene)
+    {
+        var play = ScriptableObject.CreateInstance<ActionIndividual>();
+        play.m_indieObject = cutscene;
+        var trigger = new GameObject("CutsceneTrigger").AddComponent<ActionActivateTrigger>();
+        trigger.singleAction = play;
+        TestGame.WalkUpTo(trigger);
+        TestGame.PressAndWait(InputManager.ButtonType.Action);
+        return trigger;
     }
 
     // A cutscene in the level whose timeline, of the given length, has one event: an Add Money
