@@ -14,12 +14,12 @@ public class TreasureTests
     {
         using (var run = new GameRun())
         {
-            int actionButton = StartWithTreasureMap(run);
+            StartWithTreasureMap(run);
             int money = GameManager.InventoryManager.GetMoney();
             Resource_Treasure treasure = ZoneAroundThePlayer(Vector3.zero);
             Assert.True(GameManager.PlayerManager.IsSearching);
 
-            DigAtTheDigZone(actionButton);
+            DigAtTheDigZone();
 
             Assert.False(treasure.IsBuried());
             Assert.Equal(1, GameManager.InventoryManager.GetItemQuantity(InventoryManager.ItemType.Material, ItemID));
@@ -38,10 +38,10 @@ public class TreasureTests
     {
         using (var run = new GameRun())
         {
-            int actionButton = StartWithTreasureMap(run);
+            StartWithTreasureMap(run);
             Resource_Treasure treasure = ZoneAroundThePlayer(Vector3.forward * 3f);
 
-            DigAtTheDigZone(actionButton);
+            DigAtTheDigZone();
 
             Assert.True(treasure.IsBuried());
             Assert.Equal(0, GameManager.InventoryManager.GetItemQuantity(InventoryManager.ItemType.Material, ItemID));
@@ -52,8 +52,8 @@ public class TreasureTests
     }
 
     // The treasure map point and the treasure's item; a new game with the map point in its quest
-    // state, as a treasure map used marks it. Returns the action button the player presses.
-    static int StartWithTreasureMap(GameRun run)
+    // state, as a treasure map used marks it.
+    static void StartWithTreasureMap(GameRun run)
     {
         TestGame.HostAssets();
         if (Resources.Load<DatabaseMapPoint>("Database/Scenes/MapPoints/Treasure_" + MapPointID) == null)
@@ -63,14 +63,12 @@ public class TreasureTests
         }
         DatabaseLoader.MapPoints.LoadList();
         DatabaseItems.ItemList<MaterialItem>().LoadList();
-        int actionButton = GameScene.Button(InputManager.ButtonType.Action);
         Assert.True(GameScene.NewGame(run.Folder, s => { }));
         GameManager.MapManager.SetMapPointState(MapPointID, MapManager.UnlockedMapPoint.MapPointState.Quest);
-        return actionButton;
     }
 
     // The zone around the player, its dig zone and one treasure of an item and 50 money at the
-    // offset from the player; the zone's action starts the search.
+    // offset from the player; the player starts the search at the zone's trigger.
     static Resource_Treasure ZoneAroundThePlayer(Vector3 offset)
     {
         Transform player = GameManager.PlayerManager.GetTarget();
@@ -98,21 +96,19 @@ public class TreasureTests
 
         var enter = ScriptableObject.CreateInstance<ActionEnterTreasureHuntMode>();
         GameScene.Set(enter, "m_TreasureZone", zone);
-        GameManager.ActionManager.ActivateAction(enter, () => { });
-        EngineLoop.Step(5);
+        var trigger = new GameObject("Search").AddComponent<ActionActivateTrigger>();
+        trigger.singleAction = enter;
+        TestGame.WalkUpTo(trigger);
+        TestGame.PressAndWait(InputManager.ButtonType.Action);
         return treasure;
     }
 
-    // The player presses the action button at the dig zone, the trigger in view.
-    static void DigAtTheDigZone(int actionButton)
+    // The player stands in the dig zone, its trigger in view, and presses Action.
+    static void DigAtTheDigZone()
     {
         var digTrigger = Object.FindObjectOfType<DigZone>().GetComponent<ActivateCurrentTrigger>();
-        GameManager.ActionObjectManager.EnteredActivationTrigger(digTrigger);
-        EngineLoop.Step();
+        TestGame.Enter(digTrigger);
         Assert.Same(digTrigger, GameManager.ActionObjectManager.ActiveTrigger);
-        Rewired.ReInput.SetButton(actionButton, true);
-        EngineLoop.Step();
-        Rewired.ReInput.SetButton(actionButton, false);
-        EngineLoop.Step(5);
+        TestGame.PressAndWait(InputManager.ButtonType.Action);
     }
 }
