@@ -76,6 +76,55 @@ public class ExploreTests
         }
     }
 
+    // The player picks up the crystal (the hero carries it once the crystal item is in the
+    // inventory), takes a red charge into it at a trigger, and charges a device that takes one red
+    // charge with Action; Action at the charged device runs its action.
+    [Fact]
+    public void ThePickedUpCrystalsChargeChargesADeviceThatThenRunsItsAction()
+    {
+        TestGame.HostAssets();
+        var crystal = new GameItem(InventoryManager.ItemType.Material, 1701, 1);
+        if (Resources.Load<MaterialItem>("Database/Items/Material/Crystal_1701") == null)
+        {
+            TestGame.Asset<MaterialItem>("Database/Items/Material/Crystal_1701", crystal.id);
+            DatabaseItems.ItemList<MaterialItem>().LoadList();
+            DatabaseLoader.GlobalSettings.playerSettings.m_crystalItem = crystal;
+            DatabaseLoader.VisualCharacters.GetAsset(GameScene.StartCharacterID).m_hasCrystal = true;
+        }
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            Assert.False(GameManager.PlayerManager.IsCrystalActive());
+            var pickup = new GameObject("Crystal").AddComponent<ActionPickupObject>();
+            pickup.pickupItem = crystal;
+            pickup.includeNotification = false;
+            TestGame.WalkUpTo(pickup);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.True(GameManager.PlayerManager.IsCrystalActive());
+
+            var red = ScriptableObject.CreateInstance<ActionSetCharge>();
+            red.chargeType = CrystalActivator.ChargeType.Red;
+            var source = new GameObject("RedSource").AddComponent<ActionActivateTrigger>();
+            source.singleAction = red;
+            TestGame.WalkUpTo(source);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.Equal(CrystalActivator.ChargeType.Red, GameManager.PlayerManager.GetCharge());
+            source.SendMessage("OnTriggerExit", GameManager.PlayerManager.GetTarget().GetComponent<Collider>());
+
+            var device = new GameObject("Device").AddComponent<ActionCrystalChargingTrigger>();
+            device.m_chargeSettings.Add(new ActionCrystalChargingTrigger.ChargeSettings { m_chargeType = CrystalActivator.ChargeType.Red, m_requiredCharges = 1 });
+            device.singleAction = AddMoney(25);
+            int money = GameManager.InventoryManager.GetMoney();
+            TestGame.WalkUpTo(device);
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.Equal(CrystalActivator.ChargeType.Neutral, GameManager.PlayerManager.GetCharge());
+            Assert.Equal(money, GameManager.InventoryManager.GetMoney());
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.Equal(money + 25, GameManager.InventoryManager.GetMoney());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
     // A trigger a step ahead of the player with an action that pays the money given; the player
     // walks up to it and it becomes the one in view.
     static ActionActivateTrigger TriggerAhead(int money)
