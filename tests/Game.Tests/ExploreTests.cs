@@ -125,6 +125,48 @@ public class ExploreTests
         }
     }
 
+    // In a level the player switches to, a flower zone has spawned a money flower; Action at it
+    // applies its boost (30 money).
+    [Fact]
+    public void AFlowerPickedWithActionAppliesItsBoost()
+    {
+        TestGame.HostAssets();
+        if (Resources.Load<DatabaseFlower>("Database/Harvesting/Flowers/Money_1") == null)
+        {
+            var flower = TestGame.Asset<DatabaseFlower>("Database/Harvesting/Flowers/Money_1", 1);
+            flower.m_flowerPrefab = new FlowerPrefab { resourcePath = "GameContent/Flowers/Money" };
+            var prefab = EngineLoop.NewAsset("MoneyFlower").AddComponent<ActionFlowerObject>();
+            prefab.gameObject.AddComponent<ActivateCurrentTrigger>();
+            Resources.Add(flower.m_flowerPrefab.resourcePath, prefab.gameObject);
+            flower.m_drops = new DropList();
+            var boost = new BoostManager.BoostSettings();
+            GameScene.Set(boost, "m_effect", BoostManager.BoostEffect.Money);
+            GameScene.Set(boost, "m_value", 30f);
+            GameScene.Set(flower, "m_boost", boost);
+            DatabaseLoader.Flowers.LoadList();
+        }
+        TestGame.SecondLevel(level =>
+        {
+            var zone = TestGame.Child<ResourceFlowerZone>(level, "Flowers");
+            var group = new ResourceFlowerGroup();
+            GameScene.Set(group, "m_requirement", new ActionRequirement());
+            GameScene.Set(group, "m_flowerID", 1);
+            GameScene.Set(zone, "m_flowerGroups", new[] { group });
+            GameScene.Set(zone, "m_fillAmount", new MinMaxRange(100f, 100f));
+            TestGame.Child<Resource_Flower>(zone.transform, "Spot");
+        });
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            TestGame.WalkToSecondLevel();
+            int money = GameManager.InventoryManager.GetMoney();
+            TestGame.WalkUpTo(Object.FindObjectOfType<ActionFlowerObject>().GetComponent<ActivateCurrentTrigger>());
+            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            Assert.Equal(money + 30, GameManager.InventoryManager.GetMoney());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
     // A trigger a step ahead of the player with an action that pays the money given; the player
     // walks up to it and it becomes the one in view.
     static ActionActivateTrigger TriggerAhead(int money)
