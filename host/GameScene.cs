@@ -18,7 +18,7 @@ public static partial class GameScene
 
     // Boots the game with its files in persistentDataPath (null: the stand-in's default folder);
     // prints each game state passed through. True once the title menu is open. platform, if
-    // given, sets the options of the build's platform settings (blank otherwise) before the boot.
+    // given, changes the build's platform settings (a desktop build's) before the boot.
     public static bool Boot(string persistentDataPath, Action<string> print, int frameLimit = 600, Action<FoMPlatformSettings.PlatformSettings> platform = null)
     {
         EngineLoop.Reset();
@@ -74,6 +74,7 @@ public static partial class GameScene
 
         Resources.Add("GameContent/GUI/LoadingScreens/Blank", new Texture2D(1, 1) { name = "Blank" });
         NewGameAssets();
+        DebugConsole();
     }
 
     // The Rewired actions the game's input settings map, the same in every input mode: a button
@@ -113,6 +114,7 @@ public static partial class GameScene
 
         var platforms = ScriptableObject.CreateInstance<FoMPlatformSettings>();
         platforms.m_platforms[FoMPlatformSettings.GetPlatform()] = Blank(new FoMPlatformSettings.PlatformSettings());
+        DesktopPlatform(platforms.m_platforms[FoMPlatformSettings.GetPlatform()]);
         if (platform != null) platform(platforms.m_platforms[FoMPlatformSettings.GetPlatform()]);
         GameManager gameManager = root.AddComponent<GameManager>();
         Set(gameManager, "m_platformSettings", platforms);
@@ -170,6 +172,7 @@ public static partial class GameScene
         WireReset(root);
         WireCompass(root);
         WireWorld(root);
+        WireSettings(gui);
     }
 
     // ---- the GUI prefabs ----
@@ -184,15 +187,16 @@ public static partial class GameScene
         return screen;
     }
 
-    // The title menu: its template, the main menu with its five buttons, and the load and
-    // settings pages.
+    // The title menu: its template, the main menu with its six buttons, the load page with the
+    // list of the saves (one button each), the settings page, the comic book page, the start slides
+    // and the press-start prompt.
     static TitleMenu TitleMenu()
     {
         TitleMenu menu = Prefab<TitleMenu>("TitleMenu");
         Set(menu, "m_template", menu.gameObject.AddComponent<GUITemplate>());
         var main = Child<GUIMenuController>(menu, "MainMenu");
         Set(menu, "m_mainMenu", main);
-        foreach (string button in new[] { "Continue", "NewGame", "Load", "Settings", "Quit" })
+        foreach (string button in new[] { "Continue", "NewGame", "Load", "Settings", "Comic", "Quit" })
         {
             RectTransform rect = Child<RectTransform>(main, button);
             main.buttons.Add(rect);
@@ -200,9 +204,13 @@ public static partial class GameScene
         }
         var load = Child<GUIMenuController>(menu, "LoadMenu");
         load.gameObject.AddComponent<GUITemplate>();
+        load.buttons.Add(TemplateList(load, "ItemList").GetComponent<RectTransform>());
         Set(menu, "m_loadMenu", load);
         var settings = Child<GUIMenuController>(menu, "SettingsMenu");
         Set(menu, "m_settingsMenu", settings);
+        TitleSettings(menu, settings);
+        ComicPage(menu);
+        StartScreen(menu);
         main.handleInput = load.handleInput = settings.handleInput = true;
         return menu;
     }
@@ -353,7 +361,7 @@ public static partial class GameScene
         hero.m_statProgressionID = 1;
         var visual = Asset<DatabaseCharacter>("Database/VisualCharacters/Hero_1", 1);
         visual.controller.resourcePath = "GameContent/Player/Hero";
-        Resources.Add(visual.controller.resourcePath, Prefab<FoMPlayerController>("Hero").gameObject);
+        Resources.Add(visual.controller.resourcePath, PlayerPrefab().gameObject);
         hero.visualActor = visual.ID;
         hero.startStances.stances[0].stanceID = Asset<DatabaseCharacterStance>("Database/Player/Stances/Melee_1", 1).ID;
         var party = Blank(new PlayerParty.PartyConfiguration("Party", 1));
@@ -375,6 +383,18 @@ public static partial class GameScene
         Resources.Add(settings.playerSettings.crystal.resourcePath, Prefab<CrystalActivator>("Crystal").gameObject);
         settings.playerSettings.defaultPlayerPartySlots.AddRange(new[] { SlotManager.Slots.Front_Left, SlotManager.Slots.Back_Left, SlotManager.Slots.Front_Right, SlotManager.Slots.Back_Right });
         UnityEngine.SceneManagement.SceneManager.Register(StartLevelBuildIndex, "Start", BuildStartLevel);
+    }
+
+    // The player's prefab: its controller with the character controller it moves through, and its
+    // speeds (walk 2, run 4 units a second; turning 10 radians a second).
+    static FoMPlayerController PlayerPrefab()
+    {
+        FoMPlayerController player = Prefab<FoMPlayerController>("Hero");
+        player.controller = player.gameObject.AddComponent<CharacterController>();
+        player.walkSpeed = 2f;
+        player.runSpeed = 4f;
+        player.turnSpeed = 10f;
+        return player;
     }
 
     // The inspector references a game's start, loading and levels reach: the level manager's
@@ -608,8 +628,8 @@ public static partial class GameScene
     }
 
     // The start level's scene: its root with the GameLevel and the level managers the loading,
-    // a conversation's search for its speakers and a battle's end reach, and the player's start
-    // position.
+    // a conversation's search for its speakers and a battle's end reach, the level's camera (the
+    // player moves relative to it), the player's start position and the floor.
     static void BuildStartLevel()
     {
         var root = new GameObject("Start");
@@ -617,10 +637,20 @@ public static partial class GameScene
         root.AddComponent<GameLevel>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Level, StartLevelID);
         Child(root.transform, "Actions", typeof(LevelActionSequenceManager));
         Child(root.transform, "StartPosition", typeof(StartPosition));
+        Physics.castHandler = Floor;
         Child(root.transform, "Connectors", typeof(LevelConnectorManager));
-        Child(root.transform, "Cameras", typeof(LevelCameraManager));
+        Component camera = Child(Child(root.transform, "Cameras", typeof(LevelCameraManager)).transform, "StartCamera", typeof(StaticCamera));
+        Child(camera.transform, "Camera", typeof(Camera));
         Child(root.transform, "Critters", typeof(CritterManager));
         root.SetActive(true);
+    }
+
+    // The start level's floor, the plane y = 0: a cast down from above it hits it within reach.
+    static bool Floor(Ray ray, float radius, float maxDistance, int layerMask, out RaycastHit hit)
+    {
+        float distance = ray.direction.y < 0f ? ray.origin.y / -ray.direction.y : -1f;
+        hit = new RaycastHit { point = ray.origin + ray.direction * distance, normal = Vector3.up };
+        return distance >= 0f && distance <= maxDistance;
     }
 
     // ---- the floating texts (J12) ----
@@ -693,25 +723,33 @@ public static partial class GameScene
     }
 
     // ---- the title menu, as the player works it ----
-    // Presses a key at the press-start prompt until the main menu has the focus, then moves its
-    // cursor to the named main menu button with Down and presses Action. False if the main menu
-    // never came or the button is not shown.
+    // Presses Start and a key at the start slides and the press-start prompt until the main menu
+    // has the focus, then moves its cursor to the named main menu button with Down and presses
+    // Action. False if the main menu never came or the button is not shown.
     public static bool ClickTitleButton(string button, int frameLimit = 300)
     {
         GUIMenuController main = UnityEngine.Object.FindObjectOfType<TitleMenu>().transform.Find("MainMenu").GetComponent<GUIMenuController>();
         for (int frame = 0; frame < frameLimit && !(main.gameObject.activeInHierarchy && main.IsFocused); frame++)
         {
             Input.SetKey(KeyCode.Return, frame % 2 == 0);
+            Rewired.ReInput.SetButton(Button(InputManager.ButtonType.Start), frame % 2 == 0);
             EngineLoop.Step();
         }
         Input.SetKey(KeyCode.Return, false);
+        Rewired.ReInput.SetButton(Button(InputManager.ButtonType.Start), false);
         EngineLoop.Step();
         int index = main.CurrentButtonList.FindIndex(b => b.name == button);
         if (!main.IsFocused || index < 0) return false;
-        for (int presses = 0; presses < main.CurrentButtonList.Count && main.CurrentIndex != index; presses++)
+        Choose(main, index);
+        return true;
+    }
+
+    // Moves the menu's cursor to its button at index with Down and presses Action.
+    public static void Choose(GUIMenuController menu, int index)
+    {
+        for (int presses = 0; presses < menu.CurrentButtonList.Count && menu.CurrentIndex != index; presses++)
             Press(InputManager.ButtonType.Down);
         Press(InputManager.ButtonType.Action);
-        return true;
     }
 
     // The player presses and releases a button (one frame down, then up).

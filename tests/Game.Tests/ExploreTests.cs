@@ -41,6 +41,27 @@ public class ExploreTests
         }
     }
 
+    // The player holds the horizontal axis and walks that way, to the level camera's right, on
+    // the level's floor.
+    [Fact]
+    public void HoldingTheHorizontalAxisMovesThePlayer()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            Transform player = GameManager.PlayerManager.GetTarget();
+            Vector3 start = player.position;
+            int horizontal = GameScene.Axis(InputManager.AxisType.Horizontal);
+            Rewired.ReInput.SetAxis(horizontal, 1f);
+            EngineLoop.Step(60);
+            Rewired.ReInput.SetAxis(horizontal, 0f);
+
+            Assert.True(player.position.x - start.x > 1f);
+            Assert.Equal(start.y, player.position.y);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
     // A pickup the player takes with Action puts its item into the inventory; its notice closes by
     // itself. An item a level's trigger gives with its notice holds the game until Action.
     [Fact]
