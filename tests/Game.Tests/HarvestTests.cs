@@ -24,8 +24,7 @@ public class HarvestTests
             Transform player = GameManager.PlayerManager.GetTarget();
             var tile = new GameObject("Tile").AddComponent<SpudTile>();
             tile.transform.position = player.position + player.forward;
-            tile.SendMessage("OnTriggerEnter", player.gameObject.AddComponent<CapsuleCollider>());
-            EngineLoop.Step();
+            TestGame.Enter(tile);
             Assert.Equal(SpudTile.SpudTileActions.Plant, tile.GetAvailableActions());
 
             // Action opens the seed prompt; cancelled, it plants nothing; chosen, the seed is planted.

@@ -56,12 +56,11 @@ static partial class TestGame
             EngineLoop.Step();
     }
 
-    // The player's body enters the trigger's volume, as the physics engine reports it.
+    // The player's body (its character controller) enters the trigger's volume, as the physics
+    // engine reports it.
     public static void Enter(Component trigger)
     {
-        GameObject player = GameManager.PlayerManager.GetTarget().gameObject;
-        Collider body = player.GetComponent<CapsuleCollider>() ?? player.AddComponent<CapsuleCollider>();
-        trigger.SendMessage("OnTriggerEnter", body);
+        trigger.SendMessage("OnTriggerEnter", GameManager.PlayerManager.GetTarget().GetComponent<Collider>());
         EngineLoop.Step(2);
     }
 
