@@ -9,6 +9,9 @@ public static partial class GameScene
     {
         var gui = root.GetComponentInChildren<GUIManager>(true);
         gui.menus.Add(new MenuSettings { ID = MenuID.Save, prefab = SaveMenu("SaveMenu") });
+
+        // The warp gate's menu: a save menu with its warp page, a menu over the list of the
+        // activated warps that sends its clicks to the page.
         GUIWindow warpGate = SaveMenu("WarpGateMenu");
         var warps = Child<WarpMenu>(warpGate, "Warps");
         Set(warps, "m_template", warps.gameObject.AddComponent<GUITemplate>());

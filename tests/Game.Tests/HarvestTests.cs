@@ -1,9 +1,9 @@
 using UnityEngine;
 using Xunit;
 
-// J15: a field tile in the level. The player steps onto it, plants a seed from the inventory,
-// waters it, the plant and its fruit grow over the frames, and the harvest puts the fruit into
-// the inventory and the statistics.
+// J15: a field tile in the level. The player steps onto it, plants a seed from the inventory
+// through the seed prompt, waters it, the plant and its fruit grow over the frames, the harvest
+// puts the fruit into the inventory and the statistics, and the spent plant is uprooted.
 public class HarvestTests
 {
     const int SeedID = 1501, PlantID = 1501, FruitID = 1501, FruitItemID = 1502;

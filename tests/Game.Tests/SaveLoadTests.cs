@@ -14,7 +14,7 @@ public class SaveLoadTests
     // first item makes a new save; later, with more money, the same again makes a second file;
     // Continue then saves over it once its prompt is confirmed, and Quit goes back to the title.
     [Fact]
-    public void TwoNewSavesAtASavePointWriteTwoSaveFiles()
+    public void TheSaveMenuWritesTwoNewSavesSavesOverTheCurrentOneAndQuitsToTheTitle()
     {
         TestGame.SecondLevel(level => TestGame.SavePoint(level, new LevelConnection(TestGame.SecondLevelID, TestGame.SecondLevelPort)));
         using (var run = new GameRun())
