@@ -10,11 +10,14 @@ using Xunit;
 // Load page on the next boot.
 public class SaveLoadTests
 {
-    // J3: at a save point in the level the player presses Action; on the save menu's slots page the
-    // first item makes a new save; later, with more money, the same again makes a second file;
-    // Continue then saves over it once its prompt is confirmed, and Quit goes back to the title.
+    const InputManager.ButtonType Action = InputManager.ButtonType.Action, Down = InputManager.ButtonType.Down;
+
+    // J3: at a save point in the level the player opens its menu with Action. On its slots page the
+    // first item makes a new save; later, with more money, a second one. Continue saves over the
+    // current file, and a file's item on the slots page over that file, once the prompt is
+    // confirmed; Quit goes back to the title.
     [Fact]
-    public void TheSaveMenuWritesTwoNewSavesSavesOverTheCurrentOneAndQuitsToTheTitle()
+    public void TheSaveMenuWritesNewSavesSavesOverFilesAndQuitsToTheTitle()
     {
         TestGame.SecondLevel(level => TestGame.SavePoint(level, new LevelConnection(TestGame.SecondLevelID, TestGame.SecondLevelPort)));
         using (var run = new GameRun())
@@ -23,38 +26,42 @@ public class SaveLoadTests
             TestGame.WalkToSecondLevel();
             ActionActivateTrigger savePoint = UnityEngine.Object.FindObjectOfType<ActionActivateTrigger>();
             GameManager.InventoryManager.AddMoney(100);
-            NewSave(savePoint);
+            AtSavePoint(savePoint, Action, Action, Action);
             string first = Assert.Single(Directory.GetFiles(run.Folder, "*.efom"));
             Assert.Matches(@"_Save_\d{14}\.efom$", first);
 
-            // A save file is named after the second it is made in.
-            System.Threading.Thread.Sleep(1000);
+            // A save file is named after the second it is made in; Continue is shown now, above Slots.
+            for (int second = DateTime.Now.Second; second == DateTime.Now.Second; ) Thread.Sleep(20);
             GameManager.InventoryManager.AddMoney(50);
-            NewSave(savePoint, InputManager.ButtonType.Down);
+            AtSavePoint(savePoint, Action, Down, Action, Action);
             string[] files = Directory.GetFiles(run.Folder, "*.efom").OrderBy(f => f).ToArray();
             Assert.Equal(2, files.Length);
             Assert.Equal(first, files[0]);
             Assert.Contains("\"m_money\":100,", Decoded(files[0]));
             Assert.Contains("\"m_money\":150,", Decoded(files[1]));
 
-            // Continue saves over the current file once the prompt is confirmed; Quit saves the
-            // place and goes back to the title.
             GameManager.InventoryManager.AddMoney(50);
-            TestGame.WalkUpTo(savePoint);
-            TestGame.PressAndWait(InputManager.ButtonType.Action);
-            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            AtSavePoint(savePoint, Action, Action);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<BasicConfirmPrompt>());
-            TestGame.PressAndWait(InputManager.ButtonType.Action);
-            Assert.Equal(files, Directory.GetFiles(run.Folder, "*.efom").OrderBy(f => f));
+            TestGame.PressAndWait(Action);
             Assert.Contains("\"m_money\":200,", Decoded(files[1]));
-            TestGame.WalkUpTo(savePoint);
-            TestGame.PressAndWait(InputManager.ButtonType.Action);
-            for (int press = 0; press < 3; press++) TestGame.PressAndWait(InputManager.ButtonType.Down);
-            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            GameManager.InventoryManager.AddMoney(50);
+            AtSavePoint(savePoint, Action, Down, Action, Down, Action, Action);
+            Assert.Contains("\"m_money\":250,", Decoded(files[0]));
+            Assert.Equal(files, Directory.GetFiles(run.Folder, "*.efom").OrderBy(f => f));
+
+            AtSavePoint(savePoint, Action, Down, Down, Down, Action);
             for (int frame = 0; frame < 600 && !GameScene.TitleMenuOpen(); frame++) EngineLoop.Step();
             Assert.True(GameScene.TitleMenuOpen());
             Assert.Empty(run.Exceptions);
         }
+    }
+
+    // The player walks up to the save point and presses the buttons given.
+    static void AtSavePoint(ActionActivateTrigger savePoint, params InputManager.ButtonType[] buttons)
+    {
+        TestGame.WalkUpTo(savePoint);
+        foreach (InputManager.ButtonType button in buttons) TestGame.PressAndWait(button);
     }
 
     // A level's save action with no save file yet makes a new one, as a new save does.
@@ -69,7 +76,7 @@ public class SaveLoadTests
             var trigger = new GameObject("Save").AddComponent<ActionActivateTrigger>();
             trigger.singleAction = save;
             TestGame.WalkUpTo(trigger);
-            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            TestGame.PressAndWait(Action);
 
             Decoded(Assert.Single(Directory.GetFiles(run.Folder, "*.efom")));
             Assert.Same(GameManager.SaveGame.CurrentSaveFile, Assert.Single(GameManager.SaveGame.GetSaveList()));
@@ -83,18 +90,6 @@ public class SaveLoadTests
         string text = Encoding.ASCII.GetString(EncryptorDecryptor.EncryptDecrypt(File.ReadAllBytes(file)));
         Assert.Contains("#MetaSeparator#", text);
         return text;
-    }
-
-    // Action at the save point opens its menu; the buttons given move to its Slots button; Action
-    // opens the slots page and Action on its first item makes a new save.
-    static void NewSave(ActionActivateTrigger savePoint, params InputManager.ButtonType[] toSlots)
-    {
-        TestGame.WalkUpTo(savePoint);
-        TestGame.PressAndWait(InputManager.ButtonType.Action);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<SaveMenu>());
-        foreach (InputManager.ButtonType button in toSlots) TestGame.PressAndWait(button);
-        TestGame.PressAndWait(InputManager.ButtonType.Action);
-        TestGame.PressAndWait(InputManager.ButtonType.Action);
     }
 
     // J4: two saves, then on the next boot the player opens the title's Load page and chooses the
