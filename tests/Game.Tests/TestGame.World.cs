@@ -1,3 +1,4 @@
+using Xunit;
 using System;
 using UnityEngine;
 
@@ -75,11 +76,15 @@ static partial class TestGame
         Child<ActionActivateTrigger>(connector.transform, "Use").singleAction = use;
     }
 
-    // The player walks up to the trigger, a step ahead, and its body enters it.
+    // The player walks up to the trigger, a step ahead: its body leaves the trigger it was at and
+    // enters this one, which comes in view (the one the Action button uses).
     public static void WalkUpTo(ActivateBaseTrigger trigger)
     {
         trigger.transform.position = GameManager.PlayerManager.GetHeadInteractPosition() + GameManager.PlayerManager.GetTarget().forward * 0.25f;
+        var left = GameManager.ActionObjectManager.ActiveTrigger as ActivateBaseTrigger;
+        if (left != null) left.OnTriggerExit(GameManager.PlayerManager.GetTarget().GetComponent<Collider>());
         Enter(trigger);
+        Assert.Same(trigger, GameManager.ActionObjectManager.ActiveTrigger);
     }
 
     // The player presses a button, then the game runs a few frames (a menu opened wakes and takes

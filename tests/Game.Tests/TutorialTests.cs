@@ -1,30 +1,69 @@
 using UnityEngine;
 using Xunit;
 
-// J28: tutorials. A level's activator runs Unlock Tutorial: the topic joins the party menu's
-// tutorial list, marked new.
+// J28: tutorials. A level's activator runs Unlock Tutorial actions: the topics join the party
+// menu's tutorials page, marked new.
 public class TutorialTests
 {
     [Fact]
-    public void AnActivatorsUnlockTutorialActionAddsTheTopicToTheMenuTutorials()
+    public void AnActivatorsUnlockTutorialActionsListTheTopicsOnTheTutorialsPage()
     {
-        var topic = TestGame.Asset<TutorialEvent>("Database/Utility/Tutorial/Runes", 701);
+        var runes = TestGame.Asset<TutorialEvent>("Database/Utility/Tutorial/Runes", 701);
+        var map = TestGame.Asset<TutorialEvent>("Database/Utility/Tutorial/Map", 702);
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             Assert.False(GameManager.TutorialRenderer.TutorialsEnabled());
 
-            var unlock = ScriptableObject.CreateInstance<ActionUnlockTutorial>();
-            unlock.m_tutorialID = topic.ID;
             var activator = new GameObject("Activator").AddComponent<ActionActivateMultipleActions>();
-            activator.actions.Add(unlock);
+            foreach (TutorialEvent topic in new[] { runes, map })
+            {
+                var unlock = ScriptableObject.CreateInstance<ActionUnlockTutorial>();
+                unlock.m_tutorialID = topic.ID;
+                activator.actions.Add(unlock);
+            }
             bool done = false;
             GameManager.ActionManager.ActivateAction(activator, () => done = true);
             EngineLoop.Step(5);
-
             Assert.True(done);
-            Assert.Equal(topic, Assert.Single(GameManager.TutorialRenderer.GetMenuTutorials()));
-            Assert.True(GameManager.NewEntryManager.IsTutorialNew(topic.ID));
+            Assert.True(GameManager.NewEntryManager.IsTutorialNew(map.ID));
+
+            PartyMenu menu = TestGame.OpenPage(MenuMode.Tutorials);
+            Assert.Equal(2, TestGame.Listed(menu, MenuMode.Tutorials, "ItemList").Length);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
+    // Activate Rune Tutorial opens the party menu's runes page under the runes' interactive
+    // tutorial, its first step's text shown (two steps, the second moving the rune cursor); Action
+    // steps through them to the end, and Cancel then leaves the page and closes the menu.
+    [Fact]
+    public void TheRuneTutorialShowsItsStepsOnTheRunesPageUntilActionEndsIt()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            TutorialRenderer tutorials = GameManager.TutorialRenderer;
+            tutorials.m_runesTutorial.m_events.Add(new InteractiveTutorialEvents.InteractiveTutorialEvent { m_localizationID = 1 });
+            tutorials.m_runesTutorial.m_events.Add(new InteractiveTutorialEvents.InteractiveTutorialEvent { m_localizationID = 1, m_shouldChangeSquare = true, x = 2, y = 1 });
+
+            Assert.True(TestGame.Run(ScriptableObject.CreateInstance<ActionActivateTutorial>()));
+            PartyMenu menu = GameManager.GUIManager.GetPartyMenu();
+            Assert.True(menu.modeTemplates[(int)MenuMode.Runes].gameObject.activeSelf);
+            Assert.True(tutorials.IsActive());
+            GUIWindow step = System.Array.Find(Object.FindObjectsOfType<GUIWindow>(), w => w.name.StartsWith("InteractiveTutorial"));
+            Assert.Equal("Press any button", step.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+            GameScene.Press(InputManager.ButtonType.Action);
+            Assert.False(step.gameObject.activeSelf);
+            Assert.True(tutorials.IsActive());
+            GameScene.Press(InputManager.ButtonType.Action);
+            Assert.False(tutorials.IsActive());
+            Assert.True(tutorials.IsCompleted(tutorials.m_runesTutorial));
+
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            GameScene.Press(InputManager.ButtonType.Cancel);
+            Assert.False(menu.IsOpen);
             Assert.Empty(run.Exceptions);
         }
     }
