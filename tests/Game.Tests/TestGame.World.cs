@@ -57,7 +57,8 @@ static partial class TestGame
             EngineLoop.Step();
     }
 
-    // The player's body enters the trigger's volume, as the physics engine reports it.
+    // The player's body (its character controller) enters the trigger's volume, as the physics
+    // engine reports it.
     public static void Enter(Component trigger)
     {
         trigger.SendMessage("OnTriggerEnter", GameManager.PlayerManager.GetTarget().GetComponent<Collider>());
