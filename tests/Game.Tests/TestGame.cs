@@ -170,9 +170,10 @@ static partial class TestGame
             .SetStatProgression(Stats.Main.Health, new List<int> { 100 });
     }
 
-    // A second party character (the start character duplicated, ID 2) with a stat progression of
-    // its own (ID 2: experience and skill points by level, levels 1 to 5), a second party of the
-    // start era (ID 2) with that character, and a friendship between the two characters (ID 1)
+    // A second party character (the start character duplicated, ID 2, off the rune grid) with a
+    // stat progression of its own (ID 2: experience and skill points by level, levels 1 to 5), a
+    // second party of the start era (ID 2) with that character, and a friendship between the two
+    // characters (ID 1)
     // with its stat progression (the same, with other skill points) and a perk from level 2
     // (status ID 1). The game reads each database folder once per process, and an earlier test's
     // game may have read these already: they are read again. Once per process.
@@ -184,6 +185,7 @@ static partial class TestGame
         friend.name = "Friend_2";
         friend.ID = 2;
         friend.m_statProgressionID = 2;
+        friend.m_useRuneGrid = false;
         Resources.Add("Database/Player/Characters/Friend_2", friend);
         Progression(Asset<DatabaseCharacterStatProgression>("Database/Player/Stats/Characters/Friend_2", 2).m_statProgression = new StatProgressionSystem.CharacterStatProgression(), 0, 2, 3, 4, 5);
         var party = new PlayerParty.PartyConfiguration("Friend", 2);
