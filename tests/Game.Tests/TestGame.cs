@@ -173,9 +173,8 @@ static partial class TestGame
     // A second party character (the start character duplicated, ID 2, off the rune grid) with a
     // stat progression of its own (ID 2: experience and skill points by level, levels 1 to 5), a
     // second party of the start era (ID 2) with that character, and a friendship between the two
-    // characters (ID 1)
-    // with its stat progression (the same, with other skill points) and a perk from level 2
-    // (status ID 1). The game reads each database folder once per process, and an earlier test's
+    // characters (ID 1) with its stat progression (the same, with other skill points) and a perk
+    // from level 2 (status ID 1). The game reads each database folder once per process, and an earlier test's
     // game may have read these already: they are read again. Once per process.
     public static void PartyAssets()
     {
