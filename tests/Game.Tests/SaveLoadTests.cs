@@ -92,21 +92,23 @@ public class SaveLoadTests
         return text;
     }
 
-    // J4: two saves, then on the next boot the player opens the title's Load page and chooses the
-    // older one.
+    // J4: two saves made at a save point, then on the next boot the player opens the title's Load
+    // page and chooses the older one.
     [Fact]
     public void TheLoadPageListsTheSavesAndLoadsTheOneChosen()
     {
+        TestGame.SecondLevel(level => TestGame.SavePoint(level, new LevelConnection(TestGame.SecondLevelID, TestGame.SecondLevelPort)));
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            TestGame.WalkToSecondLevel();
+            ActionActivateTrigger savePoint = UnityEngine.Object.FindObjectOfType<ActionActivateTrigger>();
             GameManager.InventoryManager.AddMoney(500);
-            GameManager.SaveGame.NewSave();
+            AtSavePoint(savePoint, Action, Action, Action);
             string older = GameManager.SaveGame.CurrentSaveFile.m_name;
-            // A save is named after the second it was made in.
             for (int second = DateTime.Now.Second; second == DateTime.Now.Second; ) Thread.Sleep(20);
             GameManager.InventoryManager.AddMoney(300);
-            GameManager.SaveGame.NewSave();
+            AtSavePoint(savePoint, Action, Down, Action, Action);
 
             Assert.True(GameScene.Boot(run.Folder, s => { }));
             Assert.True(GameScene.ClickTitleButton("Load"));
@@ -115,7 +117,7 @@ public class SaveLoadTests
             GameScene.Choose(load, GameManager.SaveGame.GetSaveList().FindIndex(save => save.m_name == older));
             Assert.True(GameScene.PlayUntilInLevel(s => { }));
 
-            Assert.Equal(BuildConfig.StartLevel.level, GameManager.LevelManager.CurrentLevelID);
+            Assert.Equal(TestGame.SecondLevelID, GameManager.LevelManager.CurrentLevelID);
             Assert.Equal(500, GameManager.InventoryManager.GetMoney());
             Assert.Empty(run.Exceptions);
         }
