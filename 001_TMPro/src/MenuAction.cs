@@ -1,6 +1,7 @@
 /// <summary>
 /// A menu input as InputManager.GetMenuAction reports it; None when nothing was pressed this frame.
-/// NotSet marks a call made by code rather than by input.
+/// NotSet marks a call made by code rather than by input. Up is Previous under the name the grid
+/// menus (RuneMenu, OverworldNode) pair with Next.
 /// </summary>
 public enum MenuAction
 {
@@ -9,7 +10,6 @@ public enum MenuAction
     Previous,
     Left,
     Right,
-    Up,
     Submit,
     Cancel,
     AltAction,
@@ -17,5 +17,6 @@ public enum MenuAction
     TriggerLeft,
     TriggerRight,
     TriggerRelease,
-    NotSet
+    NotSet,
+    Up = Previous
 }

@@ -382,8 +382,8 @@ public class RuneMenu : MonoBehaviour
 		}
 		else
 		{
-			// Cursor moves are blocked while the confirm prompt is open. Up and Down are bound to the
-			// Previous and Next actions.
+			// Cursor moves are blocked while the confirm prompt is open. Down is bound to the Next
+			// action.
 			if (!this.m_confirmPrompt.isActive)
 			{
 				if (action == MenuAction.Left)
@@ -394,7 +394,7 @@ public class RuneMenu : MonoBehaviour
 				{
 					this.SelectRight();
 				}
-				else if (action == MenuAction.Previous)
+				else if (action == MenuAction.Up)
 				{
 					this.SelectUp();
 				}
