@@ -14,8 +14,7 @@ public class CreditsTests
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             var open = ScriptableObject.CreateInstance<ActionOpenMenu>();
             open.menuID = MenuID.Credits;
-            GameManager.ActionManager.ActivateAction(open, () => { });
-            EngineLoop.Step();
+            TestGame.Run(open);
             CreditsRoller credits = Object.FindObjectOfType<CreditsRoller>();
             Assert.NotNull(credits);
             Transform endRoll = credits.transform.Find("Canvas/EndRoll");
@@ -38,7 +37,7 @@ public class CreditsTests
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             var open = ScriptableObject.CreateInstance<ActionOpenMenu>();
             open.menuID = MenuID.Demo;
-            GameManager.ActionManager.ActivateAction(open, () => { });
+            TestGame.Run(open);
             EngineLoop.Step(60);
             DemoMenu demo = Object.FindObjectOfType<DemoMenu>();
             Assert.True(GameManager.PauseManager.IsPaused());

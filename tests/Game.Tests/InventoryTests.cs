@@ -21,8 +21,7 @@ public class InventoryTests
             var chest = new GameObject("Chest").AddComponent<ActionChestObject>();
             chest.itemInfo = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 2);
             chest.m_currency = 50;
-            GameManager.ActionManager.ActivateAction(chest, () => { });
-            EngineLoop.Step(5);
+            Assert.True(TestGame.Run(chest));
 
             Assert.Equal(2, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, potion.ID));
             Assert.Equal(new[] { 2 }, added);
@@ -32,8 +31,7 @@ public class InventoryTests
             var take = ScriptableObject.CreateInstance<ActionAddItem>();
             take.type = ActionAddItem.Type.Remove;
             take.itemInfo = new GameItem(InventoryManager.ItemType.Consumable, potion.ID, 1);
-            GameManager.ActionManager.ActivateAction(take, () => { });
-            EngineLoop.Step(5);
+            Assert.True(TestGame.Run(take));
             Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, potion.ID));
             Assert.Empty(run.Exceptions);
         }
@@ -52,8 +50,7 @@ public class InventoryTests
             var equip = ScriptableObject.CreateInstance<ActionEquipment>();
             equip.m_item = new GameItem(InventoryManager.ItemType.Weapon, TestGame.Sword.ID, 1);
             equip.m_characterID = hero.character.ID;
-            GameManager.ActionManager.ActivateAction(equip, () => { });
-            EngineLoop.Step(5);
+            Assert.True(TestGame.Run(equip));
 
             Assert.Same(TestGame.Sword, hero.Stance.weapon.m_weapon);
             Assert.Empty(run.Exceptions);

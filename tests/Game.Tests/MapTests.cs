@@ -46,11 +46,7 @@ public class MapTests
                 Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Visited, map.GetMapPointState(VillagePoint));
                 Assert.True(map.MapVisible());
 
-                bool done = false;
-                GameManager.ActionManager.ActivateAction(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known), () => done = true);
-                EngineLoop.Step(5);
-
-                Assert.True(done);
+                Assert.True(TestGame.Run(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known)));
                 Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Known, map.GetMapPointState(CavePoint));
                 Assert.Equal(new[] { VillagePoint, CavePoint }, map.GetUnlockedMapPoints().ConvertAll(p => p.MapPoint.ID));
                 PartyMenu menu = TestGame.OpenPage(MenuMode.Map);
@@ -105,8 +101,7 @@ public class MapTests
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            GameManager.ActionManager.ActivateAction(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known), () => { });
-            EngineLoop.Step(5);
+            Assert.True(TestGame.Run(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known)));
             GameManager.SaveGame.NewSave();
 
             Assert.True(GameScene.Boot(run.Folder, s => { }));
@@ -146,8 +141,7 @@ public class MapTests
             }
             MapManager map = GameManager.MapManager;
             Assert.True(map.CompassActive);
-            GameManager.ActionManager.ActivateAction(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known), () => { });
-            EngineLoop.Step(5);
+            Assert.True(TestGame.Run(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known)));
 
             OverworldCompass compass = Object.FindObjectOfType<OverworldCompass>();
             MapManager.CompassPointInfo cave = Assert.Single(map.GetCompassPoints());

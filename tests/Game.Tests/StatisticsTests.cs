@@ -15,11 +15,7 @@ public class StatisticsTests
             Assert.Equal(0, statistics.GlobalStats.TotalChestsOpened);
 
             var chest = new GameObject("Chest").AddComponent<ActionChestObject>();
-            bool opened = false;
-            GameManager.ActionManager.ActivateAction(chest, () => opened = true);
-            EngineLoop.Step(5);
-
-            Assert.True(opened);
+            Assert.True(TestGame.Run(chest));
             Assert.Equal(1, statistics.GlobalStats.TotalChestsOpened);
             Assert.Equal(1, statistics.AreaStats.TotalChestsOpened);
             Assert.Equal(1f / 50f, GameManager.AchievementsManager.ProgressAchievements[AchievementsManager.ProgressAchievement.Achievement_13]);

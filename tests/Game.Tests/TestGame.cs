@@ -215,13 +215,24 @@ static partial class TestGame
         progression.SetStatProgression(Stats.Utility.SkillPoints, new List<int>(skillPoints));
     }
 
-    // Activates an action as a level's trigger would and runs frames; true once it has ended.
+    // The player walks up to a level's trigger holding the action and presses Action; true once
+    // the trigger has run it to its end.
     public static bool Run(ActionBase action)
     {
-        bool done = false;
-        GameManager.ActionManager.ActivateAction(action, () => done = true);
-        EngineLoop.Step(5);
-        return done;
+        var trigger = new GameObject(action.name + "Trigger").AddComponent<ActionActivateTrigger>();
+        trigger.singleAction = action;
+        WalkUpTo(trigger);
+        PressAndWait(InputManager.ButtonType.Action);
+        return !trigger.IsActivated;
+    }
+
+    // The same for an action object of the level (a chest, an activator): the trigger's action
+    // uses it.
+    public static bool Run(ActionBaseObject actionObject)
+    {
+        var use = ScriptableObject.CreateInstance<ActionIndividual>();
+        use.m_indieObject = actionObject;
+        return Run(use);
     }
 
     // The battle tests' enemy party (the start character as its one enemy, on the right front
