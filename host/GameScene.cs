@@ -156,7 +156,6 @@ public static partial class GameScene
         gui.m_masterCanvasRoot = Child<RectTransform>(gui.masterCanvas, "Root");
         gui.m_utilityCanvas = Child<Canvas>(gui, "UtilityCanvas");
         gui.m_triggerPromptWindow = Child<TriggerPromptWindow>(gui.m_utilityCanvas, "TriggerPrompt");
-        gui.menus.Add(new MenuSettings { ID = MenuID.EngagePrompt, prefab = Prefab<GUIWindow>("EngagePrompt") });
         gui.m_dynamicLoadScreenPrefab = LoadScreen();
         gui.startMenuPrefab = TitleMenu().gameObject;
         var saveIndicator = Prefab<GUISaveIndicator>("SaveIndicator");
@@ -176,6 +175,7 @@ public static partial class GameScene
         WireSettings(gui);
         WireRunes(root);
         WireBattleControls(root);
+        WireEngage(root);
     }
 
     // ---- the GUI prefabs ----

@@ -10,8 +10,8 @@ static partial class TestGame
     public static readonly Vector3 SecondLevelSpawn = new Vector3(10f, 0f, 5f);
 
     // A second level beside the host's start level: its database entry (a copy of the start
-    // level's, in the same zone), its build index, and its scene with a connector at the port the
-    // player arrives at and the content given under its critter manager.
+    // level's, in the same zone), its build index, and its scene with a camera, a connector at the
+    // port the player arrives at and the content given under its critter manager.
     public static void SecondLevel(Action<Transform> content = null)
     {
         HostAssets();
@@ -31,7 +31,7 @@ static partial class TestGame
             root.AddComponent<GameLevel>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Level, SecondLevelID);
             Child<LevelActionSequenceManager>(root.transform, "Actions");
             Child<StartPosition>(root.transform, "StartPosition");
-            Child<LevelCameraManager>(root.transform, "Cameras");
+            Child<Camera>(Child<StaticCamera>(Child<LevelCameraManager>(root.transform, "Cameras").transform, "Camera").transform, "Camera");
             var port = Child<VolumeLevelConnector>(Child<LevelConnectorManager>(root.transform, "Connectors").transform, "Port");
             port.connectionPort = SecondLevelPort;
             Child<LevelConnectorSpawnNode>(port.transform, "Spawn").transform.position = SecondLevelSpawn;
