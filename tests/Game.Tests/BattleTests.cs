@@ -156,7 +156,7 @@ public class BattleTests
             bestiary.ModeID = MenuMode.Bestiary;
             Assert.True(TestGame.Run(bestiary));
             Assert.Equal(TestGame.Beast, GameManager.BestiaryManager.GetSelectedCharacter().ID);
-            GameManager.BestiaryManager.HandleAction(MenuAction.Right);
+            TestGame.PressAndWait(InputManager.ButtonType.Right);
             Assert.Equal(TestGame.Bird, GameManager.BestiaryManager.GetSelectedCharacter().ID);
             Assert.Empty(run.Exceptions);
         }

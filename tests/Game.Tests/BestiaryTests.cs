@@ -37,9 +37,9 @@ public class BestiaryTests
             Assert.Equal(TestGame.Beast, bestiary.GetSelectedCharacter().ID);
             Assert.True(GameManager.NewEntryManager.IsMenuEntryNew(MenuMode.Bestiary));
 
-            // The party menu hands the player's moves to the grid: the bird was never defeated,
-            // and the beast, seen now, is no longer new.
-            bestiary.HandleAction(MenuAction.Right);
+            // The player presses Right, which the party menu hands to the grid: the bird was never
+            // defeated, and the beast, seen now, is no longer new.
+            TestGame.PressAndWait(InputManager.ButtonType.Right);
             Assert.Null(bestiary.GetSelectedCharacter());
             Assert.False(GameManager.NewEntryManager.IsMenuEntryNew(MenuMode.Bestiary));
             Assert.Empty(run.Exceptions);
