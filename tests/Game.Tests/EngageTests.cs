@@ -5,7 +5,7 @@ using Xunit;
 // C4: a critter in the level notices the player and engages; the battle starts against it.
 public class EngageTests
 {
-    public const int BeastCritterID = 1;
+    const int BeastCritterID = 1;
 
     // The beast as a critter (its database entry and its prefab: the critter with its chase, its
     // battle trigger, its agent and animation, its alert marker and its detector) fighting in the
