@@ -18,7 +18,7 @@ public static partial class GameScene
         Set(effects, "m_freeze", freeze);
         var flash = Child<CameraEffectTextureFlash>(effects.EffectCamera, "TextureFlash");
         Set(flash, "tintScreen", flash.gameObject.AddComponent<TintScreen>());
-        Set(flash, "m_flashMat", new Material(Shader.Find("FoM/TextureFlash")));
+        Set(flash, "m_flashMat", new Material(Shader.Find("Standard")) { name = "TextureFlash" });
         Set(effects, "m_textureFlash", flash);
         var blur = Child<CameraEffectRadialBlur>(effects.EffectCamera, "RadialBlur");
         blur.blur = blur.gameObject.AddComponent<CC_RadialBlur>();
