@@ -16,7 +16,7 @@ public class CutsceneTests
             FoMCutscene cutscene = PayingCutscene(2f, 1f);
             int money = GameManager.InventoryManager.GetMoney();
 
-            ActionActivateTrigger trigger = StartAtItsTrigger(cutscene);
+            ActionActivateTrigger trigger = TestGame.AtTrigger(cutscene);
             Assert.Equal(GameManager.GameState.Cutscene, GameManager.CurrentGameState);
             Assert.Same(cutscene, GameManager.ActorManager.CurrentCutscene);
             Assert.Equal(FoMCutscene.State.Playing, cutscene.CurrentState);
@@ -44,7 +44,7 @@ public class CutsceneTests
             cutscene.m_skippable = true;
             int money = GameManager.InventoryManager.GetMoney();
 
-            ActionActivateTrigger trigger = StartAtItsTrigger(cutscene);
+            ActionActivateTrigger trigger = TestGame.AtTrigger(cutscene);
             GameScene.Press(InputManager.ButtonType.Action);
             // Two seconds of frames, well short of the timeline's ten.
             for (int frame = 0; frame < 120 && trigger.IsActivated; frame++) EngineLoop.Step();
@@ -54,18 +54,6 @@ public class CutsceneTests
             Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
             Assert.Empty(run.Exceptions);
         }
-    }
-
-    // The player walks up to the cutscene's trigger and presses Action; the cutscene starts.
-    static ActionActivateTrigger StartAtItsTrigger(FoMCutscene cutscene)
-    {
-        var play = ScriptableObject.CreateInstance<ActionIndividual>();
-        play.m_indieObject = cutscene;
-        var trigger = new GameObject("CutsceneTrigger").AddComponent<ActionActivateTrigger>();
-        trigger.singleAction = play;
-        TestGame.WalkUpTo(trigger);
-        TestGame.PressAndWait(InputManager.ButtonType.Action);
-        return trigger;
     }
 
     // A cutscene in the level whose timeline, of the given length, has one event: an Add Money

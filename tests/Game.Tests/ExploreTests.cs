@@ -84,10 +84,7 @@ public class ExploreTests
             var give = ScriptableObject.CreateInstance<ActionAddItem>();
             give.itemInfo = potion;
             give.includeNotification = true;
-            var chest = new GameObject("Chest").AddComponent<ActionActivateTrigger>();
-            chest.singleAction = give;
-            TestGame.WalkUpTo(chest);
-            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            TestGame.AtTrigger(give);
             Assert.Equal(2, GameManager.InventoryManager.GetItemQuantity(potion.type, potion.id));
             Assert.True(GameManager.Instance.IsPaused);
             TestGame.PressAndWait(InputManager.ButtonType.Action);
@@ -125,10 +122,7 @@ public class ExploreTests
 
             var red = ScriptableObject.CreateInstance<ActionSetCharge>();
             red.chargeType = CrystalActivator.ChargeType.Red;
-            var source = new GameObject("RedSource").AddComponent<ActionActivateTrigger>();
-            source.singleAction = red;
-            TestGame.WalkUpTo(source);
-            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            ActionActivateTrigger source = TestGame.AtTrigger(red);
             Assert.Equal(CrystalActivator.ChargeType.Red, GameManager.PlayerManager.GetCharge());
             source.SendMessage("OnTriggerExit", GameManager.PlayerManager.GetTarget().GetComponent<Collider>());
 

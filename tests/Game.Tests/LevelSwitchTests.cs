@@ -42,10 +42,7 @@ public class LevelSwitchTests
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             var activate = ScriptableObject.CreateInstance<ActionActivateWarp>();
             GameScene.Set(activate, "m_warpID", home.ID);
-            var trigger = new GameObject("Warp").AddComponent<ActionActivateTrigger>();
-            trigger.singleAction = activate;
-            TestGame.WalkUpTo(trigger);
-            TestGame.PressAndWait(InputManager.ButtonType.Action);
+            TestGame.AtTrigger(activate);
             TestGame.WalkToSecondLevel();
 
             // The warp gate's menu: Down to Warp, Action; its warp page lists the one warp activated.

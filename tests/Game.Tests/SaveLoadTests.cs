@@ -73,10 +73,7 @@ public class SaveLoadTests
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             var save = ScriptableObject.CreateInstance<ActionSaveGame>();
             save.saveType = ActionSaveGame.SaveType.Main;
-            var trigger = new GameObject("Save").AddComponent<ActionActivateTrigger>();
-            trigger.singleAction = save;
-            TestGame.WalkUpTo(trigger);
-            TestGame.PressAndWait(Action);
+            TestGame.AtTrigger(save);
 
             Decoded(Assert.Single(Directory.GetFiles(run.Folder, "*.efom")));
             Assert.Same(GameManager.SaveGame.CurrentSaveFile, Assert.Single(GameManager.SaveGame.GetSaveList()));

@@ -215,25 +215,29 @@ static partial class TestGame
         progression.SetStatProgression(Stats.Utility.SkillPoints, new List<int>(skillPoints));
     }
 
-    // The player walks up to a level's trigger holding the action and presses Action; true once
-    // the trigger has run it to its end.
-    public static bool Run(ActionBase action)
+    // The player walks up to a level's trigger holding the action and presses Action; the
+    // trigger.
+    public static ActionActivateTrigger AtTrigger(ActionBase action)
     {
         var trigger = new GameObject(action.name + "Trigger").AddComponent<ActionActivateTrigger>();
         trigger.singleAction = action;
         WalkUpTo(trigger);
         PressAndWait(InputManager.ButtonType.Action);
-        return !trigger.IsActivated;
+        return trigger;
     }
 
-    // The same for an action object of the level (a chest, an activator): the trigger's action
-    // uses it.
-    public static bool Run(ActionBaseObject actionObject)
+    // The same for an action object of the level (a chest, a cutscene): the trigger's action uses
+    // it.
+    public static ActionActivateTrigger AtTrigger(ActionBaseObject actionObject)
     {
         var use = ScriptableObject.CreateInstance<ActionIndividual>();
         use.m_indieObject = actionObject;
-        return Run(use);
+        return AtTrigger(use);
     }
+
+    // As AtTrigger; true once the trigger has run its action to its end.
+    public static bool Run(ActionBase action) { return !AtTrigger(action).IsActivated; }
+    public static bool Run(ActionBaseObject actionObject) { return !AtTrigger(actionObject).IsActivated; }
 
     // The battle tests' enemy party (the start character as its one enemy, on the right front
     // slot), ending without the victory screen, with its arena and its intro and

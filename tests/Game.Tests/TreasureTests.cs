@@ -96,10 +96,7 @@ public class TreasureTests
 
         var enter = ScriptableObject.CreateInstance<ActionEnterTreasureHuntMode>();
         GameScene.Set(enter, "m_TreasureZone", zone);
-        var trigger = new GameObject("Search").AddComponent<ActionActivateTrigger>();
-        trigger.singleAction = enter;
-        TestGame.WalkUpTo(trigger);
-        TestGame.PressAndWait(InputManager.ButtonType.Action);
+        TestGame.AtTrigger(enter);
         return treasure;
     }
 
