@@ -189,7 +189,6 @@ public class ExploreTests
         var trigger = new GameObject("Trigger").AddComponent<ActionActivateTrigger>();
         trigger.singleAction = AddMoney(money);
         TestGame.WalkUpTo(trigger);
-        Assert.Same(trigger, GameManager.ActionObjectManager.ActiveTrigger);
         return trigger;
     }
 

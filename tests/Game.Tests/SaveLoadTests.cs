@@ -30,8 +30,8 @@ public class SaveLoadTests
             string first = Assert.Single(Directory.GetFiles(run.Folder, "*.efom"));
             Assert.Matches(@"_Save_\d{14}\.efom$", first);
 
-            // A save file is named after the second it is made in; Continue is shown now, above Slots.
-            for (int second = DateTime.Now.Second; second == DateTime.Now.Second; ) Thread.Sleep(20);
+            // Continue is shown now, above Slots.
+            NextSecond();
             GameManager.InventoryManager.AddMoney(50);
             AtSavePoint(savePoint, Action, Down, Action, Action);
             string[] files = Directory.GetFiles(run.Folder, "*.efom").OrderBy(f => f).ToArray();
@@ -55,6 +55,12 @@ public class SaveLoadTests
             Assert.True(GameScene.TitleMenuOpen());
             Assert.Empty(run.Exceptions);
         }
+    }
+
+    // Waits for the next second: a save file is named after the second it is made in.
+    static void NextSecond()
+    {
+        for (int second = DateTime.Now.Second; second == DateTime.Now.Second; ) Thread.Sleep(20);
     }
 
     // The player walks up to the save point and presses the buttons given.
@@ -103,7 +109,7 @@ public class SaveLoadTests
             GameManager.InventoryManager.AddMoney(500);
             AtSavePoint(savePoint, Action, Action, Action);
             string older = GameManager.SaveGame.CurrentSaveFile.m_name;
-            for (int second = DateTime.Now.Second; second == DateTime.Now.Second; ) Thread.Sleep(20);
+            NextSecond();
             GameManager.InventoryManager.AddMoney(300);
             AtSavePoint(savePoint, Action, Down, Action, Action);
 
