@@ -16,9 +16,7 @@ static partial class TestGame
             EngineLoop.Step(10);
             menu = GameManager.GUIManager.GetPartyMenu();
         }
-        for (int presses = 0; presses <= (int)MenuMode.Settings && menu.topMenu.CurrentIndex != (int)mode; presses++)
-            GameScene.Press(InputManager.ButtonType.Down);
-        GameScene.Press(InputManager.ButtonType.Action);
+        GameScene.Choose(menu.topMenu, (int)mode);
         return menu;
     }
 
