@@ -54,8 +54,9 @@ public class BattleTests
         return root;
     }
 
-    // Starts a new game and, in its level, a battle against the enemy party as a level's combat
-    // action does (no transition); runs frames until the first character's turn has come.
+    // Starts a new game and, in its level, a battle against the enemy party: the player presses
+    // Action at a level's trigger whose combat action starts it (no transition); runs frames until
+    // the first character's turn has come.
     internal static void StartBattle(GameRun run, int partyID = TestGame.BattlePartyID, System.Action inLevel = null)
     {
         Assert.True(GameScene.NewGame(run.Folder, s => { }));
@@ -64,7 +65,7 @@ public class BattleTests
         var combat = ScriptableObject.CreateInstance<ActionCombat>();
         combat.combatID = partyID;
         combat.doTransition = false;
-        GameManager.ActionManager.ActivateActions(new List<ActionBase> { combat }, ActionActivateMultipleActions.ActivationSequence.Sequence, null);
+        TestGame.AtTrigger(combat);
         for (int frame = 0; frame < 600 && !GameManager.BattleManager.IsInBattle(); frame++) EngineLoop.Step();
         EngineLoop.Step(200);
     }
