@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -43,14 +42,14 @@ public class DialogTests
         return conversation;
     }
 
-    // Starts the conversation by its action; true once the sequence it runs in has ended.
+    // Starts the conversation by its action at a level's trigger; true once the trigger's action
+    // has ended.
     static System.Func<bool> Talk(int conversationID)
     {
         var talk = ScriptableObject.CreateInstance<ActionActivateConversation>();
         talk.conversationID = conversationID;
-        bool ended = false;
-        GameManager.ActionManager.ActivateActions(new List<ActionBase> { talk }, ActionActivateMultipleActions.ActivationSequence.Sequence, () => ended = true);
-        return () => ended;
+        ActionActivateTrigger trigger = TestGame.AtTrigger(talk);
+        return () => !trigger.IsActivated;
     }
 
     static TMP_Text Shown(string name)
@@ -146,16 +145,14 @@ public class DialogTests
             var narrate = ScriptableObject.CreateInstance<ActionActivateNarration>();
             narrate.m_waitForCompletion = true;
             narrate.m_textSelection = new LocalizationSelection { m_utilityType = LocalizationManager.UtilityType.GUI, m_id = 1, m_info = UtilityLocalizationData.BaseLocalization.Info.Text };
-            bool ended = false;
-            GameManager.ActionManager.ActivateActions(new List<ActionBase> { narrate }, ActionActivateMultipleActions.ActivationSequence.Sequence, () => ended = true);
-            EngineLoop.Step(5);
+            ActionActivateTrigger trigger = TestGame.AtTrigger(narrate);
 
             NarrationWindow window = Object.FindObjectOfType<NarrationWindow>();
             Assert.Equal("Press any button", window.GetComponentInChildren<TMP_Text>().text);
-            Assert.False(ended);
+            Assert.True(trigger.IsActivated);
 
             EngineLoop.Step(Mathf.CeilToInt((narrate.m_fadeTime + narrate.m_time + narrate.m_fadeOutTime) / Time.deltaTime) + 5);
-            Assert.True(ended);
+            Assert.False(trigger.IsActivated);
             Assert.Null(Object.FindObjectOfType<NarrationWindow>());
             Assert.Empty(run.Exceptions);
         }
@@ -173,16 +170,15 @@ public class DialogTests
             var monologue = ScriptableObject.CreateInstance<ActionDisplayUtilityText>();
             monologue.type = ActionDisplayUtilityText.Type.Monolouge;
             monologue.monolougeID = 1;
-            bool ended = false;
-            GameManager.ActionManager.ActivateActions(new List<ActionBase> { monologue }, ActionActivateMultipleActions.ActivationSequence.Sequence, () => ended = true);
-            EngineLoop.Step(60);
+            ActionActivateTrigger trigger = TestGame.AtTrigger(monologue);
+            EngineLoop.Step(55);
             Assert.True(GameManager.TextWindowManager.IsVisible);
             Assert.Equal("Where did I put that map?", Object.FindObjectOfType<TextWindow>().GetComponentsInChildren<TMP_Text>().First(t => t.name == "DialogText").text);
             Assert.True(GameManager.Instance.IsPaused);
-            Assert.False(ended);
+            Assert.True(trigger.IsActivated);
 
             GameScene.Press(InputManager.ButtonType.Action);
-            Assert.True(ended);
+            Assert.False(trigger.IsActivated);
             Assert.False(GameManager.TextWindowManager.IsVisible);
             Assert.False(GameManager.Instance.IsPaused);
             Assert.Empty(run.Exceptions);

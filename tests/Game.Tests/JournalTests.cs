@@ -13,8 +13,7 @@ public class JournalTests
         var action = ScriptableObject.CreateInstance<ActionActivateState>();
         action.stateSideChainID = 7100;
         action.stateID = stateID;
-        GameManager.ActionManager.ActivateActions(new List<ActionBase> { action }, ActionActivateMultipleActions.ActivationSequence.Sequence, null);
-        EngineLoop.Step(2);
+        TestGame.Run(action);
     }
 
     // The journal page lists the entries (their names), newest first; the text of the one chosen

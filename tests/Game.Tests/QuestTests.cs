@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -34,12 +33,6 @@ public class QuestTests
         return activate;
     }
 
-    static void Run(ActionBase action)
-    {
-        GameManager.ActionManager.ActivateActions(new List<ActionBase> { action }, ActionActivateMultipleActions.ActivationSequence.Sequence, null);
-        EngineLoop.Step(2);
-    }
-
     static ActionCompleteObjective Objective(int id)
     {
         var complete = ScriptableObject.CreateInstance<ActionCompleteObjective>();
@@ -57,17 +50,17 @@ public class QuestTests
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             QuestManager quests = GameManager.QuestManager;
             int money = GameManager.InventoryManager.GetMoney();
-            Run(Activate(QuestID));
+            TestGame.Run(Activate(QuestID));
             Assert.True(quests.IsQuestAtState(QuestID, QuestManager.QuestState.Active));
             Assert.True(quests.IsObjectiveAtState(QuestID, 1, QuestManager.QuestState.Active));
             Assert.False(quests.IsObjectiveAtState(QuestID, 2, QuestManager.QuestState.Active));
 
-            Run(Objective(1));
+            TestGame.Run(Objective(1));
             Assert.True(quests.IsObjectiveAtState(QuestID, 1, QuestManager.QuestState.Completed));
             Assert.True(quests.IsObjectiveAtState(QuestID, 2, QuestManager.QuestState.Active));
             Assert.True(quests.IsQuestAtState(QuestID, QuestManager.QuestState.Active));
 
-            Run(Objective(2));
+            TestGame.Run(Objective(2));
             Assert.True(quests.IsQuestAtState(QuestID, QuestManager.QuestState.Completed));
             Assert.Equal(money + 25, GameManager.InventoryManager.GetMoney());
             Assert.Empty(run.Exceptions);
@@ -83,8 +76,8 @@ public class QuestTests
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            Run(Activate(QuestID));
-            Run(Activate(AutoQuestID));
+            TestGame.Run(Activate(QuestID));
+            TestGame.Run(Activate(AutoQuestID));
 
             PartyMenu menu = TestGame.OpenPage(MenuMode.QuestLog);
             Assert.Empty(TestGame.Listed(menu, MenuMode.QuestLog, "QuestLogList"));
@@ -101,8 +94,8 @@ public class QuestTests
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            Run(Activate(QuestID));
-            Run(Objective(1));
+            TestGame.Run(Activate(QuestID));
+            TestGame.Run(Objective(1));
             GameManager.SaveGame.NewSave();
 
             Assert.True(GameScene.Boot(run.Folder, s => { }));
@@ -112,7 +105,7 @@ public class QuestTests
             Assert.True(quests.IsObjectiveAtState(QuestID, 1, QuestManager.QuestState.Completed));
             Assert.True(quests.IsObjectiveAtState(QuestID, 2, QuestManager.QuestState.Active));
 
-            Run(Objective(2));
+            TestGame.Run(Objective(2));
             Assert.True(quests.IsQuestAtState(QuestID, QuestManager.QuestState.Completed));
             Assert.Empty(run.Exceptions);
         }
@@ -126,13 +119,13 @@ public class QuestTests
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             QuestManager quests = GameManager.QuestManager;
-            Run(Activate(AutoQuestID));
+            TestGame.Run(Activate(AutoQuestID));
             Assert.True(quests.IsObjectiveAtState(AutoQuestID, 1, QuestManager.QuestState.Active));
 
             var reach = ScriptableObject.CreateInstance<ActionActivateState>();
             reach.stateSideChainID = 7100;
             reach.stateID = 7103;
-            Run(reach);
+            TestGame.Run(reach);
             Assert.True(quests.IsQuestAtState(AutoQuestID, QuestManager.QuestState.Completed));
             Assert.Empty(run.Exceptions);
         }
