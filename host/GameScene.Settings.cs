@@ -29,21 +29,21 @@ public static partial class GameScene
         gui.m_mapper = Child<Rewired.UI.ControlMapper.ControlMapper>(gui, "ControlMapper");
         PartyMenu menu = gui.GetPartyMenu();
         UnityAction<int> setMode = menu.SetMode;
-        GUIMenuController settings = Page(menu, MenuMode.Settings);
+        GUIMenuController settings = InactivePage(menu, MenuMode.Settings);
         var options = settings.gameObject.AddComponent<SettingsMenu>();
         options.m_controls = ModeButton(settings, 0, MenuMode.Controls, setMode);
         options.m_graphics = ModeButton(settings, 1, MenuMode.Graphics, setMode);
         options.m_language = ModeButton(settings, 2, MenuMode.Language, setMode);
 
-        GUIMenuController controls = Page(menu, MenuMode.Controls);
+        GUIMenuController controls = InactivePage(menu, MenuMode.Controls);
         menu.m_controlsMenu = controls.gameObject.AddComponent<ControlsMenu>();
         Set(menu.m_controlsMenu, "m_platformControls", Child<RectTransform>(controls, "PlatformControls").gameObject);
         Set(menu.m_controlsMenu, "m_tabHeader", Child<GUITemplate>(controls, "TabHeader"));
 
-        GUIMenuController graphics = Page(menu, MenuMode.Graphics);
+        GUIMenuController graphics = InactivePage(menu, MenuMode.Graphics);
         GraphicsOptions(graphics, graphics);
 
-        GUIMenuController language = Page(menu, MenuMode.Language);
+        GUIMenuController language = InactivePage(menu, MenuMode.Language);
         menu.m_languageMenu = LanguageOptions(language, language);
     }
 
@@ -93,7 +93,7 @@ public static partial class GameScene
     }
 
     // A party menu page's menu, its object saved inactive.
-    static GUIMenuController Page(PartyMenu menu, MenuMode mode)
+    static GUIMenuController InactivePage(PartyMenu menu, MenuMode mode)
     {
         GUIMenuController page = menu.modeTemplates[(int)mode].GetComponent<GUIMenuController>();
         page.gameObject.SetActive(false);
