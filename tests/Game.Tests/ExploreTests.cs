@@ -5,15 +5,33 @@ using Xunit;
 // button; the trigger runs its action, or its deactive action while its requirement is unmet.
 public class ExploreTests
 {
+    // The player holds the horizontal axis and walks that way, to the level camera's right, on the
+    // level's floor; held the other way, it turns round and walks back to a trigger where it
+    // started, and Action there runs the trigger's action.
     [Fact]
-    public void TheActionButtonAtATriggerRunsItsAction()
+    public void ThePlayerWalksWithTheAxisTurnsRoundAndActionAtATriggerBehindRunsItsAction()
     {
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             int money = GameManager.InventoryManager.GetMoney();
-            ActionActivateTrigger trigger = TriggerAhead(25);
+            Transform player = GameManager.PlayerManager.GetTarget();
+            Vector3 start = player.position;
+            var trigger = new GameObject("Trigger").AddComponent<ActionActivateTrigger>();
+            trigger.singleAction = AddMoney(25);
+            trigger.transform.position = GameManager.PlayerManager.GetHeadInteractPosition();
+            int horizontal = GameScene.Axis(InputManager.AxisType.Horizontal);
+            Rewired.ReInput.SetAxis(horizontal, 1f);
+            EngineLoop.Step(60);
+            Assert.True(player.position.x - start.x > 1f);
+            Assert.Equal(start.y, player.position.y);
 
+            Rewired.ReInput.SetAxis(horizontal, -1f);
+            for (int frame = 0; frame < 300 && GameManager.PlayerManager.GetHeadInteractPosition().x > trigger.transform.position.x + 0.25f; frame++)
+                EngineLoop.Step(1);
+            Rewired.ReInput.SetAxis(horizontal, 0f);
+            TestGame.Enter(trigger);
+            Assert.Same(trigger, GameManager.ActionObjectManager.ActiveTrigger);
             GameScene.Press(InputManager.ButtonType.Action);
 
             Assert.Equal(money + 25, GameManager.InventoryManager.GetMoney());
@@ -37,27 +55,6 @@ public class ExploreTests
             GameScene.Press(InputManager.ButtonType.Action);
 
             Assert.Equal(money + 5, GameManager.InventoryManager.GetMoney());
-            Assert.Empty(run.Exceptions);
-        }
-    }
-
-    // The player holds the horizontal axis and walks that way, to the level camera's right, on
-    // the level's floor.
-    [Fact]
-    public void HoldingTheHorizontalAxisMovesThePlayer()
-    {
-        using (var run = new GameRun())
-        {
-            Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            Transform player = GameManager.PlayerManager.GetTarget();
-            Vector3 start = player.position;
-            int horizontal = GameScene.Axis(InputManager.AxisType.Horizontal);
-            Rewired.ReInput.SetAxis(horizontal, 1f);
-            EngineLoop.Step(60);
-            Rewired.ReInput.SetAxis(horizontal, 0f);
-
-            Assert.True(player.position.x - start.x > 1f);
-            Assert.Equal(start.y, player.position.y);
             Assert.Empty(run.Exceptions);
         }
     }

@@ -29,9 +29,9 @@ public class TutorialTests
         }
     }
 
-    // Activate Rune Tutorial opens the party menu's runes page under the runes' interactive
-    // tutorial, its first step's text shown (two steps, the second moving the rune cursor); Action
-    // steps through them to the end, and Cancel then leaves the page and closes the menu.
+    // Activate Rune Tutorial opens the party menu's runes page under the host's runes interactive
+    // tutorial, its first step's text shown; Action steps through its two steps to the end, and
+    // Cancel then leaves the page and closes the menu, the game unpaused.
     [Fact]
     public void TheRuneTutorialShowsItsStepsOnTheRunesPageUntilActionEndsIt()
     {
@@ -40,8 +40,6 @@ public class TutorialTests
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             TutorialRenderer tutorials = GameManager.TutorialRenderer;
-            tutorials.m_runesTutorial.m_events.Add(new InteractiveTutorialEvents.InteractiveTutorialEvent { m_localizationID = 1 });
-            tutorials.m_runesTutorial.m_events.Add(new InteractiveTutorialEvents.InteractiveTutorialEvent { m_localizationID = 1, m_shouldChangeSquare = true, x = 2, y = 1 });
 
             Assert.True(TestGame.Run(ScriptableObject.CreateInstance<ActionActivateTutorial>()));
             PartyMenu menu = GameManager.GUIManager.GetPartyMenu();
@@ -60,6 +58,7 @@ public class TutorialTests
             GameScene.Press(InputManager.ButtonType.Cancel);
             GameScene.Press(InputManager.ButtonType.Cancel);
             Assert.False(menu.IsOpen);
+            Assert.False(GameManager.PauseManager.IsPaused());
             Assert.Empty(run.Exceptions);
         }
     }
