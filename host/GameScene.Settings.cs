@@ -8,10 +8,11 @@ using UnityEngine.UI;
 // title's settings page, comic book page and start slides (J30).
 public static partial class GameScene
 {
-    // What a desktop build's platform settings hold: quitting, and the controls, audio, graphics
-    // and language options.
+    // What a desktop build's platform settings hold: quitting, the controls, audio, graphics and
+    // language options, and the DLCs (the Steam system's).
     static void DesktopPlatform(FoMPlatformSettings.PlatformSettings platform)
     {
+        platform.m_dlcsEnabled = true;
         platform.m_quitOptionEnabled = true;
         platform.m_controlsOptionEnabled = true;
         platform.m_audioOptionEnabled = true;

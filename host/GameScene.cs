@@ -17,14 +17,13 @@ public static partial class GameScene
     const string GlobalSettingsPath = "Database/Utility/Settings/GlobalSettings";
 
     // Boots the game with its files in persistentDataPath (null: the stand-in's default folder);
-    // prints each game state passed through. True once the title menu is open. platform, if
-    // given, changes the build's platform settings (a desktop build's) before the boot.
-    public static bool Boot(string persistentDataPath, Action<string> print, int frameLimit = 600, Action<FoMPlatformSettings.PlatformSettings> platform = null)
+    // prints each game state passed through. True once the title menu is open.
+    public static bool Boot(string persistentDataPath, Action<string> print, int frameLimit = 600)
     {
         EngineLoop.Reset();
         if (persistentDataPath != null) Application.persistentDataPath = persistentDataPath;
         if (Resources.Load<GlobalSettings>(GlobalSettingsPath) == null) BuildAssets();
-        Build(platform);
+        Build();
         return RunUntil(TitleMenuOpen, print, frameLimit, null);
     }
 
@@ -100,7 +99,7 @@ public static partial class GameScene
     }
 
     // ---- the scene ----
-    static void Build(Action<FoMPlatformSettings.PlatformSettings> platform)
+    static void Build()
     {
         // Rewired's input manager object, with the game's user data store, kept across level loads
         // as Rewired keeps it.
@@ -116,7 +115,6 @@ public static partial class GameScene
         var platforms = ScriptableObject.CreateInstance<FoMPlatformSettings>();
         platforms.m_platforms[FoMPlatformSettings.GetPlatform()] = Blank(new FoMPlatformSettings.PlatformSettings());
         DesktopPlatform(platforms.m_platforms[FoMPlatformSettings.GetPlatform()]);
-        if (platform != null) platform(platforms.m_platforms[FoMPlatformSettings.GetPlatform()]);
         GameManager gameManager = root.AddComponent<GameManager>();
         Set(gameManager, "m_platformSettings", platforms);
         Set(gameManager, "m_levelPoolItems", root.GetComponentInChildren<LevelPoolItems>(true));

@@ -15,17 +15,13 @@ public class DlcTests
         var dlc = TestGame.Asset<DatabaseDLC>("Database/Utility/DLCs/ComicBook_1", 1);
         dlc.PlatformIDDictionary[FoMPlatformSettings.GetPlatform()] = new DLCPlatformID { m_id = 3204, m_enabled = true };
         dlc.m_dlcAssets.Add(new DLCAsset { m_type = FoMDLCManager.DLCType.Comic_Book });
+        DatabaseLoader.DLCs.LoadList();
         foreach (string page in new[] { "Page_1", "Page_3" })
             Resources.Add("GameContent/ComicBook/" + page, new Texture2D(1, 1) { name = page });
 
         using (var run = new GameRun())
         {
-            Assert.True(GameScene.Boot(run.Folder, s => { }, platform: p =>
-            {
-                p.m_dlcsEnabled = true;
-                p.m_periodicallyCheckDLCInstallation = true;
-                p.m_dlcCheckTimePeriod = 0.5f;
-            }));
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
             EngineLoop.Step(60);
             Assert.False(GameManager.GUIManager.ComicEnabled);
             Transform title = Object.FindObjectOfType<TitleMenu>().transform;
