@@ -1,8 +1,9 @@
 // The engine stand-in's own frame loop (Unity has no such class): EngineLoop.Step(n) runs n
 // frames as Unity's player loop would, so the host and the tests can drive the game. Each frame:
 // Time advances by Time.frameStep; timers and Invoke fire; Start runs before a behaviour's first
-// Update; Update; coroutines resume; LateUpdate; OnGUI (a Layout and a Repaint event); then
-// coroutines waiting for the end of the frame, and the Destroy calls of the frame take effect.
+// Update; Update; coroutines resume; Start for the behaviours enabled since, then LateUpdate;
+// OnGUI (a Layout and a Repaint event); then coroutines waiting for the end of the frame, and the
+// Destroy calls of the frame take effect.
 // Exceptions thrown by a message are logged, as Unity does, and the frame goes on.
 // EngineLoop.Reset() ends the running game as quitting the player would, so that one process can
 // start it again: every scene object is destroyed (OnDisable, OnDestroy), the loaded scenes'
@@ -80,15 +81,10 @@ namespace UnityEngine
                 if (timer.owner.isActiveAndEnabled || timer.repeat < 0f) Send(timer.owner, timer.method);
             }
 
-            List<MonoBehaviour> behaviours = Running();
-            foreach (MonoBehaviour behaviour in behaviours)
-            {
-                if (behaviour.m_started || !Live(behaviour)) continue;
-                behaviour.m_started = true;
-                Send(behaviour, "Start");
-            }
+            List<MonoBehaviour> behaviours = Started();
             foreach (MonoBehaviour behaviour in behaviours) if (behaviour.m_started && Live(behaviour)) Send(behaviour, "Update");
             ResumeCoroutines(false);
+            behaviours = Started();
             foreach (MonoBehaviour behaviour in behaviours) if (behaviour.m_started && Live(behaviour)) Send(behaviour, "LateUpdate");
             GUI.BeginFrame();
             foreach (MonoBehaviour behaviour in behaviours)
@@ -104,6 +100,19 @@ namespace UnityEngine
             ResumeCoroutines(true);
             foreach (Action action in s_frameEnd.ToArray()) Guard(action);
             s_frameEnd.Clear();
+        }
+
+        // The running behaviours, Start sent to those enabled since the last pass.
+        static List<MonoBehaviour> Started()
+        {
+            List<MonoBehaviour> behaviours = Running();
+            foreach (MonoBehaviour behaviour in behaviours)
+            {
+                if (behaviour.m_started || !Live(behaviour)) continue;
+                behaviour.m_started = true;
+                Send(behaviour, "Start");
+            }
+            return behaviours;
         }
 
         static List<MonoBehaviour> Running()

@@ -60,8 +60,8 @@ public class MapTests
         }
     }
 
-    // A treasure map of the cave used (a level's action) opens the map page on the cave, the
-    // second point, with the cursor on it; the action ends when the player closes the menu.
+    // A treasure map of the cave used (a level's action at a trigger) opens the map page on the
+    // cave, the second point, with the cursor on it; the action ends when the player closes the menu.
     [Fact]
     public void ATreasureMapUsedOpensTheMapPageAtItsPoint()
     {
@@ -77,19 +77,17 @@ public class MapTests
             Assert.True(TestGame.Run(SetState(VillagePoint, MapManager.UnlockedMapPoint.MapPointState.Known)));
             GameManager.InventoryManager.AddItem(InventoryManager.ItemType.Quest, caveMap.ID, 1);
 
-            bool ended = false;
-            GameManager.ActionManager.ActivateAction(ScriptableObject.CreateInstance<ActionTreasureMap>(), () => ended = true);
-            EngineLoop.Step(5);
+            ActionActivateTrigger trigger = TestGame.AtTrigger(ScriptableObject.CreateInstance<ActionTreasureMap>());
             PartyMenu menu = GameManager.GUIManager.GetPartyMenu();
             Assert.Same(menu.modeTemplates[(int)MenuMode.Map].GetComponent<GUIMenuController>(), menu.currentMenu);
             Assert.Equal(1, menu.currentMenu.CurrentIndex);
             Assert.Equal(cave.m_position, menu.modeTemplates[(int)MenuMode.Map].transform.Find("ZoneCursor").GetComponent<RectTransform>().anchoredPosition);
 
-            Assert.False(ended);
+            Assert.True(trigger.IsActivated);
             GameScene.Press(InputManager.ButtonType.Cancel);
             GameScene.Press(InputManager.ButtonType.Cancel);
             Assert.False(menu.IsOpen);
-            Assert.True(ended);
+            Assert.False(trigger.IsActivated);
             Assert.Empty(run.Exceptions);
         }
     }
