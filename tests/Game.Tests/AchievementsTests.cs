@@ -1,9 +1,10 @@
 using Steamworks;
+using UnityEngine;
 using Xunit;
 
-// J23: a game state that carries achievements unlocks them in the achievements manager, which
-// reports them on to the platform (Steam): the story achievement unlocked, the progress as its
-// stat in percent.
+// J23: a game state that carries achievements, set by a level's action at a trigger, unlocks them
+// in the achievements manager, which reports them on to the platform (Steam): the story achievement
+// unlocked, the progress as its stat in percent.
 public class AchievementsTests
 {
     [Fact]
@@ -13,13 +14,16 @@ public class AchievementsTests
 
         using (var run = new GameRun())
         {
-            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
             bool unlocked;
             float progress;
             Assert.True(SteamUserStats.GetAchievement("DEBUG", out unlocked));
             Assert.False(unlocked);
 
-            GameManager.StateManager.SetState(7001, 7002);
+            var reach = ScriptableObject.CreateInstance<ActionActivateState>();
+            reach.stateSideChainID = 7001;
+            reach.stateID = 7002;
+            Assert.True(TestGame.Run(reach));
             Assert.True(GameManager.AchievementsManager.StoryAchievements[AchievementsManager.StoryAchievement.DEBUG]);
             SteamUserStats.GetAchievement("DEBUG", out unlocked);
             Assert.True(unlocked);

@@ -71,7 +71,7 @@ public class BattleEndTests
         }
     }
 
-    // After a save (as a save point's menu makes it) the death menu's Action continues: the saved
+    // After a save (a level's save action at a trigger) the death menu's Action continues: the saved
     // game is loaded, without the money gained after the save.
     [Fact]
     public void TheDeathMenusContinueLoadsTheLatestSave()
@@ -81,7 +81,7 @@ public class BattleEndTests
             LoseABattle(run, () =>
             {
                 GameManager.InventoryManager.AddMoney(500);
-                GameManager.SaveGame.NewSave();
+                TestGame.Save();
                 GameManager.InventoryManager.AddMoney(100);
             });
             TestGame.PressAndWait(InputManager.ButtonType.Action);

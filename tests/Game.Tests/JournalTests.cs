@@ -45,7 +45,7 @@ public class JournalTests
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             SetState(7101);
             SetState(7103);
-            GameManager.SaveGame.NewSave();
+            TestGame.Save();
 
             Assert.True(GameScene.Boot(run.Folder, s => { }));
             Assert.True(GameScene.ClickTitleButton("Continue"));

@@ -100,7 +100,7 @@ public class MapTests
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             Assert.True(TestGame.Run(SetState(CavePoint, MapManager.UnlockedMapPoint.MapPointState.Known)));
-            GameManager.SaveGame.NewSave();
+            TestGame.Save();
 
             Assert.True(GameScene.Boot(run.Folder, s => { }));
             Assert.Equal(MapManager.UnlockedMapPoint.MapPointState.Non, GameManager.MapManager.GetMapPointState(CavePoint));

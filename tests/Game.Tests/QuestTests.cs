@@ -96,7 +96,7 @@ public class QuestTests
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
             TestGame.Run(Activate(QuestID));
             TestGame.Run(Objective(1));
-            GameManager.SaveGame.NewSave();
+            TestGame.Save();
 
             Assert.True(GameScene.Boot(run.Folder, s => { }));
             Assert.True(GameScene.ClickTitleButton("Continue"));

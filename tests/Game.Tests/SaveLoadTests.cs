@@ -77,9 +77,7 @@ public class SaveLoadTests
         using (var run = new GameRun())
         {
             Assert.True(GameScene.NewGame(run.Folder, s => { }));
-            var save = ScriptableObject.CreateInstance<ActionSaveGame>();
-            save.saveType = ActionSaveGame.SaveType.Main;
-            TestGame.AtTrigger(save);
+            TestGame.Save();
 
             Decoded(Assert.Single(Directory.GetFiles(run.Folder, "*.efom")));
             Assert.Same(GameManager.SaveGame.CurrentSaveFile, Assert.Single(GameManager.SaveGame.GetSaveList()));

@@ -56,7 +56,7 @@ public class ShopTests
             GameScene.Press(InputManager.ButtonType.Action);
             GameScene.Press(InputManager.ButtonType.Cancel);
             EngineLoop.Step(10);
-            GameManager.SaveGame.NewSave();
+            TestGame.Save();
 
             Assert.True(GameScene.Boot(run.Folder, s => { }));
             Assert.True(GameScene.ClickTitleButton("Continue"));

@@ -76,6 +76,14 @@ static partial class TestGame
         Child<ActionActivateTrigger>(connector.transform, "Use").singleAction = use;
     }
 
+    // A level's save action (a main save) at a trigger the player presses Action at.
+    public static void Save()
+    {
+        var save = ScriptableObject.CreateInstance<ActionSaveGame>();
+        save.saveType = ActionSaveGame.SaveType.Main;
+        AtTrigger(save);
+    }
+
     // The player walks up to the trigger, a step ahead: its body leaves the trigger it was at and
     // enters this one, which comes in view (the one the Action button uses).
     public static void WalkUpTo(ActivateBaseTrigger trigger)
