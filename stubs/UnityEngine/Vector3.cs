@@ -46,9 +46,14 @@ namespace UnityEngine
             if (ma < kEpsilon || mb < kEpsilon) return Lerp(a, b, t);
             float angle = Angle(a, b);
             Vector3 axis = Cross(a, b);
-            if (axis.sqrMagnitude < kEpsilon && Dot(a, b) > 0f) return Lerp(a, b, t);
-            // Opposite directions turn about a perpendicular: up, or right where up is parallel.
-            if (axis.sqrMagnitude < kEpsilon) axis = Cross(a, up).sqrMagnitude < kEpsilon ? Cross(a, right) : Cross(a, up);
+            if (axis.sqrMagnitude < kEpsilon)
+            {
+                // Parallel: the same direction blends; opposite ones turn about a perpendicular,
+                // up, or right where up is parallel.
+                if (Dot(a, b) > 0f) return Lerp(a, b, t);
+                axis = Cross(a, up);
+                if (axis.sqrMagnitude < kEpsilon) axis = Cross(a, right);
+            }
             return Quaternion.AngleAxis(angle * t, axis) * a.normalized * Mathf.Lerp(ma, mb, t);
         }
         public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
