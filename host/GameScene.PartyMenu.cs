@@ -96,7 +96,8 @@ public static partial class GameScene
     // The rune board the rune menu shows (J17): the grid's root and the mover its nodes hang
     // under, the node and rune prefabs and the glows between runes, the socket of the node chosen,
     // and the rune manager's error effect and error text; and the interactive tutorial of the runes
-    // (J28), two steps showing the language package's GUI text 1, with the window that shows a step's text.
+    // (J28), two steps showing the language package's GUI text 1, with the window that shows a
+    // step's text.
     static void WireRunes(GameObject root)
     {
         var tutorials = root.GetComponentInChildren<TutorialRenderer>(true);

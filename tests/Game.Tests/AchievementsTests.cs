@@ -1,5 +1,4 @@
 using Steamworks;
-using UnityEngine;
 using Xunit;
 
 // J23: a game state that carries achievements, set by a level's action at a trigger, unlocks them
@@ -20,10 +19,7 @@ public class AchievementsTests
             Assert.True(SteamUserStats.GetAchievement("DEBUG", out unlocked));
             Assert.False(unlocked);
 
-            var reach = ScriptableObject.CreateInstance<ActionActivateState>();
-            reach.stateSideChainID = 7001;
-            reach.stateID = 7002;
-            Assert.True(TestGame.Run(reach));
+            Assert.True(TestGame.ReachState(7001, 7002));
             Assert.True(GameManager.AchievementsManager.StoryAchievements[AchievementsManager.StoryAchievement.DEBUG]);
             SteamUserStats.GetAchievement("DEBUG", out unlocked);
             Assert.True(unlocked);

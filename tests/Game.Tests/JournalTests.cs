@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // J21: the states a game reaches in a journal chain become journal entries, newest first, with
@@ -8,13 +7,7 @@ using Xunit;
 // the journal as it is. A save keeps the journal.
 public class JournalTests
 {
-    static void SetState(int stateID)
-    {
-        var action = ScriptableObject.CreateInstance<ActionActivateState>();
-        action.stateSideChainID = 7100;
-        action.stateID = stateID;
-        TestGame.Run(action);
-    }
+    static void SetState(int stateID) { TestGame.ReachState(7100, stateID); }
 
     // The journal page lists the entries (their names), newest first; the text of the one chosen
     // shows beside them.

@@ -122,10 +122,7 @@ public class QuestTests
             TestGame.Run(Activate(AutoQuestID));
             Assert.True(quests.IsObjectiveAtState(AutoQuestID, 1, QuestManager.QuestState.Active));
 
-            var reach = ScriptableObject.CreateInstance<ActionActivateState>();
-            reach.stateSideChainID = 7100;
-            reach.stateID = 7103;
-            TestGame.Run(reach);
+            TestGame.ReachState(7100, 7103);
             Assert.True(quests.IsQuestAtState(AutoQuestID, QuestManager.QuestState.Completed));
             Assert.Empty(run.Exceptions);
         }

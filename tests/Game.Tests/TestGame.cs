@@ -78,6 +78,15 @@ static partial class TestGame
             new TextAsset("#ID;Key;Name;Text\n1;Arrived;Arrival;We reached the town.\n2;MetTrader;The trader;A trader sells rope.\n");
     }
 
+    // A level's action that sets the state of the state chain given, run at a trigger (Run).
+    public static bool ReachState(int chainID, int stateID)
+    {
+        var action = ScriptableObject.CreateInstance<ActionActivateState>();
+        action.stateSideChainID = chainID;
+        action.stateID = stateID;
+        return Run(action);
+    }
+
     // A test's own asset in Resources, named after the last part of its path; a database asset
     // gets its ID.
     public static T Asset<T>(string path, int id = 0) where T : ScriptableObject
