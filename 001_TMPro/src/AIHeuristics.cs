@@ -159,7 +159,7 @@ public class AIHeuristics
         float characterHealth = character.CurrentHealth;
 
         BattleActionChangeStance bestMove = ChooseFittestMove(state, character);
-        float characterFitness = bestMove.fitness;
+        float characterFitness = bestMove != null ? bestMove.fitness : 0f;
 
         float threat = characterFitness / characterHealth;
         return threat;
@@ -337,6 +337,7 @@ public class AIHeuristics
             {
                 FitnessAbility fitnessAbility = new FitnessAbility
                 {
+                    character = character,
                     ability = baseAbility
                 };
                 fitnessAbility.fitness = GetTotalFitness<FitnessAbility>(fitnessAbility, abilityFitnessFunctions);
