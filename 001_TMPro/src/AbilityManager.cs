@@ -111,11 +111,11 @@ public class AbilityManager : MonoBehaviour
 		}
         else if(ability.side == BaseAbility.TargetSide.Pair)
         {
-            BattleCharacter friend = source.GetFriend();
-            if (friend != null && source.HasValidTargets(source, ability) && friend.HasValidTargets(source, ability))
+            BattleCharacter neighbour = source.GetNeighbour();
+            targets.AddRange(source.GetCanBeHitTargets(source, ability));
+            if (neighbour != null)
             {
-                targets.AddRange(source.GetCanBeHitTargets(source, ability));
-                targets.AddRange(friend.GetCanBeHitTargets(source, ability));
+                targets.AddRange(neighbour.GetCanBeHitTargets(source, ability));
             }
 			return targets;
         }
