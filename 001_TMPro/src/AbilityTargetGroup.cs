@@ -133,9 +133,9 @@ public class AbilityTargetGroup
     public void SetGrouping(BaseAbility.TargetGroup grouping)
     {
         m_currentGrouping = grouping;
-        // The upper bound is Count rather than Count - 1, so a cursor equal to the list count
-        // passes through unchanged.
-        CurrentSelected = UnityEngine.Mathf.Clamp(CurrentSelected, 0, CurrentLists.Count);
+        // The upper bound is the last list index, so a cursor equal to the list count is pulled
+        // back onto the last list.
+        CurrentSelected = UnityEngine.Mathf.Clamp(CurrentSelected, 0, UnityEngine.Mathf.Max(0, CurrentLists.Count - 1));
     }
 
     public AbilityTargetList NewList(BaseAbility.TargetGroup targetGroup)
@@ -252,7 +252,7 @@ public class AbilityTargetGroup
 
     /// <summary>
     /// Drops every empty list from both sets and fails only when both sets end up empty. Cursors
-    /// are not adjusted, so a removal can leave one past the end.
+    /// are moved back when a removal shifts or ends their set.
     /// </summary>
     public bool Validate()
     {
@@ -263,6 +263,8 @@ public class AbilityTargetGroup
             if (!m_multiLists[i].Validate())
             {
                 m_multiLists.RemoveAt(i);
+                if (i < m_selectedMultiList || m_selectedMultiList >= m_multiLists.Count)
+                    m_selectedMultiList = UnityEngine.Mathf.Max(0, m_selectedMultiList - 1);
                 // Step back so the element shifted into slot i by RemoveAt is checked too.
                 i--;
             }
@@ -274,6 +276,8 @@ public class AbilityTargetGroup
             if (!m_singleLists[i].Validate())
             {
                 m_singleLists.RemoveAt(i);
+                if (i < m_selectedSingleList || m_selectedSingleList >= m_singleLists.Count)
+                    m_selectedSingleList = UnityEngine.Mathf.Max(0, m_selectedSingleList - 1);
                 i--;
             }
         }
