@@ -98,7 +98,13 @@ public abstract class ActionBase : ScriptableObject, ActionManager.IActivateActi
 
   private void Cancel()
   {
-    this.m_subActions.ForEach((Action<ActionBase>) (x => x.ActivateAction(new ActionManager.ActionCompleted(this.SubActionCompleted), ActionBase.ActivationType.End)));
+    this.m_subActions.ForEach((Action<ActionBase>) (x =>
+    {
+      if (x.activationType == ActionBase.ActivationType.Start)
+        this.SubActionCompleted();
+      else
+        x.ActivateAction(new ActionManager.ActionCompleted(this.SubActionCompleted), ActionBase.ActivationType.End);
+    }));
     this.ActionComplete();
   }
 
