@@ -161,9 +161,9 @@ public class ActionManager : BaseGameManager
     {
         if (!pushDelayedActions.Contains(action) && !delayedActions.Contains(action))
         {
-            // This adds straight into delayedActions, not the push queue, so the new action is
-            // live in the same frame.
-            delayedActions.Add(action);
+            // Queued here and moved into delayedActions by PushAndPopActions after the update
+            // passes.
+            pushDelayedActions.Add(action);
         }
     }
 
