@@ -93,6 +93,12 @@ public class ActionObjectManager : BaseGameManager
             currentTrigger = null;
             UpdateCurrentTrigger();
         }
+
+        if (currentTriggerPlayerInteractable != null)
+        {
+            currentTriggerPlayerInteractable = null;
+            UpdatePlayerInteractableTrigger();
+        }
     }
 
     void UpdateClosestCurrentTrigger(Vector3 interactPosition)
