@@ -18,7 +18,7 @@ public class ActionPauseGame : ActionBase
 
 
 	/// <summary>
-	/// No EndAction is called here, so the step does not end from this method.
+	/// EndAction is called once the pause or unpause is registered, so the step ends here.
 	/// </summary>
 	protected override void Activate()
 	{
@@ -34,5 +34,7 @@ public class ActionPauseGame : ActionBase
                 GameManager.PauseManager.RegisterUnPause(GameManager.ActionManager);
                 break;
 	    }
+
+	    EndAction();
 	}
 }
