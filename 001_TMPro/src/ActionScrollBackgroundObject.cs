@@ -34,8 +34,8 @@ public class ActionScrollBackgroundObject : ActionBaseObject
 
 	public float m_speed;
 	/// <summary>
-	/// Once set, no more pieces are swapped in and Move only counts down m_remainingTime. Nothing
-	/// shown sets it back to false.
+	/// Once set, no more pieces are swapped in and Move only counts down m_remainingTime. Activate
+	/// sets it back to false.
 	/// </summary>
 	private bool m_doStop = false;
 	private float m_remainingDistance;
@@ -96,6 +96,7 @@ public class ActionScrollBackgroundObject : ActionBaseObject
 		{
 		case State.Start:
 			Clean();
+			Populate();
 			Activate(ActivateType.Move_To_Start);
 			break;
 		case State.Scrolling_To_Start: break;
@@ -129,6 +130,7 @@ public class ActionScrollBackgroundObject : ActionBaseObject
 		case State.Approaching_End: break;
 		case State.End:
 			Clean();
+			Populate();
 			Activate(ActivateType.Move_To_End);
 			break;
 		}
@@ -202,6 +204,7 @@ public class ActionScrollBackgroundObject : ActionBaseObject
 
 	void Activate(ActivateType activateType)
 	{
+		m_doStop = false;
 		switch (activateType) 
 		{
 		case ActivateType.Move_To_Start:
@@ -351,9 +354,9 @@ public class ActionScrollBackgroundObject : ActionBaseObject
 		if (m_currentEndingPrefabIndex == m_startPrefabs.Length) 
 		{
 			m_doStop = true;
-			// Uses the last element because, while scrolling to the end, that piece is the one
-			// that must reach the origin.
-			m_remainingTime =  m_scrollObjects [m_scrollObjects.Count-1].transform.localPosition.magnitude / m_speed;
+			// Uses the first element because, while scrolling to the end, the newly inserted piece
+			// is the one that must reach the origin.
+			m_remainingTime =  m_scrollObjects [0].transform.localPosition.magnitude / m_speed;
 			m_timer = 0;
 		}
 	}
@@ -368,7 +371,9 @@ public class ActionScrollBackgroundObject : ActionBaseObject
 		if (m_currentEndingPrefabIndex == m_endPrefabs.Length) 
 		{
 			m_doStop = true;
-			m_remainingTime =  m_scrollObjects [0].transform.localPosition.magnitude / m_speed;
+			// Uses the last element because, while scrolling to the start, the newly added piece
+			// is the one that must reach the origin.
+			m_remainingTime =  m_scrollObjects [m_scrollObjects.Count-1].transform.localPosition.magnitude / m_speed;
 			m_timer = 0;
 		}
 	}
