@@ -35,6 +35,10 @@ public class ActionTransformObject : ActionBaseObject
 	{
 		if (position.moveType == ActionTransform.MoveVector3.MoveType.From) 
 		{
+			// The From tween moves the object back to where it currently stands, so the local
+			// position read before starting the tween (MoveFrom jumps to 'from' at once) is the
+			// end position.
+			endPosition = transform.localPosition;
 			iTween.MoveFrom(gameObject, 
 				iTween.Hash(
 					iTween.TweenArgument.Time, time,
@@ -43,9 +47,6 @@ public class ActionTransformObject : ActionBaseObject
 					iTween.TweenArgument.IsLocal, position.space == Space.Self
 				)
 			);
-			// The From tween moves the object back to where it currently stands, so the local
-			// position read right after starting the tween is the end position.
-			endPosition = transform.localPosition;
 		} 
 		else if(position.moveType == ActionTransform.MoveVector3.MoveType.To) 
 		{
@@ -57,9 +58,9 @@ public class ActionTransformObject : ActionBaseObject
 					iTween.TweenArgument.IsLocal, position.space == Space.Self
 				)
 			);
-			// In world space, 'to' is passed through this object's TransformPoint before saving,
-			// while the saved value is reapplied as localPosition.
-			endPosition = position.space != Space.Self ? transform.TransformPoint(position.to) : position.to ;
+			// In world space, 'to' is converted to parent-local coordinates before saving,
+			// since the saved value is reapplied as localPosition.
+			endPosition = position.space != Space.Self && transform.parent != null ? transform.parent.InverseTransformPoint(position.to) : position.to ;
 		} 
 		else if(position.moveType == ActionTransform.MoveVector3.MoveType.FromTo) 
 		{
@@ -79,7 +80,7 @@ public class ActionTransformObject : ActionBaseObject
 					iTween.TweenArgument.Position, position.to,
 					iTween.TweenArgument.IsLocal, position.space == Space.Self)
 				);
-			endPosition = position.space != Space.Self ? transform.TransformPoint( position.to ) : position.to;
+			endPosition = position.space != Space.Self && transform.parent != null ? transform.parent.InverseTransformPoint( position.to ) : position.to;
 		}
 	}
 	
@@ -87,6 +88,9 @@ public class ActionTransformObject : ActionBaseObject
 	{
 		if (rotation.moveType == ActionTransform.MoveVector3.MoveType.From)
 		{
+			// As with position, From ends at the current rotation, so that rotation is saved,
+			// read before RotateFrom jumps to 'from'.
+			endRotation = transform.localEulerAngles;
 			iTween.RotateFrom(gameObject,
 				iTween.Hash(
 					iTween.TweenArgument.Time, time,
@@ -95,8 +99,6 @@ public class ActionTransformObject : ActionBaseObject
 					iTween.TweenArgument.IsLocal, rotation.space == Space.Self
 				)
 			);
-			// As with position, From ends at the current rotation, so that rotation is saved.
-			endRotation = transform.localEulerAngles;
 		}
 		else if(rotation.moveType == ActionTransform.MoveVector3.MoveType.To)
 		{
@@ -108,9 +110,9 @@ public class ActionTransformObject : ActionBaseObject
 					iTween.TweenArgument.IsLocal, rotation.space == Space.Self
 				)
 			);
-			// TransformDirection rotates the Euler vector as if it were a direction. The result is
-			// saved as local Euler angles.
-			endRotation = rotation.space != Space.Self ? transform.TransformDirection(rotation.to) : rotation.to;
+			// In world space, the target rotation is converted to parent-local Euler angles, which
+			// are saved as local Euler angles.
+			endRotation = rotation.space != Space.Self && transform.parent != null ? (Quaternion.Inverse(transform.parent.rotation) * Quaternion.Euler(rotation.to)).eulerAngles : rotation.to;
 		}
 		else if(rotation.moveType == ActionTransform.MoveVector3.MoveType.FromTo)
 		{
@@ -131,7 +133,7 @@ public class ActionTransformObject : ActionBaseObject
 					iTween.TweenArgument.IsLocal, rotation.space == Space.Self
 				)
 			);
-			endRotation = rotation.space != Space.Self ? transform.TransformDirection(rotation.to) : rotation.to;
+			endRotation = rotation.space != Space.Self && transform.parent != null ? (Quaternion.Inverse(transform.parent.rotation) * Quaternion.Euler(rotation.to)).eulerAngles : rotation.to;
 		}
 	}
 	
@@ -139,9 +141,10 @@ public class ActionTransformObject : ActionBaseObject
 	{
 		if (scale.moveType == ActionTransform.MoveVector3.MoveType.From)
 		{
-			// This uses ScaleTo with 'from' as the target, so the object scales to 'from'. The
-			// saved end value is still the scale before the tween.
-			iTween.ScaleTo(gameObject,
+			// This scales from 'from' back to the current scale, so the scale before the tween
+			// is the saved end value. It is read first: ScaleFrom sets the scale to 'from' at once.
+			endScale = transform.localScale;
+			iTween.ScaleFrom(gameObject,
 				iTween.Hash(
 					iTween.TweenArgument.Time, time,
 					iTween.TweenArgument.EaseType, scale.easeType,
@@ -149,7 +152,6 @@ public class ActionTransformObject : ActionBaseObject
 					iTween.TweenArgument.IsLocal, scale.space == Space.Self
 				)
 			);
-			endScale = transform.localScale;
 		}
 		else if(scale.moveType == ActionTransform.MoveVector3.MoveType.To)
 		{
