@@ -92,10 +92,9 @@ public class ActionTransformStateObject : ActionBaseObject
                     }
                 case ActionTransform.MoveVector3.MoveType.FromTo:
                     {
-                        // The snap to the start value checks the vector's own space even in Simple
-                        // mode, while the tween below uses GetSpace, so the two can differ when
-                        // simpleSpace and position.space disagree.
-                        if (position.space == Space.Self)
+                        // The snap to the start value uses GetSpace, the same space as the tween
+                        // below.
+                        if (GetSpace(position))
                         {
                             transform.localPosition = position.from;
                         }
@@ -139,9 +138,9 @@ public class ActionTransformStateObject : ActionBaseObject
                     }
                 case ActionTransform.MoveVector3.MoveType.FromTo:
                     {
-                        // Like position, the snap reads rotation.space directly rather than
-                        // GetSpace.
-                        if (rotation.space == Space.Self)
+                        // As for position, the snap uses GetSpace, the same space as the tween
+                        // below.
+                        if (GetSpace(rotation))
                         {
                             transform.localEulerAngles = rotation.from;
                         }
@@ -209,12 +208,12 @@ public class ActionTransformStateObject : ActionBaseObject
 
         /// <summary>
         /// Applies the state instantly with no tween, used when restoring a save. Only channels
-        /// whose own moveType is To or FromTo are set; From-only channels are left untouched.
+        /// whose effective move type is To or FromTo are set; From-only channels are left untouched.
         /// </summary>
         public void Set(Transform transform)
         {
-            // Reads the vector's own moveType, not simpleMoveType, even when the state is Simple.
-            switch (position.moveType)
+            // Reads the effective move type, so simpleMoveType applies when the state is Simple.
+            switch (GetMoveType(position))
             {
                 case ActionTransform.MoveVector3.MoveType.To:
                 case ActionTransform.MoveVector3.MoveType.FromTo:
@@ -232,7 +231,7 @@ public class ActionTransformStateObject : ActionBaseObject
                     }
             }
 
-            switch (rotation.moveType)
+            switch (GetMoveType(rotation))
             {
                 case ActionTransform.MoveVector3.MoveType.To:
                 case ActionTransform.MoveVector3.MoveType.FromTo:
@@ -250,7 +249,7 @@ public class ActionTransformStateObject : ActionBaseObject
                     }
             }
 
-            switch (scale.moveType)
+            switch (GetMoveType(scale))
             {
                 case ActionTransform.MoveVector3.MoveType.To:
                 case ActionTransform.MoveVector3.MoveType.FromTo:
