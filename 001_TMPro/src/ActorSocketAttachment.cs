@@ -98,6 +98,7 @@ public class ActorSocketAttachment : MonoBehaviour {
 	}
 
 	public void SetVisibility(bool visible) {
+		m_visible = visible;
 		m_attachment.gameObject.SetActive(visible);
 	}
 
