@@ -30,8 +30,9 @@ public static class AssetUtility
         /// </summary>
         public static string GetUniqueNameForList<T>(List<T> list, string name) where T : Object
         {
-            string newName = name.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9', ' ');
-            // Only entries whose name starts with the given name are checked for a clash.
+            name = name.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9', ' ');
+            string newName = name;
+            // Only entries whose name starts with the trimmed name are checked for a clash.
             List<T> possibleMatches = list.FindAll(x => x.name.StartsWith(name));
             int num = 1;
 
@@ -51,8 +52,9 @@ public static class AssetUtility
         /// </summary>
         public static string GetUniqueNameForList<T>(List<T> list, IObjectID obj) where T : IObjectID
         {
-            string newName = obj.Name.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9', ' ');
-            List<T> possibleMatches = list.FindAll(x => ((x.Name.StartsWith(newName) == true) && (x.Equals(obj) == false)));
+            string name = obj.Name.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9', ' ');
+            string newName = name;
+            List<T> possibleMatches = list.FindAll(x => ((x.Name.StartsWith(name) == true) && (x.Equals(obj) == false)));
             int num = 1;
 
 
@@ -60,9 +62,8 @@ public static class AssetUtility
             {
                 num++;
 
-                // Each pass appends to the previous result, so the names grow as "Gem 2", then
-                // "Gem 2 3".
-                newName = newName + " " + num;
+                // Each suffix is put on the trimmed name, so the names go "Gem 2", then "Gem 3".
+                newName = name + " " + num;
             }
 
             return newName;
