@@ -351,12 +351,10 @@ public class AudioActivator
 				{			
 					if(list.Count > 0)
 					{
-						// The probability roll uses the entry at the loop index, not the randomly
-						// picked one, so m_randomCount must not be larger than audioEvents.Count.
-						if(audioEvents[i].ShouldPlay())
+						// The probability roll uses the randomly picked entry.
+						int index = UnityEngine.Random.Range(0, list.Count);
+						if(list[index].ShouldPlay())
 						{
-							int index = UnityEngine.Random.Range(0, list.Count);
-							
 							list[index].Activate(parent, strength, parameterValue, eventAction);
 							
 							list.RemoveAt(index);
@@ -371,12 +369,10 @@ public class AudioActivator
 			{
 				for (int i = 0; i < m_randomCount;i++)
 				{
-					// Picks may repeat the same entry. The probability roll again uses the entry
-					// at the loop index, so m_randomCount must be at most audioEvents.Count.
-					if(audioEvents[i].ShouldPlay())
+					// Picks may repeat the same entry. The probability roll uses the picked entry.
+					int index = UnityEngine.Random.Range(0, audioEvents.Count);
+					if(audioEvents[index].ShouldPlay())
 					{
-						int index = UnityEngine.Random.Range(0, audioEvents.Count);
-
 						audioEvents[index].Activate(parent, strength, parameterValue, eventAction);
 					}
 				}
