@@ -359,9 +359,8 @@ public class AudioManager : BaseGameManager
         if (asset != null)
         {
             Fabric.Event audioEvent = new Fabric.Event();
-            // The database ID is posted, not asset.AudioID, so this only lines up when the two IDs
-            // are the same.
-            audioEvent._eventID = id;
+            // The asset's audio ID is posted, not the database ID.
+            audioEvent._eventID = asset.AudioID;
             audioEvent.EventAction = eventAction;
 
             PostAudioEvent(audioEvent, parent);
