@@ -56,8 +56,9 @@ public class AutoBattle : MonoBehaviour {
 
         battleManager = GameManager.BattleManager;
         battleManager.visualManager.visualsEnabled = false;
-        // battleLog is set only by LogMessage, so LogMessage must have been called before this
-        // line.
+        // battleLog is created here if LogMessage has not been called yet.
+        if (battleLog == null)
+            battleLog = new Logger();
         battleLog.logToConsole = false;
 
 
