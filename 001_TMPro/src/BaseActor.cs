@@ -108,15 +108,15 @@ public class BaseActor : MonoBehaviour {
 	}
 
 	public void AlignCharacter(Vector3 lookPosition, CharacterAnimation.AnimationEvent completeHandler) {
-		Vector3 heading = lookPosition - visualCharacterSocket.position;
+		Vector3 heading = lookPosition - VisualCharacterSocket.position;
 		AlignCharacterToHeading(heading, completeHandler);
 	}
 
 	public void AlignCharacterToHeading(Vector3 heading, CharacterAnimation.AnimationEvent completeHandler) {
 		// Heading and facing are flattened so only the turn around the vertical axis counts.
 		heading.y = 0.0f;
-		Vector3 fwd = visualCharacterSocket.forward; fwd.y = 0.0f;
-		FoMUtility.AlignType alignType = FoMUtility.GetAlignmentType(visualCharacterSocket.forward, heading);
+		Vector3 fwd = VisualCharacterSocket.forward; fwd.y = 0.0f;
+		FoMUtility.AlignType alignType = FoMUtility.GetAlignmentType(VisualCharacterSocket.forward, heading);
 		// Lerp and invalid cases keep 1 s; 90-degree turns take 0.7 s. The rotation is applied
 		// through Update in every case.
 		float turnTime = 1;
