@@ -211,9 +211,10 @@ public abstract class BaseBattleTask
 	/// </summary>
 	public void TimeOut()
 	{
-		for(int i = 0; i < childrenTasks.Count; i++)
+		BaseBattleTask[] children = childrenTasks.ToArray();
+		for(int i = 0; i < children.Length; i++)
 		{
-			childrenTasks[i].TimeOut();
+			children[i].TimeOut();
 		}
 
 		TimeOutTask();
