@@ -336,7 +336,7 @@ public class BaseCritter : ActorController
     }
 
 	private void EnterBattle( GameObject player ) {
-		DeactivateCritter();
+		Deactivate();
 	}
 
 	private void Update() {
