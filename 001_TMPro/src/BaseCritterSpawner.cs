@@ -524,9 +524,10 @@ public abstract class BaseCritterSpawner : SaveStateObject
 	private void DoEndActions()
 	{
 		// Victory actions are hooked to the next battle victory rather than run now, and only when
-		// the whole group is gone. Each such call adds another subscription.
+		// the whole group is gone. At most one subscription is kept at a time.
 		if (IsDefeated() && IsEmpty() && actionsActivateOnDefeat.Count > 0)
 		{
+			GameManager.BattleManager.m_onBattleVictory -= ActivateEndActions;
 			GameManager.BattleManager.m_onBattleVictory += ActivateEndActions;
 		}
 	}
@@ -542,6 +543,7 @@ public abstract class BaseCritterSpawner : SaveStateObject
 
 	private void ActivateEndActions()
 	{
+		GameManager.BattleManager.m_onBattleVictory -= ActivateEndActions;
 		GameManager.ActionManager.ActivateActivators(actionsActivateOnDefeat);
 	}
 
