@@ -80,8 +80,8 @@ public abstract class BattleActionCharacter : BattleAction
 
 
 	/// <summary>
-	/// Ability costs also go through GetActionUtilityCost, so a utility-cost status override
-	/// applies to abilities as well.
+	/// Ability costs go through GetActionAbilityCost, so an ability-cost status override
+	/// applies to abilities.
 	/// </summary>
 	private float GetAbilityCost(BattleCharacter character, BaseAbility ability)
 	{
@@ -91,7 +91,7 @@ public abstract class BattleActionCharacter : BattleAction
 			actionCost = ability.m_timeCost;
 		}
 
-		return GetActionUtilityCost(character, actionCost);
+		return GetActionAbilityCost(character, actionCost);
 	}
 
 	private float GetActionAbilityCost(BattleCharacter character, ActionCost actionCost)
