@@ -120,13 +120,17 @@ public class BattleCamera : BaseCamera
     private void Input()
     {
         // With a mouse, look input only updates while the Left_Stick button is held; otherwise the
-        // last input value remains and keeps rotating.
+        // input is reset to zero.
         if (GameManager.InputManager.LastActiveController() == ControllerType.Mouse)
         {
             if (FoMInput.GetButton(InputManager.ButtonType.Left_Stick, InputManager.ButtonState.Stay))
             {
                 currentInput.y = FoMInput.GetAxis(InputManager.AxisType.Right_Horizontal);
                 currentInput.x = FoMInput.GetAxis(InputManager.AxisType.Right_Vertical);
+            }
+            else
+            {
+                currentInput = Vector2.zero;
             }
         }
         else
