@@ -391,9 +391,8 @@ public class BattleCharacter
             else
             {
                 // Coming from zero or negative speed there is no progress to rescale, so the wait
-                // restarts at one full delta. This reads m_currentSpeed before it is updated
-                // below, so it is still the old speed and the result is float.MaxValue.
-                m_currentQueueTime = GetTurnQueueDeltaTime();
+                // restarts at one full delta at the new speed.
+                m_currentQueueTime = GetDeltaTime( speed );
             }
 
             // Must be stored after the rescale, which needs the old speed for the ratio.
@@ -849,9 +848,8 @@ public class BattleCharacter
                     if (TryForceStance(forceStance))
                     {
                         forcedStance = true;
+                        break;
                     }
-
-                    break;
                 }
                 
                 foreach (BattleCharacter enemy in GameManager.BattleManager.characterManager.enemies)
