@@ -23,14 +23,14 @@ public class BattleEffectsManager : MonoBehaviour
 
     public void LightOn()
     {
-        // Duration is lightTime divided by the remaining distance to 1; at currentValue 0.5 and
-        // lightTime 2 that gives 4 seconds. currentValue of exactly 1 divides by zero.
+        // Duration is lightTime times the remaining distance to 1; at currentValue 0.5 and
+        // lightTime 2 that gives 1 second. currentValue of exactly 1 gives zero duration.
         iTween.ValueTo(
             gameObject,
             iTween.Hash(
                 iTween.TweenArgument.From, currentValue,
                 iTween.TweenArgument.To, 1.0f,
-                iTween.TweenArgument.Time, (lightTime / (1.0f - currentValue)),
+                iTween.TweenArgument.Time, (lightTime * (1.0f - currentValue)),
                 iTween.TweenArgument.OnUpdate, "SetIntensity"
             )
         );
@@ -38,14 +38,14 @@ public class BattleEffectsManager : MonoBehaviour
 
     public void LightOff()
     {
-        // Duration is lightTime divided by currentValue; at currentValue 0.25 and lightTime 2 that
-        // gives 8 seconds. currentValue of 0 divides by zero.
+        // Duration is lightTime times currentValue; at currentValue 0.25 and lightTime 2 that
+        // gives 0.5 seconds. currentValue of 0 gives zero duration.
         iTween.ValueTo(
             gameObject,
             iTween.Hash(
                 iTween.TweenArgument.From, currentValue,
                 iTween.TweenArgument.To, 0.0f,
-                iTween.TweenArgument.Time, (lightTime / (currentValue)),
+                iTween.TweenArgument.Time, (lightTime * (currentValue)),
                 iTween.TweenArgument.OnUpdate, "SetIntensity"
             )
         );
