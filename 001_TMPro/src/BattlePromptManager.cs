@@ -220,10 +220,11 @@ public class BattlePromptManager : MonoBehaviour
         }
         else
         {
-            // ShouldPause runs after currentPrompt is cleared, so it always returns false here and
-            // UpdateTurn is not called from this branch.
+            // ShouldPause runs before currentPrompt is cleared, so a prompt that held the turn flow
+            // releases it from this branch.
+            bool shouldPause = ShouldPause();
             currentPrompt = null;
-            if (ShouldPause())
+            if (shouldPause)
             {
                 BattleManager.Instance.turnManager.UpdateTurn();
             }
