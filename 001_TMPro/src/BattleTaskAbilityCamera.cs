@@ -16,7 +16,7 @@ public class BattleTaskAbilityCamera : BaseBattleTask
 
     protected override void ExecuteTask()
     {        
-        GameManager.BattleManager.cameraManager.ActivateAbilityCamera( ability, BattleCameraManager.CameraControlSettings.State.ActionClimax );
+        GameManager.BattleManager.cameraManager.ActivateAbilityCamera( ability, state );
         TaskComplete();
     }
 }
