@@ -46,6 +46,10 @@ public class BattleTaskResult : BaseBattleTask
             {
                 Reflected();
             }
+            else
+            {
+                TaskComplete();
+            }
             
         }
         else if( m_lastHit )
@@ -58,8 +62,8 @@ public class BattleTaskResult : BaseBattleTask
             if( useVisual )
             {
                 NewSubTask( new BattleTaskVisualResult( target, result, m_lastHit ) );
-                TaskComplete();
             }
+            TaskComplete();
         }
     }
 
