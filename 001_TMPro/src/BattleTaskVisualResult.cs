@@ -96,7 +96,7 @@ public class BattleTaskVisualResult : BaseBattleTask
                 NewSubTask( new BattleTaskReactionAnimation( target, animation, type, ReactionCompleted ) );
             }
         }
-        else if( animation == AnimationManager.GetHitAnimation.None )
+        else if( animation != AnimationManager.GetHitAnimation.None )
         {
             NewSubTask( new BattleTaskReactionAnimation( target, animation, AnimationManager.GetHitType.None, ReactionCompleted ) );
         }
