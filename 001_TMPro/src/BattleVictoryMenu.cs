@@ -151,9 +151,9 @@ public class BattleVictoryMenu : MonoBehaviour
             }
         }
         
-        // Integer division: a largest reward under 5 XP makes xpPerSecond zero, so the counters
-        // never move and Update then finishes them.
-        xpPerSecond = (int)(totalXP / MENU_DISPLAY_TIME);
+        // Integer division, kept at no less than one XP per second so that a largest reward
+        // under 5 XP still counts up.
+        xpPerSecond = Mathf.Max(1, (int)(totalXP / MENU_DISPLAY_TIME));
         SetUpFriendshipView();
     }
 
