@@ -432,14 +432,15 @@ public class BestiaryVisualManager : BaseGameManager
 
 	private void Select()
 	{
-		this.m_lastSection = this.m_currentSection;
 		this.m_lastPosition = this.m_currentPosition;
 		this.m_currentSelected = this.GetSelected();
 		this.m_currentSelected.Node.Select();
 		this.m_currentPosition = this.m_currentSelected.Node.Position;
 		// The callback only fires when the section or grid cell actually changed, so hovering the
 		// same node repeatedly stays silent.
-		if (this.m_currentSection == this.m_lastSection && this.m_lastPosition == this.m_currentPosition)
+		bool sameSection = this.m_currentSection == this.m_lastSection;
+		this.m_lastSection = this.m_currentSection;
+		if (sameSection && this.m_lastPosition == this.m_currentPosition)
 		{
 			return;
 		}
