@@ -20,7 +20,7 @@ public static class BitmaskHelper {
 
 		List<int> flags = GetAllSet(checkFlags);
 		for (int i = 0; i < flags.Count; i++) {
-			if (IsSet((int)targetFlags, flags[i])) {
+			if (flags[i] != 0 && IsSet((int)targetFlags, flags[i])) {
 				return true;
 			}
 		}
