@@ -35,14 +35,14 @@ public class CameraEffectBlur : CameraEffectBase
 
     public void PlayEffect(float time, float spread, CameraEffectsManager.EffectFinished finishedHandler)
     {
-        // The stored spread is not read by UpdateEffect, which always ramps up to maxSpread.
+        // The stored spread is read by UpdateEffect, which ramps up to it.
         this.spread = spread;
         PlayEffect(time, finishedHandler);
     }
 
     protected override void UpdateEffect()
     {
-        blur.blurSpread = Mathf.Lerp(0, maxSpread, value);
+        blur.blurSpread = Mathf.Lerp(0, spread, value);
     }
 
     protected override void EffectOn()
