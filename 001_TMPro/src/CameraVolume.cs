@@ -49,7 +49,8 @@ public class CameraVolume : Volume
 	void Reset()
 	{
 #if UNITY_EDITOR
-		gameObject.AddComponent<CameraVolume>();
+		insideCamera = null;
+		outsideCamera = null;
 		GetComponent<BoxCollider>().isTrigger=true;
 #endif
 	}
