@@ -24,7 +24,7 @@ public class Caster : MonoBehaviour
     void Update()
     {
         // Get number Input
-        for (int i = 1; i < _particleEffect.Length+1; i++)
+        for (int i = 1; i < Mathf.Min(_particleEffect.Length, 9)+1; i++)
         {
             if (Input.GetKeyDown(i.ToString()))
             {
