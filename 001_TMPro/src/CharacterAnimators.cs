@@ -536,7 +536,7 @@ public class CharacterAnimators : MonoBehaviour
 		m_visualCharacter.VisualPart.AnimationsDoAnimationBehaviour(triggerHash);
 		m_animationPlayState = AnimationPlayState.Playing;
 		// Handlers are combined, so several callers can wait for one behaviour start; all of them
-		// are invoked once and then cleared.
+		// are cleared and then invoked once.
 		m_onBehavioursStartComplete = (CharacterAnimation.AnimationEvent)Delegate.Combine(m_onBehavioursStartComplete, startCompleteHandler);
 		m_visualCharacter.CharacterAnimators.SubscribeToAnimationBehaviourStartCompleteEvent(AnimationBehaviourStartComplete);
 	}
@@ -554,8 +554,9 @@ public class CharacterAnimators : MonoBehaviour
 	{
 		if (m_onBehavioursStartComplete != null)
 		{
-			m_onBehavioursStartComplete();
+			CharacterAnimation.AnimationEvent onStartComplete = m_onBehavioursStartComplete;
 			m_onBehavioursStartComplete = null;
+			onStartComplete();
 		}
 	}
 
@@ -566,8 +567,9 @@ public class CharacterAnimators : MonoBehaviour
 		AnimationComplete();
 		if (m_onBehaviourEndComplete != null)
 		{
-			m_onBehaviourEndComplete();
+			CharacterAnimation.AnimationEvent onEndComplete = m_onBehaviourEndComplete;
 			m_onBehaviourEndComplete = null;
+			onEndComplete();
 		}
 	}
 
