@@ -116,10 +116,13 @@ public class CharacterManager : MonoBehaviour {
 		{
 			if(charactersToSpawn != null)
 			{
-				// Unlike friendlies below, a null result from SpawnCharacter is still added here,
-				// so players can hold null entries.
+				// As with friendlies below, a null result from SpawnCharacter is not added, so
+				// players holds no null entries.
 				BattleCharacter spawnedChar = SpawnCharacter(charactersToSpawn[i], BattleSide.Player);
-				players.Add(spawnedChar);
+				if(spawnedChar != null)
+				{
+					players.Add(spawnedChar);
+				}
 			}
 		}
 
@@ -427,6 +430,7 @@ public class CharacterManager : MonoBehaviour {
 	public void ActivateCharacter(BattleCharacter character, int insertIndex, BattleCharacter oldChar)
 	{
 		players.Insert(insertIndex, character);
+		activeCharacters.Add(character);
 		inactivePlayers.Remove(character);
 
 		character.currentSlot = oldChar.currentSlot;
