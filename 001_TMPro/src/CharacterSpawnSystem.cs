@@ -51,9 +51,9 @@ public class CharacterSpawnSystem : MonoBehaviour
     static VisualCharacter SpawnVisualCharacter( int visualID, DatabaseCharacter.VisualType type = DatabaseCharacter.VisualType.Main, bool shadowActive = true )
     {
         var visual = SpawnVisualActor( visualID, type );
-        // This lookup uses the raw visualID, while the prefab lookup goes through GetRealVisualID,
-        // so the two can refer to different entries.
-        var character = DatabaseLoader.VisualCharacters.GetAsset( visualID );
+        // This lookup goes through GetRealVisualID, like the prefab lookup, so both refer to the
+        // same entry.
+        var character = DatabaseLoader.VisualCharacters.GetAsset( GetRealVisualID( visualID ) );
         if ( visual )
         {
             // InitCreation runs before Init on every spawned visual.
@@ -68,9 +68,8 @@ public class CharacterSpawnSystem : MonoBehaviour
 
     public static T SpawnGenericActor<T>( int visualID, DatabaseCharacter.VisualType type = DatabaseCharacter.VisualType.Main ) where T : BaseActor
     {
-        // The type argument is not passed here, so this call already attaches a Main visual before
-        // the requested type is attached again.
-        T temp = SpawnGenericActor<T>( visualID, Vector3.zero, Quaternion.identity );
+        // The actor is created without a visual here; the requested type is attached below.
+        T temp = new GameObject( typeof( T ).ToString() ).AddComponent<T>();
 
         return SpawnInternalActor<T>( temp, visualID, type );
     }
