@@ -29,21 +29,20 @@ public class CharacterSwitchMenu : Menu
         {
             m_mode = InputManager.Mode.Overworld;
         }
-        InitDefaultCharacter();
         InitGUI();
     }
 
     void InitDefaultCharacter()
     {
-        // Index into the full party list; InitGUI places characters into m_currentCharacters,
-        // whose order can differ, so this index may not match the highlighted spot.
+        // Index into m_currentCharacters, which InitGUI fills before calling this, so the index
+        // matches the highlighted spot.
         int defaultVisualID = GameManager.PlayerManager.m_currentVisualCharacter.ID;
 
         List<GameCharacter> list = GameManager.PartyManager.GetEntireParty();
-        for (int i = 0; i < list.Count; ++i)
+        for (int i = 0; i < m_currentCharacters.Length; ++i)
         {
-            GameCharacter character = list[i];
-            if (character.GetVisualActorID() == defaultVisualID)
+            GameCharacter character = m_currentCharacters[i];
+            if (character != null && character.GetVisualActorID() == defaultVisualID)
             {
                 m_currentCharacterIndex = i;
                 break;
@@ -95,6 +94,7 @@ public class CharacterSwitchMenu : Menu
             }
         }
 
+        InitDefaultCharacter();
         UpdateGUI(true);
     }
 
