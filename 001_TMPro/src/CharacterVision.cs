@@ -122,7 +122,7 @@ public class CharacterVision : MonoBehaviour
 
     /// <summary>
     /// Horizontal angle is measured against the socket's forward with y removed, vertical against
-    /// its up with x removed; each must be within half the configured angle.
+    /// its forward with x removed; each must be within half the configured angle.
     /// </summary>
     bool InView( Transform target )
     {
@@ -134,7 +134,9 @@ public class CharacterVision : MonoBehaviour
         direction_Vertical.x = 0;
 
         float horizontalToTarget = Vector3.Angle( m_visionSocket.forward, direction_Horizontal );
-        float verticalToTarget = Vector3.Angle( m_visionSocket.up, direction_Vertical );
+        Vector3 forward_Vertical = m_visionSocket.forward;
+        forward_Vertical.x = 0;
+        float verticalToTarget = Vector3.Angle( forward_Vertical, direction_Vertical );
 
         if ( horizontalToTarget <= m_horizontalAngle * 0.5f && verticalToTarget <= m_verticalAngle * 0.5f )
         {
