@@ -101,7 +101,14 @@ public class ChaseCritterBehaviour : CritterBehaviour
         enabled = true;
         SpawnText();
         SwitchState( WanderState.Non );
-        critter.RunTo( GetFleeTarget() );
+        if( critter.HasValidTarget() )
+        {
+            critter.RunTo( GetFleeTarget() );
+        }
+        else
+        {
+            SwitchState( WanderState.Confused );
+        }
 
         if( alertOthersRadius > 0 )
         {
@@ -115,6 +122,10 @@ public class ChaseCritterBehaviour : CritterBehaviour
     /// </summary>
     public override void DeactivateBehaviour()
     {
+        if( wanderState == WanderState.Flee )
+        {
+            critter.runSpeed -= m_AdditonalRunSpeed;
+        }
         critter.SetChaseRangeExtension( 0 );
         critter.SetViewRangeExtension( 0 );
         HideText();
@@ -324,6 +335,7 @@ public class ChaseCritterBehaviour : CritterBehaviour
         {
             // Undoes the bonus speed added in InitFlee, so the two calls must stay paired.
             critter.runSpeed -= m_AdditonalRunSpeed;
+            wanderState = WanderState.Non;
             EndChase();
         }
     }
