@@ -9,8 +9,8 @@ public class CommandLineParser {
 	
 	/// <summary>
 	/// Returns the plain arguments that follow "-command" and come before the next dash-prefixed
-	/// switch. Returns null when the command is absent or no later switch is found within the scan
-	/// range.
+	/// switch, or that run to the end of the line. Returns null when the command is absent or has no
+	/// values.
 	/// </summary>
 	public static string[] GetArgumentsForCommand(string command) {
 		string[] args = System.Environment.GetCommandLineArgs();
@@ -26,9 +26,9 @@ public class CommandLineParser {
 			}
 			
 			if (endIndex >= 1 && endIndex < args.Length - 1) {
-				// Stops one short of the last argument, so a switch in the final position does not
-				// end the group.
-				for (int i = endIndex + 1; i < args.Length - 1; i++) {
+				// Scans to the last argument; with no later switch, the group runs to the end of the line.
+				startIndex = args.Length - endIndex - 1;
+				for (int i = endIndex + 1; i < args.Length; i++) {
 					if (args[i].StartsWith("-")) {	// This is the next command, but never hurts to check!
 						// Counts the values between the command and the next switch. For "-a x y
 						// -b" this gives 2.
