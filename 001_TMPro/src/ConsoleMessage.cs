@@ -141,7 +141,7 @@ public class ConsoleMessage
 			case MessageType.Advanced:
 				// For an Advanced message built from a trace of fewer than three frames
 				// m_stackframes is null; FirstFrame checks for this and returns null.
-				return m_stackframes[0].ToString();
+				return FirstFrame != null ? FirstFrame.ToString() : null;
 			}
 			return m_stackTraceText;
 		}
@@ -169,8 +169,8 @@ public class ConsoleMessage
 			message += m_stackTraceText;
 			break;
 		case MessageType.Advanced:
-			// This walks m_stackframes directly, so it also depends on the frames array being
-			// present.
+			// This walks m_stackframes directly and adds nothing when the frames array is
+			// absent.
 			message += GetTotalStackTraceText();
 			break;
 		}
@@ -180,7 +180,7 @@ public class ConsoleMessage
 	private string GetTotalStackTraceText()
 	{
 		string message = string.Empty;
-		for (int i = 0; i < m_stackframes.Length; i++)
+		for (int i = 0; m_stackframes != null && i < m_stackframes.Length; i++)
 		{
 			message += m_stackframes[i].ToString() + System.Environment.NewLine;
 		}
