@@ -141,8 +141,8 @@ public class CraftingMenu : MonoBehaviour
         // visible.
         if (recipes.Count > 0)
         {
-            // Assumes the controller index is within the freshly refetched list.
-            CraftingQuantity currentRecipeQuantity = recipes[controller.CurrentIndex];
+            // Controller index is clamped to the freshly refetched list, which can shrink after a craft.
+            CraftingQuantity currentRecipeQuantity = recipes[Mathf.Min(controller.CurrentIndex, recipes.Count - 1)];
             List<GameItem> remainingMaterials = CraftingManager.Instance.GetRemainingMaterialsForRecipe(currentRecipeQuantity.recipe, materials);
             materialList.OnUpdateGUI(FoMViews.CraftingMaterialsView(currentRecipeQuantity.recipe.itemsRequired));
             recipeDetail.OnUpdateGUI(RecipeDetailView(currentRecipeQuantity, remainingMaterials));
@@ -217,16 +217,21 @@ public class CraftingMenu : MonoBehaviour
     void OnButtonClicked(MenuButtonEvent menuEvent)
     {
         // Button number indexes the list from the last refresh, before TryCraftCurrentItem
-        // refetches.
-        CraftingQuantity recipeQuantity = recipes[menuEvent.buttonNumber];
+        // refetches; it is clamped like the controller index in OnUpdateGUI, since that list can
+        // shrink after a craft.
+        if (recipes.Count == 0)
+        {
+            return;
+        }
+        CraftingQuantity recipeQuantity = recipes[Mathf.Min(menuEvent.buttonNumber, recipes.Count - 1)];
         TryCraftCurrentItem(recipeQuantity);
     }
 
     void OnAltClicked(MenuButtonEvent menuEvent)
     {
-        if (m_craftingShopInfo.m_craftTenButtonEnabled)
+        if (m_craftingShopInfo.m_craftTenButtonEnabled && recipes.Count > 0)
         {
-            CraftingQuantity recipeQuantity = recipes[menuEvent.buttonNumber];
+            CraftingQuantity recipeQuantity = recipes[Mathf.Min(menuEvent.buttonNumber, recipes.Count - 1)];
             TryCraftCurrentItem(recipeQuantity, true);
         }
     }
