@@ -39,6 +39,7 @@ public class CreditsRoller : MonoBehaviour
     float m_endDelay = 5f;
 
     bool m_completed;
+    bool m_ended;
 
     System.Action onCompleted;
 
@@ -130,6 +131,11 @@ public class CreditsRoller : MonoBehaviour
     /// </summary>
     void End()
     {
+        if (m_ended)
+        {
+            return;
+        }
+        m_ended = true;
         GameManager.InputManager.PopHandler(HandleInput);
         GameManager.CameraEffectsManager.Fade.FadeOutScreen(2f, FadeDone);
         // Music stops only for the end-of-game run; a manually opened roll leaves music to its
