@@ -129,9 +129,8 @@ public class CritterSpawner : BaseCritterSpawner {
         if (m_currentGroup != null) {
             List<int> availableIndices = new List<int>();
             for (int i = 0; i < group.CritterSettings.Length; i++) {
-                // Filters by CritterID, while HasAvailableIndices filters by position, so both
-                // agree only when IDs equal positions.
-                if (m_defeatedIndices.Contains(group.CritterSettings[i].CritterID) == false) {
+                // Filters by position, the same way HasAvailableIndices does.
+                if (m_defeatedIndices.Contains(i) == false) {
                     availableIndices.Add(group.CritterSettings[i].CritterID);
                 }
             }
