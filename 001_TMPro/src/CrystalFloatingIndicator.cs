@@ -50,8 +50,8 @@ public class CrystalFloatingIndicator : BaseCrystalChargingIndicator
     	m_startHeight = m_floatingHeight;
     	Move();
 
-    	// Buoyancy is also enabled when switching off, the same as when switching on.
-    	m_buoyancySimulation.enabled = true;
+    	// Buoyancy is disabled when switching off, so the crystal rests at its idle height.
+    	m_buoyancySimulation.enabled = false;
     }
 
     private void Move()
