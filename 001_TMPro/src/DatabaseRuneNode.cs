@@ -42,6 +42,9 @@ public class DatabaseRuneNode
             m_specificRuneRequirements.Add(copyNode.m_specificRuneRequirements[i]);
         }
         m_activated = copyNode.m_activated;
+        m_mystery = copyNode.m_mystery;
+        m_createOnActivate = copyNode.m_createOnActivate;
+        m_activateCost = copyNode.m_activateCost;
         m_attachedRuneID = copyNode.m_attachedRuneID;
         m_position = new RuneGridPosition(x, y);
     }
