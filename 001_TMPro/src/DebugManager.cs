@@ -126,16 +126,15 @@ public class DebugManager : BaseGameManager
 
 		private void ValidateSelection()
 		{
-			if (!this.m_selectionActive)
+			if (!this.m_selectionInDebugMode)
 			{
-				// The clamp's upper bound is Count, not Count - 1, so a selection equal to Count
-				// survives validation; it also switches on m_selectionActive rather than
-				// m_selectionInDebugMode, the flag that picks the list in SelectMappingAction.
-				this.m_currentSelection = Mathf.Clamp(this.m_currentSelection, 0, this.m_nonModeMappings.Count);
+				// The selection is kept within the last index of the list that
+				// m_selectionInDebugMode picks, the same flag SelectMappingAction uses.
+				this.m_currentSelection = Mathf.Clamp(this.m_currentSelection, 0, this.m_nonModeMappings.Count - 1);
 			}
 			else
 			{
-				this.m_currentSelection = Mathf.Clamp(this.m_currentSelection, 0, this.m_currentModeMappings.Count);
+				this.m_currentSelection = Mathf.Clamp(this.m_currentSelection, 0, this.m_currentModeMappings.Count - 1);
 			}
 		}
 
@@ -177,13 +176,16 @@ public class DebugManager : BaseGameManager
 			{
 				if (this.m_currentSelection < 0)
 				{
-					// On wrapping above the first non-mode row this takes the mode list's length,
-					// and the mode flag is set only when a debug mode is active, so with mode None
-					// the index is derived from one list and used against the other.
-					this.m_currentSelection = this.m_currentModeMappings.Count - 1;
+					// On wrapping above the first non-mode row this moves to the last row of the
+					// mode list when a debug mode is active, otherwise to the last non-mode row.
 					if (this.debugMode != DebugManager.DebugModes.None)
 					{
+						this.m_currentSelection = this.m_currentModeMappings.Count - 1;
 						this.m_selectionInDebugMode = true;
+					}
+					else
+					{
+						this.m_currentSelection = this.m_nonModeMappings.Count - 1;
 					}
 				}
 			}
