@@ -8,12 +8,18 @@ public class DebugMenu
     bool m_focused;
     string m_title;
     Rect m_dragWindow;
+    // Menu window ids start above the manager debug windows' ids (8 to 524288), so an open menu
+    // never shares an id with them.
+    const int FirstWindowId = 1 << 20;
+    static int s_nextWindowId = FirstWindowId;
+    int m_windowId;
 
     public DebugMenu()
     {
         // The window title is the type name with every "Debug" and "Menu" removed, so
         // DebugMenuAudio is titled "Audio" and DebugTurnMenu "Turn".
         m_title = GetType().Name.Replace("Debug", string.Empty).Replace("Menu", string.Empty);
+        m_windowId = s_nextWindowId++;
         // Runs in the base constructor, so GetSize and Init overrides execute before any derived
         // field initialisers or constructor body; they must not rely on derived state set there.
         m_debugWindow = GetSize();   
@@ -31,8 +37,8 @@ public class DebugMenu
     /// </summary>
     public virtual void OnWindowGUI()
     {
-        // Every menu uses window id 0.
-        m_debugWindow = GUI.Window(0, m_debugWindow, OnDebugGUIHandler, m_title);
+        // Every menu uses its own window id.
+        m_debugWindow = GUI.Window(m_windowId, m_debugWindow, OnDebugGUIHandler, m_title);
 
         // The drag strip is the top 20 pixels of the window, rebuilt after GUI.Window so it
         // follows any resize.
