@@ -139,6 +139,7 @@ public class DialogWindow : MonoBehaviour
 
         // With instant text, typing is skipped and the state goes straight to Idle. Because no
         // typer is created, m_autoTyping keeps its previous value.
+        state = State.Typing;
         if (GameManager.DialogManager.InstantText)
             FinishedTyping();
         else
@@ -181,6 +182,9 @@ public class DialogWindow : MonoBehaviour
 
     private void FinishedTyping()
     {
+        if (state != State.Typing)
+            return;
+
         // Dialogs with no options never show a cursor. In that case any click closes them.
         if (options != null && options.Count > 0)
             m_controller.SetCursorOn();
@@ -198,6 +202,7 @@ public class DialogWindow : MonoBehaviour
         {
             GameManager.GUIManager.guiAudio.PlayAudio(m_finishDialogAudioID);
             state = State.Non;
+            m_autoClose = false;
 
             StartCoroutine(DelayedFinish(optionIndex));
         }
