@@ -87,13 +87,13 @@ public class FixedCamera : TargetCamera
 
         if (smooth)
         {
-            // Smoothed rotation uses the clamped composite; the unsmoothed branch builds Euler
-            // angles from x and negated y, which ignores this transform's own rotation.
+            // Smoothed rotation uses the clamped composite; the unsmoothed branch applies the
+            // same composite directly.
             cameraMover.rotation = Quaternion.Lerp(cameraMover.rotation, itself, Time.deltaTime * damping);
         }
         else
         {
-            cameraMover.rotation = Quaternion.Euler(x, -y, 0.0f);
+            cameraMover.rotation = itself;
         }
     }
 
