@@ -34,8 +34,7 @@ public class FoMCutsceneDialogEvent : FoMCutsceneEvent
             cutscene.DialogPause();
             GameManager.ActorManager.SetSpecifiedActors(m_specifiedActorsForDialog);
 
-            // First_Line and NextLine start no conversation, so they leave the cutscene paused
-            // with nothing to resume it.
+            // First_Line and NextLine start no conversation, so the cutscene is resumed at once.
             if (action == Action.Full_Dialog)
             {
                 // The -1 indices select the whole conversation.
@@ -44,6 +43,10 @@ public class FoMCutsceneDialogEvent : FoMCutsceneEvent
             else if (action == Action.Line_Range)
             {
                 GameManager.DialogManager.ActivateSequenceConversation(conversationID, FinishedHandler, m_lineIndexFrom, m_lineIndexTo, true, true);
+            }
+            else
+            {
+                FinishedHandler();
             }
         }
     }
