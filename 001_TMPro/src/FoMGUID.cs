@@ -135,6 +135,7 @@ public struct FoMGUID
     /// </summary>
     public static int GenerateNewID(IDList validationList = null)
     {
+        if (validationList == null) return GenerateValidID<IObjectID>(empty, (IObjectID[])null);
         return GenerateNewID(validationList.assets);
     }
 
