@@ -300,14 +300,15 @@ public class FoMPlayerController : ActorController
     }
 
     /// <summary>
-    /// The handler is cleared after running so it fires once per tween.
+    /// The handler is cleared before running so it fires once per tween.
     /// </summary>
     private void AutoMoveComplete()
     {
         if (m_onCompleteAutoMoveEvent != null)
         {
-            m_onCompleteAutoMoveEvent();
+            System.Action handler = m_onCompleteAutoMoveEvent;
             m_onCompleteAutoMoveEvent = null;
+            handler();
         }
     }
 
@@ -315,8 +316,9 @@ public class FoMPlayerController : ActorController
     {
         if (m_onCompleteAutoRotateEvent != null)
         {
-            m_onCompleteAutoRotateEvent();
+            System.Action handler = m_onCompleteAutoRotateEvent;
             m_onCompleteAutoRotateEvent = null;
+            handler();
         }
     }
 
