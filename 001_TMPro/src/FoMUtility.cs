@@ -405,6 +405,7 @@ public static class FoMUtility
                             result.SetPixel((int)i, (int)j, source.GetPixel((int)Mathf.Floor(i * scaleX), (int)(Mathf.Floor(j * scaleY))));
                         }
                     }
+                    result.Apply();
                     break;
                 }
             case 1:
