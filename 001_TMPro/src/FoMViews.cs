@@ -131,7 +131,7 @@ public class FoMViews
 		// Each entry maps to exactly one view, in the same order, so list indices line up with
 		// itemList.
 		for (int index = 0; index < itemList.Count; ++index)
-			if (checkIsNew)
+			if (!checkIsNew)
 				viewList.Add(ItemInfoView(itemList[index], false));
 
 			else

@@ -2080,7 +2080,7 @@ public class PartyMenu : MonoBehaviour
         {
             inventoryTemplate.GetBindingTarget(GUIStrings.ItemPanel).gameObject.SetActive(true);
             m_consumablesMenu.gameObject.SetActive(false);
-            inventoryTemplate.OnUpdateGUI(GUIStrings.ItemList, FoMViews.ItemInfoListView(currentItemList));
+            inventoryTemplate.OnUpdateGUI(GUIStrings.ItemList, FoMViews.ItemInfoListView(currentItemList, true));
         }
 
         UpdateCurrentItem(inventoryTemplate, type);
