@@ -56,7 +56,7 @@ public class FollowCritterBehaviour : CritterBehaviour {
                 float range = m_followDistance;
 
                 // get curren distance from target
-                float distance = (destination - critter.transform.position).sqrMagnitude - range;
+                float distance = (destination - critter.transform.position).magnitude - range;
 
                 // need to move
                 if (!m_hasStartedMoving && distance > 1f) {
