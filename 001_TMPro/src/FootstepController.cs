@@ -137,7 +137,7 @@ public class FootstepController : MonoBehaviour
             audio = DatabaseLoader.GlobalAudioSettings.GetGroundAudio(tag);
             if (audio != null)
             {
-                audio.Activate(character.gameObject, strength, 0f);
+                audio.Activate(character != null ? character.gameObject : m_foot.gameObject, strength, 0f);
             }
         }
 
