@@ -465,8 +465,9 @@ public class GUIMenuController : MonoBehaviour
     protected void ChooseCurrentMenuIndex(int index)
     {
         SetCurrentMenuIndex(index);
-        // eventReceiver has to be set, since this SendMessage call has no null check.
-        eventReceiver.SendMessage("OnElementSelected", currentMenuIndex, SendMessageOptions.DontRequireReceiver);
+        // The selection message is only sent when an event receiver is set.
+        if (eventReceiver != null)
+            eventReceiver.SendMessage("OnElementSelected", currentMenuIndex, SendMessageOptions.DontRequireReceiver);
 
         MoveCursorToCurrent();
         UpdateToggle(true);
@@ -527,7 +528,8 @@ public class GUIMenuController : MonoBehaviour
             {
                 // The receiver gets the event before the button's own submit handler runs.
                 MenuButtonEvent menuEvent = new MenuButtonEvent(transform, currentMenuIndex, CurrentButton);
-                eventReceiver.SendMessage("OnButtonClicked", menuEvent, SendMessageOptions.DontRequireReceiver);
+                if (eventReceiver != null)
+                    eventReceiver.SendMessage("OnButtonClicked", menuEvent, SendMessageOptions.DontRequireReceiver);
                 //send the clicked event to trigger any button functions
                 if (CurrentButton != null)
                 {
@@ -537,12 +539,14 @@ public class GUIMenuController : MonoBehaviour
             else if (menuAction == MenuAction.AltAction)
             {
                 MenuButtonEvent menuEvent = new MenuButtonEvent(transform, currentMenuIndex, CurrentButton);
-                eventReceiver.SendMessage("OnAltClicked", menuEvent, SendMessageOptions.DontRequireReceiver);
+                if (eventReceiver != null)
+                    eventReceiver.SendMessage("OnAltClicked", menuEvent, SendMessageOptions.DontRequireReceiver);
             }
             else if (menuAction == MenuAction.Cancel)
             {
                 MenuButtonEvent menuEvent = new MenuButtonEvent(transform, currentMenuIndex, CurrentButton);
-                eventReceiver.SendMessage("OnCancelClicked", menuEvent, SendMessageOptions.DontRequireReceiver);
+                if (eventReceiver != null)
+                    eventReceiver.SendMessage("OnCancelClicked", menuEvent, SendMessageOptions.DontRequireReceiver);
                 if (CurrentButton != null)
                 {
                     ExecuteEvents.Execute(CurrentButton.gameObject, new BaseEventData(EventSystem.current), ExecuteEvents.cancelHandler);
@@ -551,7 +555,8 @@ public class GUIMenuController : MonoBehaviour
             else if (menuAction == MenuAction.Exit)
             {
                 MenuButtonEvent menuEvent = new MenuButtonEvent(transform, currentMenuIndex, CurrentButton);
-                eventReceiver.SendMessage("OnExitClicked", menuEvent, SendMessageOptions.DontRequireReceiver);
+                if (eventReceiver != null)
+                    eventReceiver.SendMessage("OnExitClicked", menuEvent, SendMessageOptions.DontRequireReceiver);
             }
         }
 
@@ -699,7 +704,7 @@ public class GUIMenuController : MonoBehaviour
         // MoveCursorToCurrent.
         if (menuCursor != null)
         {
-            if (CanTurnCursorOn)
+            if (CanTurnCursorOn && isFocused && CurrentButton != null)
             {
                 menuCursor.gameObject.SetActive(true);
             }
