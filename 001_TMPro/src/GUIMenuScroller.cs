@@ -79,9 +79,10 @@ public class GUIMenuScroller : MonoBehaviour
             var bottomY = PREFERED_SIZE * (cellIndex) - viewHeight + PREFERED_SIZE;
 
             // Normalized position runs from 1 at the top to 0 at the bottom, so offsets are
-            // inverted against content height.
-            float topLimit = Mathf.Clamp01(1 - yPosition / topY);
-            float bottomLimit = Mathf.Clamp01(1 - bottomY / topY);
+            // inverted against the scrollable height (content minus viewport).
+            var scrollableY = Mathf.Max(topY - viewHeight, Mathf.Epsilon);
+            float topLimit = Mathf.Clamp01(1 - yPosition / scrollableY);
+            float bottomLimit = Mathf.Clamp01(1 - bottomY / scrollableY);
 
             // Scrolls only as far as needed to bring the row fully into the viewport.
             scroll.verticalNormalizedPosition = Mathf.Clamp(scroll.verticalNormalizedPosition, topLimit, bottomLimit);
