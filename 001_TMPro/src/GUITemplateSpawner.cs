@@ -34,6 +34,7 @@ public class GUITemplateSpawner : MonoBehaviour
 	private void Spawn()
 	{
 		// Re-spawning replaces the previous instance instead of stacking copies.
+		GameObject previousInstance = m_instantiatedPrefab;
 		if (m_instantiatedPrefab)
 		{
 			Destroy(m_instantiatedPrefab);
@@ -59,9 +60,9 @@ public class GUITemplateSpawner : MonoBehaviour
 				var menu = parentTemplate.GetComponent<GUIMenuController>();
 				if (menu != null)
 				{
-					// The spawner's own slot in the parent menu's buttons is swapped for the
-					// spawned instance; if it is not listed, nothing changes.
-					int indexInParent = menu.buttons.FindIndex(x => x.gameObject == gameObject);
+					// The spawner's own slot (or the previous instance's slot) in the parent menu's
+					// buttons is swapped for the spawned instance; if neither is listed, nothing changes.
+					int indexInParent = menu.buttons.FindIndex(x => x.gameObject == gameObject || (previousInstance != null && x.gameObject == previousInstance));
 
 					if (indexInParent >= 0)
 					{
