@@ -1780,8 +1780,13 @@ public class GameCharacter
 
     private int GetMaxStat( Stats.StatRef info, Stats.Range range )
     {
-        // For every range except Max, the cap is the stat's own MaxValue. For Max, the cap is the
-        // fully modified Normal value from GetStat.
+        // For current health and Amri, the cap is the fully modified Normal value from GetStat.
+        // For every other range except Max, the cap is the stat's own MaxValue. For Max, the cap
+        // is the fully modified Normal value from GetStat.
+        if ( range == Stats.Range.Current && ( info == Stats.Main.Health || info == Stats.Main.Amri ) )
+        {
+            return GetStat( info );
+        }
         if( range == Stats.Range.Normal || range != Stats.Range.Max )
         {
             return info.MaxValue; 
