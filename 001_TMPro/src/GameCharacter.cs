@@ -455,7 +455,7 @@ public class CharacterRewards
             return 0f;
         }
 
-        return 1;
+        return m;
     }
 
     /// <summary>
