@@ -447,8 +447,11 @@ public class GameParty
 		if(!HasCharacter(characterID))
 		{
 			GameCharacter newCharacter = CreateNewGameCharacter(characterID, stanceIndex, SlotManager.Slots.Non, BattleSide.Player);
-			newCharacter.ValidateCharacter();
-			AddPartyMember(newCharacter, desiredSlot);
+			if(newCharacter != null)
+			{
+				newCharacter.ValidateCharacter();
+				AddPartyMember(newCharacter, desiredSlot);
+			}
 			return newCharacter;
 		}
 		return null;
