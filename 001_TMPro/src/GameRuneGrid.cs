@@ -240,7 +240,7 @@ public class GameRuneGrid
             {
                 InsertRune(node, node.Settings.m_attachedRuneID);
             }
-            if (node.AttachedRune)
+            else if (node.AttachedRune)
             {
                 m_character.RuneAdded(node.AttachedRune, node.Settings);
             }
@@ -393,7 +393,7 @@ public class GameRuneGrid
             {
                 RuneGridPosition position = new RuneGridPosition(x, y);
                 GameRuneNode node = GetNode(position);
-                if (node.Settings != null)
+                if (node.Settings != null && !node.Activated)
                 {
                     ActivateNode(node.Position);
                 }
