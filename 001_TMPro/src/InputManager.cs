@@ -1405,12 +1405,12 @@ public class InputManager : BaseGameManager
 	}
 
 	/// <summary>
-	/// After enabling all maps, the mode's category is enabled once more. Menu is category 0,
+	/// After disabling all maps, only the mode's category is enabled. Menu is category 0,
 	/// Battle 1 and Overworld 2, matching ModeToID.
 	/// </summary>
 	private void SetMap(Mode mode)
 	{
-		m_player.controllers.maps.SetAllMapsEnabled(true);
+		m_player.controllers.maps.SetAllMapsEnabled(false);
 
 		switch (mode)
 		{
