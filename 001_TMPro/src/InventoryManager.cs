@@ -1065,7 +1065,11 @@ public class InventoryManager : BaseGameManager
 
         if (m_mainInventory.Items != null)
         {
-            currentSelectedItem = m_mainInventory.Items.OnDebugGUI();
+            ConsumableItem clickedItem = m_mainInventory.Items.OnDebugGUI();
+            if (clickedItem != null)
+            {
+                currentSelectedItem = clickedItem;
+            }
         }
         GUILayout.Space(20);
         if (currentSelectedItem && CanUseItem(ItemType.Consumable, currentSelectedItem.ID, 1))
