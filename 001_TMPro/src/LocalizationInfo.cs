@@ -253,8 +253,7 @@ public class LocalizationInfo
     }
 
     /// <summary>
-    /// Raw text and the string formatting flag are not copied, so a Raw line added to an Empty one
-    /// becomes a Raw line whose text is unset. The sub-line list is shared with newLine, not
+    /// The string formatting flag is not copied. The sub-line list is shared with newLine, not
     /// copied.
     /// </summary>
     private void AddToThis(LocalizationInfo newLine)
@@ -268,6 +267,7 @@ public class LocalizationInfo
         m_prefix        = newLine.m_prefix;
         m_suffix        = newLine.m_suffix;
         m_subLines      = newLine.m_subLines;
+        m_rawText       = newLine.m_rawText;
     }
 
     /// <summary>
