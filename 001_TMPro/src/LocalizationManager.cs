@@ -324,7 +324,7 @@ public class LocalizationManager : BaseGameManager
     {
         if (m_mainLanguageData.HasValidGlowFont)
             return m_mainLanguageData.Details.FontGlow;
-        if (m_fallbackLanguageData.HasValidGlowFont)
+        if (m_fallbackLanguageData != null && m_fallbackLanguageData.HasValidGlowFont)
             return m_fallbackLanguageData.Details.FontGlow;
         return null;
     }
@@ -332,7 +332,7 @@ public class LocalizationManager : BaseGameManager
     {
         if (m_mainLanguageData.HasValidFont)
             return m_mainLanguageData.Details.Font;
-        if (m_fallbackLanguageData.HasValidFont)
+        if (m_fallbackLanguageData != null && m_fallbackLanguageData.HasValidFont)
             return m_fallbackLanguageData.Details.Font;
         return null;
     }
