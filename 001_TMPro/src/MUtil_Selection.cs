@@ -147,7 +147,7 @@ public MUtil_Selection(MUtil_MeshMaster p, Mesh m)
 		
 		Matrix4x4 l2w = pmp.transform.localToWorldMatrix;
 		Matrix4x4 w2l = pmp.transform.worldToLocalMatrix;
-		Matrix4x4 combined = l2w * delta * w2l;
+		Matrix4x4 combined = w2l * delta * l2w;
 		if(pmp.meshEditMode == MUtil_MeshEditMode.vertices){
 			for(int sel = 0; sel < selectedVerts.Count; sel++)
 				_moveVert(alreadyMoved, selectedVerts[sel], combined, l2w);
@@ -500,13 +500,17 @@ public MUtil_Selection(MUtil_MeshMaster p, Mesh m)
                         e1 = edge.v2;
                     }
                     // This finds which corner of the edge's recorded triangle holds the vertex. It
-                    // stays 0 when the vertex is neither the second nor the third corner.
+                    // stays -1 when no corner holds it any more, and that vertex is then skipped.
                     if(vertCount[e1] > 1){//here we just grab the offset of the verts and apend them directly rather than grab the triangle index based on globalTriIndex
-                        int e2 = 0;
+                        int e2 = -1;
+                        if(triangles[triBase] == e1)
+                            e2 = 0;
                         if(triangles[triBase+1] == e1)
                             e2 = 1;
                         if(triangles[triBase+2] == e1)
                             e2 = 2;
+                        if(e2 < 0)
+                            continue;
 
                         appendedVerts.Add(verts[e1]);
                         if(norms.Length > 0)
@@ -537,6 +541,7 @@ public MUtil_Selection(MUtil_MeshMaster p, Mesh m)
         // check, so it is left as it was when the limit is exceeded.
         if(appendedVerts.Count + verts.Length > 65535){//we just abort operation if users try and blow past the sim
             Debug.LogError("Splitting edges will result in a mesh larger than 65k. Could not split edges");
+            getTriangles();
             return;
         }
         Vector3[] newVerts = MUtil_ArrayUtils<Vector3>.combineArrays(verts, appendedVerts);
