@@ -32,6 +32,6 @@ public class MUtil_Tri
 	
 	public override int GetHashCode()
 	{
-		return submesh.GetHashCode () ^ subTriIdx.GetHashCode() ^ idx.GetHashCode();
+		return submesh.GetHashCode () ^ idx.GetHashCode();
 	}
 }
