@@ -182,11 +182,12 @@ public class MaterialEffectManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Does not stop tweens that are already running; old "effectTween" tweens keep calling the
-    /// Update methods, which read the new m_materialEffect.
+    /// Stops any active effect first, so its tweens end and the original materials are back in
+    /// place before the new effect copies are made.
     /// </summary>
     private void SetMaterialEffect( MaterialEffect effect )
     {
+        StopEffect();
         m_materialEffect = effect;
         for( int i = 0; i < meshes.Count; ++i )
         {
