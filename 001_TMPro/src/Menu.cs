@@ -17,7 +17,7 @@ public class Menu : MonoBehaviour
 	{
 		GameManager.InputManager.PopHandler(HandleInput);
 		// Releases this menu's input handler before the menu is closed.
-		GameManager.GUIManager.CloseMenu(MenuID.SkillTree);
+		GameManager.GUIManager.CloseMenu(m_menuID);
 
 	}
 
