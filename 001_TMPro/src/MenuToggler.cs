@@ -15,6 +15,7 @@ public class MenuToggler : MonoBehaviour
 	{
 		ProcessTemplateList(m_menuToggleList);
 		ActivateMenu(currentMenuIndex);
+		menuToggles[currentMenuIndex].isOn = true;
 	}
 
 	public void ProcessTemplateList(GUITemplateList templateList)
