@@ -203,9 +203,8 @@ public class MusicManager : BaseGameManager
             }
             else
             {
-                // The stopped track stays in currentMainID, so later blend and pause calls still
-                // use it.
-                Stop(currentMainID);
+                // The stopped track is cleared from currentMainID.
+                StopMain();
             }
         }
 
@@ -227,7 +226,7 @@ public class MusicManager : BaseGameManager
         }
         else
         {
-            Stop(currentAmbientID);
+            StopAmbient();
         }
 
 
@@ -351,7 +350,7 @@ public class MusicManager : BaseGameManager
     {
         //We want an exceptions for when in combat we blend
         //So we do not stop the music
-        if (!m_currentLevelInfo.m_blendBattleMusic || m_customBattle)
+        if (!m_currentLevelInfo.m_blendBattleMusic || m_customBattle || m_customLevel)
         {
             Continue(currentMainID);
             Stop(currentBattleID);
