@@ -273,9 +273,9 @@ public class NPCBehaviour : MonoBehaviour
                             }
                             else
                             {
-                                // With no settings for the animation type, no task is added. The
-                                // idle fallback below is also skipped because of the return.
-                                TaskFinished();
+                                // With no settings for the animation type, a single idle task is
+                                // added instead.
+                                AddTask(new IdleTask(this, true));
                             }
 
                             break;
@@ -785,10 +785,10 @@ public class NPCBehaviour : MonoBehaviour
         {
             m_shouldInterrupt = true;
 
-            // During the three alignment states, an interrupt is only recorded and the turn is
-            // allowed to complete. During Pre_Alignment, PreAlignComplete honours the flag by
-            // exiting.
-            if(m_state != State.Pre_Alignment && m_state != State.Walk_Aligning && m_state != State.Aligning)
+            // During the alignment states and the turn preparation, an interrupt is only recorded
+            // and the turn is allowed to complete. During Pre_Alignment, PreAlignComplete honours
+            // the flag by exiting.
+            if(m_state != State.Pre_Alignment && m_state != State.Walk_Aligning && m_state != State.Aligning && m_state != State.Walk_PrepareTurn)
             {
                 base.Interrupt();
                 // Base Interrupt may already have ended the task. Stop halts the agent either way.
@@ -951,6 +951,10 @@ public class NPCBehaviour : MonoBehaviour
             else if(m_type == DatabaseNPC.NPCDialog.Type.Activator)
             {
                 GameManager.ActionManager.ActivateActivator(m_conversationID, Exit);
+            }
+            else
+            {
+                Exit();
             }
         }
 
