@@ -73,7 +73,7 @@ public class NPCEntity : ActorController, ActionManager.IActivateAction
 			else
 			{
 				// Dialog types other than Sequence and Activator do nothing here, and the handler
-				// is then never called.
+				// is then called immediately.
 				if (npcDialog.m_type == DatabaseNPC.NPCDialog.Type.Conversation)
 				{
 					GameManager.DialogManager.ActivateSequenceConversation(npcDialog.conversationID, actionCompletedHandler);
@@ -81,6 +81,10 @@ public class NPCEntity : ActorController, ActionManager.IActivateAction
 				else if (npcDialog.m_type == DatabaseNPC.NPCDialog.Type.Activator)
 				{
 					GameManager.ActionManager.ActivateActivator(npcDialog.conversationID, actionCompletedHandler);
+				}
+				else if (actionCompletedHandler != null)
+				{
+					actionCompletedHandler();
 				}
 			}
 		}
