@@ -405,10 +405,11 @@ public class NodeCamera : TargetCamera
 
                         nodes[i].weight = 1f;
 
-                        return nodes[i];
+                        // If every node is out of range the total is 0: the first node keeps the
+                        // framing but is not returned, so no static shot starts from far away.
+                        return totalWeight > 0f ? nodes[i] : null;
                     }
 
-                    // If every node is out of range the total is 0 and this divides by zero.
                     nodes[i].weight = nodes[i].weight / totalWeight;
                 }
             }
