@@ -63,6 +63,7 @@ public class NumbersGUI : MonoBehaviour
             // exists.
             Vector3 pos = GameManager.CameraManager.CurrentCamera.Camera.WorldToScreenPoint(this.position + new Vector3(0f, (Time.time - this.timer) / this.time * this.distance, 0f));
             pos.z = 0;
+            this.transform.position = pos;
         }
         else
         {
