@@ -258,6 +258,11 @@ public class OrbitCamera : TargetCamera
                 m_horizontalInput = FoMInput.GetAxis(InputManager.AxisType.Right_Horizontal);
                 m_verticalInput = FoMInput.GetAxis(InputManager.AxisType.Right_Vertical);
             }
+            else
+            {
+                m_horizontalInput = 0.0f;
+                m_verticalInput = 0.0f;
+            }
         }
         else
         {
@@ -265,7 +270,7 @@ public class OrbitCamera : TargetCamera
             m_verticalInput = FoMInput.GetAxis(InputManager.AxisType.Right_Vertical);
         }
 
-        // Set even when mouse input was ignored, so the orbit still updates with the last axis
+        // Set even when mouse input was ignored, so the orbit still updates with zeroed axis
         // values.
         m_haveInput = true;
     }
@@ -311,7 +316,7 @@ public class OrbitCamera : TargetCamera
 
         Vector3 vector = rotation * -Vector3.forward * SourceDistance;
 
-        Vector3 position = targetPosition + targetOffset + vector;
+        Vector3 position = targetPosition + vector;
 
 
         cameraMover.rotation = Quaternion.Euler(xRotationStart, yRotationStart, 0) * Quaternion.Euler(angleOffset); 
