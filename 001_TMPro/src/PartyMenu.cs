@@ -649,6 +649,7 @@ public class PartyMenu : MonoBehaviour
         // The stance list is refreshed, reset to the first stance, redrawn, and then refreshed
         // again so that its buttons match the redrawn entries.
         friendsMenuController.CurrentIndex = 0;
+        m_currentCharacterStance = friendsMenuController.CurrentIndex;
         stancesList.OnUpdateGUI(FoMViews.StancesListView(currentCharacter, friendsMenuController.CurrentIndex));
         friendsMenuController.UpdateMenu();
         // The stance shown is previewed on the character. That also re-caches the weapon and the
@@ -2275,13 +2276,9 @@ public class PartyMenu : MonoBehaviour
 				if (swapCharacter.slot == SlotManager.Slots.Front_Far_Left &&
 					FoMGUID.IsID(GameManager.PlayerManager.m_currentVisualCharacter.ID, swapCharacter.character.visualActor))
 				{
-					charactersInMenu = GameManager.PartyManager.GetOrderedMainParty();
-					var charIndex = charactersInMenu.IndexOf(swapCharacterTo);
-
-					if (charIndex >= 0)
-					{
-						GameManager.PlayerManager.SwitchToCharacter(index);
-					}
+					// SwitchToCharacter takes an index into the entire party list, not the slot
+					// order shown here, so the switch goes by the character's ID.
+					GameManager.PlayerManager.SwitchToCharacterWithID(swapCharacterTo.character.ID);
 				}
 				UpdateCurrentMenu(MenuAction.None);
             }
