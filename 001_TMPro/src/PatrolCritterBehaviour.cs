@@ -55,9 +55,8 @@ public class PatrolCritterBehaviour : CritterBehaviour {
     }
     public override void DeactivateBehaviour() {
         SwitchState(WanderState.Non);
-        // enabled stays true here as well, so ShouldActivate keeps returning true after
-        // deactivation.
-        enabled = true;
+        // enabled is cleared here, so ShouldActivate returns false after deactivation.
+        enabled = false;
     }
     #endregion
     #region Update
