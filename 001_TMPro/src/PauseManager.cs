@@ -163,7 +163,10 @@ public class PauseManager : BaseGameManager
 	public override void Reset()
 	{
 		base.Reset();
-		this.m_pauses.Clear();
+		for (int i = 0; i < this.m_pauses.Count; i++)
+		{
+			this.m_pauses[i].Sources.Clear();
+		}
 		this.m_appliedPauseLevel = PauseManager.PauseLevel.Non;
 	}
 
