@@ -89,7 +89,7 @@ public class PlayerParty : BaseAsset
             }
             for (int i = 0; i < reserve.Count; i++)
             {
-                if (!IsOccupied(i))
+                if (FoMGUID.IsEmpty(reserve[i].id))
                 {
                     reserve[i].id = characterID;
                     return;
