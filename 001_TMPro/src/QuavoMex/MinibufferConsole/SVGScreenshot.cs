@@ -187,6 +187,8 @@ namespace QuavoMex.MinibufferConsole
         
         public void RequestScreenshot()
         {
+            if (this.target == null)
+                return;
             doCapture = true;
         }
     }
