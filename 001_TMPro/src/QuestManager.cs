@@ -173,8 +173,8 @@ public class QuestManager : BaseGameManager
     #region COMPLETE QUESTS
     public void CompleteMainObjective(int questID, int objectiveID)
     {
-        // This assumes a main quest exists, since m_mainQuest is read without a null check.
-        if(FoMGUID.IsID(m_mainQuest.ID, questID) && m_mainQuest.CompleteObjective(objectiveID))
+        // Does nothing once the main quest line has ended and there is no main quest.
+        if(m_mainQuest != null && FoMGUID.IsID(m_mainQuest.ID, questID) && m_mainQuest.CompleteObjective(objectiveID))
         {
             GameManager.NewEntryManager.SetQuestNew(m_mainQuest.ID);
         }
@@ -182,7 +182,7 @@ public class QuestManager : BaseGameManager
 
     public void CompleteMainQuest(int questID)
     {
-        if (FoMGUID.IsID(m_mainQuest.ID, questID))
+        if (m_mainQuest != null && FoMGUID.IsID(m_mainQuest.ID, questID))
         {
             m_mainQuest.DoCompleteQuest();
             GameManager.NewEntryManager.SetQuestNew(questID);
