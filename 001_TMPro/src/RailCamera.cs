@@ -50,8 +50,8 @@ public class RailCamera : TargetCamera
         }
         else
         {
-            // Aims from this component's transform, not from the new camera position.
-            finalRotation = Quaternion.LookRotation(target - transform.position);
+            // Aims from the new camera position on the rail.
+            finalRotation = Quaternion.LookRotation(target - position);
         }
 
         SetPosition(position, finalRotation, lerp);
