@@ -36,7 +36,7 @@ public class ResourceFlowerZone : SaveStateObject
 			{
 				for (int index = 0; index < m_flowerGroups.Length; index++)
 				{
-					if (saveData[index])
+					if (!saveData[index])
 					{
 						m_flowerGroups[index].SetSpawned();
 					}
