@@ -31,8 +31,7 @@ public class ResourcePrefab<T> : PathObject where T : Object
 
     public void GetAsync(AsyncLoadComplete getHandler)
     {
-        // Handlers are added to the delegate and never removed, so a later completion calls every
-        // handler registered before it.
+        // Handlers are added to the delegate and cleared once a completion has called them.
         m_onAsyncLoadComplete += getHandler;
 
         // Only one async load is started; calls made while a load is running just wait for that
@@ -53,8 +52,11 @@ public class ResourcePrefab<T> : PathObject where T : Object
         m_isLoading = false;
         loadedPrefab = item;
 
-        if(m_onAsyncLoadComplete != null)
-            m_onAsyncLoadComplete(loadedPrefab);
+        AsyncLoadComplete handlers = m_onAsyncLoadComplete;
+        m_onAsyncLoadComplete = null;
+
+        if(handlers != null)
+            handlers(loadedPrefab);
     }
     
     public virtual void UnLoad()
