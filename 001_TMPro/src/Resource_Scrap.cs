@@ -28,6 +28,7 @@ public class Resource_Scrap : ResourceNode
 
 	void InitState(State state)
 	{
+		m_state = state;
 		switch (state)
 		{
 			case State.Buried:
