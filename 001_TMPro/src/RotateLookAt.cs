@@ -28,7 +28,7 @@ public class RotateLookAt : MonoBehaviour
 
         yAngleStart = FoMUtility.AngleBetween(flatForward, flatCamera, Vector3.up);
 
-        Vector3 right = Quaternion.AngleAxis(90, Vector3.right) * flatCamera;
+        Vector3 right = Quaternion.AngleAxis(90, Vector3.up) * flatCamera;
         xAngleStart = FoMUtility.AngleBetween(transform.forward, flatCamera, right);
 	}
 
