@@ -34,12 +34,8 @@ public class SaveMenu : MonoBehaviour
     {
         m_savePoint = savePoint;
         
-        // The warp button is only ever hidden here, never shown again, so a reused menu keeps it
-        // hidden once a save point could not warp.
-        if (!m_savePoint.CanWarp())
-        {
-            m_warpButton.gameObject.SetActive(false);
-        }
+        // The warp button is shown only when the current save point can warp.
+        m_warpButton.gameObject.SetActive(m_savePoint.CanWarp());
 
         m_slotsButton.gameObject.SetActive(true);
 
