@@ -36,7 +36,8 @@ public class SettingsManager : BaseGameManager
             }
             GameManager.DialogManager.TextSpeed = save.TextSpeed;
             GameManager.DialogManager.InstantText = save.InstantText;
-            // Saved hints are not restored here, so HintsOn keeps its default after loading.
+            // Saved hints are restored here along with the other settings.
+            m_hintsOn = save.HintsEnabled;
             m_vibrationOn = save.VibrationOn;
         }
     }
