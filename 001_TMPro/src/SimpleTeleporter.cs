@@ -40,9 +40,10 @@ public class SimpleTeleporter : MonoBehaviour
 			if (state != null)
 			{
 				if(!state.m_doTeleport)
+				{
 					state.Activate();
-
-				return;
+					return;
+				}
 			}
 			
 			TryTeleport();
