@@ -150,7 +150,7 @@ public class SocialManager : BaseGameManager
 
     public override void LevelLoading()
     {
-        base.LevelUnloading();
+        base.LevelLoading();
 
         m_socialSystem.LevelLoading();
 
