@@ -56,7 +56,6 @@ public class SocialState_ActiveUserSignedOut : SocialSystemState
         {
             GameManager.SocialManager.SetUser(GameManager.SocialManager.System.RecentSignedInUserID);
             NewSubState(new SocialState_LoadProfile(Completed, EnterState));
-            Completed();
         }
         else
         {
