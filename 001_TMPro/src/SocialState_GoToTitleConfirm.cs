@@ -12,6 +12,7 @@ public class SocialState_GoToTitleConfirm : SocialSystemState
     {
         base.OnStateEnter();
 
+        UnRegisterToControllerDisconnectEvent(ControllerDisconnected);
         RegisterToControllerDisconnectEvent(ControllerDisconnected);
         GameManager.SystemPromptsManager.DisplayLoseProgressPrompt(GoToTitleScreen, Canceled);
     }
