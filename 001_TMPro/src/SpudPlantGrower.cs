@@ -224,9 +224,13 @@ public class SpudPlantGrower : MonoBehaviour
 			timePassed -= (m_targetGrowTime - m_currentPlantGrowTime);
 			
 			//start fruit growing
-			m_plantState = PlantState.Growing_Fruits;
+			m_plantState = m_plantInfo.Data.DoesGrowFruits ? PlantState.Growing_Fruits : PlantState.Empty;
 			m_currentPlantGrowTime = 0;
 			m_currentFruitGrowTime = 0;
+		}
+		else if(m_plantState == PlantState.Growing_Plant)
+		{
+			m_currentPlantGrowTime += timePassed;
 		}
 
 		//growing fruit
@@ -243,7 +247,7 @@ public class SpudPlantGrower : MonoBehaviour
 			// Either cap reaching its limit makes the plant Full; the carried-over time is still
 			// kept.
 			int maxAccumulated = m_plantInfo.Data.MaxAccumulatedHarvests - m_accumulatedHarvests;
-			if(newHarvests > maxAccumulated){
+			if(newHarvests > 0 && newHarvests >= maxAccumulated){
 				newHarvests = maxAccumulated;
 				m_plantState = PlantState.Full;
 			}
@@ -253,8 +257,8 @@ public class SpudPlantGrower : MonoBehaviour
 			{
 				//figure out max harvests
 				int maxHarvests = m_maxHarvests - m_harvests;
-				//if the new harvests are greater than max harvests
-				if(newHarvests > maxHarvests)
+				//if the new harvests reach max harvests
+				if(newHarvests >= maxHarvests)
 				{
 					//then set new harvests to max harvests
 					newHarvests = maxHarvests;
