@@ -216,7 +216,7 @@ public class StateManager : BaseGameManager
                 StateList.State eventData = gameEvents.GetEventData(gameEvents.m_activatedEvents[i].EventID);
 
                 // if the progress achievement does not match the target achievement skip
-                if (eventData.m_achievementProgress != progressAchievement)
+                if (eventData == null || eventData.m_achievementProgress != progressAchievement)
                     continue;
 
                 // update the current progress
