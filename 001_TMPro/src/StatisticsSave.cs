@@ -86,7 +86,7 @@ public class MainStatisticsSave : BaseSaveObject
     public MainStatisticsSave(StatisticsManager.MainStatistics statistics) : base(saveAttempted: true) {
         m_totalItemsStolen = statistics.TotalItemsStolen;
         m_totalMoneyStolen = statistics.TotalMoneyStolen;
-        m_totalItems = statistics.TotalItemsStolen;
+        m_totalItems = statistics.TotalItems;
         m_totalMoney = statistics.TotalMoney;
         m_totalXP = statistics.TotalXP;
         m_totalFP = statistics.TotalFP;
