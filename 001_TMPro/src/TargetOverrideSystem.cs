@@ -64,7 +64,7 @@ public class TargetOverrideSystem
                                     return true;
                                 }
                             }
-                            else if (m_damageType == DamageType.Restore || m_damageType == DamageType.Any)
+                            if (m_damageType == DamageType.Restore || m_damageType == DamageType.Any)
                             {
                                 if (!action.abilityComponent.m_statAttack.IsDamaging)
                                 {
