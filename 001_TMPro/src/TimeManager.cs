@@ -195,7 +195,7 @@ public class TimeManager : BaseGameManager
 
         public bool IsValid()
         {
-            return m_source != null;
+            return m_source != null && (!(m_source is UnityEngine.Object) || (UnityEngine.Object)m_source != null);
         }
     }
 }
