@@ -484,9 +484,12 @@ public class TournamentManager : BaseLevelManager
                 chestPrefab = m_defaultChestPrefab;
             }
 
-            // A null prefab yields null, and that null is still added to the list.
+            // A null prefab yields null, which is not added to the list.
             var chestInstance = SpawnChest(chestPrefab, location, chests[i].m_drops);
-            m_spawnedChests.Add(chestInstance);
+            if (chestInstance != null)
+            {
+                m_spawnedChests.Add(chestInstance);
+            }
         }
     }
 
