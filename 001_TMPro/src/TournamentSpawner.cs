@@ -138,6 +138,7 @@ public class TournamentSpawner : MonoBehaviour
         GameManager.BattleManager.m_onAnyBattleCompletedEvent += OnBattleCompleted;
         
         m_currentRoundIndex = 0;
+        m_crittersPerRound.Clear();
 
         BeginRound();
 	}
@@ -156,6 +157,10 @@ public class TournamentSpawner : MonoBehaviour
     public void Defeated()
     {
         enabled = false;
+
+        GameManager.BattleManager.m_onAnyBattleCompletedEvent -= OnBattleCompleted;
+
+        GameManager.InventoryManager.RestoreSavedInventory();
 
         Cleanup();        
     }
@@ -187,7 +192,7 @@ public class TournamentSpawner : MonoBehaviour
     {
         //if we are at the last round, we will just return, should not really hit this case because we should have
         //done an action cap so the palyer cannot repeat this action
-        if(m_currentRoundIndex == m_rounds.Count - 1) return;
+        if(enabled && m_currentRoundIndex == m_rounds.Count - 1) return;
 
         // Stored before BeginTournament or NextRound so that EndRound and EndTournament report to
         // this caller.
@@ -261,9 +266,14 @@ public class TournamentSpawner : MonoBehaviour
 
         if (m_autoStartNewRound)
         {
-            m_isTransitioning = true;
+            // After the last round the Update state machine ends the tournament once the final
+            // chest is looted and the victory menu closed.
+            if (m_currentRoundIndex < m_rounds.Count - 1)
+            {
+                m_isTransitioning = true;
 
-            Invoke("NextRound", m_delayBetweenRounds);
+                Invoke("NextRound", m_delayBetweenRounds);
+            }
         }
         else if(m_onTournamentRoundCompleted != null)
         {
