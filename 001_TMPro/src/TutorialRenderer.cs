@@ -19,16 +19,16 @@ public class TutorialRenderer : BaseGameManager
 	private TutorialRenderer.ActiveTutorial m_activeTutorial;
 
 	/// <summary>
-	/// Restores unlocked topics from the current save; this reads SaveGame.CurrentSave even when
-	/// the check above matches.
+	/// Restores unlocked topics from the current save; nothing is read when the save manager or
+	/// the current save is missing.
 	/// </summary>
 	public override void InitLoad()
 	{
 		base.InitLoad();
-		if (!(GameManager.SaveGame == null) && GameManager.SaveGame.CurrentSave == null)
+		if (!(GameManager.SaveGame == null) && GameManager.SaveGame.CurrentSave != null)
 		{
+			Load(GameManager.SaveGame.CurrentSave.Tutorials);
 		}
-		Load(GameManager.SaveGame.CurrentSave.Tutorials);
 	}
 
 	private void Start()
