@@ -13,10 +13,13 @@ public class TutorialSave : BaseSaveObject
     /// Stores only the IDs of completed tutorials, in the order of the renderer's list.
     /// </summary>
     public TutorialSave(TutorialRenderer tutorialManager) : base(saveAttempted: true) {
-        m_completedTutorialIDs = new int[tutorialManager.m_completedTutorials.Count];
+        var ids = new System.Collections.Generic.List<int>(tutorialManager.m_completedTutorials.Count);
         for (int i = 0; i < tutorialManager.m_completedTutorials.Count; ++i) {
-            m_completedTutorialIDs[i] = tutorialManager.m_completedTutorials[i].ID;
+            if (tutorialManager.m_completedTutorials[i] != null) {
+                ids.Add(tutorialManager.m_completedTutorials[i].ID);
+            }
         }
+        m_completedTutorialIDs = ids.ToArray();
     }
 
     public int[] CompletedTutorialIDs { get { return m_completedTutorialIDs; } }
