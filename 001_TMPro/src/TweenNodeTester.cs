@@ -128,10 +128,10 @@ public class TweenNodeTester : MonoBehaviour
             }
 
             float combdist = nodes[closestIndex].calcDistance + nodes[secondClosestIndex].calcDistance;
-            // Each node is weighted by its own distance over the pair's sum, so for distances 1
-            // and 3 the weights are 0.25 and 0.75.
-            nodes[closestIndex].weight = nodes[closestIndex].calcDistance / combdist;
-            nodes[secondClosestIndex].weight = nodes[secondClosestIndex].calcDistance / combdist;
+            // Each node is weighted by the other node's distance over the pair's sum, so for distances 1
+            // and 3 the weights are 0.75 and 0.25.
+            nodes[closestIndex].weight = nodes[secondClosestIndex].calcDistance / combdist;
+            nodes[secondClosestIndex].weight = nodes[closestIndex].calcDistance / combdist;
 
         }
     }
