@@ -62,6 +62,7 @@ namespace UnityEngine.UI
             // Releases the driven size axis so it can be edited again, and asks the parent layout
             // to rebuild.
             m_Tracker.Clear();
+            m_currentAspect = 0f;
             LayoutRebuilder.MarkLayoutForRebuild(rectTransform);
             base.OnDisable();
         }
