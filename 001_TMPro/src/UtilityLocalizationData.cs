@@ -381,11 +381,11 @@ public class UtilityLocalizationData
 
         /// <summary>
         /// Empty cells are not stored so GetInfo falls back to a related field; a repeated column
-        /// name throws on the second Add.
+        /// name keeps the first non-empty cell.
         /// </summary>
         private void AddText(Info info, string text)
         {
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(text) && !infoTexts.ContainsKey(info))
             {
                 text = FoMRichText.ConvertToUnityText(text);
 
