@@ -10,7 +10,7 @@ public class VictoryRewards
 {
     const int MaxNumberOfEnemies = 8;
     public int m_XP;
-    public int m_bonusXP = 1;
+    public int m_bonusXP = 0;
     public int fp;
     public int bonusFP;
     public int money;
