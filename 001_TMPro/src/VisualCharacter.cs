@@ -78,7 +78,7 @@ public class VisualCharacter : MonoBehaviour
     //Access Functions
     public CharacterLookAtSystem LookAtSystem { get { return m_lookAtSystem; } }
     public Transform HeadSocket { get { return Sockets.GetSocket(CharacterSocketInfo.Socket.Head); } }
-    public HeadLookAnimator HeadLook { get { if (HasValidAnimators) { return VisualPart.AnimationMain.HeadLook; } return null; } }
+    public HeadLookAnimator HeadLook { get { if (HasValidAnimators && VisualPart.AnimationMain) { return VisualPart.AnimationMain.HeadLook; } return null; } }
     #endregion
 
     #region Public Functions
@@ -329,7 +329,7 @@ public class VisualCharacter : MonoBehaviour
     #region Look At
     public void LookAt(Transform target, float speed, float delay)
     {
-        if (HasValidAnimators)
+        if (HasValidAnimators && LookAtSystem)
         {
             LookAtSystem.LookAt(target, delay, speed);
         }
