@@ -269,10 +269,10 @@ public class VisualCharacterSubParts : MonoBehaviour
         // The chosen child may destroy one of its own descendants instead of itself, and the
         // returned part is that descendant.
         VisualCharacterPart destroyedPart = m_parts[ index ].DestroyPart();
-        if( destroyedPart )
+        if( destroyedPart && destroyedPart == m_parts[ index ] )
         {
-            // The child at index moves to the destroyed list whenever a part is returned from its
-            // subtree, even if that part is one of its descendants.
+            // The child at index moves to the destroyed list only when it is the part returned;
+            // if one of its descendants was returned instead, the child stays live.
             m_destroyedParts.Add( m_parts[index] );
             m_parts.RemoveAt( index );
         }
