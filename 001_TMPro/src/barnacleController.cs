@@ -137,6 +137,7 @@ public class BarnacleController : MonoBehaviour
             case 1: //Hungry
                 if (justChangedState == true)
                 {
+                    heartsEmitter.enableEmission = false;
                     sleepEmitter.enableEmission = false;
                     hungryEmitter.enableEmission = true;
                     lookAtObject = lookAtObjectFallback;
@@ -567,6 +568,11 @@ public class BarnacleController : MonoBehaviour
 
     void HeadShake()
     {
+        if (stateOfMind != 6 && stateOfMind != 16)
+        {
+            isShaking = false;
+            return;
+        }
         if (headShakeFlag == 1)
         {
             lookAtObject = headShakeLeft;
