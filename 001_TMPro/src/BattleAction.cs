@@ -159,9 +159,11 @@ public abstract class BattleAction
 	/// </summary>
 	public void TimeOut()
 	{
-		for (int i = 0; i < battleTasks.Count; i++)
+		// A timed-out task finishes and removes itself from battleTasks, so a copy is walked.
+		BaseBattleTask[] tasks = battleTasks.ToArray();
+		for (int i = 0; i < tasks.Length; i++)
 		{
-			battleTasks[i].TimeOut();
+			tasks[i].TimeOut();
 		}
 		Complete();
 	}
