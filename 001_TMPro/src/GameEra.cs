@@ -276,7 +276,7 @@ public class GameEra
 		}
 		// This only raises characters below level 10. A character already at 10 or above is
 		// unchanged.
-		if (averageOutLevel)
+		if (averageOutLevel && character != null)
 		{
 			//If level is less than 10, boost it to 10
 			while(character.GetLevel() < 10)
