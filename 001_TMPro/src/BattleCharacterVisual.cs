@@ -108,16 +108,17 @@ public class BattleCharacterVisual : BaseActor
     }
 
     /// <summary>
-    /// Handlers run once and are then cleared. A handler registered during the callback is dropped
-    /// as well.
+    /// Handlers are cleared and then run once, so a handler registered during the callback is kept
+    /// for the next move.
     /// </summary>
     void MoveComplete()
     {
         m_isMoving = false;
         if (m_onMovementCompletedEvent != null)
         {
-            m_onMovementCompletedEvent();
+            CharacterVisualManager.ActionCompleted handler = m_onMovementCompletedEvent;
             m_onMovementCompletedEvent = null;
+            handler();
         }
     }
 
@@ -180,8 +181,9 @@ public class BattleCharacterVisual : BaseActor
         m_isLooking = false;
         if (m_onLookToCompletedEvent != null)
         {
-            m_onLookToCompletedEvent();
+            CharacterVisualManager.ActionCompleted handler = m_onLookToCompletedEvent;
             m_onLookToCompletedEvent = null;
+            handler();
         }
     }
 
@@ -230,8 +232,9 @@ public class BattleCharacterVisual : BaseActor
         m_isRotating = false;
 		if(m_onRotateToCompletedEvent != null)
 		{
-			m_onRotateToCompletedEvent();
+			CharacterVisualManager.ActionCompleted handler = m_onRotateToCompletedEvent;
 			m_onRotateToCompletedEvent = null;
+			handler();
 		}
 	}
 	
