@@ -48,7 +48,8 @@ public class CameraDirectionTrigger : DirectionTrigger
 	void Reset()
 	{
 #if UNITY_EDITOR
-		gameObject.AddComponent<CameraVolume>();
+		forwardCamera = null;
+		backCamera = null;
 		GetComponent<BoxCollider>().isTrigger=true;
 #endif
 	}
