@@ -528,14 +528,16 @@ public class DatabaseLoader : MonoBehaviour
 
   /// <summary>
   /// Leaving dynamic mode here makes lists first requested afterwards load synchronously. The event
-  /// is never cleared, so a second preload would call earlier handlers again.
+  /// is cleared once its handlers are called, so a second preload calls only its own handlers.
   /// </summary>
   static void PreloadComplete()
   {
     m_loadComplete = true;
     m_dynamicLoad = false;
-    if(m_onLoadComplete != null)
-      m_onLoadComplete();
+    LoadComplete handlers = m_onLoadComplete;
+    m_onLoadComplete = null;
+    if(handlers != null)
+      handlers();
   }
 
   /// <summary>
