@@ -163,6 +163,37 @@ public class BattleTests
         }
     }
 
+    // A victory worth only 3 XP to the hero (the beast's 1, the bird's none) counts up on its own
+    // within the screen's time: one Action after it has closes the screen, and the game plays on.
+    [Fact]
+    public void ASmallXPRewardCountsUpOnItsOwnSoOneActionLeavesTheVictoryScreen()
+    {
+        TestGame.Fight();
+        BaseCharacter beast = DatabaseLoader.PlayerCharacters.GetAsset(TestGame.Beast), bird = DatabaseLoader.PlayerCharacters.GetAsset(TestGame.Bird);
+        CharacterRewards beastRewards = beast.m_rewards, birdRewards = bird.m_rewards;
+        beast.m_rewards = new CharacterRewards(1, 0, 0);
+        bird.m_rewards = new CharacterRewards(0, 0, 0);
+        try
+        {
+            using (var run = new GameRun())
+            {
+                StartBattle(run, TestGame.FightPartyID);
+                Assert.True(PressActionUntil(() => Object.FindObjectOfType<BattleVictoryMenu>() != null));
+                EngineLoop.Step(600);
+                TestGame.PressAndWait(InputManager.ButtonType.Action);
+                for (int frame = 0; frame < 600 && !GameScene.InLevel(); frame++) EngineLoop.Step();
+
+                Assert.True(GameScene.InLevel());
+                Assert.Empty(run.Exceptions);
+            }
+        }
+        finally
+        {
+            beast.m_rewards = beastRewards;
+            bird.m_rewards = birdRewards;
+        }
+    }
+
     // J8: on the friend's turn (the friend's party set in the level) the right bumper picks the
     // stance change and confirms it: the friend stands in its other stance.
     [Fact]

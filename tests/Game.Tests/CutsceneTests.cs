@@ -32,6 +32,32 @@ public class CutsceneTests
         }
     }
 
+    // A dialog event on the timeline that starts no conversation (its default, the next line)
+    // pauses the cutscene only for that moment: the timeline plays on to its end.
+    [Fact]
+    public void ACutsceneWithADialogEventAtItsDefaultActionPlaysToItsEnd()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            FoMCutscene cutscene = PayingCutscene(2f, 1f);
+            var dialog = new GameObject("Dialog").AddComponent<FoMCutsceneDialogEvent>();
+            dialog.transform.SetParent(cutscene.sequence.transform);
+            dialog.FireTime = 0.5f;
+            dialog.cutscene = cutscene;
+            int money = GameManager.InventoryManager.GetMoney();
+
+            ActionActivateTrigger trigger = TestGame.AtTrigger(cutscene);
+            for (int frame = 0; frame < 600 && trigger.IsActivated; frame++) EngineLoop.Step();
+
+            Assert.False(trigger.IsActivated);
+            Assert.Equal(money + 100, GameManager.InventoryManager.GetMoney());
+            Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
+            Assert.Null(GameManager.ActorManager.CurrentCutscene);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
     // A skippable cutscene skipped with the Action button fades out and jumps to its end: the
     // events it passes over do not fire, and the game plays again.
     [Fact]

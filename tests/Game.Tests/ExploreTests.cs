@@ -59,6 +59,30 @@ public class ExploreTests
         }
     }
 
+    // A trigger's action that starts after a delay, with a sub-action delayed too: Action there
+    // runs each once (25 and 5 paid) and the trigger's action completes.
+    [Fact]
+    public void ADelayedActionWhoseSubActionIsDelayedTooRunsOnce()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            ActionActivateTrigger trigger = TriggerAhead(25);
+            ActionAddMoney sub = AddMoney(5);
+            sub.startTime = 0.1f;
+            trigger.singleAction.startTime = 0.1f;
+            trigger.singleAction.m_subActions.Add(sub);
+            int money = GameManager.InventoryManager.GetMoney();
+
+            GameScene.Press(InputManager.ButtonType.Action);
+            EngineLoop.Step(60);
+
+            Assert.Equal(money + 30, GameManager.InventoryManager.GetMoney());
+            Assert.False(trigger.IsActivated);
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
     // A pickup the player takes with Action puts its item into the inventory; its notice closes by
     // itself. An item a level's trigger gives with its notice holds the game until Action.
     [Fact]

@@ -58,9 +58,10 @@ public class InventoryTests
     }
 
     // The player opens the items page (on the consumables panel), uses a potion on the hero with
-    // the AltAction button (refused while the hero is unhurt, then healing 20), and on the
-    // equipment page, which lists the hero's staff and the sword, equips the sword with Down and
-    // Action; Cancel goes back and closes the menu.
+    // the AltAction button (refused while the hero is unhurt, then healing 20, then, 10 short of
+    // full Health, healing it only up to full), and on the equipment page, which lists the hero's
+    // staff and the sword, equips the sword with Down and Action; Cancel goes back and closes the
+    // menu.
     [Fact]
     public void TheItemsPageUsesAPotionOnTheHeroAndTheEquipmentPageEquipsASword()
     {
@@ -81,6 +82,9 @@ public class InventoryTests
             GameScene.Press(InputManager.ButtonType.AltAction);
             Assert.Equal(1, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
             Assert.Equal(90, hero.GetHealth());
+            GameScene.Press(InputManager.ButtonType.AltAction);
+            Assert.Equal(0, inventory.GetItemQuantity(InventoryManager.ItemType.Consumable, TestGame.Potion.ID));
+            Assert.Equal(100, hero.GetHealth());
 
             GameScene.Press(InputManager.ButtonType.Cancel);
             TestGame.OpenPage(MenuMode.Equipment);

@@ -31,6 +31,23 @@ public class PauseTests
         }
     }
 
+    // A level's pause step at a trigger ends at once: the trigger's action completes, and with it
+    // the action manager's pause is let go.
+    [Fact]
+    public void APauseStepAtATriggerEndsAndTheGamePlaysOn()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            var pause = ScriptableObject.CreateInstance<ActionPauseGame>();
+            pause.pauseType = ActionPauseGame.PauseType.Pause;
+
+            Assert.True(TestGame.Run(pause));
+            Assert.False(GameManager.PauseManager.IsPaused());
+            Assert.Empty(run.Exceptions);
+        }
+    }
+
     // A pause registered by a source (a system prompt's) at Time level stops game time until the
     // source lets go.
     [Fact]

@@ -22,4 +22,28 @@ public class StatisticsTests
             Assert.Empty(run.Exceptions);
         }
     }
+
+    // The items the player has picked up (a chest's two potions) are counted, and the count is
+    // saved: the game continued from the save has it again.
+    [Fact]
+    public void TheItemsPickedUpAreSavedAndCountedAgainWhenTheGameIsContinued()
+    {
+        TestGame.TradeItems();
+        using (var run = new GameRun())
+        {
+            Assert.True(GameScene.NewGame(run.Folder, s => { }));
+            int items = GameManager.StatisticsManager.GlobalStats.TotalItems;
+            var chest = new GameObject("Chest").AddComponent<ActionChestObject>();
+            chest.itemInfo = new GameItem(InventoryManager.ItemType.Consumable, TestGame.Potion.ID, 2);
+            Assert.True(TestGame.Run(chest));
+            Assert.Equal(items + 2, GameManager.StatisticsManager.GlobalStats.TotalItems);
+            TestGame.Save();
+
+            Assert.True(GameScene.Boot(run.Folder, s => { }));
+            Assert.True(GameScene.ClickTitleButton("Continue"));
+            Assert.True(GameScene.PlayUntilInLevel(s => { }));
+            Assert.Equal(items + 2, GameManager.StatisticsManager.GlobalStats.TotalItems);
+            Assert.Empty(run.Exceptions);
+        }
+    }
 }
