@@ -3,7 +3,7 @@ using System.Reflection;
 using TMPro;
 using UnityEngine;
 
-// The battle's player side (J8, J9): the utility actions the battle controls' inspector holds, the
+// The battle's player side: the utility actions the battle controls' inspector holds, the
 // parts of the battle GUI its turns show, and the victory screen.
 public static partial class GameScene
 {
@@ -59,7 +59,7 @@ public static partial class GameScene
         return utilities;
     }
 
-    // The victory screen (J9): its window and template with the two pairs' panels and a panel per
+    // The victory screen: its window and template with the two pairs' panels and a panel per
     // party slot, the XP and money earned, the loot list, and the menu whose Action confirms it.
     static void VictoryMenu(GUIManager gui)
     {

@@ -1,7 +1,7 @@
 using QuavoMex.MinibufferConsole;
 using UnityEngine;
 
-// The debug console's prefab in the game's content (J34), which the debug manager loads when the
+// The debug console's prefab in the game's content, which the debug manager loads when the
 // build config's debug info has the console on: the Minibuffer with the game's console commands
 // and their (empty) listing of console extensions.
 public static partial class GameScene

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// A battle a critter starts in the level (C4): the engage prompt GUIManager opens by ID while
+// A battle a critter starts in the level: the engage prompt GUIManager opens by ID while
 // critters chase the player, with the template the engage manager shows its timer and the
 // chasers' count on; and the effects of the battle's transition on the effect camera: the freeze
 // of the last frame, the texture flash over it and the radial blur the arena fades in through.

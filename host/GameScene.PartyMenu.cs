@@ -1,7 +1,7 @@
 using TMPro;
 using UnityEngine;
 
-// The party menu's pages as their prefabs hold them (J11, J12, J17, J20, J21, J25, J28): each
+// The party menu's pages as their prefabs hold them: each
 // page's template binds its parts by name (the GUIStrings keys), and its menu's buttons are the
 // list the player moves along.
 public static partial class GameScene
@@ -93,10 +93,10 @@ public static partial class GameScene
         return list;
     }
 
-    // The rune board the rune menu shows (J17): the grid's root and the mover its nodes hang
+    // The rune board the rune menu shows: the grid's root and the mover its nodes hang
     // under, the node and rune prefabs and the glows between runes, the socket of the node chosen,
-    // and the rune manager's error effect and error text; and the interactive tutorial of the runes
-    // (J28), two steps showing the language package's GUI text 1, with the window that shows a
+    // and the rune manager's error effect and error text; and the interactive tutorial of the runes,
+    // two steps showing the language package's GUI text 1, with the window that shows a
     // step's text.
     static void WireRunes(GameObject root)
     {

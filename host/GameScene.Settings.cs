@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-// The settings family (J26, J27, J31): the desktop platform's settings, Rewired's control mapper,
+// The settings family: the desktop platform's settings, Rewired's control mapper,
 // the party menu's settings page with the controls, graphics and language pages it opens, and the
-// title's settings page, comic book page and start slides (J30).
+// title's settings page, comic book page and start slides.
 public static partial class GameScene
 {
     // What a desktop build's platform settings hold: quitting, the controls, audio, graphics and

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The menus and windows the world's objects open (J3, J5, J6, J15): the save point's save menu, the
+// The menus and windows the world's objects open: the save point's save menu, the
 // warp gate's save menu with its warp page, a field tile's seed prompt and the items-received window.
 public static partial class GameScene
 {
@@ -21,7 +21,7 @@ public static partial class GameScene
         gui.menus.Add(new MenuSettings { ID = MenuID.Warp, prefab = warpGate });
         SeedPrompt(gui);
 
-        // The items-received window (J5): its frame with the list of the items (an item cloned per
+        // The items-received window: its frame with the list of the items (an item cloned per
         // entry) and the money panel.
         var items = Prefab<TextWindow>("ItemsReceivedWindow");
         items.gameObject.AddComponent<GUITemplate>();

@@ -344,7 +344,7 @@ public static partial class GameScene
         return target;
     }
 
-    // ---- a new game's data and its start level (J2) ----
+    // ---- a new game's data and its start level ----
     public const int StartLevelID = 1, StartLevelBuildIndex = 3, StartCharacterID = 1;
 
     // What a new game reads: the player's party configuration (one era with its default inventory,
@@ -427,7 +427,7 @@ public static partial class GameScene
         WireTimers(root.GetComponentInChildren<GUIManager>(true));
     }
 
-    // The boosts' timers (a fled battle's stealth boost, J9): the root they hang under and the
+    // The boosts' timers (a fled battle's stealth boost): the root they hang under and the
     // timer's prefab.
     static void WireTimers(GUIManager gui)
     {
@@ -436,7 +436,7 @@ public static partial class GameScene
     }
 
     // The conversations' dialog window on the master canvas, beside the root that a level's unload
-    // clears (J10): its box with
+    // clears: its box with
     // the speaker's name, the text and the options list (an item with its text), and the menu
     // (with its cursor) over the options that takes the player's input and sends its clicks to the
     // window; the narration window's prefab, its fading canvas with the localized text; the text
@@ -514,7 +514,7 @@ public static partial class GameScene
         gui.m_waterLevelPrefab = water.gameObject;
     }
 
-    // The battle manager's parts, each on a child of its own, and the camera manager's sockets (J7).
+    // The battle manager's parts, each on a child of its own, and the camera manager's sockets.
     static void WireBattle(BattleManager battle)
     {
         var cameras = battle.transform.parent.GetComponentInChildren<CameraManager>(true);
@@ -539,7 +539,7 @@ public static partial class GameScene
         gui.m_guiCallManager = Child<GUICallManager>(gui, "GUICalls");
     }
 
-    // The bestiary's grid (J22): its camera, the root and mover the nodes hang under, four nodes to
+    // The bestiary's grid: its camera, the root and mover the nodes hang under, four nodes to
     // a row, and the prefabs of a node, of an enemy's rune (with its icon's material) and of the
     // new-entry mark.
     static void WireBestiary(GameObject root)
@@ -560,7 +560,7 @@ public static partial class GameScene
         Set(bestiary, "m_newIndicatorPrefab", isNew);
     }
 
-    // The death menu (J9): its window with the instructions (Continue, Return) and the game-over
+    // The death menu: its window with the instructions (Continue, Return) and the game-over
     // text it fades in.
     static void WireDeathMenu(GUIManager gui)
     {
@@ -573,7 +573,7 @@ public static partial class GameScene
         gui.menus.Add(new MenuSettings { ID = MenuID.Death, prefab = window });
     }
 
-    // The credits menu (J30): its window with the roller, the canvas it fades in, and the main
+    // The credits menu: its window with the roller, the canvas it fades in, and the main
     // roll and the end roll it moves up, each in one second; and the demo screen.
     static void WireCredits(GameObject root)
     {
@@ -611,7 +611,7 @@ public static partial class GameScene
         Set(runes.m_runeVisualManager, "m_gridCamera", Child<Camera>(runes.m_runeVisualManager, "GridCamera"));
     }
 
-    // The overworld compass (J25): its ring image, the icon origin whose height is the ring's
+    // The overworld compass: its ring image, the icon origin whose height is the ring's
     // radius, and the list of map point icons cloned from one icon.
     static void WireCompass(GameObject root)
     {
@@ -652,7 +652,7 @@ public static partial class GameScene
         return distance >= 0f && distance <= maxDistance;
     }
 
-    // ---- the floating texts (J12) ----
+    // ---- the floating texts ----
     // The text manager's pop-up texts (the item and money notices over the world) with their
     // prompt prefab, and the GUI's canvas they float on.
     static void FloatingText(GameObject root)
@@ -670,7 +670,7 @@ public static partial class GameScene
         Set(text, "m_popTextManager", popUps);
     }
 
-    // ---- the shop menu (J13) ----
+    // ---- the shop menu ----
     // The shop's window: its menu over the list of the items for sale (one button each), the
     // buy/sell tabs and panels and the item detail; then the crafting menu.
     static void TradeMenus(GUIManager gui)
@@ -692,7 +692,7 @@ public static partial class GameScene
         CraftingMenu(gui);
     }
 
-    // ---- the crafting menu (J14) ----
+    // ---- the crafting menu ----
     // The crafting manager's inventory and the item types it takes materials from, and the
     // crafting window: its menu over the list of the recipes (one button each), the shop's and
     // the recipe's details and the recipe's materials.

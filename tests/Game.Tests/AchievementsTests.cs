@@ -1,7 +1,7 @@
 using Steamworks;
 using Xunit;
 
-// J23: a game state that carries achievements, set by a level's action at a trigger, unlocks them
+// A game state that carries achievements, set by a level's action at a trigger, unlocks them
 // in the achievements manager, which reports them on to the platform (Steam): the story achievement
 // unlocked, the progress as its stat in percent.
 public class AchievementsTests

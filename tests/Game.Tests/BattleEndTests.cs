@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J9: a battle the party flees ends as a draw; a lost one opens the death menu.
+// A battle the party flees ends as a draw; a lost one opens the death menu.
 public class BattleEndTests
 {
     // Runs frames until the party's turn has come (at most limit frames); false if the battle

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J7-J9: a combat action in the level starts a battle in the arena the enemy party names; the
+// A combat action in the level starts a battle in the arena the enemy party names; the
 // player fights it with the battle buttons and wins it.
 public class BattleTests
 {
@@ -101,7 +101,7 @@ public class BattleTests
         }
     }
 
-    // J8, J9, J18, J19, J22, J24: the hero and the friend, bonded, fight the beast and the bird
+    // The hero and the friend, bonded, fight the beast and the bird
     // with the strike chosen by the player's buttons, two strikes (10 damage each) felling each
     // enemy (20 Health); the enemies' AI stings them (the one ability of the three it weighs), and
     // the poison bites on its holder's turn and ends. The victory screen shows the battle's XP,
@@ -194,7 +194,7 @@ public class BattleTests
         }
     }
 
-    // J8: on the friend's turn (the friend's party set in the level) the right bumper picks the
+    // On the friend's turn (the friend's party set in the level) the right bumper picks the
     // stance change and confirms it: the friend stands in its other stance.
     [Fact]
     public void TheRightBumperChangesTheCharactersStance()
@@ -215,7 +215,7 @@ public class BattleTests
         }
     }
 
-    // J8: with three in the party, on a party turn the player opens the utilities (Right), picks
+    // With three in the party, on a party turn the player opens the utilities (Right), picks
     // the swap (AltAction's slot) and confirms it on the first of the others: the two change slots.
     [Fact]
     public void TheSwapChosenWithTheButtonsExchangesTwoCharactersSlots()

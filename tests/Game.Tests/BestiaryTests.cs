@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J22: an enemy defeated in a game fills its bestiary entry; the party menu's bestiary page,
+// An enemy defeated in a game fills its bestiary entry; the party menu's bestiary page,
 // opened by an action, shows the entry's main character as new until the player has seen it, and
 // an entry no one has defeated stays empty.
 public class BestiaryTests

@@ -2,7 +2,7 @@ using QuavoMex.MinibufferConsole;
 using UnityEngine;
 using Xunit;
 
-// J34: the developer console. With the build config's console on, the debug manager creates the
+// The developer console. With the build config's console on, the debug manager creates the
 // console from the game's content at the start; its commands register there, and command lines
 // typed into it change the game.
 public class ConsoleCommandsTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J14: a crafting shop the player opens with the Action button at its trigger in the level: Action
+// A crafting shop the player opens with the Action button at its trigger in the level: Action
 // crafts the recipe chosen (one the player holds) from the materials in the inventory, AltAction
 // crafts up to ten, and Cancel closes the menu back to the level.
 public class CraftingTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J30: the credits, opened by a level's action at the end of the game, roll their main and end
+// The credits, opened by a level's action at the end of the game, roll their main and end
 // rolls and then reset the game to its title menu; the demo screen, opened the same way, lets the
 // player back into the game.
 public class CreditsTests

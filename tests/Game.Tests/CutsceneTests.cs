@@ -2,7 +2,7 @@ using UnityEngine;
 using WellFired;
 using Xunit;
 
-// J29: a cutscene in the level. Started at its trigger with the player's Action, it puts the game
+// A cutscene in the level. Started at its trigger with the player's Action, it puts the game
 // into the Cutscene state and plays its timeline; the timeline's events fire as it passes them, and
 // when it ends the game plays again and the trigger's action completes.
 public class CutsceneTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J33: the debug buttons. With the build config's debug input on, the debug manager reads its own
+// The debug buttons. With the build config's debug input on, the debug manager reads its own
 // buttons each frame while the debug modifier (action 55) is held: God (63) toggles god mode, the
 // one the battle manager reads, and Achievements (65) opens the achievements debug menu, which
 // its GUI draws with the debug menus on.

@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// J10: a conversation started by an action shows its lines, in the player's language, in the
+// A conversation started by an action shows its lines, in the player's language, in the
 // dialog window; the player's clicks advance it, an option chosen decides where it goes on, and
 // the last click ends it and lets the action sequence go on; an NPC in a level the player switched
 // to talks when the player presses Action at it. A narration shows for its time; a

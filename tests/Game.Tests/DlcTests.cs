@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J32: a DLC's content is enabled only when the platform (Steam) has it installed. J30: the title
+// A DLC's content is enabled only when the platform (Steam) has it installed. The title
 // menu shows its start slides before the press-start prompt, and the comic book DLC's entry on its
 // main menu opens the comic, whose pages the player turns; Cancel returns to the main menu.
 public class DlcTests

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// C4: a critter in the level notices the player and engages; the battle starts against it.
+// A critter in the level notices the player and engages; the battle starts against it.
 public class EngageTests
 {
     const int BeastCritterID = 1;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J5: exploring a level: the player walks up to an interaction trigger and presses the Action
+// Exploring a level: the player walks up to an interaction trigger and presses the Action
 // button; the trigger runs its action, or its deactive action while its requirement is unmet.
 public class ExploreTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J19: a friendship unlocked by an action joins the era's friendships and bonds its two characters
+// A friendship unlocked by an action joins the era's friendships and bonds its two characters
 // standing as a pair in the party; levelling it up grants both the new level's skill points.
 public class FriendshipTests
 {

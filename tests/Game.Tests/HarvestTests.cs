@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J15: a field tile in the level. The player steps onto it, plants a seed from the inventory
+// A field tile in the level. The player steps onto it, plants a seed from the inventory
 // through the seed prompt, waters it, the plant and its fruit grow over the frames, the harvest
 // puts the fruit into the inventory and the statistics, and the spent plant is uprooted.
 public class HarvestTests

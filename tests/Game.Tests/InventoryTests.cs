@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J12: the party's inventory: items and money found in the level go into it, consumables fill the
+// The party's inventory: items and money found in the level go into it, consumables fill the
 // quick slots, and the level's actions take items back from it.
 public class InventoryTests
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
-// J21: the states a game reaches in a journal chain become journal entries, newest first, with
+// The states a game reaches in a journal chain become journal entries, newest first, with
 // their journal texts, on the party menu's journal page; states that are not journal states leave
 // the journal as it is. A save keeps the journal.
 public class JournalTests

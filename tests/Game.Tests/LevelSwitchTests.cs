@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J6: level switching: the player walks into a level connector, or warps from a save point or a
+// Level switching: the player walks into a level connector, or warps from a save point or a
 // warp gate, and the game loads the level it leads to, placing the player at the connector of the
 // port it names.
 public class LevelSwitchTests

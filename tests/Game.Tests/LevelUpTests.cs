@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J18: XP awarded to the party raises its characters' levels by their stat progression, and each
+// XP awarded to the party raises its characters' levels by their stat progression, and each
 // level gained grants that level's skill points.
 public class LevelUpTests
 {

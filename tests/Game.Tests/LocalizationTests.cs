@@ -2,7 +2,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// J26: French chosen in the title's settings page switches the game's texts; leaving the page
+// French chosen in the title's settings page switches the game's texts; leaving the page
 // saves it, and the next boot's press-start prompt is in French.
 public class LocalizationTests
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J25: map points become known through the level's actions and visited when the party enters
+// Map points become known through the level's actions and visited when the party enters
 // their zone; the map shows once one is unlocked, and its page lists the points.
 public class MapTests
 {

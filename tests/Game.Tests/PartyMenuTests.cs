@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J11: the party menu worked with the player's buttons: Menu opens it (the game paused) on the top
+// The party menu worked with the player's buttons: Menu opens it (the game paused) on the top
 // menu; Down moves along the top menu and Action opens each page shown (the bestiary's with its
 // entries), where Right goes to the next tab; Cancel goes back from a page to the top menu and
 // closes the menu from there (the game unpaused).

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J11: the story's party actions change the party: a character added joins the main party in the
+// The story's party actions change the party: a character added joins the main party in the
 // first free slot, beside the start character, and leaves it again for the era's reserve; in the
 // party menu the player swaps two characters' slots.
 public class PartyTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J31: the party menu the player opens pauses the game; its settings page's quit to title asks
+// The party menu the player opens pauses the game; its settings page's quit to title asks
 // for confirmation and returns to the title menu, from which a new game starts again.
 public class PauseTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J20: a quest activated by an action leads the player through its objectives one after the
+// A quest activated by an action leads the player through its objectives one after the
 // other; completing the last one completes the quest and pays its reward. An objective may complete
 // by itself when the game reaches its requirement. A save keeps a quest in progress at its
 // objective.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J17: the hero's talent grid on the party menu's runes page, worked with the player's buttons: the
+// The hero's talent grid on the party menu's runes page, worked with the player's buttons: the
 // cursor starts on the grid's top middle node (2, 0), the hero's first, activated; Down and Up
 // move it, Action on a node opens the list of the runes it takes and Action there places the one
 // chosen, buying the node with a skill point; AltAction takes the rune off again.

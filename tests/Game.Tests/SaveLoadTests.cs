@@ -12,7 +12,7 @@ public class SaveLoadTests
 {
     const InputManager.ButtonType Action = InputManager.ButtonType.Action, Down = InputManager.ButtonType.Down;
 
-    // J3: at a save point in the level the player opens its menu with Action. On its slots page the
+    // At a save point in the level the player opens its menu with Action. On its slots page the
     // first item makes a new save; later, with more money, a second one. Continue saves over the
     // current file, and a file's item on the slots page over that file, once the prompt is
     // confirmed; Quit goes back to the title.
@@ -93,7 +93,7 @@ public class SaveLoadTests
         return text;
     }
 
-    // J4: two saves made at a save point, then on the next boot the player opens the title's Load
+    // Two saves made at a save point, then on the next boot the player opens the title's Load
     // page and chooses the older one.
     [Fact]
     public void TheLoadPageListsTheSavesAndLoadsTheOneChosen()

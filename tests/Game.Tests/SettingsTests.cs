@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J27: vsync turned on in the party menu's graphics page takes effect when applied, and leaving
+// Vsync turned on in the party menu's graphics page takes effect when applied, and leaving
 // the menu saves it to the settings file, which the next boot reads back.
 public class SettingsTests
 {

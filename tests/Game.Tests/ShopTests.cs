@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J13: a shop the player opens with the Action button at its trigger in the level: Action buys the
+// A shop the player opens with the Action button at its trigger in the level: Action buys the
 // item chosen with money from the inventory, the sell tab (Right) sells the player's items back,
 // and Cancel closes the shop back to the level.
 public class ShopTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J24: what the player does in a game is counted in the statistics, and the counts reach the
+// What the player does in a game is counted in the statistics, and the counts reach the
 // achievements they make progress on.
 public class StatisticsTests
 {

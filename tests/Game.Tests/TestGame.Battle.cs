@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The fight of the battle tests (J8, J9): abilities, a status, and the beast and the bird of
+// The fight of the battle tests: abilities, a status, and the beast and the bird of
 // TestGame.Enemies as the two enemies of a party that ends with the victory screen.
 static partial class TestGame
 {

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// A developer build (J33, J34): the build config's debug info with the named flags on (its
+// A developer build: the build config's debug info with the named flags on (its
 // serialized fields, "m_debugConsoleOn", ...), as the host ships them off again at the end.
 sealed class DebugBuild : IDisposable
 {

@@ -2,7 +2,7 @@ using Xunit;
 using System;
 using UnityEngine;
 
-// What the world tests share (J3, J6, J10): a second level with the test's content, reached by
+// What the world tests share: a second level with the test's content, reached by
 // walking into a connector, and the player's body entering a trigger.
 static partial class TestGame
 {

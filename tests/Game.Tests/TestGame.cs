@@ -55,9 +55,9 @@ static partial class TestGame
     }
 
     // The state chains of the tests that set game states, in before the database first loads
-    // their folder (once per process): one whose state carries achievements (J23), and a journal
-    // chain whose first and third states are journal entries, with their English journal texts
-    // (J21). Once per process.
+    // their folder (once per process): one whose state carries achievements, and a journal
+    // chain whose first and third states are journal entries, with their English journal texts.
+    // Once per process.
     public static void StateChains()
     {
         HostAssets();
@@ -99,7 +99,7 @@ static partial class TestGame
         return asset;
     }
 
-    // What the inventory, shop and crafting tests trade (J12-J14): a potion (price 10, sells for
+    // What the inventory, shop and crafting tests trade: a potion (price 10, sells for
     // 4) healing 20 Health (the hero's is 100), an ore, the recipe that crafts one potion from two
     // ores, a sword (the start stance takes swords), a shop selling
     // three potions and buying them back, and the alchemist's crafting shop with the potion recipe
@@ -265,7 +265,7 @@ static partial class TestGame
         party.defaultCameras.Add(BattleCameraID);
     }
 
-    // Three enemies beside the host's hero (J22), each with its visual character: a beast with its
+    // Three enemies beside the host's hero, each with its visual character: a beast with its
     // alternate form and a bird.
     public const int Beast = 101, BeastAlt = 102, Bird = 103;
     static void Enemies()

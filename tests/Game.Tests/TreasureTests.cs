@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J16: a treasure zone in the level, marked on the map by a treasure map. The zone's action puts
+// A treasure zone in the level, marked on the map by a treasure map. The zone's action puts
 // the player into search mode; digging where the treasure lies gives its items and money, and the
 // last treasure dug up completes the zone's treasure map in the statistics, takes its point off
 // the map and ends the search.

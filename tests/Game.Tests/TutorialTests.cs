@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J28: tutorials. A level's triggers run Unlock Tutorial actions: the topics join the party
+// Tutorials. A level's triggers run Unlock Tutorial actions: the topics join the party
 // menu's tutorials page, marked new.
 public class TutorialTests
 {
