@@ -41,10 +41,10 @@ public abstract class ActionBase : ScriptableObject, ActionManager.IActivateActi
     get
     {
       // Strips the first six characters of the type name, so "ActionCombat" shows as "Combat".
-      string str = ((object) this.GetType()).ToString().Remove(0, 6);
+      string actionName = this.GetType().ToString().Remove(0, 6);
       if (!string.IsNullOrEmpty(this.actionLabel))
-        str = str + " : " + this.actionLabel;
-      return str;
+        actionName = actionName + " : " + this.actionLabel;
+      return actionName;
     }
   }
 
@@ -98,13 +98,13 @@ public abstract class ActionBase : ScriptableObject, ActionManager.IActivateActi
 
   private void Cancel()
   {
-    this.m_subActions.ForEach((Action<ActionBase>) (x =>
+    this.m_subActions.ForEach(subAction =>
     {
-      if (x.activationType == ActionBase.ActivationType.Start)
+      if (subAction.activationType == ActionBase.ActivationType.Start)
         this.SubActionCompleted();
       else
-        x.ActivateAction(new ActionManager.ActionCompleted(this.SubActionCompleted), ActionBase.ActivationType.End);
-    }));
+        subAction.ActivateAction(new ActionManager.ActionCompleted(this.SubActionCompleted), ActionBase.ActivationType.End);
+    });
     this.ActionComplete();
   }
 
@@ -131,7 +131,7 @@ public abstract class ActionBase : ScriptableObject, ActionManager.IActivateActi
     // Sub-actions start after Activate. An Activate that ends synchronously has already sent End
     // to every sub-action, so this call overwrites their handlers with Start and may count them
     // twice.
-    this.m_subActions.ForEach((Action<ActionBase>) (x => x.ActivateAction(new ActionManager.ActionCompleted(this.SubActionCompleted))));
+    this.m_subActions.ForEach(subAction => subAction.ActivateAction(new ActionManager.ActionCompleted(this.SubActionCompleted)));
   }
 
   private void ActivateBaseAction()
@@ -190,7 +190,7 @@ public abstract class ActionBase : ScriptableObject, ActionManager.IActivateActi
   protected void EndAction()
   {
     GameManager.ActionManager.PopActiveAction(this);
-    this.m_subActions.ForEach((Action<ActionBase>) (x => x.ActivateAction(new ActionManager.ActionCompleted(this.SubActionCompleted), ActionBase.ActivationType.End)));
+    this.m_subActions.ForEach(subAction => subAction.ActivateAction(new ActionManager.ActionCompleted(this.SubActionCompleted), ActionBase.ActivationType.End));
     this.ActivateUnPauseAction();
     this.ActivateEndAudio();
     this.ActionComplete();
@@ -261,7 +261,7 @@ public abstract class ActionBase : ScriptableObject, ActionManager.IActivateActi
       while (enumerator.MoveNext())
         enumerator.Current.DestroyAction();
     }
-    UnityEngine.Object.DestroyImmediate((UnityEngine.Object) this);
+    UnityEngine.Object.DestroyImmediate(this);
   }
 
   public virtual bool CanInherit()
@@ -271,7 +271,7 @@ public abstract class ActionBase : ScriptableObject, ActionManager.IActivateActi
 
   public virtual GameObject GetInheritedObject()
   {
-    return (GameObject) null;
+    return null;
   }
 
   public virtual void CancelAction()

@@ -175,19 +175,19 @@ public class BestiaryVisualManager : BaseGameManager
 		// Scrolls the mover so the selected node sits at the root; only z changes, clamped so the
 		// grid never scrolls past its first or last row.
 		Vector3 localPosition = this.m_currentSelected.Node.transform.localPosition;
-		Vector3 b = -(this.m_gridMover.localPosition + localPosition);
-		Vector3 vector = this.m_gridMover.localPosition + b;
-		vector.z = Mathf.Clamp(vector.z, this.MinPosition.y, this.MaxPosition.y);
+		Vector3 offset = -(this.m_gridMover.localPosition + localPosition);
+		Vector3 target = this.m_gridMover.localPosition + offset;
+		target.z = Mathf.Clamp(target.z, this.MinPosition.y, this.MaxPosition.y);
 		if (lerp)
 		{
 			// Lerp factor is deltaTime * m_moveSpeed, so the mover eases toward the target across
 			// frames rather than reaching it.
-			Vector3 vector2 = Vector3.Lerp(this.m_gridMover.localPosition, vector, Time.deltaTime * this.m_moveSpeed);
-			this.m_gridMover.localPosition = new Vector3(this.m_gridMover.localPosition.x, this.m_gridMover.localPosition.y, vector2.z);
+			Vector3 lerped = Vector3.Lerp(this.m_gridMover.localPosition, target, Time.deltaTime * this.m_moveSpeed);
+			this.m_gridMover.localPosition = new Vector3(this.m_gridMover.localPosition.x, this.m_gridMover.localPosition.y, lerped.z);
 		}
 		else
 		{
-			this.m_gridMover.localPosition = new Vector3(this.m_gridMover.localPosition.x, this.m_gridMover.localPosition.y, vector.z);
+			this.m_gridMover.localPosition = new Vector3(this.m_gridMover.localPosition.x, this.m_gridMover.localPosition.y, target.z);
 		}
 	}
 
@@ -195,13 +195,12 @@ public class BestiaryVisualManager : BaseGameManager
 	{
 		get
 		{
-			Vector3 position = this.m_gridRoot.position;
-			float distance = position.z - this.m_gridCamera.transform.position.z;
-			Vector3 position2 = this.m_gridCamera.ViewportToWorldPoint(new Vector3(0.5f, 1f, distance));
-			position2 = this.m_gridRoot.InverseTransformPoint(position2);
+			float distance = this.m_gridRoot.position.z - this.m_gridCamera.transform.position.z;
+			Vector3 topEdge = this.m_gridCamera.ViewportToWorldPoint(new Vector3(0.5f, 1f, distance));
+			topEdge = this.m_gridRoot.InverseTransformPoint(topEdge);
 			// The y component is a local z bound: the camera's top edge at the grid's depth, minus
 			// one node height.
-			return new Vector2(0f * this.m_nodeSize.x - position2.x, 0f * this.m_nodeSize.y + position2.z - this.m_nodeSize.y * 1f);
+			return new Vector2(0f * this.m_nodeSize.x - topEdge.x, 0f * this.m_nodeSize.y + topEdge.z - this.m_nodeSize.y * 1f);
 		}
 	}
 
@@ -209,18 +208,17 @@ public class BestiaryVisualManager : BaseGameManager
 	{
 		get
 		{
-			Vector3 position = this.m_gridRoot.position;
-			float distance = position.z - this.m_gridCamera.transform.position.z;
-			Vector3 position2 = this.m_gridCamera.ViewportToWorldPoint(new Vector3(0.5f, 0f, distance));
-			position2 = this.m_gridRoot.InverseTransformPoint(position2);
+			float distance = this.m_gridRoot.position.z - this.m_gridCamera.transform.position.z;
+			Vector3 bottomEdge = this.m_gridCamera.ViewportToWorldPoint(new Vector3(0.5f, 0f, distance));
+			bottomEdge = this.m_gridRoot.InverseTransformPoint(bottomEdge);
 			if (this.m_bossesVisible)
 			{
 				// With bosses visible the range also spans every boss row plus the separator; e.g.
 				// 3 enemy rows, 2 boss rows, node height 1, separator 0.5 gives 5.5 before the
 				// camera offset.
-				return new Vector2((float)this.m_gridWidth * this.m_nodeSize.x - position2.x, (float)(this.m_enemyRows + this.m_bossRows) * this.m_nodeSize.y + this.m_separatorHeight + position2.z + this.m_nodeSize.y * 0f);
+				return new Vector2((float)this.m_gridWidth * this.m_nodeSize.x - bottomEdge.x, (float)(this.m_enemyRows + this.m_bossRows) * this.m_nodeSize.y + this.m_separatorHeight + bottomEdge.z + this.m_nodeSize.y * 0f);
 			}
-			return new Vector2((float)this.m_gridWidth * this.m_nodeSize.x - position2.x, (float)this.m_enemyRows * this.m_nodeSize.y + position2.z + this.m_nodeSize.y * 0f);
+			return new Vector2((float)this.m_gridWidth * this.m_nodeSize.x - bottomEdge.x, (float)this.m_enemyRows * this.m_nodeSize.y + bottomEdge.z + this.m_nodeSize.y * 0f);
 		}
 	}
 
@@ -230,8 +228,8 @@ public class BestiaryVisualManager : BaseGameManager
 		{
 			// Boss rows start below all enemy rows plus the separator; e.g. 3 rows of height 1
 			// with separator 0.5 gives 3.5.
-			float num = (float)this.m_enemyRows * this.m_nodeSize.y;
-			return num + this.m_separatorHeight;
+			float enemyRowsHeight = (float)this.m_enemyRows * this.m_nodeSize.y;
+			return enemyRowsHeight + this.m_separatorHeight;
 		}
 	}
 
@@ -248,15 +246,15 @@ public class BestiaryVisualManager : BaseGameManager
 		this.m_enemiesGrid = new BestiaryVisualManager.CharacterInfo[this.m_enemyRows][];
 		for (int i = 0; i < enemies.Count; i++)
 		{
-			int num = i / this.m_gridWidth;
-			if (this.m_enemiesGrid[num] == null)
+			int row = i / this.m_gridWidth;
+			if (this.m_enemiesGrid[row] == null)
 			{
 				// A row's array is made when its first entry arrives, so every row up to the count
 				// is filled, and trailing cells of the last row stay null.
-				this.m_enemiesGrid[num] = new BestiaryVisualManager.CharacterInfo[this.m_gridWidth];
+				this.m_enemiesGrid[row] = new BestiaryVisualManager.CharacterInfo[this.m_gridWidth];
 			}
-			int num2 = i - this.m_gridWidth * num;
-			this.m_enemiesGrid[num][num2] = new BestiaryVisualManager.CharacterInfo(this.CreateNode(num2, num), enemies[i]);
+			int column = i - this.m_gridWidth * row;
+			this.m_enemiesGrid[row][column] = new BestiaryVisualManager.CharacterInfo(this.CreateNode(column, row), enemies[i]);
 		}
 		List<int> bosses = DatabaseLoader.AchievementSettings.m_bosses;
 		this.m_bossRows = bosses.Count / this.m_gridWidth;
@@ -267,13 +265,13 @@ public class BestiaryVisualManager : BaseGameManager
 		this.m_bossGrid = new BestiaryVisualManager.CharacterInfo[this.m_bossRows][];
 		for (int j = 0; j < bosses.Count; j++)
 		{
-			int num3 = j / this.m_gridWidth;
-			if (this.m_bossGrid[num3] == null)
+			int row = j / this.m_gridWidth;
+			if (this.m_bossGrid[row] == null)
 			{
-				this.m_bossGrid[num3] = new BestiaryVisualManager.CharacterInfo[this.m_gridWidth];
+				this.m_bossGrid[row] = new BestiaryVisualManager.CharacterInfo[this.m_gridWidth];
 			}
-			int num4 = j - this.m_gridWidth * num3;
-			this.m_bossGrid[num3][num4] = new BestiaryVisualManager.CharacterInfo(this.CreateBossNode(num4, num3), bosses[j]);
+			int column = j - this.m_gridWidth * row;
+			this.m_bossGrid[row][column] = new BestiaryVisualManager.CharacterInfo(this.CreateBossNode(column, row), bosses[j]);
 		}
 	}
 

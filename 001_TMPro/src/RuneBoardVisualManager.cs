@@ -89,12 +89,9 @@ public class RuneBoardVisualManager : RuneVisualManager
 			float z = m_gridRoot.position.z - m_gridCamera.transform.position.z;
 			Vector3 position = m_gridCamera.ViewportToWorldPoint(new Vector3(0.5f, 1f, z));
 			position = m_gridRoot.InverseTransformPoint(position);
-			RuneGridPosition runeGridPosition = RuneManager.m_gridPositionMin;
-			float x = (float)runeGridPosition.X * m_nodeSize.x - position.x;
-			runeGridPosition = RuneManager.m_gridPositionMin;
-			float num = (float)runeGridPosition.Y * m_nodeSize.y + position.z;
-			Vector2 nodeSize = m_nodeSize;
-			return new Vector2(x, num - nodeSize.y * 1f);
+			float x = (float)RuneManager.m_gridPositionMin.X * m_nodeSize.x - position.x;
+			float y = (float)RuneManager.m_gridPositionMin.Y * m_nodeSize.y + position.z;
+			return new Vector2(x, y - m_nodeSize.y * 1f);
 		}
 	}
 
@@ -109,10 +106,8 @@ public class RuneBoardVisualManager : RuneVisualManager
 			float z = m_gridRoot.position.z - m_gridCamera.transform.position.z;
 			Vector3 position = m_gridCamera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, z));
 			position = m_gridRoot.InverseTransformPoint(position);
-			RuneGridPosition runeGridPosition = RuneManager.m_gridPositionMin;
-			float x = (float)runeGridPosition.X * m_nodeSize.x - position.x;
-			runeGridPosition = RuneManager.m_gridPositionMin;
-			float y = (float)runeGridPosition.Y * m_nodeSize.y - position.z;
+			float x = (float)RuneManager.m_gridPositionMin.X * m_nodeSize.x - position.x;
+			float y = (float)RuneManager.m_gridPositionMin.Y * m_nodeSize.y - position.z;
 			return new Vector2(x, y);
 		}
 	}
@@ -128,12 +123,9 @@ public class RuneBoardVisualManager : RuneVisualManager
 			float z = m_gridRoot.position.z - m_gridCamera.transform.position.z;
 			Vector3 position = m_gridCamera.ViewportToWorldPoint(new Vector3(0.5f, 0f, z));
 			position = m_gridRoot.InverseTransformPoint(position);
-			RuneGridPosition runeGridPosition = RuneManager.m_gridPositionMax;
-			float x = (float)runeGridPosition.X * m_nodeSize.x - position.x;
-			runeGridPosition = RuneManager.m_gridPositionMax;
-			float num = (float)runeGridPosition.Y * m_nodeSize.y + position.z;
-			Vector2 nodeSize = m_nodeSize;
-			return new Vector2(x, num + nodeSize.y * 0f);
+			float x = (float)RuneManager.m_gridPositionMax.X * m_nodeSize.x - position.x;
+			float y = (float)RuneManager.m_gridPositionMax.Y * m_nodeSize.y + position.z;
+			return new Vector2(x, y + m_nodeSize.y * 0f);
 		}
 	}
 
@@ -179,14 +171,14 @@ public class RuneBoardVisualManager : RuneVisualManager
 		// whichever of them is activated later in this pass.
 		for (int i = 0; i < m_nodes.Count; i++)
 		{
-			GameRuneNode node2 = grid.GetNode(m_nodes[i].Position);
-			if (node2 != null && !node2.IsBroken)
+			GameRuneNode gameNode = grid.GetNode(m_nodes[i].Position);
+			if (gameNode != null && !gameNode.IsBroken)
 			{
-				if ((bool)node2.AttachedRune)
+				if ((bool)gameNode.AttachedRune)
 				{
-					m_nodes[i].AddRune(CreateRune(node2.AttachedRune));
+					m_nodes[i].AddRune(CreateRune(gameNode.AttachedRune));
 				}
-				if (node2.Activated)
+				if (gameNode.Activated)
 				{
 					ActivateNode(m_nodes[i].Position);
 				}
@@ -229,13 +221,11 @@ public class RuneBoardVisualManager : RuneVisualManager
 	private void GenerateGrid()
 	{
 		m_nodes = new List<RuneNodeObject>();
-		RuneGridPosition runeGridPosition = RuneManager.m_gridPositionMin;
-		for (int i = runeGridPosition.Y; i < RuneManager.m_gridPositionMax.Y; i++)
+		for (int i = RuneManager.m_gridPositionMin.Y; i < RuneManager.m_gridPositionMax.Y; i++)
 		{
 			for (int j = RuneManager.m_gridPositionMin.X; j < RuneManager.m_gridPositionMax.X; j++)
 			{
-				RuneNodeObject item = GenerateNode(j, i);
-				m_nodes.Add(item);
+				m_nodes.Add(GenerateNode(j, i));
 			}
 		}
 		m_connectionGlows = new List<ConnectionGlow>();
@@ -294,12 +284,12 @@ public class RuneBoardVisualManager : RuneVisualManager
 	/// </summary>
 	public override void Select(RuneGridPosition position)
 	{
-		RuneNodeObject node = GetNode(m_currentSelectedNode);
-		node.UnSelect();
+		RuneNodeObject previousNode = GetNode(m_currentSelectedNode);
+		previousNode.UnSelect();
 		m_currentSelectedNode = position;
-		RuneNodeObject node2 = GetNode(position);
-		node2.Select();
-		GameRuneNode node3 = m_currentGrid.GetNode(m_currentSelectedNode);
+		RuneNodeObject newNode = GetNode(position);
+		newNode.Select();
+		GameRuneNode gameNode = m_currentGrid.GetNode(m_currentSelectedNode);
 	}
 
 	/// <summary>
@@ -370,8 +360,7 @@ public class RuneBoardVisualManager : RuneVisualManager
 
 	private VisualRune CreateRune(RuneItem item)
 	{
-		VisualRune runePrefabForType = GetRunePrefabForType(item.GetRuneType());
-		VisualRune visualRune = UnityEngine.Object.Instantiate(runePrefabForType);
+		VisualRune visualRune = UnityEngine.Object.Instantiate(GetRunePrefabForType(item.GetRuneType()));
 		if ((bool)item.IconTexture)
 		{
 			visualRune.SetIconTexture(item.IconTexture);
@@ -458,29 +447,29 @@ public class RuneBoardVisualManager : RuneVisualManager
 	/// </summary>
 	private void AddGlows(RuneNodeObject node)
 	{
-		RuneGridPosition gridPos = node.Position.MoveUp();
-		RuneGridPosition gridPos2 = node.Position.MoveDown();
-		RuneGridPosition gridPos3 = node.Position.MoveLeft();
-		RuneGridPosition gridPos4 = node.Position.MoveRight();
-		RuneNodeObject node2 = GetNode(gridPos);
-		RuneNodeObject node3 = GetNode(gridPos2);
-		RuneNodeObject node4 = GetNode(gridPos3);
-		RuneNodeObject node5 = GetNode(gridPos4);
-		if (node2 != null && node2.VisualRune != null)
+		RuneGridPosition upPosition = node.Position.MoveUp();
+		RuneGridPosition downPosition = node.Position.MoveDown();
+		RuneGridPosition leftPosition = node.Position.MoveLeft();
+		RuneGridPosition rightPosition = node.Position.MoveRight();
+		RuneNodeObject upNode = GetNode(upPosition);
+		RuneNodeObject downNode = GetNode(downPosition);
+		RuneNodeObject leftNode = GetNode(leftPosition);
+		RuneNodeObject rightNode = GetNode(rightPosition);
+		if (upNode != null && upNode.VisualRune != null)
 		{
-			AddHorizontalGlow(node.Position, gridPos);
+			AddHorizontalGlow(node.Position, upPosition);
 		}
-		if (node3 != null && node3.VisualRune != null)
+		if (downNode != null && downNode.VisualRune != null)
 		{
-			AddHorizontalGlow(node.Position, gridPos2);
+			AddHorizontalGlow(node.Position, downPosition);
 		}
-		if (node4 != null && node4.VisualRune != null)
+		if (leftNode != null && leftNode.VisualRune != null)
 		{
-			AddVerticalGlow(node.Position, gridPos3);
+			AddVerticalGlow(node.Position, leftPosition);
 		}
-		if (node5 != null && node5.VisualRune != null)
+		if (rightNode != null && rightNode.VisualRune != null)
 		{
-			AddVerticalGlow(node.Position, gridPos4);
+			AddVerticalGlow(node.Position, rightPosition);
 		}
 	}
 
@@ -500,16 +489,15 @@ public class RuneBoardVisualManager : RuneVisualManager
 	/// </summary>
 	private void AddGlow(RuneGridPosition gridPos1, RuneGridPosition gridPos2, Transform pref)
 	{
-		Vector3 vectorPosition = GetVectorPosition(gridPos1);
-		Vector3 vectorPosition2 = GetVectorPosition(gridPos2);
-		Vector3 b = (vectorPosition + vectorPosition2) * 0.5f;
-		Transform transform = UnityEngine.Object.Instantiate(pref);
-		transform.parent = m_gridMover;
-		transform.localPosition = b;
-		transform.localRotation = Quaternion.identity;
-		transform.localScale = Vector3.one;
-		ConnectionGlow item = new ConnectionGlow(gridPos1, gridPos2, transform);
-		m_connectionGlows.Add(item);
+		Vector3 position1 = GetVectorPosition(gridPos1);
+		Vector3 position2 = GetVectorPosition(gridPos2);
+		Vector3 midpoint = (position1 + position2) * 0.5f;
+		Transform glow = UnityEngine.Object.Instantiate(pref);
+		glow.parent = m_gridMover;
+		glow.localPosition = midpoint;
+		glow.localRotation = Quaternion.identity;
+		glow.localScale = Vector3.one;
+		m_connectionGlows.Add(new ConnectionGlow(gridPos1, gridPos2, glow));
 	}
 
 	private Vector3 GetVectorPosition(RuneGridPosition gridPos)
@@ -519,14 +507,14 @@ public class RuneBoardVisualManager : RuneVisualManager
 
 	private void RemoveGlows(RuneNodeObject node)
 	{
-		RuneGridPosition gridPos1 = node.Position.MoveUp();
-		RuneGridPosition gridPos2 = node.Position.MoveDown();
-		RuneGridPosition gridPos3 = node.Position.MoveLeft();
-		RuneGridPosition gridPos4 = node.Position.MoveRight();
-		RemoveGlow(node.Position, gridPos1);
-		RemoveGlow(node.Position, gridPos2);
-		RemoveGlow(node.Position, gridPos3);
-		RemoveGlow(node.Position, gridPos4);
+		RuneGridPosition upPosition = node.Position.MoveUp();
+		RuneGridPosition downPosition = node.Position.MoveDown();
+		RuneGridPosition leftPosition = node.Position.MoveLeft();
+		RuneGridPosition rightPosition = node.Position.MoveRight();
+		RemoveGlow(node.Position, upPosition);
+		RemoveGlow(node.Position, downPosition);
+		RemoveGlow(node.Position, leftPosition);
+		RemoveGlow(node.Position, rightPosition);
 	}
 
 	/// <summary>
@@ -562,19 +550,19 @@ public class RuneBoardVisualManager : RuneVisualManager
 	{
 		RuneNodeObject node = GetNode(m_currentSelectedNode);
 		Vector3 localPosition = node.transform.localPosition;
-		Vector3 b = -(m_gridMover.localPosition + localPosition);
-		Vector3 b2 = m_gridMover.localPosition + b;
-		b2.z = Mathf.Clamp(b2.z, MinPosition.y, MaxPosition.y);
+		Vector3 offset = -(m_gridMover.localPosition + localPosition);
+		Vector3 target = m_gridMover.localPosition + offset;
+		target.z = Mathf.Clamp(target.z, MinPosition.y, MaxPosition.y);
 		if (!lerp)
 		{
-			m_gridMover.localPosition = new Vector3(m_gridMover.localPosition.x, m_gridMover.localPosition.y, b2.z);
+			m_gridMover.localPosition = new Vector3(m_gridMover.localPosition.x, m_gridMover.localPosition.y, target.z);
 		}
 		else
 		{
 			// The lerp factor depends on frame time, so the board eases towards the target rather
 			// than moving at a fixed speed.
-			Vector3 vector = Vector3.Lerp(m_gridMover.localPosition, b2, Time.deltaTime * m_moveSpeed);
-			m_gridMover.localPosition = new Vector3(m_gridMover.localPosition.x, m_gridMover.localPosition.y, vector.z);
+			Vector3 lerped = Vector3.Lerp(m_gridMover.localPosition, target, Time.deltaTime * m_moveSpeed);
+			m_gridMover.localPosition = new Vector3(m_gridMover.localPosition.x, m_gridMover.localPosition.y, lerped.z);
 		}
 	}
 
