@@ -128,7 +128,7 @@ public class AbilityAction
         if (targetOverride.m_doOverride)
         {
             // Type 0 redirects only who is hit; the Override type also moves the formula target.
-            if (targetOverride.m_type == 0)
+            if (targetOverride.m_type == TargetOverrideSystem.OverrideFormulaTarget.Original)
             {
                 target = targetOverride.m_target;
             }

@@ -321,29 +321,29 @@ public class RuneMenu : MonoBehaviour
 	/// </summary>
 	private void UnlockExistingTalentsOnBoard(RuneGridPosition position)
 	{
-		RuneGridPosition runeGridPosition = position.MoveUp();
-		if (this.m_currentRuneGrid.CanActivateExistingTile(runeGridPosition))
+		RuneGridPosition upPosition = position.MoveUp();
+		if (this.m_currentRuneGrid.CanActivateExistingTile(upPosition))
 		{
-			this.ActivateNode(this.m_currentRuneGrid.GetNode(runeGridPosition), false);
-			this.UnlockExistingTalentsOnBoard(runeGridPosition);
+			this.ActivateNode(this.m_currentRuneGrid.GetNode(upPosition), false);
+			this.UnlockExistingTalentsOnBoard(upPosition);
 		}
-		RuneGridPosition runeGridPosition2 = position.MoveDown();
-		if (this.m_currentRuneGrid.CanActivateExistingTile(runeGridPosition2))
+		RuneGridPosition downPosition = position.MoveDown();
+		if (this.m_currentRuneGrid.CanActivateExistingTile(downPosition))
 		{
-			this.ActivateNode(this.m_currentRuneGrid.GetNode(runeGridPosition2), false);
-			this.UnlockExistingTalentsOnBoard(runeGridPosition2);
+			this.ActivateNode(this.m_currentRuneGrid.GetNode(downPosition), false);
+			this.UnlockExistingTalentsOnBoard(downPosition);
 		}
-		RuneGridPosition runeGridPosition3 = position.MoveLeft();
-		if (this.m_currentRuneGrid.CanActivateExistingTile(runeGridPosition3))
+		RuneGridPosition leftPosition = position.MoveLeft();
+		if (this.m_currentRuneGrid.CanActivateExistingTile(leftPosition))
 		{
-			this.ActivateNode(this.m_currentRuneGrid.GetNode(runeGridPosition3), false);
-			this.UnlockExistingTalentsOnBoard(runeGridPosition3);
+			this.ActivateNode(this.m_currentRuneGrid.GetNode(leftPosition), false);
+			this.UnlockExistingTalentsOnBoard(leftPosition);
 		}
-		RuneGridPosition runeGridPosition4 = position.MoveRight();
-		if (this.m_currentRuneGrid.CanActivateExistingTile(runeGridPosition4))
+		RuneGridPosition rightPosition = position.MoveRight();
+		if (this.m_currentRuneGrid.CanActivateExistingTile(rightPosition))
 		{
-			this.ActivateNode(this.m_currentRuneGrid.GetNode(runeGridPosition4), false);
-			this.UnlockExistingTalentsOnBoard(runeGridPosition4);
+			this.ActivateNode(this.m_currentRuneGrid.GetNode(rightPosition), false);
+			this.UnlockExistingTalentsOnBoard(rightPosition);
 		}
 	}
 	private void OnExitClicked(MenuButtonEvent buttonEvent)

@@ -355,7 +355,7 @@ public class TextWindowManager : BaseGameManager
     /// </summary>
     private TextWindow GetTextWindow()
     {
-        TextWindow window = (TextWindow)GameObject.Instantiate(textWindowPrefab);
+        TextWindow window = GameObject.Instantiate(textWindowPrefab);
 
         textWindows.Add(window);
 
@@ -364,7 +364,7 @@ public class TextWindowManager : BaseGameManager
 
     private TextWindow GetModalWindow()
     {
-        TextWindow window = (TextWindow)GameObject.Instantiate(modalWindowPrefab);
+        TextWindow window = GameObject.Instantiate(modalWindowPrefab);
 
         textWindows.Add(window);
 
@@ -373,7 +373,7 @@ public class TextWindowManager : BaseGameManager
 
     private TextWindow GetItemsWindow()
     {
-        TextWindow window = (TextWindow)GameObject.Instantiate(itemsReceivedPrefab);
+        TextWindow window = GameObject.Instantiate(itemsReceivedPrefab);
 
         textWindows.Add(window);
 
