@@ -771,7 +771,7 @@ public static class AbilityResolver {
         // the result.
         float baseDamage = attack + (attack + level) / m_baseDamageMod * (attack * level / m_baseDamageMod);
         baseDamage += baseDamage * ComputeAccuracyPowerMod(attack, accuracy);
-        return (float)baseDamage;
+        return baseDamage;
     }
 
     static float ComputeRangedBaseDamage(GameCharacter source, AbilityAction action) {
@@ -794,7 +794,7 @@ public static class AbilityResolver {
 
         float baseDamage = attack + (attack + level) / m_baseDamageMod * (attack * level / m_baseDamageMod);
         baseDamage += baseDamage * ComputeAccuracyPowerMod(attack, accuracy);
-        return (float)baseDamage;
+        return baseDamage;
     }
 
     static float ComputeBaseDamage(GameCharacter source, AbilityAction action) {
@@ -847,7 +847,7 @@ public static class AbilityResolver {
 
         float baseDamage = attack + (attack + level) / m_baseDamageMod * (attack * level / m_baseDamageMod);
         baseDamage += baseDamage * ComputeAccuracyPowerMod(attack, accuracy);
-        return (float)baseDamage;
+        return baseDamage;
     }
 
     static float ComputeDamageAffintiyMultiplier() {
