@@ -85,17 +85,17 @@ public class DatabaseCharacter : BaseAsset
         /// </summary>
         public void Load()
         {
-            foreach ( var v in this )
+            foreach ( var visual in this )
             {
-                v.Value.Load();
+                visual.Value.Load();
             }
         }
 
         public void UnLoad()
         {
-            foreach ( var v in this )
+            foreach ( var visual in this )
             {
-                v.Value.UnLoad();
+                visual.Value.UnLoad();
             }
         }
     }
@@ -152,9 +152,9 @@ public class DatabaseCharacter : BaseAsset
     {
         base.LoadChild();
 
-        foreach ( var a in actorAudio.Values )
+        foreach ( var gestureAudio in actorAudio.Values )
         {
-            a.Load();
+            gestureAudio.Load();
         }
 
         weaponSets.Load();
@@ -166,9 +166,9 @@ public class DatabaseCharacter : BaseAsset
     {
         base.UnLoadChild();
 
-        foreach ( var a in actorAudio.Values )
+        foreach ( var gestureAudio in actorAudio.Values )
         {
-            a.UnLoad();
+            gestureAudio.UnLoad();
         }
 
         weaponSets.UnLoad();

@@ -675,8 +675,8 @@ public class NPCBehaviour : MonoBehaviour
                 // larger ones wait for arrival and turn in place.
                 if(m_parentBehaviour.NPC.Movement.GetRemainingDistance() - m_parentBehaviour.NPC.Movement.GetStoppingDistance() < 0.5f)
                 {
-                    float a = GetAngleToDestination();
-                    if(AnalyzeAngle(a) == AlignType.Lerp)
+                    float angle = GetAngleToDestination();
+                    if(AnalyzeAngle(angle) == AlignType.Lerp)
                     {
                         m_state = State.Walk_Aligning;
                         // Angular speed is zeroed so the agent's own steering does not fight the
