@@ -62,9 +62,7 @@ public class AbilityComponent
 		{
 			get
 			{
-				StatAttack attack = this;
-				BaseAbility.ModifyStatType modifyStatType = attack.m_modifyStatType;
-				return modifyStatType == BaseAbility.ModifyStatType.Restoration || modifyStatType == BaseAbility.ModifyStatType.Give;
+				return m_modifyStatType == BaseAbility.ModifyStatType.Restoration || m_modifyStatType == BaseAbility.ModifyStatType.Give;
 			}
 		}
 
@@ -76,12 +74,12 @@ public class AbilityComponent
 		{
 			get
 			{
-				int num = 0;
+				int total = 0;
 				for (int i = 0; i < m_statAttackInfos.Count; i++)
 				{
-					num += m_statAttackInfos[i].m_modeValue;
+					total += m_statAttackInfos[i].m_modeValue;
 				}
-				return num;
+				return total;
 			}
 		}
 

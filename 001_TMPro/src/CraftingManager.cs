@@ -46,9 +46,8 @@ public class CraftingManager : BaseGameManager
 	public void BeginCrafting(CraftingShopInfo craftingShop)
 	{
 		state = State.Crafting;
-		Transform transform = GameManager.GUIManager.OpenMenu(MenuID.Crafting);
-		CraftingMenu component = transform.GetComponent<CraftingMenu>();
-		component.m_craftingShopInfo = craftingShop;
+		CraftingMenu craftingMenu = GameManager.GUIManager.OpenMenu(MenuID.Crafting).GetComponent<CraftingMenu>();
+		craftingMenu.m_craftingShopInfo = craftingShop;
 	}
 
 	public void EndCrafting()
@@ -79,8 +78,8 @@ public class CraftingManager : BaseGameManager
 		InventoryManager.ItemList itemList = GameManager.InventoryManager.GetItemList(InventoryManager.ItemType.Recipe);
 		for (int i = 0; i < itemList.items.Count; i++)
 		{
-			CraftingRecipe item2 = DatabaseItems.GetItem<CraftingRecipe>(itemList.items[i].id);
-			if (item2 && item2.craftItem == item)
+			CraftingRecipe recipe = DatabaseItems.GetItem<CraftingRecipe>(itemList.items[i].id);
+			if (recipe && recipe.craftItem == item)
 			{
 				return true;
 			}
@@ -171,9 +170,9 @@ public class CraftingManager : BaseGameManager
 			gameItem.Quantity *= craftQuantity;
 			for (int i = 0; i < recipe.itemsRequired.Count; i++)
 			{
-				GameItem gameItem2 = recipe.itemsRequired[i];
+				GameItem ingredient = recipe.itemsRequired[i];
 				// Ingredients are scaled too: 3 wood per craft made 4 times uses 12.
-				inventoryManager.UseItem(gameItem2.type, gameItem2.id, gameItem2.Quantity * craftQuantity);
+				inventoryManager.UseItem(ingredient.type, ingredient.id, ingredient.Quantity * craftQuantity);
 			}
 			GameManager.InventoryManager.AddItem(gameItem);
 			GameManager.StatisticsManager.CraftedItem(gameItem);
@@ -207,20 +206,20 @@ public class CraftingManager : BaseGameManager
 		{
 			// Starts from the room left under the quantity limit, e.g. limit 99 holding 90 allows
 			// at most 9.
-			int num = DatabaseLoader.GlobalSettings.m_itemQuantityLimit - inventoryManager.GetItemQuantity(recipe.craftItem.type, recipe.craftItem.id, false, InventoryManager.InventoryType.Current);
+			int maxCrafts = DatabaseLoader.GlobalSettings.m_itemQuantityLimit - inventoryManager.GetItemQuantity(recipe.craftItem.type, recipe.craftItem.id, false, InventoryManager.InventoryType.Current);
 			for (int i = 0; i < recipe.itemsRequired.Count; i++)
 			{
 				GameItem gameItem = recipe.itemsRequired[i];
 				int itemQuantity = inventoryManager.GetItemQuantity(gameItem.type, gameItem.id, false, InventoryManager.InventoryType.Current);
 				// Integer division drops leftovers: 7 ore at 3 per craft gives 2 crafts; the
 				// smallest ingredient ratio wins.
-				int num2 = itemQuantity / gameItem.Quantity;
-				if (num2 < num)
+				int craftsFromIngredient = itemQuantity / gameItem.Quantity;
+				if (craftsFromIngredient < maxCrafts)
 				{
-					num = num2;
+					maxCrafts = craftsFromIngredient;
 				}
 			}
-			return num;
+			return maxCrafts;
 		}
 		return 0;
 	}
@@ -290,15 +289,15 @@ public class CraftingManager : BaseGameManager
 		for (int i = 0; i < recipes.Count; i++)
 		{
 			CraftingRecipe item = DatabaseItems.GetItem<CraftingRecipe>(recipes[i].id);
-			int num = PossibleCraftingQuantity(item.itemsRequired, materials);
+			int quantity = PossibleCraftingQuantity(item.itemsRequired, materials);
 			// Subtracts stock already held so the result list never shows more than the stack
 			// limit allows; clamped at 0 when already over.
 			int itemQuantity = GameManager.InventoryManager.GetItemQuantity(item.craftItem.type, item.craftItem.id, true, InventoryManager.InventoryType.Current);
-			num = Mathf.Clamp(num, 0, DatabaseLoader.GlobalSettings.m_itemQuantityLimit - itemQuantity);
+			quantity = Mathf.Clamp(quantity, 0, DatabaseLoader.GlobalSettings.m_itemQuantityLimit - itemQuantity);
 			list.Add(new CraftingQuantity
 			{
 				recipe = item,
-				quantity = num
+				quantity = quantity
 			});
 		}
 		return list;
@@ -323,15 +322,15 @@ public class CraftingManager : BaseGameManager
 	{
 		for (int i = 0; i < recipeList.Count; i++)
 		{
-			bool flag = false;
+			bool found = false;
 			for (int j = 0; j < itemList.Count; j++)
 			{
 				if (recipeList[i].type == itemList[j].type && recipeList[i].id == itemList[j].id && recipeList[i].Quantity <= itemList[j].Quantity)
 				{
-					flag = true;
+					found = true;
 				}
 			}
-			if (!flag)
+			if (!found)
 			{
 				return false;
 			}
@@ -349,15 +348,15 @@ public class CraftingManager : BaseGameManager
 		{
 			for (int i = 0; i < recipeList.Count; i++)
 			{
-				bool flag = false;
+				bool found = false;
 				for (int j = 0; j < itemList.Count; j++)
 				{
 					if (recipeList[i].type == itemList[j].type && recipeList[i].id == itemList[j].id && recipeList[i].Quantity <= itemList[j].Quantity)
 					{
-						flag = true;
+						found = true;
 					}
 				}
-				if (!flag)
+				if (!found)
 				{
 					return false;
 				}
@@ -372,26 +371,26 @@ public class CraftingManager : BaseGameManager
 	/// </summary>
 	private int PossibleCraftingQuantity(List<GameItem> recipeList, List<GameItem> itemList)
 	{
-		int num = int.MaxValue;
+		int maxCrafts = int.MaxValue;
 		for (int i = 0; i < recipeList.Count; i++)
 		{
-			int num2 = 0;
+			int crafts = 0;
 			for (int j = 0; j < itemList.Count; j++)
 			{
 				if (recipeList[i].type == itemList[j].type && recipeList[i].id == itemList[j].id)
 				{
 					// Only the first matching entry is counted; duplicates of the same item in
 					// itemList are not summed.
-					num2 = itemList[j].Quantity / recipeList[i].Quantity;
+					crafts = itemList[j].Quantity / recipeList[i].Quantity;
 					break;
 				}
 			}
 			// Any ingredient short of one full craft makes the whole recipe uncraftable.
-			if (num2 >= 1)
+			if (crafts >= 1)
 			{
-				if (num2 < num)
+				if (crafts < maxCrafts)
 				{
-					num = num2;
+					maxCrafts = crafts;
 				}
 			}
 			else
@@ -399,7 +398,7 @@ public class CraftingManager : BaseGameManager
 				return 0;
 			}
 		}
-		return num;
+		return maxCrafts;
 	}
 
 	/// <summary>
@@ -465,14 +464,14 @@ public class CraftingManager : BaseGameManager
 			GUILayout.Label(selectedRecipe.Name);
 			GUILayout.Space(10f);
 			GUILayout.Label("Crafts Item");
-			BaseItem item2 = DatabaseItems.GetItem(selectedRecipe.craftItem.type, selectedRecipe.craftItem.id);
-			GUILayout.Label(item2.Name);
+			BaseItem shownItem = DatabaseItems.GetItem(selectedRecipe.craftItem.type, selectedRecipe.craftItem.id);
+			GUILayout.Label(shownItem.Name);
 			GUILayout.Space(10f);
 			GUILayout.Label("Require Items");
 			for (int j = 0; j < selectedRecipe.itemsRequired.Count; j++)
 			{
-				item2 = DatabaseItems.GetItem(selectedRecipe.itemsRequired[j].type, selectedRecipe.itemsRequired[j].id);
-				GUILayout.Label("Item: " + item2.Name + " Quantity: " + selectedRecipe.itemsRequired[j].Quantity);
+				shownItem = DatabaseItems.GetItem(selectedRecipe.itemsRequired[j].type, selectedRecipe.itemsRequired[j].id);
+				GUILayout.Label("Item: " + shownItem.Name + " Quantity: " + selectedRecipe.itemsRequired[j].Quantity);
 			}
 			GUILayout.Space(20f);
 			GUILayout.Label("Can Craft " + possibleCrafts + " times");

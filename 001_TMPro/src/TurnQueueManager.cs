@@ -71,14 +71,14 @@ public class TurnQueueManager
     private TurnQueue ComputeTurnQueueForCharacter(BattleCharacter character, params TurnQueueManager.TurnQueueCharacterDelay[] timeCosts)
     {
         TurnQueue turnQueue = new TurnQueue();
-        float num = character.GetCurrentTurnQueueTime();
+        float startTime = character.GetCurrentTurnQueueTime();
         // A listed delay pushes only the first slot and everything after it; the spacing stays at
         // the Normal cost.
-        num += this.GetTimeCostOffset(character, timeCosts);
-        int m_visualQueueLength = GlobalSettings.Instance.battle.m_visualQueueLength;
-        for (int i = 0; i < m_visualQueueLength; i++)
+        startTime += this.GetTimeCostOffset(character, timeCosts);
+        int visualQueueLength = GlobalSettings.Instance.battle.m_visualQueueLength;
+        for (int i = 0; i < visualQueueLength; i++)
         {
-            float time = num + this.GetTurnQueueDeltaTime(character, BattleAction.ActionCost.Normal) * (float)i;
+            float time = startTime + this.GetTurnQueueDeltaTime(character, BattleAction.ActionCost.Normal) * (float)i;
             turnQueue.AddEntryToTurnQueue(time, character);
         }
         return turnQueue;
@@ -172,22 +172,22 @@ public class TurnQueueManager
     {
         // Starts at float.MaxValue; with no unfavoured characters the advantaged times become a
         // random share of that value.
-        float num = 3.40282347E+38f;
+        float earliestTime = float.MaxValue;
         for (int i = 0; i < unfavoured.Count; i++)
         {
             float currentTurnQueueTime = unfavoured[i].GetCurrentTurnQueueTime();
-            if (currentTurnQueueTime < num)
+            if (currentTurnQueueTime < earliestTime)
             {
-                num = currentTurnQueueTime;
+                earliestTime = currentTurnQueueTime;
             }
         }
         // The small margin keeps each advantaged start time below the earliest unfavoured time.
         // For example, with an earliest unfavoured time of 5, the advantaged times fall in [0, 5).
-        float num2 = 1E-08f;
-        float num3 = num - num2;
+        float margin = 1E-08f;
+        float startLimit = earliestTime - margin;
         for (int j = 0; j < advantaged.Count; j++)
         {
-            float time = num3 * UnityEngine.Random.value;
+            float time = startLimit * UnityEngine.Random.value;
             advantaged[j].SetInitialQueueTime(time);
         }
     }
@@ -204,20 +204,20 @@ public class TurnQueueManager
     private void NormalizeCharactersTime()
     {
         System.Collections.Generic.List<BattleCharacter> activeCharacters = GameManager.BattleManager.characterManager.activeCharacters;
-        float num = 3.40282347E+38f;
+        float earliestTime = float.MaxValue;
         for (int i = 0; i < activeCharacters.Count; i++)
         {
             float currentTurnQueueTime = activeCharacters[i].GetCurrentTurnQueueTime();
-            if (currentTurnQueueTime < num)
+            if (currentTurnQueueTime < earliestTime)
             {
-                num = currentTurnQueueTime;
+                earliestTime = currentTurnQueueTime;
             }
         }
-        if (num > 0f)
+        if (earliestTime > 0f)
         {
             for (int j = 0; j < activeCharacters.Count; j++)
             {
-                activeCharacters[j].SetInitialQueueTime(activeCharacters[j].GetCurrentTurnQueueTime() - num);
+                activeCharacters[j].SetInitialQueueTime(activeCharacters[j].GetCurrentTurnQueueTime() - earliestTime);
             }
         }
     }
