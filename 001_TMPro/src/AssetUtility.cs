@@ -34,13 +34,13 @@ public static class AssetUtility
             string newName = name;
             // Only entries whose name starts with the trimmed name are checked for a clash.
             List<T> possibleMatches = list.FindAll(x => x.name.StartsWith(name));
-            int num = 1;
+            int suffix = 1;
 
             while (possibleMatches.Exists(x => x.name == newName))
             {
-                num++;
+                suffix++;
 
-                newName = name + " " + num;
+                newName = name + " " + suffix;
             }
 
             return newName;
@@ -55,15 +55,15 @@ public static class AssetUtility
             string name = obj.Name.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9', ' ');
             string newName = name;
             List<T> possibleMatches = list.FindAll(x => ((x.Name.StartsWith(name) == true) && (x.Equals(obj) == false)));
-            int num = 1;
+            int suffix = 1;
 
 
             while (possibleMatches.Exists(x => x.Name == newName))
             {
-                num++;
+                suffix++;
 
                 // Each suffix is put on the trimmed name, so the names go "Gem 2", then "Gem 3".
-                newName = name + " " + num;
+                newName = name + " " + suffix;
             }
 
             return newName;

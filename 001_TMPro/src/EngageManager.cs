@@ -66,15 +66,15 @@ public class EngageManager : BaseGameManager
     /// </summary>
     public float GetHighestTimer()
     {
-        float num = 0f;
+        float highestTime = 0f;
         for (int i = 0; i < this.m_alertedCritters.Count; i++)
         {
-            if (this.m_alertedCritters[i].m_alertedTime > num)
+            if (this.m_alertedCritters[i].m_alertedTime > highestTime)
             {
-                num = this.m_alertedCritters[i].m_alertedTime;
+                highestTime = this.m_alertedCritters[i].m_alertedTime;
             }
         }
-        return num;
+        return highestTime;
     }
 
     /// <summary>
@@ -427,11 +427,10 @@ public class EngageManager : BaseGameManager
     {
         // SetInactive closes the prompt before the lists are cleared below.
         this.SetInactive();
-        bool flag = false;
-        flag = (this.m_alertedCritters.Count > 0);
+        bool hasAlertedCritters = (this.m_alertedCritters.Count > 0);
         // Without alerted critters or an attacked critter, nothing happens, but the state has
         // already been set to inactive.
-        if (flag || attackedCritter)
+        if (hasAlertedCritters || attackedCritter)
         {
             List<BaseCritter> list = new List<BaseCritter>();
             for (int i = 0; i < this.m_alertedCritters.Count; i++)
@@ -546,12 +545,12 @@ public class EngageManager : BaseGameManager
                 currentViewRange += this.m_critterViewRangeOffset;
                 // The clamp keeps the range from going negative; the upper bound is
                 // float.MaxValue.
-                currentViewRange = Mathf.Clamp(currentViewRange, 0f, 3.40282347E+38f);
+                currentViewRange = Mathf.Clamp(currentViewRange, 0f, float.MaxValue);
             }
             else
             {
                 currentViewRange *= this.m_critterViewRangeFactor;
-                currentViewRange = Mathf.Clamp(currentViewRange, 0f, 3.40282347E+38f);
+                currentViewRange = Mathf.Clamp(currentViewRange, 0f, float.MaxValue);
             }
         }
         return currentViewRange;
@@ -621,8 +620,7 @@ public class EngageManager : BaseGameManager
         {
             return;
         }
-        Transform transform = GameManager.GUIManager.OpenPrompt(MenuID.EngagePrompt);
-        this.m_engagePrompt = transform.GetComponent<GUITemplate>();
+        this.m_engagePrompt = GameManager.GUIManager.OpenPrompt(MenuID.EngagePrompt).GetComponent<GUITemplate>();
         LocalizationInfo tooltip = new LocalizationInfo(DatabaseLoader.GlobalConversationSettings.m_utilityLocalization.m_engagePrompt, new object[0]);
         GameManager.GUIManager.m_triggerPromptWindow.SetButton(InputManager.ButtonType.Cancel, tooltip, null, this, false);
     }
@@ -635,9 +633,9 @@ public class EngageManager : BaseGameManager
 
     public void SetTargetForCritters()
     {
-        foreach (BaseCritter current in Object.FindObjectsOfType<BaseCritter>())
+        foreach (BaseCritter critter in Object.FindObjectsOfType<BaseCritter>())
         {
-            current.SetTarget(GameManager.PlayerManager.GetTarget());
+            critter.SetTarget(GameManager.PlayerManager.GetTarget());
         }
     }
 
@@ -778,13 +776,13 @@ public class EngageManager : BaseGameManager
         {
             if (this.m_partySetup == null)
             {
-                int num = 0;
+                int largeCount = 0;
                 for (int i = 0; i < this.characters.Count; i++)
                 {
                     if (this.characters[i].character.IsLarge)
                     {
-                        num++;
-                        if (num > 2)
+                        largeCount++;
+                        if (largeCount > 2)
                         {
                             return true;
                         }

@@ -139,8 +139,7 @@ public class IDList
 
   protected virtual void LoadList<T>() where T : BaseAsset
   {
-    T[] array = Resources.LoadAll<T>(ListPath);
-    LoadArray(array);
+    LoadArray(Resources.LoadAll<T>(ListPath));
   }
 
   /// <summary>
