@@ -193,7 +193,7 @@ public static class FoMUtility
         while (n > 1)
         {
             n--;
-            int k = UnityEngine.Random.Range((int)0, n + 1);
+            int k = UnityEngine.Random.Range(0, n + 1);
             T value = list[k];
             list[k] = list[n];
             list[n] = value;
@@ -402,7 +402,7 @@ public static class FoMUtility
                     {
                         for (int j = 0; j < result.height; j++)
                         {
-                            result.SetPixel((int)i, (int)j, source.GetPixel((int)Mathf.Floor(i * scaleX), (int)(Mathf.Floor(j * scaleY))));
+                            result.SetPixel(i, j, source.GetPixel((int)Mathf.Floor(i * scaleX), (int)(Mathf.Floor(j * scaleY))));
                         }
                     }
                     result.Apply();
@@ -449,27 +449,27 @@ public static class FoMUtility
 
                             // sample, sample, sample baby
                             c1 = source.GetPixel((int)xFloor, (int)yFloor);
-                            c2 = source.GetPixel((int)x2, (int)yFloor);
-                            c3 = source.GetPixel((int)xFloor, (int)y2);
-                            c4 = source.GetPixel((int)x2, (int)y2);
+                            c2 = source.GetPixel(x2, (int)yFloor);
+                            c3 = source.GetPixel((int)xFloor, y2);
+                            c4 = source.GetPixel(x2, y2);
 
 
                             // Calculate color
                             k1 = bx * c1.b + ax * c2.b;
                             k2 = bx * c3.b + ax * c4.b;
-                            float b = ((float)(by * k1 + ay * k2));
+                            float b = by * k1 + ay * k2;
 
                             k1 = bx * c1.g + ax * c2.g;
                             k2 = bx * c3.g + ax * c4.g;
-                            float g = ((float)(by * k1 + ay * k2));
+                            float g = by * k1 + ay * k2;
 
                             k1 = bx * c1.r + ax * c2.r;
                             k2 = bx * c3.r + ax * c4.r;
-                            float r = ((float)(by * k1 + ay * k2));
+                            float r = by * k1 + ay * k2;
 
                             k1 = bx * c1.a + ax * c2.a;
                             k2 = bx * c3.a + ax * c4.a;
-                            float a = ((float)(by * k1 + ay * k2));
+                            float a = by * k1 + ay * k2;
 
                             result.SetPixel(i, j, new Color(r, g, b, a));
                         }
@@ -494,7 +494,7 @@ public static class FoMUtility
     {
         // From 10 to 20 at 15 gives 0.5; not clamped, so 25 gives 1.5. Equal from and to give
         // infinity or NaN, since this is float division.
-        return (float)(current - from) / (to - from);
+        return (current - from) / (to - from);
     }
 
     /// <summary>

@@ -391,11 +391,11 @@ public class StatProgressionSystem
 				this.progression = new List<int>(levels);
 				// Values are spaced evenly from start to maxValue. With 20 levels, start 0 and max
 				// 95 the step is 5, giving 0, 5, …, 95.
-				float num = (float)(maxValue - start) / (float)(levels - 1);
+				float step = (float)(maxValue - start) / (float)(levels - 1);
 				for (int i = 0; i < levels; i++)
 				{
 					// Each value is truncated toward zero.
-					this.progression.Add((int)((float)start + num * (float)i));
+					this.progression.Add((int)((float)start + step * (float)i));
 				}
 				this.maxValue = maxValue;
 			}

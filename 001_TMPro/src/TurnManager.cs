@@ -254,20 +254,20 @@ public class TurnManager : MonoBehaviour
     {
         if (this.CanEnd())
         {
-            bool flag = GameManager.BattleManager.characterManager.players.Exists((BattleCharacter x) => !x.IsDead);
-            bool flag2 = GameManager.BattleManager.characterManager.enemies.Exists((BattleCharacter x) => !x.IsDead);
+            bool playersAlive = GameManager.BattleManager.characterManager.players.Exists((BattleCharacter x) => !x.IsDead);
+            bool enemiesAlive = GameManager.BattleManager.characterManager.enemies.Exists((BattleCharacter x) => !x.IsDead);
             // The battle ends only when a side has no living member. If both sides still have
             // someone alive, it continues.
-            if (!flag || !flag2)
+            if (!playersAlive || !enemiesAlive)
             {
                 BattleResult result = BattleResult.Draw;
                 // Needs at least one enemy, so an empty enemy list counts as a draw rather than a
                 // victory.
-                if (flag && !flag2 && GameManager.BattleManager.characterManager.enemies.Count > 0)
+                if (playersAlive && !enemiesAlive && GameManager.BattleManager.characterManager.enemies.Count > 0)
                 {
                     result = BattleResult.Victory;
                 }
-                else if (!flag && GameManager.BattleManager.characterManager.inactivePlayers.Count <= 0)
+                else if (!playersAlive && GameManager.BattleManager.characterManager.inactivePlayers.Count <= 0)
                 {
                     result = BattleResult.Defeat;
                 }
