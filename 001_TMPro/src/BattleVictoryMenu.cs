@@ -644,7 +644,7 @@ public class BattleVictoryMenu : MonoBehaviour
 
         // Base XP shown is the amount counted so far, capped at the total reward. XP beyond
         // rewardXP is shown separately as bonus.
-        baseXP = (int)Mathf.Clamp(xpAdded, 0, rewards.characterRewards[partyPosition].GetTotalXP());
+        baseXP = Mathf.Clamp(xpAdded, 0, rewards.characterRewards[partyPosition].GetTotalXP());
 
         baseXPText = "+" + baseXP;
         float displayBaseXPBar = 0;
@@ -664,7 +664,7 @@ public class BattleVictoryMenu : MonoBehaviour
 
             // For example, with rewardXP 100 and bonusXP 50, a counter 130 above the previous XP
             // shows +130 base and +30 bonus.
-            bonusXP = (int)Mathf.Clamp(xpAdded - (int)rewards.characterRewards[partyPosition].rewardXP, 0, rewards.characterRewards[partyPosition].bonusXP);
+            bonusXP = Mathf.Clamp(xpAdded - rewards.characterRewards[partyPosition].rewardXP, 0, rewards.characterRewards[partyPosition].bonusXP);
             bonusXPText = "+" + bonusXP;
             showBonusXPText = true;
         }

@@ -336,8 +336,7 @@ public class EngageManager : BaseGameManager
     {
         if (!this.ContainsCritter(critter))
         {
-            EngageManager.AlertedCritters item = new EngageManager.AlertedCritters(critter, 0f, 1f);
-            this.m_alertedCritters.Add(item);
+            this.m_alertedCritters.Add(new EngageManager.AlertedCritters(critter, 0f, 1f));
         }
         // Always true after the add above; kept as a guard.
         if (this.m_alertedCritters.Count > 0)

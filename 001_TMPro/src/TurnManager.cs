@@ -181,8 +181,7 @@ public class TurnManager : MonoBehaviour
 
     public void SkipCurrentCharacterTurn()
     {
-        BattleActionWait action = new BattleActionWait(this.currentCharacter);
-        this.AddAction(action);
+        this.AddAction(new BattleActionWait(this.currentCharacter));
     }
 
     /// <summary>
