@@ -103,8 +103,8 @@ public class DebugManager : BaseGameManager
 		private void CreateConsole()
 		{
 			GameObject prefab = Resources.Load<GameObject>("GameContent/Debug/MinibufferConsole");
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(prefab);
-			gameObject.transform.SetParent(base.transform);
+			GameObject console = UnityEngine.Object.Instantiate<GameObject>(prefab);
+			console.transform.SetParent(base.transform);
 		}
 
 		/// <summary>
@@ -760,9 +760,9 @@ public class DebugManager : BaseGameManager
 		/// </summary>
 		private void OnGameGUI()
 		{
-			foreach (DebugManager.GameModes current in BitmaskHelper.GetAllSet<DebugManager.GameModes>(this.gameModes))
+			foreach (DebugManager.GameModes mode in BitmaskHelper.GetAllSet<DebugManager.GameModes>(this.gameModes))
 			{
-				switch (current)
+				switch (mode)
 				{
 				case DebugManager.GameModes.States:
 					GameManager.StateManager.OnDebugGUI();
@@ -984,38 +984,38 @@ public class DebugManager : BaseGameManager
 				if (activeCharacters != null)
 				{
 					Camera camera = GameManager.CameraManager.CurrentCamera.Camera;
-					foreach (BattleCharacter current in activeCharacters)
+					foreach (BattleCharacter character in activeCharacters)
 					{
-						if (current != null)
+						if (character != null)
 						{
-							Vector3 pos = current.currentSlot.transform.position;
+							Vector3 pos = character.currentSlot.transform.position;
 							Vector3 screenPos = camera.WorldToScreenPoint(pos);
 							// Each panel is lifted 300 pixels above its slot's screen position so
 							// the 400-pixel-tall box rises above the character.
 							Rect area = new Rect(screenPos.x, (float)Screen.height - screenPos.y - 300f, 200f, 400f);
 							GUILayout.BeginArea(area);
-							GUILayout.Label(current.gameCharacter.Name + " (" + current.gameCharacter.GetLevel() + ")");
+							GUILayout.Label(character.gameCharacter.Name + " (" + character.gameCharacter.GetLevel() + ")");
 							if (this.IsBattleModeOn(DebugManager.BattleModes.Stats))
 							{
-								GUILayout.Label(GetStatString("Speed", current.gameCharacter.GetBaseStat(Stats.Ability.Speed), current.gameCharacter.GetStat(Stats.Ability.Speed)));
-								GUILayout.Label(GetStatString("Atck", current.gameCharacter.GetBaseStat(Stats.Ability.Attack), current.gameCharacter.GetStat(Stats.Ability.Attack)));
-								GUILayout.Label(GetStatString("Mgc Atck", current.gameCharacter.GetBaseStat(Stats.Ability.MagicAttack), current.gameCharacter.GetStat(Stats.Ability.MagicAttack)));
-								GUILayout.Label(GetStatString("Def", current.gameCharacter.GetBaseStat(Stats.Ability.Defense), current.gameCharacter.GetStat(Stats.Ability.Defense)));
-								GUILayout.Label(GetStatString("Mgc Def", current.gameCharacter.GetBaseStat(Stats.Ability.MagicDefense), current.gameCharacter.GetStat(Stats.Ability.MagicDefense)));
-								GUILayout.Label(GetStatString("Acc", current.gameCharacter.GetBaseStat(Stats.Ability.Accuracy), current.gameCharacter.GetStat(Stats.Ability.Accuracy)));
-								GUILayout.Label(GetStatString("Eva", current.gameCharacter.GetBaseStat(Stats.Ability.Evasion), current.gameCharacter.GetStat(Stats.Ability.Evasion)));
-								GUILayout.Label(GetStatString("Am Gen", current.gameCharacter.GetBaseStat(Stats.Utility.Amri_Generation_Rate), current.gameCharacter.GetStat(Stats.Utility.Amri_Generation_Rate)));
-								GUILayout.Label(GetStatString("Am Cost", current.gameCharacter.GetBaseStat(Stats.Utility.Amri_Cost), current.gameCharacter.GetStat(Stats.Utility.Amri_Cost)));
-								GUILayout.Label(GetStatString("crit %", current.gameCharacter.GetBaseStat(Stats.Utility.Critical_Strike_Chance), current.gameCharacter.GetStat(Stats.Utility.Critical_Strike_Chance)));
-								GUILayout.Label(GetStatString("crit x", current.gameCharacter.GetBaseStat(Stats.Utility.Critical_Strike_Value), current.gameCharacter.GetStat(Stats.Utility.Critical_Strike_Value)));
+								GUILayout.Label(GetStatString("Speed", character.gameCharacter.GetBaseStat(Stats.Ability.Speed), character.gameCharacter.GetStat(Stats.Ability.Speed)));
+								GUILayout.Label(GetStatString("Atck", character.gameCharacter.GetBaseStat(Stats.Ability.Attack), character.gameCharacter.GetStat(Stats.Ability.Attack)));
+								GUILayout.Label(GetStatString("Mgc Atck", character.gameCharacter.GetBaseStat(Stats.Ability.MagicAttack), character.gameCharacter.GetStat(Stats.Ability.MagicAttack)));
+								GUILayout.Label(GetStatString("Def", character.gameCharacter.GetBaseStat(Stats.Ability.Defense), character.gameCharacter.GetStat(Stats.Ability.Defense)));
+								GUILayout.Label(GetStatString("Mgc Def", character.gameCharacter.GetBaseStat(Stats.Ability.MagicDefense), character.gameCharacter.GetStat(Stats.Ability.MagicDefense)));
+								GUILayout.Label(GetStatString("Acc", character.gameCharacter.GetBaseStat(Stats.Ability.Accuracy), character.gameCharacter.GetStat(Stats.Ability.Accuracy)));
+								GUILayout.Label(GetStatString("Eva", character.gameCharacter.GetBaseStat(Stats.Ability.Evasion), character.gameCharacter.GetStat(Stats.Ability.Evasion)));
+								GUILayout.Label(GetStatString("Am Gen", character.gameCharacter.GetBaseStat(Stats.Utility.Amri_Generation_Rate), character.gameCharacter.GetStat(Stats.Utility.Amri_Generation_Rate)));
+								GUILayout.Label(GetStatString("Am Cost", character.gameCharacter.GetBaseStat(Stats.Utility.Amri_Cost), character.gameCharacter.GetStat(Stats.Utility.Amri_Cost)));
+								GUILayout.Label(GetStatString("crit %", character.gameCharacter.GetBaseStat(Stats.Utility.Critical_Strike_Chance), character.gameCharacter.GetStat(Stats.Utility.Critical_Strike_Chance)));
+								GUILayout.Label(GetStatString("crit x", character.gameCharacter.GetBaseStat(Stats.Utility.Critical_Strike_Value), character.gameCharacter.GetStat(Stats.Utility.Critical_Strike_Value)));
 
-								GUILayout.Label("Health: " + current.CurrentHealth);
-								GUILayout.Label("Is Active: " + current.IsActive);
-								GUILayout.Label("Is Dead: " + current.IsDead);
+								GUILayout.Label("Health: " + character.CurrentHealth);
+								GUILayout.Label("Is Active: " + character.IsActive);
+								GUILayout.Label("Is Dead: " + character.IsDead);
 
-								if (current.HasFriend())
+								if (character.HasFriend())
 								{
-									GUILayout.Label("Friend: " + current.GetFriend().Name);
+									GUILayout.Label("Friend: " + character.GetFriend().Name);
 								}
 								else
 								{
@@ -1027,21 +1027,21 @@ public class DebugManager : BaseGameManager
 							if (this.IsBattleModeOn(DebugManager.BattleModes.Statuses))
 							{
 								GUILayout.Label("Active Statuses");
-								List<GameStatuses.ActiveStatusController> list2 = current.gameCharacter.statuses.CreateAllStatusList();
-								for (int i = 0; i < list2.Count; i++)
+								List<GameStatuses.ActiveStatusController> statuses = character.gameCharacter.statuses.CreateAllStatusList();
+								for (int i = 0; i < statuses.Count; i++)
 								{
-									GUILayout.Label(list2[i].status.Name + " : " + list2[i].actionsLeft);
+									GUILayout.Label(statuses[i].status.Name + " : " + statuses[i].actionsLeft);
 								}
 								GUILayout.Space(20f);
 							}
 							if (this.IsBattleModeOn(DebugManager.BattleModes.Actions))
 							{
 								GUILayout.Label("Actions");
-								for (int j = 0; j < current.gameCharacter.Stance.equippedAbilityInfos.Count; j++)
+								for (int j = 0; j < character.gameCharacter.Stance.equippedAbilityInfos.Count; j++)
 								{
-									if (current.gameCharacter.Stance.equippedAbilityInfos[j] != null)
+									if (character.gameCharacter.Stance.equippedAbilityInfos[j] != null)
 									{
-										GUILayout.Label(current.gameCharacter.Stance.equippedAbilityInfos[j].Ability.Name + " : " + current.CanUse(current.gameCharacter.Stance.equippedAbilityInfos[j].Ability));
+										GUILayout.Label(character.gameCharacter.Stance.equippedAbilityInfos[j].Ability.Name + " : " + character.CanUse(character.gameCharacter.Stance.equippedAbilityInfos[j].Ability));
 									}
 								}
 								GUILayout.Space(20f);
@@ -1049,24 +1049,24 @@ public class DebugManager : BaseGameManager
 							if (this.IsBattleModeOn(DebugManager.BattleModes.Restrictions))
 							{
 								GUILayout.Label("Restrictions");
-								BaseStatus.Restrictions[] array = (BaseStatus.Restrictions[])Enum.GetValues(typeof(BaseStatus.Restrictions));
-								for (int k = 0; k < array.Length; k++)
+								BaseStatus.Restrictions[] restrictions = (BaseStatus.Restrictions[])Enum.GetValues(typeof(BaseStatus.Restrictions));
+								for (int k = 0; k < restrictions.Length; k++)
 								{
-									GUILayout.Label(array[k].ToString() + " : " + current.gameCharacter.IsRestricted(array[k], false));
+									GUILayout.Label(restrictions[k].ToString() + " : " + character.gameCharacter.IsRestricted(restrictions[k], false));
 								}
 								GUILayout.Space(20f);
 							}
 							if (this.IsBattleModeOn(DebugManager.BattleModes.Friendship))
 							{
 								GUILayout.Label("Friendships");
-								BattleCharacter friend = current.GetFriend();
+								BattleCharacter friend = character.GetFriend();
 								if (friend != null)
 								{
 									GUILayout.Label("Friend: " + friend.Name);
-									GUILayout.Label("Battle Bond: " + current.GetFriendship().GetFP());
-									GUILayout.Label("In Special Mode: " + current.GetFriendship().IsSpecialActive());
-									GUILayout.Label("Special Points: " + current.GetFriendship().GetSpecialPoints());
-									GUILayout.Label("BB Rate: " + current.gameCharacter.GetStat(Stats.FriendStats.BondRate));
+									GUILayout.Label("Battle Bond: " + character.GetFriendship().GetFP());
+									GUILayout.Label("In Special Mode: " + character.GetFriendship().IsSpecialActive());
+									GUILayout.Label("Special Points: " + character.GetFriendship().GetSpecialPoints());
+									GUILayout.Label("BB Rate: " + character.gameCharacter.GetStat(Stats.FriendStats.BondRate));
 								}
 								else
 								{
@@ -1088,12 +1088,9 @@ public class DebugManager : BaseGameManager
 		/// </summary>
 		private string GetStatString(string statName, int progressionStat, int updatedStat)
 		{
-			float num = (float)updatedStat / (float)progressionStat;
-			string text;
-			float num2 = num * 100f;
-			int num3 = Mathf.FloorToInt(num2);
-			text = statName + ": " + progressionStat + " : " + updatedStat + " (" + num3 + "%)";
-			return text;
+			float ratio = (float)updatedStat / (float)progressionStat;
+			int percent = Mathf.FloorToInt(ratio * 100f);
+			return statName + ": " + progressionStat + " : " + updatedStat + " (" + percent + "%)";
 		}
 		/// <summary>
 		/// Values are bit flags combined in one mask; Immune follows Stats implicitly and so equals

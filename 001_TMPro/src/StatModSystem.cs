@@ -140,10 +140,10 @@ public class StatModSystem
 		{
 			foreach (KeyValuePair<Stats.StatRef, StatModSystem.StatRequirement> keyValuePair in this)
 			{
-				float num = (float)character.GetStat(keyValuePair.Key, Stats.Range.Current);
-				float num2 = (float)character.GetStat(keyValuePair.Key, Stats.Range.Normal);
+				float currentValue = (float)character.GetStat(keyValuePair.Key, Stats.Range.Current);
+				float normalValue = (float)character.GetStat(keyValuePair.Key, Stats.Range.Normal);
 				// The ratio is current over normal, so 45 current of 100 normal gives 0.45.
-				if (!keyValuePair.Value.IsRequirementMet(num / num2))
+				if (!keyValuePair.Value.IsRequirementMet(currentValue / normalValue))
 				{
 					return false;
 				}
@@ -174,19 +174,19 @@ public class StatModSystem
 		/// </summary>
 		public bool IsRequirementMet(float currentPercentage)
 		{
-			int num = Mathf.CeilToInt(currentPercentage * 100f);
+			int percent = Mathf.CeilToInt(currentPercentage * 100f);
 			switch (this.m_requirementType)
 			{
 			case StatRequirement.RequirementType.Equal:
-				return this.m_requirement == num;
+				return this.m_requirement == percent;
 			case StatRequirement.RequirementType.More:
-				return num > this.m_requirement;
+				return percent > this.m_requirement;
 			case StatRequirement.RequirementType.Less:
-				return num < this.m_requirement;
+				return percent < this.m_requirement;
 			case StatRequirement.RequirementType.MoreEqual:
-				return num >= this.m_requirement;
+				return percent >= this.m_requirement;
 			case StatRequirement.RequirementType.LessEqual:
-				return num <= this.m_requirement;
+				return percent <= this.m_requirement;
 			}
 			// Reached only for a RequirementType value outside the listed cases.
 			return false;
@@ -352,9 +352,9 @@ public class StatModSystem
 	/// </summary>
 	public static int GetScaledStat(int stat, int mod, int currentScalingStat, int maxScalingStat)
 	{
-		float num = (float)currentScalingStat / (float)maxScalingStat * 100f - 100f;
-		float num2 = (float)mod / 100f;
-		return StatModSystem.GetModifiedStat(stat, Mathf.CeilToInt(num * num2), StatModSystem.ModType.Change_Percent);
+		float deviationPercent = (float)currentScalingStat / (float)maxScalingStat * 100f - 100f;
+		float weight = (float)mod / 100f;
+		return StatModSystem.GetModifiedStat(stat, Mathf.CeilToInt(deviationPercent * weight), StatModSystem.ModType.Change_Percent);
 	}
 
 	/// <summary>
@@ -391,22 +391,21 @@ public class StatModSystem
 	/// </summary>
 	private static int GetChangePercentageStat(List<IStatContainer> containers, int value)
 	{
-		int num = StatModSystem.GetModifiedStat(containers, 0, StatModSystem.ModType.Change_Percent, StatModSystem.ModCategory.Negative, null);
-		int num2 = StatModSystem.GetModifiedStat(containers, 0, StatModSystem.ModType.Change_Percent, StatModSystem.ModCategory.Positive, null);
+		int negativePercent = StatModSystem.GetModifiedStat(containers, 0, StatModSystem.ModType.Change_Percent, StatModSystem.ModCategory.Negative, null);
+		int positivePercent = StatModSystem.GetModifiedStat(containers, 0, StatModSystem.ModType.Change_Percent, StatModSystem.ModCategory.Positive, null);
 		// The negative total may not become positive, and the positive total may not go below
 		// -100.
-		num = Mathf.Clamp(num, -int.MaxValue, 0);
-		num2 = Mathf.Clamp(num2, -100, int.MaxValue);
-		int num3 = num + num2;
-		bool flag = num3 < 0;
-		if (flag)
+		negativePercent = Mathf.Clamp(negativePercent, -int.MaxValue, 0);
+		positivePercent = Mathf.Clamp(positivePercent, -100, int.MaxValue);
+		int totalPercent = negativePercent + positivePercent;
+		if (totalPercent < 0)
 		{
 			// The reduction is rounded up. Value 200 at -50 becomes 200 - 100 = 100.
-			value -= Mathf.CeilToInt((float)value * ((float)Mathf.Abs(num3) / 100f));
+			value -= Mathf.CeilToInt((float)value * ((float)Mathf.Abs(totalPercent) / 100f));
 		}
 		else
 		{
-			value += Mathf.CeilToInt((float)value * ((float)num3 / 100f));
+			value += Mathf.CeilToInt((float)value * ((float)totalPercent / 100f));
 		}
 		return value;
 	}
