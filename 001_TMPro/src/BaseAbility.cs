@@ -216,10 +216,10 @@ public class BaseAbility : BaseIconAsset
         get
         {
             // True if any component takes a stat from its target.
-            return !(components.Find(new System.Predicate<AbilityComponent>(x =>
+            return !(components.Find(x =>
             {
                 return x.m_statAttack.m_modifyStatType == ModifyStatType.Take;
-            })) == null);
+            }) == null);
         }
     }
 
@@ -227,14 +227,14 @@ public class BaseAbility : BaseIconAsset
     {
         get
         {
-            int num = 0;
+            int totalPower = 0;
 
             for (int i = 0; i < components.Count; i++)
             {
-                num += components[i].TotalPower;
+                totalPower += components[i].TotalPower;
             }
 
-            return num;
+            return totalPower;
         }
     }
 

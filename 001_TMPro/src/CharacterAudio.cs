@@ -59,37 +59,37 @@ public class CharacterAudio : MonoBehaviour
 
         private void Validate()
         {
-            AnimationManager.BattleAnimation[] array = (AnimationManager.BattleAnimation[])Enum.GetValues(typeof(AnimationManager.BattleAnimation));
-            for (int i = 0; i < array.Length; i++)
+            AnimationManager.BattleAnimation[] animations = (AnimationManager.BattleAnimation[])Enum.GetValues(typeof(AnimationManager.BattleAnimation));
+            for (int i = 0; i < animations.Length; i++)
             {
-                bool flag = false;
+                bool hasEntry = false;
                 for (int j = 0; j < audios.Count; j++)
                 {
-                    if (array[i] == audios[j].Action)
+                    if (animations[i] == audios[j].Action)
                     {
-                        flag = true;
+                        hasEntry = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!hasEntry)
                 {
-                    audios.Add(new ActionAudio(array[i]));
+                    audios.Add(new ActionAudio(animations[i]));
                 }
             }
             // Entries whose action is no longer an enum value are removed; k is stepped back so
             // the element that shifts into place is not skipped.
             for (int k = 0; k < audios.Count; k++)
             {
-                bool flag2 = false;
-                for (int l = 0; l < array.Length; l++)
+                bool isValid = false;
+                for (int l = 0; l < animations.Length; l++)
                 {
-                    if (audios[k].Action == array[l])
+                    if (audios[k].Action == animations[l])
                     {
-                        flag2 = true;
+                        isValid = true;
                         break;
                     }
                 }
-                if (!flag2)
+                if (!isValid)
                 {
                     audios.RemoveAt(k);
                     k--;
