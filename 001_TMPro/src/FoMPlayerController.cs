@@ -349,8 +349,8 @@ public class FoMPlayerController : ActorController
         // in the first case.
         if (controller)
         {
-            Vector3 vector = ((m_finalMovementVector + new Vector3(0, -gravity, 0)) * Time.deltaTime);
-            controller.Move(vector);
+            Vector3 displacement = ((m_finalMovementVector + new Vector3(0, -gravity, 0)) * Time.deltaTime);
+            controller.Move(displacement);
         }else if(m_kController)
         {
             m_kController.m_currentVelocity = m_finalMovementVector;

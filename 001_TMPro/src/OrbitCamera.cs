@@ -239,9 +239,9 @@ public class OrbitCamera : TargetCamera
 
         Vector3 positionOffset =  forward * this.positionOffset.z + right * this.positionOffset.x;
         // Steps back from the look point along the orbit rotation.
-        Vector3 vector = rotation* -Vector3.forward * distance;
+        Vector3 orbitOffset = rotation* -Vector3.forward * distance;
 
-        Vector3 newPosition = lookPosition + vector + positionOffset;
+        Vector3 newPosition = lookPosition + orbitOffset + positionOffset;
 
         return newPosition;
     }
@@ -314,9 +314,9 @@ public class OrbitCamera : TargetCamera
         ValidateTargetMover();
         Quaternion rotation = Quaternion.Euler(new Vector3(xRotationStart, yRotationStart, 0)); 
 
-        Vector3 vector = rotation * -Vector3.forward * SourceDistance;
+        Vector3 orbitOffset = rotation * -Vector3.forward * SourceDistance;
 
-        Vector3 position = targetPosition + vector;
+        Vector3 position = targetPosition + orbitOffset;
 
 
         cameraMover.rotation = Quaternion.Euler(xRotationStart, yRotationStart, 0) * Quaternion.Euler(angleOffset); 

@@ -39,10 +39,10 @@ public class TurnQueue
 
     public void AddEntryToTurnQueue(float time, BattleCharacter character)
     {
-        TurnQueue.TurnQueueEntry item = default(TurnQueue.TurnQueueEntry);
-        item.m_character = character;
-        item.m_time = time;
-        this.m_queueList.Add(item);
+        TurnQueue.TurnQueueEntry entry = default(TurnQueue.TurnQueueEntry);
+        entry.m_character = character;
+        entry.m_time = time;
+        this.m_queueList.Add(entry);
     }
 
     public void AddEntryToTurnQueue(TurnQueue.TurnQueueEntry entry)
@@ -87,11 +87,10 @@ public class TurnQueue
     /// </summary>
     public static bool operator ==(TurnQueue queue1, TurnQueue queue2)
     {
-        int num = Mathf.Min(queue1.Count, queue2.Count);
-        for (int i = 0; i < num; i++)
+        int sharedCount = Mathf.Min(queue1.Count, queue2.Count);
+        for (int i = 0; i < sharedCount; i++)
         {
-            TurnQueue.TurnQueueEntry turnQueueEntry = queue1[i];
-            if (turnQueueEntry.m_character != queue2[i].m_character)
+            if (queue1[i].m_character != queue2[i].m_character)
             {
                 return false;
             }
