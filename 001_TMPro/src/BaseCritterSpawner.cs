@@ -493,13 +493,13 @@ public abstract class BaseCritterSpawner : SaveStateObject
 
 	private void SpawnDefeatObject(BaseCritter critter)
 	{
-		GameObject obj = critter.m_databaseSettings.m_spawnOnDefeat.Prefab;
+		GameObject prefab = critter.m_databaseSettings.m_spawnOnDefeat.Prefab;
 
-		if(obj)
+		if(prefab)
 		{
-			GameObject obj2 = (GameObject)Instantiate(obj);
-			obj2.transform.position = Ground.GetGroundPosition(critter.transform.position, .1f);
-			obj2.transform.rotation = critter.transform.rotation;
+			GameObject defeatObject = Instantiate(prefab);
+			defeatObject.transform.position = Ground.GetGroundPosition(critter.transform.position, .1f);
+			defeatObject.transform.rotation = critter.transform.rotation;
 		}
 	}
 

@@ -741,11 +741,11 @@ public class MaterialEffectManager : MonoBehaviour
                 {
                     int mode = m_material.GetInt( "_Mode" );
                     // When _Mode is already 2, only _ZWrite is written.
-                    if( mode != 2 )
+                    if( mode != (int)BlendMode.Fade )
                     {
-                        m_material.SetInt( "_Mode", 2 );
-                        m_material.SetInt( "_SrcBlend", 5 );
-                        m_material.SetInt( "_DstBlend", 10 );
+                        m_material.SetInt( "_Mode", (int)BlendMode.Fade );
+                        m_material.SetInt( "_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha );
+                        m_material.SetInt( "_DstBlend", (int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha );
                         m_material.DisableKeyword( "_ALPHATEST_ON" );
                         m_material.EnableKeyword( "_ALPHABLEND_ON" );
                         m_material.DisableKeyword( "_ALPHAPREMULTIPLY_ON" );
