@@ -75,9 +75,9 @@ public class BattleControls : MonoBehaviour, IBattlePlayer
 		battleMenu.shortcutBar.gameObject.SetActive(false);
 
 		DelayedScaler[] objects = battleMenu.GetComponentsInChildren<DelayedScaler>();
-		foreach(var obj in objects)
+		foreach(var scaler in objects)
 		{
-			obj.Init();
+			scaler.Init();
 		}
 
 		// These subscriptions are removed in EndBattle. If InitBattle runs twice without an

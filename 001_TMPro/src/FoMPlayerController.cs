@@ -285,8 +285,8 @@ public class FoMPlayerController : ActorController
     {
         m_onCompleteAutoMoveEvent = completeHandler;
 
-        System.Collections.Hashtable hashtable = iTween.Hash(iTween.TweenArgument.Position, autoPosition, iTween.TweenArgument.Time, m_autoTime, iTween.TweenArgument.EaseType, m_autoEastype, iTween.TweenArgument.OnComplete, "AutoMoveComplete");
-        iTween.MoveTo(gameObject, hashtable);
+        System.Collections.Hashtable tweenArgs = iTween.Hash(iTween.TweenArgument.Position, autoPosition, iTween.TweenArgument.Time, m_autoTime, iTween.TweenArgument.EaseType, m_autoEastype, iTween.TweenArgument.OnComplete, "AutoMoveComplete");
+        iTween.MoveTo(gameObject, tweenArgs);
     }
 
     public System.Action m_onCompleteAutoRotateEvent;
@@ -295,8 +295,8 @@ public class FoMPlayerController : ActorController
     {
         m_onCompleteAutoRotateEvent = completeHandler;
 
-        System.Collections.Hashtable hashtable = iTween.Hash(iTween.TweenArgument.Rotation, autoRotation.eulerAngles, iTween.TweenArgument.Time, m_autoTime, iTween.TweenArgument.EaseType, m_autoEastype, iTween.TweenArgument.OnComplete, "AutoTurnComplete");
-        iTween.RotateTo(gameObject, hashtable);
+        System.Collections.Hashtable tweenArgs = iTween.Hash(iTween.TweenArgument.Rotation, autoRotation.eulerAngles, iTween.TweenArgument.Time, m_autoTime, iTween.TweenArgument.EaseType, m_autoEastype, iTween.TweenArgument.OnComplete, "AutoTurnComplete");
+        iTween.RotateTo(gameObject, tweenArgs);
     }
 
     /// <summary>

@@ -276,14 +276,14 @@ public class TutorialRenderer : BaseGameManager
 		{
 			InteractiveTutorialEvent interactiveTutorialEvent = this.m_tutorial.m_events[this.m_eventIndex];
 			interactiveTutorialEvent.TryMove();
-			GUIWindow guiwindow = UnityEngine.Object.Instantiate<GUIWindow>(prefab, Vector3.zero, Quaternion.identity);
-			guiwindow.Open();
-			GUITemplate component = guiwindow.GetComponent<GUITemplate>();
+			GUIWindow window = UnityEngine.Object.Instantiate<GUIWindow>(prefab, Vector3.zero, Quaternion.identity);
+			window.Open();
+			GUITemplate component = window.GetComponent<GUITemplate>();
 			if (component != null)
 			{
 				component.OnUpdateGUI(GUIStrings.Text, interactiveTutorialEvent.GetLocalizedText());
 			}
-			this.m_currentWindow = guiwindow;
+			this.m_currentWindow = window;
 		}
 
 		/// <summary>
