@@ -263,7 +263,7 @@ public class CharacterManager : MonoBehaviour {
 
 		// Slots are tested in enum order from Front_Far_Left up to value 8; Non is returned when
 		// every one is held by a live character.
-		while((int)testSlot <= 8)
+		while(testSlot <= SlotManager.Slots.Back_Right)
 		{
 			if(side == BattleSide.Enemy)
 			{
@@ -292,7 +292,7 @@ public class CharacterManager : MonoBehaviour {
 		List<SlotManager.Slots> availableSlots = new List<SlotManager.Slots>();
 
 		SlotManager.Slots testSlot = SlotManager.Slots.Front_Far_Left;
-		while((int)testSlot <= 8)
+		while(testSlot <= SlotManager.Slots.Back_Right)
 		{
 			if(side == BattleSide.Enemy)
 			{
