@@ -32,8 +32,7 @@ public class EngageManager : BaseGameManager
     private bool m_shouldModifyViewRange;
 
     /// <summary>
-    /// Cap on critters in one battle. CanIChase and EngageBattle use the literal 8, so changing
-    /// this constant alone changes nothing.
+    /// Cap on critters in one battle, read by CanIChase and EngageBattle.
     /// </summary>
     private const int m_maximumEngagedEnemies = 8;
 
@@ -172,7 +171,7 @@ public class EngageManager : BaseGameManager
     /// </summary>
     public bool CanIChase(BaseCritter critter)
     {
-        return this.CanChase && this.m_alertedCritters.Count < 8;
+        return this.CanChase && this.m_alertedCritters.Count < m_maximumEngagedEnemies;
     }
 
     public bool IsActive
@@ -441,7 +440,7 @@ public class EngageManager : BaseGameManager
             {
                 // Keeps the battle at 8 critters by dropping the earliest alerted one to make room
                 // for the attacked critter.
-                if (list.Count == 8)
+                if (list.Count == m_maximumEngagedEnemies)
                 {
                     list.RemoveAt(0);
                 }

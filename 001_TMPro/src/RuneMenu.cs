@@ -444,8 +444,8 @@ public class RuneMenu : MonoBehaviour
 				RuneItem item = gameItem.DatabaseItem as RuneItem;
 				// The flag passed to the view is true when the rune cannot be placed, as with a
 				// duplicate perk.
-				bool enabled = !this.CanPlaceRune(item);
-				this.m_runeInfo.OnUpdateGUI(FoMViews.RuneItemView(item, enabled));
+				bool equippedMessage = !this.CanPlaceRune(item);
+				this.m_runeInfo.OnUpdateGUI(FoMViews.RuneItemView(item, equippedMessage));
 				this.m_runeVisualManager.SetCurrentVisualRuneItem(item);
 				return;
 			}
