@@ -22,13 +22,7 @@ public class CutsceneTests
             Assert.Equal(FoMCutscene.State.Playing, cutscene.CurrentState);
             Assert.Equal(money, GameManager.InventoryManager.GetMoney());
 
-            for (int frame = 0; frame < 600 && trigger.IsActivated; frame++) EngineLoop.Step();
-
-            Assert.False(trigger.IsActivated);
-            Assert.Equal(money + 100, GameManager.InventoryManager.GetMoney());
-            Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
-            Assert.Null(GameManager.ActorManager.CurrentCutscene);
-            Assert.Empty(run.Exceptions);
+            PlaysToItsEnd(run, trigger, money);
         }
     }
 
@@ -48,13 +42,7 @@ public class CutsceneTests
             int money = GameManager.InventoryManager.GetMoney();
 
             ActionActivateTrigger trigger = TestGame.AtTrigger(cutscene);
-            for (int frame = 0; frame < 600 && trigger.IsActivated; frame++) EngineLoop.Step();
-
-            Assert.False(trigger.IsActivated);
-            Assert.Equal(money + 100, GameManager.InventoryManager.GetMoney());
-            Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
-            Assert.Null(GameManager.ActorManager.CurrentCutscene);
-            Assert.Empty(run.Exceptions);
+            PlaysToItsEnd(run, trigger, money);
         }
     }
 
@@ -80,6 +68,19 @@ public class CutsceneTests
             Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
             Assert.Empty(run.Exceptions);
         }
+    }
+
+    // Runs the frames until the trigger's cutscene ends: its 100 paid once, the game playing again
+    // with no cutscene current.
+    static void PlaysToItsEnd(GameRun run, ActionActivateTrigger trigger, int money)
+    {
+        for (int frame = 0; frame < 600 && trigger.IsActivated; frame++) EngineLoop.Step();
+
+        Assert.False(trigger.IsActivated);
+        Assert.Equal(money + 100, GameManager.InventoryManager.GetMoney());
+        Assert.Equal(GameManager.GameState.Playing, GameManager.CurrentGameState);
+        Assert.Null(GameManager.ActorManager.CurrentCutscene);
+        Assert.Empty(run.Exceptions);
     }
 
     // A cutscene in the level whose timeline, of the given length, has one event: an Add Money
