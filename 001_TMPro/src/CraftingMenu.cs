@@ -141,8 +141,7 @@ public class CraftingMenu : MonoBehaviour
         // visible.
         if (recipes.Count > 0)
         {
-            // Controller index is clamped to the freshly refetched list, which can shrink after a craft.
-            CraftingQuantity currentRecipeQuantity = recipes[Mathf.Min(controller.CurrentIndex, recipes.Count - 1)];
+            CraftingQuantity currentRecipeQuantity = GetRecipe(controller.CurrentIndex);
             List<GameItem> remainingMaterials = CraftingManager.Instance.GetRemainingMaterialsForRecipe(currentRecipeQuantity.recipe, materials);
             materialList.OnUpdateGUI(FoMViews.CraftingMaterialsView(currentRecipeQuantity.recipe.itemsRequired));
             recipeDetail.OnUpdateGUI(RecipeDetailView(currentRecipeQuantity, remainingMaterials));
@@ -217,13 +216,12 @@ public class CraftingMenu : MonoBehaviour
     void OnButtonClicked(MenuButtonEvent menuEvent)
     {
         // Button number indexes the list from the last refresh, before TryCraftCurrentItem
-        // refetches; it is clamped like the controller index in OnUpdateGUI, since that list can
-        // shrink after a craft.
+        // refetches.
         if (recipes.Count == 0)
         {
             return;
         }
-        CraftingQuantity recipeQuantity = recipes[Mathf.Min(menuEvent.buttonNumber, recipes.Count - 1)];
+        CraftingQuantity recipeQuantity = GetRecipe(menuEvent.buttonNumber);
         TryCraftCurrentItem(recipeQuantity);
     }
 
@@ -231,9 +229,18 @@ public class CraftingMenu : MonoBehaviour
     {
         if (m_craftingShopInfo.m_craftTenButtonEnabled && recipes.Count > 0)
         {
-            CraftingQuantity recipeQuantity = recipes[Mathf.Min(menuEvent.buttonNumber, recipes.Count - 1)];
+            CraftingQuantity recipeQuantity = GetRecipe(menuEvent.buttonNumber);
             TryCraftCurrentItem(recipeQuantity, true);
         }
+    }
+
+    /// <summary>
+    /// The recipe at a menu index, clamped to the freshly refetched list, which can shrink after a
+    /// craft. The list must not be empty.
+    /// </summary>
+    CraftingQuantity GetRecipe(int index)
+    {
+        return recipes[Mathf.Min(index, recipes.Count - 1)];
     }
 
     /// <summary>
