@@ -158,21 +158,15 @@ public static class AbilityResolver {
     }
 
     static void InflictStatuses(AbilityResult result, AbilityAction action) {
-        // CanInflictStatuses already rolls against appliedChance. The roll below checks
-        // appliedChance again independently, so the gate passes with about that chance squared.
+        // CanInflictStatuses rolls once against appliedChance.
         if (CanInflictStatuses(action.abilityComponent.inflictStatuses, action.formulaSource)) {
-            // Random.Range with int arguments excludes the upper bound, so the roll is 0 to 99. A
-            // chance of 100 always passes and 0 never does.
-            int successRoll = UnityEngine.Random.Range(0, 100);
-            if (successRoll < action.abilityComponent.inflictStatuses.appliedChance) {
-                List<AbilityComponent.StatusInfo> m = action.abilityComponent.inflictStatuses.GetStatuses(action.formulaSource, action.formulaTarget);
-                for (int i = 0; i < m.Count; i++) {
-                    AbilityComponent.StatusInfo inflictInfo = m[i];
-                    if (ShouldInflictStatus(inflictInfo, action.source)) {
-                        // Statuses in one list roll independently. Several of them can land from a
-                        // single hit.
-                        result.ApplyStatus(inflictInfo, action.source);
-                    }
+            List<AbilityComponent.StatusInfo> m = action.abilityComponent.inflictStatuses.GetStatuses(action.formulaSource, action.formulaTarget);
+            for (int i = 0; i < m.Count; i++) {
+                AbilityComponent.StatusInfo inflictInfo = m[i];
+                if (ShouldInflictStatus(inflictInfo, action.source)) {
+                    // Statuses in one list roll independently. Several of them can land from a
+                    // single hit.
+                    result.ApplyStatus(inflictInfo, action.source);
                 }
             }
         }
@@ -196,6 +190,8 @@ public static class AbilityResolver {
     }
 
     static bool CanInflictStatuses(AbilityComponent.StatusesComponent infliction, GameCharacter character) {
+        // Random.Range with int arguments excludes the upper bound, so the roll is 0 to 99. A
+        // chance of 100 always passes and 0 never does.
         int successRoll = UnityEngine.Random.Range(0, 100);
         return successRoll < infliction.appliedChance;
     }
@@ -503,9 +499,9 @@ public static class AbilityResolver {
     }
 
     static int ApplyHitType(AbilityAction action, int value, AbilityResult.HitType hitType) {
-        if (hitType == AbilityResult.HitType.Critical) {
+        if (hitType == AbilityResult.HitType.Critical && action.source != null) {
             // The crit stat is a percentage multiplier. For example, 150 turns -200 into -300.
-            // This needs a source, and crits only arise from the accuracy or override paths.
+            // A sourceless crit (from a hit-chance override) has no multiplier and keeps the value.
             int critChance = action.source.GetStat(Stats.Utility.Critical_Strike_Value, Stats.Range.Normal);
             return (int)(value * (critChance / 100f));
         }
@@ -540,13 +536,13 @@ public static class AbilityResolver {
                 result.mode = BitmaskHelper.Set<AbilityResult.Mode>(result.mode, AbilityResult.Mode.Death);
                 if (health > 0) {
                     // Instant death is expressed as removing the target's current health.
-                    result.value = result.hitCharacter.GetHealth();
+                    result.value = -result.hitCharacter.GetHealth();
                 }
             }
             else if (result.IsMode(AbilityResult.Mode.Death)) {
                 result.Killed();
                 if (health > 0) {
-                    result.value = result.hitCharacter.GetHealth();
+                    result.value = -result.hitCharacter.GetHealth();
                 }
             }
             else if (health <= 0) {

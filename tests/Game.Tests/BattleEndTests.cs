@@ -57,6 +57,29 @@ public class BattleEndTests
         EngineLoop.Step(300);
     }
 
+    // The beast's other form with an instant death (the death status, no damage) in place of its
+    // maul: the hero it fells has no Health left, and the battle is lost (the battle's end lifts
+    // death with 1 Health).
+    [Fact]
+    public void AnInstantDeathLeavesItsTargetWithNoHealth()
+    {
+        TestGame.Fight();
+        if (Resources.Load<BaseAbility>("Database/Abilities/Abilities/Doom_6") == null)
+            TestGame.Ability("Database/Abilities/Abilities/Doom_6", 6, BaseAbility.ModifyStatType.Damage, 0, TestGame.DeathID);
+        var jaws = Resources.Load<DatabaseCharacterStance>("Database/Player/Stances/Jaws_3");
+        jaws.abilities[0].ability = 6;
+        try
+        {
+            using (var run = new GameRun())
+            {
+                LoseABattle(run);
+                Assert.Equal(1, GameManager.PartyManager.GetCharacter(GameScene.StartCharacterID).GetHealth());
+                Assert.Empty(run.Exceptions);
+            }
+        }
+        finally { jaws.abilities[0].ability = TestGame.MaulID; }
+    }
+
     // With no save to continue from, the death menu's Action returns to the title menu.
     [Fact]
     public void ALostBattleOpensTheDeathMenuWhoseReturnReachesTheTitleMenu()
