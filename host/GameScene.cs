@@ -635,6 +635,7 @@ public static partial class GameScene
         root.SetActive(false);
         root.AddComponent<GameLevel>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Level, StartLevelID);
         Child(root.transform, "Actions", typeof(LevelActionSequenceManager));
+        Child(root.transform, "Objects", typeof(LevelInteractiveObjectsManager));
         Child(root.transform, "StartPosition", typeof(StartPosition));
         Physics.castHandler = Floor;
         Child(root.transform, "Connectors", typeof(LevelConnectorManager));

@@ -216,10 +216,8 @@ public class PearlSpawner : SaveStateObject
 			int currentQuantity = m_items.GetQuantity(item.type, item.id);
 			// This caps the quantity per item type and id at m_pearlMaxQuantity. With 7 already
 			// stored and 5 added, only 3 are kept, and once the cap is reached 0 is added. The
-			// item passed in is changed in place.
-			item.Quantity = Mathf.Clamp(item.Quantity, 0, m_pearlMaxQuantity - currentQuantity);
-
-			m_items.Add(item);
+			// item passed in (a spawn entry's item) is left as it is.
+			m_items.Add(item.type, item.id, Mathf.Clamp(item.Quantity, 0, m_pearlMaxQuantity - currentQuantity));
 		}
 
 		public List<GameItem> GetTreasure()

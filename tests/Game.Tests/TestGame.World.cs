@@ -30,6 +30,7 @@ static partial class TestGame
             root.SetActive(false);
             root.AddComponent<GameLevel>().info = new BaseLevel.LevelID(BaseLevel.LevelID.LevelType.Level, SecondLevelID);
             Child<LevelActionSequenceManager>(root.transform, "Actions");
+            Child<LevelInteractiveObjectsManager>(root.transform, "Objects");
             Child<StartPosition>(root.transform, "StartPosition");
             Child<Camera>(Child<StaticCamera>(Child<LevelCameraManager>(root.transform, "Cameras").transform, "Camera").transform, "Camera");
             var port = Child<VolumeLevelConnector>(Child<LevelConnectorManager>(root.transform, "Connectors").transform, "Port");
