@@ -192,6 +192,16 @@ public class TextWindow : MonoBehaviour
         FinishDialog();
     }
 
+    private void OnDestroy()
+    {
+        // A window destroyed while still open (CloseAllWindows, Reset) releases what it took.
+        if (state != State.Non && type == Type.Input_Close)
+        {
+            GameManager.PauseManager.RegisterUnPause(this);
+            GameManager.InputManager.PopHandler(HandleInput);
+        }
+    }
+
     public void ScaleDown()
     {
         windowChild.transform.localScale = Vector3.one;
