@@ -209,7 +209,7 @@ public class LocalizationInfo
         switch (m_type)
         {
             case Type.Dialog:
-                return GameManager.TextManager.GetFormattedDialog(m_textID.GetText());
+                return GameManager.TextManager.GetFormattedDialog(m_textID.GetText(), m_args);
             
             case Type.Utility:
                 if (m_stringFormatting)

@@ -387,8 +387,13 @@ public class UtilityTextManager : BaseGameManager
         return text;
     }
 
-    public string GetFormattedDialog(string text)
+    public string GetFormattedDialog(string text, params object[] args)
     {
+        // A line given arguments fills its "$" inserts from them; one without keeps its text.
+        if (args.Length > 0)
+        {
+            text = ParseLine(text, args);
+        }
         return ParseInlineGraphics(text);
     }
 
@@ -577,17 +582,16 @@ public class UtilityTextManager : BaseGameManager
 
     public void ShowHarvestResultText(HarvestResult result, Transform origin, Vector3 position)
     {
-        // Mutated shows the Plant_Upgraded text and upgraded shows the Plant_Mutated text. Both
-        // results can appear together, before the plain harvest items.
+        // Both results can appear together, before the plain harvest items.
         if (result.m_mutated)
         {
-            PopUpText.SpawnText(origin, position, Color.white, BattleDamagePrompt.MovementType.Linear, GameManager.TextManager.GetText(UtilityType.Plant_Upgraded));
+            PopUpText.SpawnText(origin, position, Color.white, BattleDamagePrompt.MovementType.Linear, GameManager.TextManager.GetText(UtilityType.Plant_Mutated));
             SpawnItemsReceivedTextLinear(result.m_mutatedItems, origin, position);
         }
 
         if (result.m_upgraded)
         {
-            PopUpText.SpawnText(origin, position, Color.white, BattleDamagePrompt.MovementType.Linear, GameManager.TextManager.GetText(UtilityType.Plant_Mutated));
+            PopUpText.SpawnText(origin, position, Color.white, BattleDamagePrompt.MovementType.Linear, GameManager.TextManager.GetText(UtilityType.Plant_Upgraded));
             SpawnItemsReceivedTextLinear(result.m_upgradedItems, origin, position);
         }
 
