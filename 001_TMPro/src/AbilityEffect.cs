@@ -24,11 +24,12 @@ public class AbilityEffect : BaseAsset
 
     protected override void UnLoadChild()
     {
-        resourcePrefab.UnLoad();
         GameManager.AudioManager.UnLoadAudioEvent(effectAudioID);
         if (resourcePrefab.Prefab)
         {
             GameManager.AudioManager.UnLoadAudioEvent(resourcePrefab.Prefab.effectAudioID);
         }
+        // Last, as Prefab loads the prefab again once it is unloaded.
+        resourcePrefab.UnLoad();
     }
 }
