@@ -399,11 +399,9 @@ public class GameFriendship
 	public GameFriendship(Friendship friendship, int experience)
 	{
 		this.friendship = friendship;
-		// Here the level is taken from the stats before any experience is set, so it is computed
-		// from the stat's initial value and not from the experience argument.
-		this.level = friendship.LevelForXP(stats.GetStat(Stats.Static.Experience, Stats.Range.Normal));
-		// The experience is written straight into the stat, so it awards no skill points and
-		// unlocks no perks beyond those for the initial level.
+		this.level = friendship.LevelForXP(experience);
+		// The experience is written straight into the stat, so it awards no skill points; the
+		// perks unlocked are those of its level.
 		stats.SetStat(Stats.Static.Experience, experience, Stats.Range.Normal);
 		stats.SetStat(Stats.Friend.BattleBond, 0, Stats.Range.Current);
 		UpdateFriendPerks();
