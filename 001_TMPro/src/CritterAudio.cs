@@ -25,8 +25,8 @@ public class CritterAudio : MonoBehaviour
     }
 
     /// <summary>
-    /// Does nothing if the sound is already playing. An empty id stops the current sound but leaves
-    /// currentAudioID unchanged, so the stopped id is still recorded.
+    /// Does nothing if the sound is already playing. An empty id stops the current sound and
+    /// plays nothing.
     /// </summary>
     private void PlayAudio(int audioID)
     {
@@ -37,9 +37,9 @@ public class CritterAudio : MonoBehaviour
                 GameManager.AudioManager.StopAudio( currentAudioID, gameObject );
             }
 
+            currentAudioID = audioID;
             if( !FoMGUID.IsEmpty( audioID ) )
             {
-                currentAudioID = audioID;
                 GameManager.AudioManager.PlayAudio( currentAudioID, gameObject );
             }
         }
