@@ -427,7 +427,7 @@ public class TournamentSpawner : MonoBehaviour
 
             m_tournamentReward.m_money = m_moneyDrops[Rank2];
             m_tournamentReward.m_tournamentRank = Rank2;
-            m_tournamentReward.m_xp = 300;
+            m_tournamentReward.m_xp = 750;
         }
         else
         {
@@ -436,8 +436,7 @@ public class TournamentSpawner : MonoBehaviour
 
             m_tournamentReward.m_money = m_moneyDrops[Rank3];
             m_tournamentReward.m_tournamentRank = Rank3;
-            // The bronze rank gives more xp (750) than silver (300).
-            m_tournamentReward.m_xp = 750;
+            m_tournamentReward.m_xp = 300;
         }
     }
 
