@@ -134,8 +134,8 @@ public class AudioActivator
             m_cachedEvent._delay = delay;
 
             // A strength below 1 scales the configured volume, or replaces it when no volume is
-            // set. For example, volume 0.8 with strength 0.5 gives 0.4. This value stays in the
-            // cached event, so a later call with strength 1 keeps the reduced volume.
+            // set. For example, volume 0.8 with strength 0.5 gives 0.4. A later call with strength
+            // 1 puts the configured volume back in the cached event.
             if(strength < 1.0f)
             {
                 if(m_volume.m_use)
@@ -143,6 +143,8 @@ public class AudioActivator
                 else
                     m_cachedEvent._initialiseParameters._volume.Value = strength;
             }
+            else
+                m_cachedEvent._initialiseParameters._volume = AddFloatValueToParameter(new InitialiseParameter<float>(), m_volume);
 
             m_cachedEvent._parameter = GetParameter(m_cachedEvent.EventAction, parameterValue);
 			return m_cachedEvent;
