@@ -28,7 +28,7 @@ public class ActionParticleObject : ActionBaseObject {
         FindParticleSystem();
 
         if (particleSystem) {
-            // A one-shot Start saves as inactive, so a reload does not replay it; only looping
+            // A one-shot (Once) saves as inactive, so a reload does not replay it; only looping
             // playback is restored.
             if (particleType == ActionParticle.ParticleType.Once) {
                 // Activate and only play once.
