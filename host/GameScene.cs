@@ -626,9 +626,10 @@ public static partial class GameScene
         root.GetComponentInChildren<GUIManager>(true).overworldCompassPrefab = compass.gameObject;
     }
 
-    // The start level's scene: its root with the GameLevel and the level managers the loading,
-    // a conversation's search for its speakers and a battle's end reach, the level's camera (the
-    // player moves relative to it), the player's start position and the floor.
+    // The start level's scene: its root with the GameLevel and the level managers the loading
+    // (with the saved objects' states), a conversation's search for its speakers and a battle's
+    // end reach, the level's camera (the player moves relative to it), the player's start
+    // position and the floor.
     static void BuildStartLevel()
     {
         var root = new GameObject("Start");
