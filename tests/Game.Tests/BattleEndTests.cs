@@ -63,11 +63,12 @@ public class BattleEndTests
     [Fact]
     public void AnInstantDeathLeavesItsTargetWithNoHealth()
     {
+        const int DoomID = 6;
         TestGame.Fight();
         if (Resources.Load<BaseAbility>("Database/Abilities/Abilities/Doom_6") == null)
-            TestGame.Ability("Database/Abilities/Abilities/Doom_6", 6, BaseAbility.ModifyStatType.Damage, 0, TestGame.DeathID);
+            TestGame.Ability("Database/Abilities/Abilities/Doom_6", DoomID, BaseAbility.ModifyStatType.Damage, 0, TestGame.DeathID);
         var jaws = Resources.Load<DatabaseCharacterStance>("Database/Player/Stances/Jaws_3");
-        jaws.abilities[0].ability = 6;
+        jaws.abilities[0].ability = DoomID;
         try
         {
             using (var run = new GameRun())
